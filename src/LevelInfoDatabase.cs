@@ -1,0 +1,9 @@
+using UnityEngine;
+
+using Mystery.Squiggle;
+
+[CreateAssetMenu(fileName = "Data/LevelInfoDatabase", menuName = "PressureOverdrive/LevelInfoDatabase", order = 3)]
+public class LevelInfoDatabase : ScriptableObject
+{
+    public LevelInfoData[] LevelInfos;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Which mesh element the editor selects and edits.
+/// </summary>
+public enum MUtil_MeshEditMode
+{
+    vertices,
+    faces,
+    edges
+}
