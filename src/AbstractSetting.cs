@@ -52,7 +52,7 @@ public class AbstractSetting : MonoBehaviour
         for (int i = 0; i < Settings.Length; i++) {
             // SettingIds may be shorter than Settings; entries without an id or marked None keep
             // their inspector text.
-            if (SettingIds.Length > i && SettingIds[i] != StringIdentifier.None) {
+            if (SettingIds.Length > i && SettingIds[i] != StringIdentifier.INVALID) {
                 this.Settings[i] = GenericSingletonBehaviour<LocalizationManager>.Instance.GetLocalizedString(SettingIds[i]);
             }
             

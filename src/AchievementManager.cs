@@ -1,4 +1,3 @@
-using Events;
 using PlatformSteam;
 using UnityEngine;
 
@@ -290,7 +289,7 @@ public class AchievementManager : GenericSingletonBehaviour<AchievementManager>
                 TriggerAchievement(AchievementTypes.PlanBalked);
 
             // LevelInfo.Instance is read here without a null check.
-            if (GenericSingletonBehaviour<GameManager>.hasInstance && GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Normal)
+            if (GenericSingletonBehaviour<GameManager>.hasInstance && GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign)
             {
                 int EasyNow_index = (int)AchievementTypes.EasyNow;
                 if (!Achievements[EasyNow_index].Triggered)

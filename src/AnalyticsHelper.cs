@@ -29,7 +29,7 @@ public class AnalyticsHelper : MonoBehaviour {
     {
         // Campaign events include money; freeplay events leave it out. In multiplayer, each mode
         // sends one event per profile, profile 0 first and then profile 1.
-        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameManager.Mode.Campaign)
+        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign)
         {
             //progression level for the top profile
             PlayerShopData Pdata = GenericSingletonBehaviour<ProfileDataManager>.Instance.GetShopData(0);

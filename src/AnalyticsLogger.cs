@@ -1,4 +1,3 @@
-using SplitScreenTools;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -155,7 +155,7 @@ public class Bistro : MonoBehaviour
 			animator.SetTrigger( UnifiedAnimationTrigger );
 		}
 
-		if ( GameManager.Instance.CurrentMode == GameMode.Story )
+		if ( GameManager.Instance.CurrentMode == GameMode.Campaign )
 		{
 			SelectGarage();
 		}
@@ -449,7 +449,7 @@ public class Bistro : MonoBehaviour
 	{
 		Garage.QuitPrompt.SetActive(false);
 		
-		if ( GameManager.Instance.CurrentMode == GameMode.Story )
+		if ( GameManager.Instance.CurrentMode == GameMode.Campaign )
 		{	
 			CameraScript.MoveToBistro();
 			HideEdgarDialogue();
@@ -483,7 +483,7 @@ public class Bistro : MonoBehaviour
 			CameraScript.MoveToShop(!noCameraMovement);
 
 			//if first time then show dialogue
-			if ( GameManager.Instance.CurrentMode == GameMode.Story && ProfileDataManager.Instance.GetProfileCurrentLevel() == 1)
+			if ( GameManager.Instance.CurrentMode == GameMode.Campaign && ProfileDataManager.Instance.GetProfileCurrentLevel() == 1)
 			{
 				StartCoroutine( PlayFirstTimeHints() );
 			}

@@ -126,19 +126,19 @@ public static class CarrotHelper {
     }
 
     // ----------------------------------------------------------------------
-    public static T TryToGetComponent<T>(Collider collider) {
+    public static T TryToGetComponent<T>(this Collider collider) {
         // Searches this object and its ancestors, so a collider on a child part still finds a
         // component on the root.
         return collider.GetComponentInParent<T>();
     }
 
     // ----------------------------------------------------------------------
-    public static T TryToGetComponent<T>(Transform t) {
+    public static T TryToGetComponent<T>(this Transform t) {
         return t.GetComponentInParent<T>();
     }
 
     // ----------------------------------------------------------------------
-    public static Rigidbody TryToGetRigidbody(Collider collider) {
+    public static Rigidbody TryToGetRigidbody(this Collider collider) {
         return collider.GetComponentInParent<Rigidbody>();
     }
 

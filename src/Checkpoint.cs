@@ -169,7 +169,7 @@ public class Checkpoint : MonoBehaviour
                 GameConsole.instance.ShowScoreUI(false);
                 JoinInfo.Hide();
                 ComboMeterGUI.instance.Reset();
-                if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.WorldMap || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
+                if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
                 {
                     GenericSingletonBehaviour<Highscore>.Instance.OnLevelFinished(PlayerInformation.LevelScore, GenericSingletonBehaviour<GameManager>.Instance.CurrentLevelIndex, GenericSingletonBehaviour<ProfileDataManager>.Instance.GetProfileDifficulty(), GenericSingletonBehaviour<GameManager>.Instance.Multiplayer);
                 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -19,7 +19,7 @@ public class CreditsFadeIn : MonoBehaviour
     {
         if (GenericSingletonBehaviour<KeyTipManager>.hasInstance)
         {
-            KeyTipManager.SetCursorState(true);
+            KeyTipManager.SetCursorState(true, false);
         }
 
         Image component = GetComponent<Image>();

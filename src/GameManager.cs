@@ -98,9 +98,3 @@ public class GameManager : GenericSingletonBehaviour<GameManager>
     /// </summary>
     public bool IsInBistro { get; private set; }
 }
-
-public enum GameMode
-{
-    Campaign,
-    Freeplay
-}

@@ -99,7 +99,7 @@ public class GameMenu : MonoBehaviour
 			resumeAvailable = false;
 		}
 
-		difficultyAvailable = LevelInfo.Instance.Difficulty != TrackGenerator.Difficulty.NONE &&
+		difficultyAvailable = LevelInfo.Instance.Difficulty != LevelInfo.DifficultySetting.easy &&
 			GenericSingletonBehaviour<GameManager>.Instance.CurrentMode != GameMode.EndlessMode;
 		if (!difficultyAvailable)
 		{

@@ -487,7 +487,7 @@ public class GameMenuInput : MonoBehaviour
             EnableProgressBaar(true);
             GameConsole.instance.ShowScoreUI(true);
 
-            if (PlayerSpawn.Mode == PlayerSpawn.SpawnMode.Default)
+            if (PlayerSpawn.Mode == PlayerSpawn.PlayerMode.single)
             {
                 JoinInfo.ShowJoinText();
             }
@@ -671,7 +671,7 @@ public class GameMenuInput : MonoBehaviour
             {
                 Bistro.StartBistroWithSubMenueIndex = Bistro.BistroSubMenues.Garage;
             }
-            ScenePreloader.LoadScene("preLevel", multiModeScene: false);
+            ScenePreloader.LoadScene("preLevel", isGameLoadingScreen: false);
         }
     }
 
@@ -685,7 +685,7 @@ public class GameMenuInput : MonoBehaviour
         PlayMenueSoundDing();
 
         KeyTipManager.SetCursorState(true, false); // hide the cursor immediately, otherwise there could be a cursor shown on loading screen
-        ScenePreloader.LoadScene("MainMenu", multiModeScene: false);
+        ScenePreloader.LoadScene("MainMenu", isGameLoadingScreen: false);
     }
 
     public void QuitFunction()

@@ -156,7 +156,7 @@ public class GliderWings : MonoBehaviour, ICooldown
                             secondBomb.transform.position += mInfo.transform.TransformVector(BombPos[1]);
                         }
 
-                        if (mInfo.playerNumber == PlayerInformation.PlayerNumber.PLAYER_ONE)
+                        if (mInfo.playerNumber == PlayerInformation.PlayerNumber.one)
                         {
                             if (firstBomb != null) firstBomb.GetComponent<Gliderbomb>().BombOwner = Damageable.DamageType.playerOne;
                             if (secondBomb != null) secondBomb.GetComponent<Gliderbomb>().BombOwner = Damageable.DamageType.playerOne;

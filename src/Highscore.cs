@@ -58,7 +58,7 @@ public class Highscore : GenericSingletonBehaviour<Highscore>
 	/// </summary>
 	public void OnLevelFinished(int score, int levelNumber, int difficulty, bool coop)
 	{
-		if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameManager.GameMode.CAMPAIGNMODE)
+		if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign)
 		{
 			// Submissions run on More Effective Coroutines and are not awaited; the rank callback
 			// only logs.

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Mystery.Squiggle;
 
 /// <summary>
 /// Per-level settings and run statistics for the loaded level, reached through the static Instance.
@@ -579,7 +578,7 @@ public class LevelInfo : MonoBehaviour
 
 		// The wreck prefab must carry BuggyArmorControl, and the player root must too, or the
 		// armor copy throws.
-		GameObject wreckPrefab = playerInfo.playerNumber == PlayerInformation.PlayerNumber.Player1 ? playerWreckPrefab_1 : playerWreckPrefab_2;
+		GameObject wreckPrefab = playerInfo.playerNumber == PlayerInformation.PlayerNumber.one ? playerWreckPrefab_1 : playerWreckPrefab_2;
 		if (wreckPrefab != null)
 		{
 			// spawn a wreck
@@ -720,7 +719,7 @@ public class LevelInfo : MonoBehaviour
 
 			// Respawn callbacks run while the player is still inactive, before reactivation.
 			if (respawnEvents != null) {
-				respawnEvents();
+				respawnEvents.Invoke();
 			}
 
 			player.SetActive(true);

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Mystery.Squiggle;
 
 [CreateAssetMenu(fileName = "Data/LevelInfoDatabase", menuName = "PressureOverdrive/LevelInfoDatabase", order = 3)]
 public class LevelInfoDatabase : ScriptableObject

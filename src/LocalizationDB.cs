@@ -12,5 +12,4 @@ public static partial class LocalizationDB
 	/// </summary>
 	public static Dictionary<int, string>[] LocalizedStrings;
 	public static string[] LanguageNames;
-	private static LocalizationDB.StringIdentifierSearchHelper[] StringIDSearch;
 }

@@ -39,7 +39,7 @@ public class MantisMain : MonoBehaviour
     {
         mBossBar = BossBarGUI.instance;
         mBossBar.EnableHud();
-        mBossBar.FlashAlarm();
+        mBossBar.FlashAlarm(3f);
     }
 
     private void Update()
@@ -126,7 +126,7 @@ public class MantisMain : MonoBehaviour
 
         PlayerInformation.LevelScore += Mathf.FloorToInt(LevelInfo.Instance.LevelCompletedBonusScore * timebonusfactor);
 
-        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Story || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
+        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
             GenericSingletonBehaviour<Highscore>.Instance.OnLevelFinished(PlayerInformation.LevelScore, GenericSingletonBehaviour<GameManager>.Instance.CurrentLevelIndex, GenericSingletonBehaviour<ProfileDataManager>.Instance.GetProfileDifficulty(), GenericSingletonBehaviour<GameManager>.Instance.Multiplayer);
 
         LevelInfo.Instance.LevelFinished = true;

@@ -50,7 +50,7 @@ public class NextChunkTrigger : MonoBehaviour
 		{
 			yield return new WaitForEndOfFrame();
 
-			TrackFactory.Instance.GenerateChunk(generateSlotMachineInNextChunk: false, spawnEnemysInNextChunk: true);
+			TrackFactory.Instance.GenerateChunk();
 			TrackFactory.EnterGate();
 		}
 

@@ -138,7 +138,7 @@ public class PlayerInputAbsWithReverse : MonoBehaviour
         if (mInputPlayer == null)
             return;
 
-        if (SettingsData.sCurrentSettings.SteeringMode == SettingsData.SteeringMode.SIMPLE)
+        if (SettingsData.sCurrentSettings.SteeringMode == 0)
         {
             float acceleration = 0;
             // Uses string lookups, unlike the cached IDs, and the axis inversion settings are not

@@ -197,9 +197,9 @@ public class PlayerProfileGUI : MonoBehaviour
         }
 
         // Update the shown profile delete button ui element according to input device, if it has changed
-        if (GenericSingletonBehaviour<KeyTipManager>.Instance.GetCurrentKeyCategory() != lastInputDevice)
+        if (GenericSingletonBehaviour<KeyTipManager>.Instance.GetCurrentKeyCategory(2) != lastInputDevice)
         {
-            lastInputDevice = GenericSingletonBehaviour<KeyTipManager>.Instance.GetCurrentKeyCategory();
+            lastInputDevice = GenericSingletonBehaviour<KeyTipManager>.Instance.GetCurrentKeyCategory(2);
             // Per-slot delete buttons are shown only for keyboard input.
             bool showDeleteUi = lastInputDevice == KeyTipManager.KeyCategory.Keyboard;
 

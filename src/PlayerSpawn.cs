@@ -131,7 +131,7 @@ public class PlayerSpawn : MonoBehaviour
     public static void EquipVehicle(int playerID, GameObject vehicle, int otherInventory = -1)
     {
         // World map level 0 in campaign gets no equipment at all.
-        if (LevelInfo.Instance != null && LevelInfo.Instance.WorldMapLevelIndex == 0 && GameManager.Instance != null && GameManager.Instance.CurrentMode == GameManager.Mode.campaign)
+        if (LevelInfo.Instance != null && LevelInfo.Instance.WorldMapLevelIndex == 0 && GameManager.Instance != null && GameManager.Instance.CurrentMode == GameMode.Campaign)
         {
             Debug.Log("Aborting player equipment because he is playing tutorial level in campaign.");
             return;
@@ -149,7 +149,7 @@ public class PlayerSpawn : MonoBehaviour
             {
                 // Replaying a campaign level uses the inventory stored for that level rather than
                 // the current one.
-                if (GameManager.Instance.CurrentMode != GameManager.Mode.campaign || !GameManager.Instance.IsReplayingCampaignLevel)
+                if (GameManager.Instance.CurrentMode != GameMode.Campaign || !GameManager.Instance.IsReplayingCampaignLevel)
                 {
                     if(otherInventory >= 0)
                     {
@@ -185,32 +185,32 @@ public class PlayerSpawn : MonoBehaviour
             // A slot index below 0 means nothing is equipped there.
             if (inventory.PrimaryWeaponEquipped >= 0)
             {
-                level = inventory.GetPrimaryWeaponsBought(inventory.PrimaryWeaponEquipped);
+                level = (int)inventory.GetPrimaryWeaponsBought(inventory.PrimaryWeaponEquipped);
                 Debug.Log("trying to equip primaryweapon " + inventory.PrimaryWeaponEquipped + " with level " + level + "\ninventory.PrimaryWeaponEquipped: " + inventory.PrimaryWeaponEquipped + ", sWeaponDB.PrimaryWeapons: " + sWeaponDB.PrimaryWeapons.Length + (sWeaponDB.PrimaryWeapons.Length <= inventory.PrimaryWeaponEquipped ? " out of range!" : ", LevelPrefabs.Length: " + sWeaponDB.PrimaryWeapons[inventory.PrimaryWeaponEquipped].LevelPrefabs.Length));
                 vehicleControl.EquipWeapon(sWeaponDB.PrimaryWeapons[inventory.PrimaryWeaponEquipped].LevelPrefabs[level - 1], "GunMount", inventory.PrimaryWeaponEquipped, level);
             }
 
             if (inventory.FrontSlotEquipped >= 0)
             {
-                level = inventory.GetFrontUpgradesBought(inventory.FrontSlotEquipped);
+                level = (int)inventory.GetFrontUpgradesBought(inventory.FrontSlotEquipped);
                 Debug.Log("trying to equip frontslot " + inventory.FrontSlotEquipped + " with level " + level);
                 vehicleControl.EquipWeapon(sWeaponDB.FrontSlot[inventory.FrontSlotEquipped].LevelPrefabs[level - 1], "FrontMount", inventory.FrontSlotEquipped, level);
             }
             if (inventory.TopSlotEquipped >= 0)
             {
-                level = inventory.GetTopUpgradesBought(inventory.TopSlotEquipped);
+                level = (int)inventory.GetTopUpgradesBought(inventory.TopSlotEquipped);
                 Debug.Log("trying to equip topslot " + inventory.TopSlotEquipped + " with level " + level);
                 vehicleControl.EquipWeapon(sWeaponDB.TopSlot[inventory.TopSlotEquipped].LevelPrefabs[level - 1], "TopMount", inventory.TopSlotEquipped, level);
             }
             if (inventory.RearSlotEquipped >= 0)
             {
-                level = inventory.GetRearUpgradesBought(inventory.RearSlotEquipped);
+                level = (int)inventory.GetRearUpgradesBought(inventory.RearSlotEquipped);
                 Debug.Log("trying to equip rearslot " + inventory.RearSlotEquipped + " with level " + level);
                 vehicleControl.EquipWeapon(sWeaponDB.RearSlot[inventory.RearSlotEquipped].LevelPrefabs[level - 1], "RearMount", inventory.RearSlotEquipped, level);
             }
             if (inventory.BottomSlotEquipped >= 0)
             {
-                level = inventory.GetBottomUpgradesBought(inventory.BottomSlotEquipped);
+                level = (int)inventory.GetBottomUpgradesBought(inventory.BottomSlotEquipped);
                 Debug.Log("trying to equip bottomslot " + inventory.BottomSlotEquipped + " with level " + level);
                 vehicleControl.EquipWeapon(sWeaponDB.BottomSlot[inventory.BottomSlotEquipped].LevelPrefabs[level - 1], "BottomMount", inventory.BottomSlotEquipped, level);
             }

@@ -264,7 +264,7 @@ public class ScenePreloader : MonoBehaviour
         //if in-game, hide recenterer
         if (LevelInfo.Instance != null)
         {
-            KeyTipManager.SetCursorState(true);
+            KeyTipManager.SetCursorState(true, true);
         }
 
         //init menu navigation on the new screen

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
 using Rewired;
-using PowerslideKartPhysics;
 
 public class SettingsMenuInput : MonoBehaviour {
 

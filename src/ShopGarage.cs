@@ -1167,7 +1167,7 @@ public class ShopGarage : MonoBehaviour
 			}
 
 			previousSelectedItem = item;
-			if (item.DescriptionStringId == StringIdentifier.None)
+			if (item.DescriptionStringId == StringIdentifier.INVALID)
 			{
 				DescriptionLabel.text = string.Empty;
 			}
@@ -1176,7 +1176,7 @@ public class ShopGarage : MonoBehaviour
 				DescriptionLabel.text = LocalizationManager.Instance.GetLocalizedString(item.DescriptionStringId);
 			}
 
-			if (item.StatStringIds == null || item.StatStringIds[0] == StringIdentifier.None)
+			if (item.StatStringIds == null || item.StatStringIds[0] == StringIdentifier.INVALID)
 			{
 				for (int i = 0; i < ItemStatsText.Length; i++)
 				{
@@ -1383,7 +1383,7 @@ public class ShopGarage : MonoBehaviour
 		{
 			// Adding through ObscureInt keeps the stored money encoded; MutateMoney gets the
 			// encoded value, not the plain sum.
-			ObscureInt money = ShopData.Inventories((int)mCurrentPlayer).Money;
+			ObscureInt money = (ObscureInt)ShopData.Inventories((int)mCurrentPlayer).Money;
 			ObscureInt addedMoney = money + amount;
 			ShopData.Inventories((int)mCurrentPlayer).MutateMoney(addedMoney.ObscureValue);
 		}

@@ -8,7 +8,7 @@ public class SignalGameManager : MonoBehaviour
 
     void Awake()
     {
-        if(SignalOnAwake != GameManagerSignalsEnum.None)
+        if(SignalOnAwake != GameManagerSignalsEnum.Nothing)
         {
             // None means no signal is sent.
             GameManager.Instance.TriggerSignal(SignalOnAwake);
@@ -18,7 +18,7 @@ public class SignalGameManager : MonoBehaviour
     void OnDestroy()
     {
         // OnDestroy also runs when the scene unloads, and GameManager.Instance is used then too.
-        if (SignalOnDestroy != GameManagerSignalsEnum.None)
+        if (SignalOnDestroy != GameManagerSignalsEnum.Nothing)
         {
             GameManager.Instance.TriggerSignal(SignalOnDestroy);
         }

@@ -57,7 +57,7 @@ public class StickyBombLauncher : MonoBehaviour, ICooldown {
                 StickyBomb shotBomb = (Instantiate(StickyBombPrefab, transform.position + locationOffset, StickyBombPrefab.transform.rotation)) as StickyBomb;
                 locationOffset += locationOffsetChange;
                 //set owner
-                shotBomb.StickyBombOwner = (mInfo.playerNumber == PlayerInformation.PlayerNumbers.One) ? Damageable.DamageType.one : Damageable.DamageType.two;
+                shotBomb.StickyBombOwner = (mInfo.playerNumber == PlayerInformation.PlayerNumber.one) ? Damageable.DamageType.playerOne : Damageable.DamageType.playerTwo;
                 Rigidbody body = shotBomb.GetComponent<Rigidbody>();
                 Vector2 rotatedXZLaunchVelocity = launchVelocityXZ.GetRotated(angleChangePerBomb * i);
                 Vector3 adjusted = new Vector3(rotatedXZLaunchVelocity.x, LaunchVelocity.y, rotatedXZLaunchVelocity.y);

@@ -118,7 +118,7 @@ public class TeslaGun : MonoBehaviour
 
         if (mInfo != null)
         {
-            GunOwner = ((mInfo.playerNumber == Player.PlayerNumber.One) ? Damageable.DamageType.player1 : Damageable.DamageType.player2);
+            GunOwner = ((mInfo.playerNumber == PlayerInformation.PlayerNumber.one) ? Damageable.DamageType.playerOne : Damageable.DamageType.playerTwo);
         }
         StartCoroutine(RandomizePositions());
     }

@@ -53,7 +53,7 @@ public class TitancountDeathScene : MonoBehaviour
 
         PlayerInformation.LevelScore += Mathf.FloorToInt(LevelInfo.Instance.LevelCompletedBonusScore * timebonusfactor);
 
-        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Story || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
+        if (GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign || GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Freeplay)
             GenericSingletonBehaviour<Highscore>.Instance.OnLevelFinished(PlayerInformation.LevelScore, GenericSingletonBehaviour<GameManager>.Instance.CurrentLevelIndex, GenericSingletonBehaviour<ProfileDataManager>.Instance.GetProfileDifficulty(), GenericSingletonBehaviour<GameManager>.Instance.Multiplayer);
 
         LevelInfo.Instance.LevelFinished = true;

@@ -1,7 +1,5 @@
-using Carrot;
 using System.Collections;
 using UnityEngine;
-using Carrot.TimeBasedAnimation;
 using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Carrot;
 
 /// <summary>
 /// Second phase: three lanes, alternating rock drops and quencher shots, losing power when its lane

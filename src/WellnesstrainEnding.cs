@@ -56,7 +56,7 @@ public class WellnesstrainEnding : MonoBehaviour
 		float num3 = 1f + num2;
 		PlayerInformation.LevelScore += Mathf.FloorToInt((float)LevelInfo.Instance.LevelCompletedBonusScore * num3);
 		// Highscores are recorded only in Story and Freeplay modes.
-		if (GameManager.Instance.CurrentMode == GameMode.Story || GameManager.Instance.CurrentMode == GameMode.Freeplay)
+		if (GameManager.Instance.CurrentMode == GameMode.Campaign || GameManager.Instance.CurrentMode == GameMode.Freeplay)
 		{
 			Highscore.Instance.OnLevelFinished(PlayerInformation.LevelScore, GameManager.Instance.CurrentLevelIndex, ProfileDataManager.Instance.GetProfileDifficulty(), GameManager.Instance.Multiplayer);
 		}

@@ -211,7 +211,7 @@ public class WorldMapGUI : MonoBehaviour
             compRank = ProgressData.GetGlobalLevelRank(CurrentLevel);
         }
 
-        if (CurrentLevel != prevLevel && compRank != LevelCompleteRank.none)
+        if (CurrentLevel != prevLevel && compRank != LevelCompleteRank.locked)
         {
             if (CurrentLevel > 1 && CurrentLevel < 32)
             {
@@ -335,8 +335,8 @@ public class WorldMapGUI : MonoBehaviour
 
         if (prevLevel != CurrentLevel)
         {
-            if ((GameManager.Instance.CurrentMode == GameMode.Campaign && ProgressData.GetLevelRank(CurrentLevel) != LevelCompleteRank.none)
-                || (GameManager.Instance.CurrentMode != GameMode.Campaign && ProgressData.GetGlobalLevelRank(CurrentLevel) != LevelCompleteRank.none))
+            if ((GameManager.Instance.CurrentMode == GameMode.Campaign && ProgressData.GetLevelRank(CurrentLevel) != LevelCompleteRank.locked)
+                || (GameManager.Instance.CurrentMode != GameMode.Campaign && ProgressData.GetGlobalLevelRank(CurrentLevel) != LevelCompleteRank.locked))
             {
                 // End points 0 and 32 scroll to their neighbours 1 and 31 instead, so the map is
                 // never centred on an end.

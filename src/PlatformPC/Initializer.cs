@@ -1,5 +1,4 @@
 using UnityEngine;
-using SquiggleManagers;
 using Vectrosity;
 
 namespace PlatformPC{
