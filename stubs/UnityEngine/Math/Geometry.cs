@@ -1,0 +1,303 @@
+// Stand-in for UnityEngine.Rect, Bounds, Ray, Ray2D and Plane (Unity engine): real geometry.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect : IEquatable<Rect>
+    {
+        private float mXMin;
+        private float mYMin;
+        private float mWidth;
+        private float mHeight;
+
+        public Rect(float x, float y, float width, float height) { mXMin = x; mYMin = y; mWidth = width; mHeight = height; }
+        public Rect(Vector2 position, Vector2 size) { mXMin = position.x; mYMin = position.y; mWidth = size.x; mHeight = size.y; }
+        public Rect(Rect source) { mXMin = source.mXMin; mYMin = source.mYMin; mWidth = source.mWidth; mHeight = source.mHeight; }
+
+        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
+
+        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
+
+        public void Set(float x, float y, float width, float height) { mXMin = x; mYMin = y; mWidth = width; mHeight = height; }
+
+        public float x { get { return mXMin; } set { mXMin = value; } }
+        public float y { get { return mYMin; } set { mYMin = value; } }
+        public float width { get { return mWidth; } set { mWidth = value; } }
+        public float height { get { return mHeight; } set { mHeight = value; } }
+
+        public Vector2 position { get { return new Vector2(mXMin, mYMin); } set { mXMin = value.x; mYMin = value.y; } }
+        public Vector2 size { get { return new Vector2(mWidth, mHeight); } set { mWidth = value.x; mHeight = value.y; } }
+
+        public Vector2 center
+        {
+            get { return new Vector2(mXMin + mWidth / 2f, mYMin + mHeight / 2f); }
+            set { mXMin = value.x - mWidth / 2f; mYMin = value.y - mHeight / 2f; }
+        }
+
+        public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
+        public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
+
+        public float xMin { get { return mXMin; } set { float old = xMax; mXMin = value; mWidth = old - mXMin; } }
+        public float yMin { get { return mYMin; } set { float old = yMax; mYMin = value; mHeight = old - mYMin; } }
+        public float xMax { get { return mWidth + mXMin; } set { mWidth = value - mXMin; } }
+        public float yMax { get { return mHeight + mYMin; } set { mHeight = value - mYMin; } }
+
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+        }
+
+        public bool Contains(Vector3 point) { return Contains((Vector2)point); }
+
+        public bool Contains(Vector3 point, bool allowInverse)
+        {
+            if (!allowInverse) return Contains(point);
+            return OrderMinMax(this).Contains(point);
+        }
+
+        private static Rect OrderMinMax(Rect rect)
+        {
+            if (rect.xMin > rect.xMax)
+            {
+                float t = rect.xMin;
+                rect.xMin = rect.xMax;
+                rect.xMax = t;
+            }
+            if (rect.yMin > rect.yMax)
+            {
+                float t = rect.yMin;
+                rect.yMin = rect.yMax;
+                rect.yMax = t;
+            }
+            return rect;
+        }
+
+        public bool Overlaps(Rect other)
+        {
+            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+        }
+
+        public bool Overlaps(Rect other, bool allowInverse)
+        {
+            if (!allowInverse) return Overlaps(other);
+            return OrderMinMax(this).Overlaps(OrderMinMax(other));
+        }
+
+        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
+        {
+            return new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
+        }
+
+        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
+        {
+            return new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+        }
+
+        public static bool operator ==(Rect lhs, Rect rhs) { return lhs.Equals(rhs); }
+        public static bool operator !=(Rect lhs, Rect rhs) { return !lhs.Equals(rhs); }
+        public override bool Equals(object other) { return other is Rect r && Equals(r); }
+        public bool Equals(Rect other) { return x == other.x && y == other.y && width == other.width && height == other.height; }
+        public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
+
+        public override string ToString()
+        {
+            var c = CultureInfo.InvariantCulture;
+            return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
+        }
+    }
+
+    [Serializable]
+    public struct Bounds : IEquatable<Bounds>
+    {
+        private Vector3 mCenter;
+        private Vector3 mExtents;
+
+        public Bounds(Vector3 center, Vector3 size) { mCenter = center; mExtents = size * 0.5f; }
+
+        public Vector3 center { get { return mCenter; } set { mCenter = value; } }
+        public Vector3 size { get { return mExtents * 2f; } set { mExtents = value * 0.5f; } }
+        public Vector3 extents { get { return mExtents; } set { mExtents = value; } }
+        public Vector3 min { get { return mCenter - mExtents; } set { SetMinMax(value, max); } }
+        public Vector3 max { get { return mCenter + mExtents; } set { SetMinMax(min, value); } }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            mExtents = (max - min) * 0.5f;
+            mCenter = min + mExtents;
+        }
+
+        public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.center - bounds.extents);
+            Encapsulate(bounds.center + bounds.extents);
+        }
+
+        public void Expand(float amount)
+        {
+            amount *= 0.5f;
+            mExtents += new Vector3(amount, amount, amount);
+        }
+
+        public void Expand(Vector3 amount) { mExtents += amount * 0.5f; }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
+        }
+
+        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
+
+        public bool IntersectRay(Ray ray)
+        {
+            float distance;
+            return IntersectRay(ray, out distance);
+        }
+
+        // Slab test; distance is negative when the ray starts inside.
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-8f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                if (t1 > t2)
+                {
+                    float t = t1;
+                    t1 = t2;
+                    t2 = t;
+                }
+                tMin = Math.Max(tMin, t1);
+                tMax = Math.Min(tMax, t2);
+            }
+            if (tMax < 0f || tMin > tMax)
+            {
+                distance = 0f;
+                return false;
+            }
+            distance = tMin;
+            return true;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
+        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
+        public override bool Equals(object other) { return other is Bounds b && Equals(b); }
+        public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
+        public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
+        public override string ToString() { return "Center: " + mCenter + ", Extents: " + mExtents; }
+    }
+
+    [Serializable]
+    public struct Ray
+    {
+        private Vector3 mOrigin;
+        private Vector3 mDirection;
+
+        public Ray(Vector3 origin, Vector3 direction) { mOrigin = origin; mDirection = direction.normalized; }
+
+        public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
+        public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
+        public Vector3 GetPoint(float distance) { return mOrigin + mDirection * distance; }
+        public override string ToString() { return "Origin: " + mOrigin + ", Dir: " + mDirection; }
+    }
+
+    [Serializable]
+    public struct Ray2D
+    {
+        private Vector2 mOrigin;
+        private Vector2 mDirection;
+
+        public Ray2D(Vector2 origin, Vector2 direction) { mOrigin = origin; mDirection = direction.normalized; }
+
+        public Vector2 origin { get { return mOrigin; } set { mOrigin = value; } }
+        public Vector2 direction { get { return mDirection; } set { mDirection = value.normalized; } }
+        public Vector2 GetPoint(float distance) { return mOrigin + mDirection * distance; }
+        public override string ToString() { return "Origin: " + mOrigin + ", Dir: " + mDirection; }
+    }
+
+    [Serializable]
+    public struct Plane
+    {
+        private Vector3 mNormal;
+        private float mDistance;
+
+        public Plane(Vector3 inNormal, Vector3 inPoint)
+        {
+            mNormal = inNormal.normalized;
+            mDistance = -Vector3.Dot(mNormal, inPoint);
+        }
+
+        public Plane(Vector3 inNormal, float d)
+        {
+            mNormal = inNormal.normalized;
+            mDistance = d;
+        }
+
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            mNormal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
+            mDistance = -Vector3.Dot(mNormal, a);
+        }
+
+        public Vector3 normal { get { return mNormal; } set { mNormal = value; } }
+        public float distance { get { return mDistance; } set { mDistance = value; } }
+        public Plane flipped { get { return new Plane(-mNormal, -mDistance); } }
+
+        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
+        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
+
+        public void Flip()
+        {
+            mNormal = -mNormal;
+            mDistance = -mDistance;
+        }
+
+        public void Translate(Vector3 translation) { mDistance += Vector3.Dot(mNormal, translation); }
+
+        public Vector3 ClosestPointOnPlane(Vector3 point) { return point - mNormal * GetDistanceToPoint(point); }
+        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(mNormal, point) + mDistance; }
+        public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
+        public bool SameSide(Vector3 inPt0, Vector3 inPt1) { return GetSide(inPt0) == GetSide(inPt1); }
+
+        public bool Raycast(Ray ray, out float enter)
+        {
+            float vdot = Vector3.Dot(ray.direction, mNormal);
+            float ndot = -Vector3.Dot(ray.origin, mNormal) - mDistance;
+            if (Mathf.Approximately(vdot, 0f))
+            {
+                enter = 0f;
+                return false;
+            }
+            enter = ndot / vdot;
+            return enter > 0f;
+        }
+
+        public override string ToString() { return "(normal:" + mNormal + ", distance:" + mDistance.ToString("F1", CultureInfo.InvariantCulture) + ")"; }
+    }
+}
