@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Color and Color32 (Unity engine): colour values, blending and HSV conversion.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -138,8 +137,7 @@ namespace UnityEngine
 
         public string ToString(string format)
         {
-            var c = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString(format, c) + ", " + g.ToString(format, c) + ", " + b.ToString(format, c) + ", " + a.ToString(format, c) + ")";
+            return "RGBA(" + Mathf.Fmt(r, format) + ", " + Mathf.Fmt(g, format) + ", " + Mathf.Fmt(b, format) + ", " + Mathf.Fmt(a, format) + ")";
         }
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Rect, Bounds, Ray, Ray2D and Plane (Unity engine): real geometry.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -103,8 +102,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            var c = CultureInfo.InvariantCulture;
-            return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
+            return "(x:" + Mathf.Fmt(x, "F2") + ", y:" + Mathf.Fmt(y, "F2") + ", width:" + Mathf.Fmt(width, "F2") + ", height:" + Mathf.Fmt(height, "F2") + ")";
         }
     }
 
@@ -298,6 +296,6 @@ namespace UnityEngine
             return enter > 0f;
         }
 
-        public override string ToString() { return "(normal:" + mNormal + ", distance:" + mDistance.ToString("F1", CultureInfo.InvariantCulture) + ")"; }
+        public override string ToString() { return "(normal:" + mNormal + ", distance:" + Mathf.Fmt(mDistance, "F1") + ")"; }
     }
 }

@@ -15,6 +15,14 @@ namespace UnityEngine
         // Frame time used by the SmoothDamp overloads without an explicit deltaTime; the engine core sets it.
         public static Func<float> sDeltaTimeProvider = () => 1f / 60f;
 
+        // Number text as Unity prints it: invariant, and no "-0.0" for values that round to zero.
+        internal static string Fmt(float f, string format)
+        {
+            string s = f.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+            if (s.Length > 1 && s[0] == '-' && s.IndexOfAny("123456789".ToCharArray()) < 0) s = s.Substring(1);
+            return s;
+        }
+
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Matrix4x4 (Unity engine): 4x4 transform matrices (column vectors, as Unity).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -252,11 +251,10 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            var c = CultureInfo.InvariantCulture;
             string s = "";
             for (int i = 0; i < 4; i++)
             {
-                s += this[i, 0].ToString("F5", c) + "\t" + this[i, 1].ToString("F5", c) + "\t" + this[i, 2].ToString("F5", c) + "\t" + this[i, 3].ToString("F5", c) + "\n";
+                s += Mathf.Fmt(this[i, 0], "F5") + "\t" + Mathf.Fmt(this[i, 1], "F5") + "\t" + Mathf.Fmt(this[i, 2], "F5") + "\t" + Mathf.Fmt(this[i, 3], "F5") + "\n";
             }
             return s;
         }

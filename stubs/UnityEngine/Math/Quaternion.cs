@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Quaternion (Unity engine): rotations, left-handed, Euler order Z, X, Y in degrees.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -117,7 +116,7 @@ namespace UnityEngine
         {
             deg %= 360f;
             if (deg < 0f) deg += 360f;
-            return deg >= 360f ? 0f : deg;
+            return deg >= 360f || deg == 0f ? 0f : deg;
         }
 
         public Vector3 eulerAngles
@@ -277,8 +276,7 @@ namespace UnityEngine
 
         public string ToString(string format)
         {
-            var c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ", " + w.ToString(format, c) + ")";
+            return "(" + Mathf.Fmt(x, format) + ", " + Mathf.Fmt(y, format) + ", " + Mathf.Fmt(z, format) + ", " + Mathf.Fmt(w, format) + ")";
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Vector2/Vector3/Vector4 (Unity engine): real vector math with Unity's semantics.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -172,8 +171,7 @@ namespace UnityEngine
 
         public string ToString(string format)
         {
-            var c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ")";
+            return "(" + Mathf.Fmt(x, format) + ", " + Mathf.Fmt(y, format) + ")";
         }
     }
 
@@ -413,8 +411,7 @@ namespace UnityEngine
 
         public string ToString(string format)
         {
-            var c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ")";
+            return "(" + Mathf.Fmt(x, format) + ", " + Mathf.Fmt(y, format) + ", " + Mathf.Fmt(z, format) + ")";
         }
     }
 
@@ -522,8 +519,7 @@ namespace UnityEngine
 
         public string ToString(string format)
         {
-            var c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ", " + w.ToString(format, c) + ")";
+            return "(" + Mathf.Fmt(x, format) + ", " + Mathf.Fmt(y, format) + ", " + Mathf.Fmt(z, format) + ", " + Mathf.Fmt(w, format) + ")";
         }
     }
 }
