@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine.Resources (Unity engine): assets registered through the driver, or text files under Resources/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Func<Object>> sBuilders = new Dictionary<string, Func<Object>>();
+        static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
+        static readonly string[] sTextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+
+        internal static void Reset()
+        {
+            sBuilders.Clear();
+            sLoaded.Clear();
+        }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object o = Find(path);
+            if (o == null) return null;
+            if (systemTypeInstance.IsInstanceOfType(o)) return o;
+            GameObject go = o as GameObject;
+            if (go != null && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+            return null;
+        }
+
+        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            Object[] all = LoadAll(path, typeof(T));
+            T[] r = new T[all.Length];
+            for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
+            return r;
+        }
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            string prefix = path.TrimEnd('/');
+            List<string> names = new List<string>();
+            foreach (string key in sBuilders.Keys)
+            {
+                if (prefix.Length == 0 || key == prefix || key.StartsWith(prefix + "/")) names.Add(key);
+            }
+            foreach (string root in Roots())
+            {
+                string dir = Path.Combine(root, prefix);
+                if (!Directory.Exists(dir)) continue;
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    string rel = Path.Combine(prefix, Path.GetFileNameWithoutExtension(file)).Replace('\\', '/');
+                    if (!names.Contains(rel)) names.Add(rel);
+                }
+            }
+            List<Object> list = new List<Object>();
+            foreach (string n in names)
+            {
+                Object o = Load(n, systemTypeInstance);
+                if (o != null) list.Add(o);
+            }
+            return list.ToArray();
+        }
+
+        static IEnumerable<string> Roots()
+        {
+            yield return Path.Combine(AppContext.BaseDirectory, "Resources");
+            yield return Path.GetFullPath("Resources");
+        }
+
+        static Object Find(string path)
+        {
+            Object o;
+            if (sLoaded.TryGetValue(path, out o) && o != null) return o;
+            Func<Object> build;
+            if (sBuilders.TryGetValue(path, out build)) o = build();
+            else o = FromFile(path);
+            if (o != null) sLoaded[path] = o;
+            return o;
+        }
+
+        static Object FromFile(string path)
+        {
+            foreach (string root in Roots())
+            {
+                foreach (string ext in sTextExtensions)
+                {
+                    string file = Path.Combine(root, path + ext);
+                    if (!File.Exists(file)) continue;
+                    TextAsset t = new TextAsset(File.ReadAllBytes(file));
+                    t.name = Path.GetFileNameWithoutExtension(file);
+                    return t;
+                }
+            }
+            return null;
+        }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation op = new AsyncOperation();
+            op.Finish();
+            return op;
+        }
+    }
+}
