@@ -56,6 +56,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 
+        public T GetComponentInParent<T>(bool includeInactive) { return mGameObject.GetComponentInParent<T>(includeInactive); }
+
         public Component GetComponentInParent(Type type) { return mGameObject.GetComponentInParent(type); }
 
         public T[] GetComponentsInParent<T>() { return mGameObject.GetComponentsInParent<T>(); }

@@ -75,6 +75,17 @@ namespace UnityEngine
             foreach ((string name, Action build) s in scenes) SceneManager.sBuild.Add(new KeyValuePair<string, Action>(s.name, s.build));
         }
 
+        // Turns a root object built inactive into a prefab: an asset outside every scene whose clones start active.
+        public static GameObject MakePrefab(GameObject root)
+        {
+            if (root.transform.parent != null) throw new ArgumentException("A prefab must be a root object.");
+            if (root.activeInHierarchy) PlayerLoop.DeactivateTree(root);
+            root.mAsset = true;
+            root.mActiveSelf = true;
+            root.mScene = 0;
+            return root;
+        }
+
         public static void RegisterResource(string path, Func<Object> build) { Resources.sBuilders[path] = build; }
 
         // Loads build scene 0 at once, as the player does at start.

@@ -12,6 +12,7 @@ namespace UnityEngine
         [NonSerialized] internal Transform mTransform;
         [NonSerialized] internal bool mActiveSelf = true;
         [NonSerialized] internal int mScene;
+        [NonSerialized] internal bool mAsset;
         [NonSerialized] string mTag = "Untagged";
         [NonSerialized] int mLayer;
 
@@ -64,7 +65,7 @@ namespace UnityEngine
             {
                 if (!mActiveSelf || mDestroyed) return false;
                 Transform p = mTransform.mParent;
-                return p == null || p.mGameObject.activeInHierarchy;
+                return p == null ? !mAsset : p.mGameObject.activeInHierarchy;
             }
         }
 

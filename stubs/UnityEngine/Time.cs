@@ -44,7 +44,11 @@ namespace UnityEngine
             get { return sTimeScale; }
             set
             {
-                if (value < 0f) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100.");
+                if (value < 0f || value > 100f)
+                {
+                    Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100.");
+                    return;
+                }
                 sTimeScale = value;
             }
         }
