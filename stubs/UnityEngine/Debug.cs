@@ -69,7 +69,6 @@ namespace UnityEngine
             if (!logEnabled || (type != LogType.Exception && type > filterLogType)) return;
             string level = type == LogType.Log ? "Log" : type == LogType.Warning ? "Warning" : "Error";
             Console.WriteLine("[" + level + "] " + text);
-            Application.RaiseLog(text, "", type);
         }
     }
 
@@ -81,8 +80,6 @@ namespace UnityEngine
         public static ILogger logger { get { return sLogger; } }
 
         public static ILogger unityLogger { get { return sLogger; } }
-
-        public static bool isDebugBuild { get { return false; } }
 
         internal static void Reset()
         {
@@ -133,7 +130,5 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-
-        public static void Break() { }
     }
 }

@@ -27,17 +27,11 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
 
-        public static Vector2 mouseScrollDelta { get; internal set; }
-
-        public static bool mousePresent { get { return true; } }
-
         public static string inputString { get { return sInputString; } }
 
         public static bool anyKey { get { return sHeld.Count > 0; } }
 
         public static bool anyKeyDown { get { return sDown.Count > 0; } }
-
-        public static string[] GetJoystickNames() { return new string[0]; }
 
         public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
 
@@ -182,7 +176,6 @@ namespace UnityEngine
             sAxes.Clear();
             sInputString = "";
             mousePosition = Vector3.zero;
-            mouseScrollDelta = Vector2.zero;
         }
     }
 }

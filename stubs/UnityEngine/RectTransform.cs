@@ -147,7 +147,5 @@ namespace UnityEngine
             a[axis] = end ? -inset - size * (1f - mPivot[axis]) : inset + size * mPivot[axis];
             anchoredPosition = a;
         }
-
-        public void ForceUpdateRectTransforms() { }
     }
 }

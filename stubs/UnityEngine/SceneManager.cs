@@ -12,21 +12,15 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        readonly int mHandle;
+        internal readonly int mHandle;
 
         internal Scene(int handle) { mHandle = handle; }
 
-        public int handle { get { return mHandle; } }
-
         public string name { get { SceneManager.Data d = SceneManager.Get(mHandle); return d == null ? null : d.Name; } }
-
-        public string path { get { SceneManager.Data d = SceneManager.Get(mHandle); return d == null ? null : "Assets/Scenes/" + d.Name + ".unity"; } }
 
         public int buildIndex { get { SceneManager.Data d = SceneManager.Get(mHandle); return d == null ? -1 : d.BuildIndex; } }
 
         public bool isLoaded { get { SceneManager.Data d = SceneManager.Get(mHandle); return d != null && d.Loaded; } }
-
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public bool IsValid() { return SceneManager.Get(mHandle) != null; }
 
@@ -75,10 +69,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-
         static SceneManager() { Reset(); }
 
         internal static int CurrentHandle { get { return sActive; } }
@@ -95,28 +85,15 @@ namespace UnityEngine.SceneManagement
             sPending.Clear();
             sBuild.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
             sScenes[DontDestroyHandle] = new Data { Name = "DontDestroyOnLoad", BuildIndex = -1, Loaded = true };
             sScenes[2] = new Data { Name = "", BuildIndex = -1, Loaded = true };
             sActive = 2;
             sNextHandle = 3;
         }
 
-        public static int sceneCount { get { int n = 0; foreach (Data d in sScenes.Values) if (d.Loaded && d.Name != "DontDestroyOnLoad") n++; return n; } }
-
         public static int sceneCountInBuildSettings { get { return sBuild.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(sActive); }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
-            sActive = scene.handle;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
-            return true;
-        }
 
         public static Scene GetSceneByName(string name)
         {
@@ -125,17 +102,6 @@ namespace UnityEngine.SceneManagement
                 if (e.Value.Loaded && e.Value.Name == name) return new Scene(e.Key);
             }
             return new Scene(0);
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            int i = 0;
-            foreach (KeyValuePair<int, Data> e in sScenes)
-            {
-                if (!e.Value.Loaded || e.Key == DontDestroyHandle) continue;
-                if (i++ == index) return new Scene(e.Key);
-            }
-            throw new ArgumentException("Index out of range");
         }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -159,7 +125,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             AsyncOperation op = new AsyncOperation();
-            Unload(scene.handle);
+            Unload(scene.mHandle);
             op.Finish();
             return op;
         }
@@ -191,7 +157,6 @@ namespace UnityEngine.SceneManagement
             PlayerLoop.DestroyScene(h => h == handle);
             d.Loaded = false;
             sScenes.Remove(handle);
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(handle));
         }
 
         // End of frame: applies plain loads now, async ones once activation was allowed a frame before.
@@ -225,7 +190,6 @@ namespace UnityEngine.SceneManagement
             }
             int handle = sNextHandle++;
             sScenes[handle] = new Data { Name = p.Name, BuildIndex = p.BuildIndex, Loaded = true };
-            Scene old = GetActiveScene();
             if (p.Mode == LoadSceneMode.Single)
             {
                 sActive = handle;
@@ -247,7 +211,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             sActive = p.Mode == LoadSceneMode.Single ? handle : keep;
-            if (p.Mode == LoadSceneMode.Single && activeSceneChanged != null) activeSceneChanged(old, new Scene(handle));
             if (sceneLoaded != null) sceneLoaded(new Scene(handle), p.Mode);
         }
     }

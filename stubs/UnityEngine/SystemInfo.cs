@@ -12,25 +12,11 @@ namespace UnityEngine
 
         public static string graphicsDeviceVersion { get { return "OpenGL 4.5"; } }
 
-        public static string graphicsDeviceName { get { return "Headless"; } }
-
         public static int graphicsShaderLevel { get { return 50; } }
-
-        public static int graphicsMemorySize { get { return 1024; } }
-
-        public static int systemMemorySize { get { return 8192; } }
 
         public static int processorCount { get { return Environment.ProcessorCount; } }
 
-        public static string processorType { get { return "CPU"; } }
-
-        public static string deviceModel { get { return "PC"; } }
-
-        public static string deviceName { get { return Environment.MachineName; } }
-
         public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
-
-        public static bool supportsImageEffects { get { return true; } }
     }
 }
 

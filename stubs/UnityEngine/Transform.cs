@@ -326,12 +326,6 @@ namespace UnityEngine
             else position += translation;
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         // Takes the place of another transform on the same object (AddComponent<RectTransform>).
         internal void TakeOver(Transform old)
         {
