@@ -317,21 +317,10 @@ namespace UnityEngine
             string first = slash < 0 ? path : path.Substring(0, slash);
             foreach (GameObject go in PlayerLoop.AllGameObjects())
             {
-                if (!go.activeInHierarchy) continue;
-                if ((rootOnly || slash >= 0) && go.mTransform.mParent != null) continue;
-                if (go.name != first) continue;
+                if (!go.activeInHierarchy || go.name != first || (rootOnly && go.mTransform.mParent != null)) continue;
                 if (slash < 0) return go;
                 Transform t = go.mTransform.Find(path.Substring(slash + 1));
                 if (t != null && t.mGameObject.activeInHierarchy) return t.mGameObject;
-            }
-            if (!rootOnly && slash >= 0)
-            {
-                foreach (GameObject go in PlayerLoop.AllGameObjects())
-                {
-                    if (!go.activeInHierarchy || go.name != first) continue;
-                    Transform t = go.mTransform.Find(path.Substring(slash + 1));
-                    if (t != null && t.mGameObject.activeInHierarchy) return t.mGameObject;
-                }
             }
             return null;
         }

@@ -10,8 +10,6 @@ namespace UnityEngine
         [NonSerialized] internal bool mStarted;
         [NonSerialized] internal bool mStartQueued;
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
