@@ -1,0 +1,146 @@
+// Stand-in for UnityEngine.Animator (Unity engine): parameters kept by name hash, the state it was told to play per layer.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0,
+        AnimatePhysics = 1,
+        UnscaledTime = 2
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int mHash;
+        internal float mNormalizedTime;
+
+        public int shortNameHash { get { return mHash; } }
+        public int fullPathHash { get { return mHash; } }
+        public float normalizedTime { get { return mNormalizedTime; } }
+        // No clips here: every state lasts one second.
+        public float length { get { return 1f; } }
+
+        public bool IsName(string name) { return mHash != 0 && Animator.StringToHash(name) == mHash; }
+    }
+
+    public class Animator : Behaviour
+    {
+        // A layer's state and how far it has played, advanced lazily from the clock.
+        class Layer
+        {
+            public int hash;
+            public float time;
+        }
+
+        readonly Dictionary<int, object> mParams = new Dictionary<int, object>();
+        readonly Dictionary<int, Layer> mLayers = new Dictionary<int, Layer>();
+        float mLastClock = -1f;
+        bool mStopped;
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        // CRC-32 of the name, as Unity hashes state and parameter names.
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (char ch in name ?? "")
+            {
+                crc ^= (byte)ch;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+            }
+            return (int)(crc ^ 0xFFFFFFFFu);
+        }
+
+        T Get<T>(int id)
+        {
+            object v;
+            return mParams.TryGetValue(id, out v) && v is T ? (T)v : default(T);
+        }
+
+        public void SetTrigger(string name) { mParams[StringToHash(name)] = true; }
+        public void SetTrigger(int id) { mParams[id] = true; }
+        public void ResetTrigger(string name) { mParams[StringToHash(name)] = false; }
+        public void ResetTrigger(int id) { mParams[id] = false; }
+        public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { mParams[id] = value; }
+        public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
+        public bool GetBool(int id) { return Get<bool>(id); }
+        public void SetFloat(string name, float value) { mParams[StringToHash(name)] = value; }
+        public void SetFloat(int id, float value) { mParams[id] = value; }
+        public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
+        public float GetFloat(int id) { return Get<float>(id); }
+        public void SetInteger(string name, int value) { mParams[StringToHash(name)] = value; }
+        public void SetInteger(int id, int value) { mParams[id] = value; }
+        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
+        public int GetInteger(int id) { return Get<int>(id); }
+
+        float Clock() { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; }
+
+        void Advance()
+        {
+            float now = Clock();
+            if (mLastClock >= 0f && isActiveAndEnabled && !mStopped)
+                foreach (Layer l in mLayers.Values) l.time += (now - mLastClock) * speed;
+            mLastClock = now;
+        }
+
+        Layer LayerAt(int index)
+        {
+            Layer l;
+            if (!mLayers.TryGetValue(index, out l)) mLayers[index] = l = new Layer();
+            return l;
+        }
+
+        public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
+        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity); }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            Advance();
+            Layer l = LayerAt(layer < 0 ? 0 : layer);
+            if (normalizedTime == float.NegativeInfinity) normalizedTime = l.hash == stateNameHash ? l.time : 0f;
+            l.hash = stateNameHash;
+            mStopped = false;
+            l.time = normalizedTime;
+        }
+
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, 0f); }
+        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, 0f); }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            Advance();
+            Layer l = LayerAt(layerIndex);
+            return new AnimatorStateInfo { mHash = l.hash, mNormalizedTime = l.time };
+        }
+
+        // Unity 5's Stop: the animator stops advancing until told to play again.
+        [System.Obsolete("Stop is obsolete. Use Animator.enabled = false instead.")]
+        public void Stop()
+        {
+            Advance();
+            mStopped = true;
+        }
+
+        public void Rebind()
+        {
+            mParams.Clear();
+            mLayers.Clear();
+        }
+
+        // Steps the animator by the given time, as a manual update does.
+        public void Update(float deltaTime)
+        {
+            Advance();
+            foreach (Layer l in mLayers.Values) l.time += deltaTime * speed;
+        }
+    }
+}
