@@ -7,6 +7,7 @@ namespace UnityEngine
 {
     internal static class RenderHooks
     {
+#pragma warning disable CA2255 // the stand-in hooks itself to the engine when the assembly loads
         [ModuleInitializer]
         internal static void Init()
         {

@@ -64,8 +64,9 @@ namespace UnityEngine.Video
         public bool skipOnDrop { get; set; } = true;
         public bool waitForFirstFrame { get; set; } = true;
 
-        public string url { get { return mUrl; } set { mUrl = value ?? ""; Unprepare(); } }
-        public VideoClip clip { get { return mClip; } set { mClip = value; Unprepare(); } }
+        // Giving a url or a clip switches the source to it, as in Unity.
+        public string url { get { return mUrl; } set { mUrl = value ?? ""; source = VideoSource.Url; Unprepare(); } }
+        public VideoClip clip { get { return mClip; } set { mClip = value; source = VideoSource.VideoClip; Unprepare(); } }
 
         public bool isPrepared { get { return mPrepared; } }
         public bool isPlaying { get { return mPlaying && !mPaused; } }
