@@ -54,16 +54,13 @@ namespace Vectrosity
         public bool continuousTexture { get; set; }
         public Color color { get; set; } = Color.white;
         public bool active { get; set; } = true;
-        // How many times Draw3D has run, for the screen read-out.
-        internal int drawCount;
-
         public float GetWidth(int index) { return lineWidth; }
 
         public void SetWidth(float width) { lineWidth = width; }
 
-        public void Draw3D() { drawCount++; }
+        public void Draw3D() { }
 
-        public void Draw() { drawCount++; }
+        public void Draw() { }
 
         public void MakeSpline(Vector3[] splinePoints) { MakeSpline(splinePoints, points3.Count - 1, false); }
 

@@ -78,22 +78,13 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }
 
-        // The texture last set, for the screen read-out.
-        internal static Texture2D texture { get; private set; }
-        internal static Vector2 hotspot { get; private set; }
-
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Cursor.texture = texture;
-            Cursor.hotspot = hotspot;
-        }
+        // There is no pointer to draw here.
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
 
         internal static void Reset()
         {
             visible = true;
             lockState = CursorLockMode.None;
-            texture = null;
-            hotspot = Vector2.zero;
         }
     }
 
