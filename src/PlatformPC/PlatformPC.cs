@@ -114,9 +114,8 @@ namespace PlatformPC
 
             Task.Run(delegate
             {
-                // OpenOrCreate does not truncate, so writing a shorter buffer leaves the old
-                // file's extra bytes at the end.
-                var fs = File.Open(fullPath, FileMode.OpenOrCreate);
+                // Create truncates, so a shorter buffer leaves none of the old file's bytes behind.
+                var fs = File.Open(fullPath, FileMode.Create);
 
                 // -1 means write the whole buffer. It is only replaced on the background task, and
                 // startOffset is not subtracted from it.

@@ -12,7 +12,6 @@ namespace Steamworks
         public const string LocalPersonaName = "Player";
         public static readonly AppId_t AppId = new AppId_t(0u);
 
-        private static string sDataFolder;
         private static readonly object sLock = new object();
         private static readonly Dictionary<Type, List<Action<object>>> sCallbacks = new Dictionary<Type, List<Action<object>>>();
         private static readonly Dictionary<ulong, Action<object, bool>> sCallResults = new Dictionary<ulong, Action<object, bool>>();
@@ -20,19 +19,10 @@ namespace Steamworks
         private static List<KeyValuePair<ulong, object>> sQueuedResults = new List<KeyValuePair<ulong, object>>();
         private static ulong sNextCall = 1;
 
-        // Where the stand-in keeps its files: set explicitly, else env GAME_DATA_DIR, else savedata/ in the working folder.
+        // Where the stand-in keeps its files: the engine's data folder.
         public static string DataFolder
         {
-            get
-            {
-                if (!string.IsNullOrEmpty(sDataFolder))
-                {
-                    return sDataFolder;
-                }
-                string env = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-                return string.IsNullOrEmpty(env) ? Path.Combine(Directory.GetCurrentDirectory(), "savedata") : env;
-            }
-            set { sDataFolder = value; }
+            get { return UnityEngine.Application.persistentDataPath; }
         }
 
         internal static void Register(Type type, Action<object> handler)
