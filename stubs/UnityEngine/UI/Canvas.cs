@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.Canvas (Unity UI): render settings kept as state.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        [SerializeField] Camera m_Camera;
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] bool m_OverrideSorting;
+        float mScaleFactor = 1f;
+
+        public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
+        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
+        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
+        public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
+        public float scaleFactor { get { return mScaleFactor; } set { mScaleFactor = value > 0f ? value : mScaleFactor; } }
+
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                Transform t = transform.parent;
+                while (t != null)
+                {
+                    Canvas c = t.GetComponent<Canvas>();
+                    if (c != null) root = c;
+                    t = t.parent;
+                }
+                return root;
+            }
+        }
+    }
+}
