@@ -1,8 +1,9 @@
-// Stand-in for UnityEngine.UI.CanvasScaler (Unity UI): works out the canvas scale factor from the screen size each frame.
+// Stand-in for UnityEngine.UI.CanvasScaler (Unity UI): scale settings kept as state.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [DisallowMultipleComponent]
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
@@ -33,40 +34,5 @@ namespace UnityEngine.UI
         public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
         public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
         public float referencePixelsPerUnit { get { return m_ReferencePixelsPerUnit; } set { m_ReferencePixelsPerUnit = value; } }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            Handle();
-        }
-
-        protected virtual void Update()
-        {
-            Handle();
-        }
-
-        protected virtual void Handle()
-        {
-            Canvas canvas = GetComponent<Canvas>();
-            if (canvas == null || canvas.rootCanvas != canvas || canvas.renderMode == RenderMode.WorldSpace)
-            {
-                return;
-            }
-            canvas.scaleFactor = m_UiScaleMode == ScaleMode.ScaleWithScreenSize ? ScreenSizeFactor() : m_ScaleFactor;
-        }
-
-        float ScreenSizeFactor()
-        {
-            float x = Screen.width / m_ReferenceResolution.x;
-            float y = Screen.height / m_ReferenceResolution.y;
-            switch (m_ScreenMatchMode)
-            {
-                case ScreenMatchMode.Expand: return Mathf.Min(x, y);
-                case ScreenMatchMode.Shrink: return Mathf.Max(x, y);
-                default:
-                    float log = Mathf.Lerp(Mathf.Log(x, 2f), Mathf.Log(y, 2f), m_MatchWidthOrHeight);
-                    return Mathf.Pow(2f, log);
-            }
-        }
     }
 }

@@ -49,6 +49,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [DisallowMultipleComponent]
     public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
         public enum Transition
