@@ -27,6 +27,9 @@ namespace DG.Tweening
         internal bool active;
         internal bool isPlaying = true;
         internal bool isComplete;
+        // Sums of frame steps fall a hair short of whole seconds.
+        const float Epsilon = 1e-5f;
+
         bool mStarted;
         float mDelayElapsed;
         float mPosition;
@@ -56,11 +59,11 @@ namespace DG.Tweening
             if (mDelayElapsed < delay)
             {
                 mDelayElapsed += deltaTime;
-                if (mDelayElapsed < delay)
+                if (mDelayElapsed < delay - Epsilon)
                 {
                     return;
                 }
-                deltaTime = mDelayElapsed - delay;
+                deltaTime = Mathf.Max(0f, mDelayElapsed - delay);
                 mDelayElapsed = delay;
             }
             if (!EnsureStarted())
@@ -68,7 +71,7 @@ namespace DG.Tweening
                 return;
             }
             mPosition += deltaTime;
-            while (mPosition >= duration)
+            while (mPosition >= duration - Epsilon)
             {
                 if (loops != -1 && mCompletedLoops + 1 >= loops)
                 {
