@@ -175,8 +175,8 @@ namespace UnityEngine
                 ScriptableObject so = (ScriptableObject)obj;
                 Messages.Send(so, "OnDisable");
                 Messages.Send(so, "OnDestroy");
-                so.mDestroyed = true;
                 sAssets.Remove(so);
+                so.mDestroyed = true;
             }
             else obj.mDestroyed = true;
         }
@@ -185,8 +185,8 @@ namespace UnityEngine
         {
             Disable(c);
             if (c.mAwoken) Messages.Send(c, "OnDestroy");
-            Retire(c);
             c.mGameObject.mComponents.Remove(c);
+            Retire(c);
         }
 
         static void Retire(Component c)
@@ -219,8 +219,8 @@ namespace UnityEngine
             foreach (GameObject g in tree)
             {
                 foreach (Component c in g.mComponents) Retire(c);
-                g.mDestroyed = true;
                 sObjects.Remove(g);
+                g.mDestroyed = true;
             }
         }
 
