@@ -367,7 +367,7 @@ public class SettingsData
         sConfigINI.WriteValue(cINIVideoSection, cINIGammaKey, sCurrentSettings.GammaCorrection.ToString());
         sConfigINI.WriteValue(cINIVideoSection, cINICursorModeKey, sCurrentSettings.CursorMode.ToString());
         sConfigINI.WriteValue(cINIVideoSection, cINICursorConfinedKey, sCurrentSettings.CursorConfined.ToString());
-        sConfigINI.WriteValue(cINIVideoSection, cINIDownUnderKey, false.ToString());
+        sConfigINI.WriteValue(cINIVideoSection, cINIDownUnderKey, sCurrentSettings.DownUnder.ToString());
 
         if (alsoSaveToFile)
         {

@@ -111,22 +111,39 @@ namespace PlatformPC
         public static void SaveDataFile(byte[] buffer, string filename, int startOffset = 0, int amountOfBytes = -1)
         {
             string fullPath = GetFullPath(filename);
+            int order;
+            lock (sNewestWrite)
+            {
+                order = ++sWriteCount;
+                sNewestWrite[fullPath] = order;
+            }
 
             Task.Run(delegate
             {
-                // Create truncates, so a shorter buffer leaves none of the old file's bytes behind.
-                var fs = File.Open(fullPath, FileMode.Create);
+                // Workers run in any order: only the newest write of a file is made, so an older
+                // buffer never lands last.
+                lock (sNewestWrite)
+                {
+                    if (sNewestWrite[fullPath] != order)
+                        return;
 
-                // -1 means write the whole buffer. It is only replaced on the background task, and
-                // startOffset is not subtracted from it.
-                if (amountOfBytes == -1)
-                    amountOfBytes = buffer.Length;
+                    // Create truncates, so a shorter buffer leaves none of the old file's bytes behind.
+                    var fs = File.Open(fullPath, FileMode.Create);
 
-                fs.Write(buffer, startOffset, amountOfBytes);
+                    // -1 means write the whole buffer. It is only replaced on the background task, and
+                    // startOffset is not subtracted from it.
+                    if (amountOfBytes == -1)
+                        amountOfBytes = buffer.Length;
 
-                fs.Close();
+                    fs.Write(buffer, startOffset, amountOfBytes);
+
+                    fs.Close();
+                }
             });
         }
+
+        private static readonly System.Collections.Generic.Dictionary<string, int> sNewestWrite = new System.Collections.Generic.Dictionary<string, int>();
+        private static int sWriteCount;
 
         public delegate void LoadingFinished(byte[] buffer);
         public delegate void FileAccessError();

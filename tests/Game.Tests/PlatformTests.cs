@@ -7,14 +7,6 @@ using Task = U3D.Threading.Tasks.Task;
 
 public class PlatformTests
 {
-    static string FreshDataFolder()
-    {
-        EngineDriver.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "saves_" + Guid.NewGuid().ToString("N"));
-        EngineDriver.SetDataFolder(dir);
-        return dir;
-    }
-
     // Runs the load and returns what the callback got once the main loop has run it, with the thread it ran on.
     static byte[] LoadOnMainThread(Action<Action<byte[]>> load)
     {
@@ -31,7 +23,7 @@ public class PlatformTests
     [Fact]
     public void PcFilesAreSavedLoadedAndDeleted()
     {
-        string dir = FreshDataFolder();
+        string dir = SavesFixture.FreshEngine();
         PlatformPC.PlatformFileAccess.SaveSlotData(new byte[] { 1, 2, 3, 4, 5, 6 }, 2);
         Task.WaitForWorkers();
         // A shorter save replaces the whole file.
@@ -56,7 +48,7 @@ public class PlatformTests
     [Fact]
     public void SteamFilesAreSavedLoadedAndDeleted()
     {
-        string dir = FreshDataFolder();
+        string dir = SavesFixture.FreshEngine();
         PlatformSteam.PlatformFileAccess.SaveSlotData(new byte[] { 9, 9, 1, 2, 3 }, 4, 2);
         PlatformSteam.PlatformFileAccess.SaveGlobalProfileToFile(new byte[] { 5, 6 });
         Task.WaitForWorkers();
