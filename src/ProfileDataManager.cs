@@ -450,9 +450,9 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
     public void SaveCurrentProfile() {
 		//This would only create pointless overhead
 		if (CurrentProfileIndex == FreeplayProfileIndex) {
-			// This only logs a warning and does not return. Saving continues and writes the
-			// freeplay data to slot index NumberOfProfiles.
+			// The freeplay profile is never written to disk.
 			Debug.LogWarning("In freeplay mode there is nothing to save!");
+			return;
 		}
 		
         // dbgStep records how far saving got, and the rethrown message reports it.
