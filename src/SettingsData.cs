@@ -315,7 +315,11 @@ public class SettingsData
 
         float defaultFloat = 1f;
 
-        float.TryParse(normalizedFloat, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out defaultFloat);
+        // TryParse leaves 0 on failure, so an unreadable value gets the default back.
+        if (!float.TryParse(normalizedFloat, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out defaultFloat))
+        {
+            defaultFloat = 1f;
+        }
 
         floatValue = defaultFloat;
     }
@@ -325,8 +329,15 @@ public class SettingsData
         int horizontalDefault = 800;
         int verticalDefault = 600;
 
-        int.TryParse(width, out horizontalDefault);
-        int.TryParse(height, out verticalDefault);
+        // As above: an unreadable size falls back to 800x600, not 0.
+        if (!int.TryParse(width, out horizontalDefault))
+        {
+            horizontalDefault = 800;
+        }
+        if (!int.TryParse(height, out verticalDefault))
+        {
+            verticalDefault = 600;
+        }
 
         sCurrentSettings.Resolution.width = horizontalDefault;
         sCurrentSettings.Resolution.height = verticalDefault;

@@ -136,4 +136,18 @@ public class SettingsTests
         Assert.True(steam != null);
         Assert.True(SteamManager.Initialized);
     }
+
+    [Fact]
+    public void UnreadableValuesFallBackToDefaults()
+    {
+        string dir = SavesFixture.FreshEngine(typeof(SettingsData));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "config.ini"), "[Video]\nResolutionHorizontal=wide\nResolutionVertical=\nGammaCorrection=bright\n");
+
+        LoadSettings();
+
+        Assert.Equal(800, SettingsData.sCurrentSettings.Resolution.width);
+        Assert.Equal(600, SettingsData.sCurrentSettings.Resolution.height);
+        Assert.Equal(1f, SettingsData.sCurrentSettings.GammaCorrection);
+    }
 }
