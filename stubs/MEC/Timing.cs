@@ -62,11 +62,6 @@ namespace MovementEffects
             return new CoroutineHandle(routine.Id);
         }
 
-        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, Segment segment)
-        {
-            return RunCoroutine(coroutine);
-        }
-
         public static float WaitForSeconds(float waitTime)
         {
             if (float.IsNaN(waitTime))
