@@ -248,12 +248,12 @@ public class WUNA_PiaSession : WUNC_Core
 		RANDOM_SESSION_ARG	randomJoinArg = arg.Clone<RANDOM_SESSION_ARG>();
 
 		ASYNCSTATE preCore = CoreBefore( WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_JOINRANDOM, randomJoinArg );
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		preCore = innerSessionStartUp( randomJoinArg );
 
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		// Only a non-null update callback replaces the stored one, so a request without one keeps
@@ -282,12 +282,12 @@ public class WUNA_PiaSession : WUNC_Core
 		CREATE_SESSION_ARG	createArg = arg.Clone<CREATE_SESSION_ARG>();
 
 		ASYNCSTATE preCore = CoreBefore( WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_CREATE, createArg );
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		preCore = innerSessionStartUp( createArg );
 
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		if( createArg.sessionUpdateCB != null )
@@ -304,12 +304,12 @@ public class WUNA_PiaSession : WUNC_Core
 		BROWSE_SESSION_ARG	browseArg = arg.Clone<BROWSE_SESSION_ARG>();
 
 		ASYNCSTATE preCore = CoreBefore( WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_BROWSE, browseArg );
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		preCore = innerSessionStartUp( browseArg );
 
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		//非同期処理開始
@@ -323,12 +323,12 @@ public class WUNA_PiaSession : WUNC_Core
 		JOIN_SESSION_ARG	joinArg = arg.Clone<JOIN_SESSION_ARG>();
 
 		ASYNCSTATE preCore = CoreBefore( WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_JOIN, joinArg );
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		preCore = innerSessionStartUp( joinArg );
 
-		if( preCore != ASYNCSTATE.PLUGINCALL_SUCCESS )
+		if( preCore != ASYNCSTATE.INVALID )
 			return preCore;
 
 		if( joinArg.sessionUpdateCB != null )
@@ -867,8 +867,8 @@ public class WUNA_PiaSession : WUNC_Core
 		}
 		else
 		{
-			// Returning INVALID here makes the public caller return before issuing its own plugin
-			// call, so create, browse and join only proceed on the INIT replay after startup.
+			// INVALID means startup is already done, the same "ready" that CoreBefore returns, so
+			// create, browse and join go on with their own plugin call.
 			return ASYNCSTATE.INVALID;
 		}
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using WiiUNexPlugin;
+using static WiiUNexPlugin;
 using System;
 using System.Collections.Generic;
 
@@ -715,7 +715,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,getArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -764,7 +764,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,getByPIDArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -802,7 +802,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,getByUIDArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -840,7 +840,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,approxArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -881,7 +881,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,uploadArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -918,7 +918,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,deleteArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -961,7 +961,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,uploadArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -998,7 +998,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,getArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -1035,7 +1035,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,deleteArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -1072,7 +1072,7 @@ public class WUNA_Ranking : WUNC_Core{
 		do{
 			ret = CoreBefore(asyncNum,getArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -1104,7 +1104,7 @@ public class WUNA_Ranking : WUNC_Core{
 			//UID取り出しが出来る場合は取り出す
 			ret = CoreBefore(asyncNum,changeArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -1145,7 +1145,7 @@ public class WUNA_Ranking : WUNC_Core{
 		do{
 			ret = CoreBefore(asyncNum,cacheArg);
 			
-			if(ret != WUNC_Core.ASYNCSTATE.SUCCESS){
+			if(ret != WUNC_Core.ASYNCSTATE.INVALID){
 				callStatus = false;
 				break;
 			}
@@ -1551,7 +1551,7 @@ public class WUNA_Ranking : WUNC_Core{
 	/// <summary>
 	/// Routes plugin completions by request kind. A successful UNIQUEID completion writes the
 	/// current unique ID into the argument, clears uniqueIdUseCurrentLogin and reissues the
-	/// request. A successful DEFAULT completion reissues the same argument. Every other case ends
+	/// request. A successful INIT completion reissues the same argument. Every other case ends
 	/// the request and calls the user callback.
 	/// </summary>
 	protected override void innerCoreCallback(bool ret,WUNP_ASYNCRESULT pluginResult,WUNC_Core.ASYNCRESULT assetResult,WUNC_Core.CORE_ARG coreArg,CALLBACK_CASE callbackCase){
@@ -1565,7 +1565,7 @@ public class WUNA_Ranking : WUNC_Core{
 				getArg.uniqueIdUseCurrentLogin = false;
 				getArg.uniqueId = WUNC_Core.GetUid();
 				this.GetRankAsync(getArg);
-			}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+			}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 				this.GetRankAsync((WUNA_Ranking.GETRANK_ARG)coreArg);
 			}else{
 				WUNA_Ranking.GETRANK_ARG	getArg	= (WUNA_Ranking.GETRANK_ARG)coreArg;
@@ -1600,7 +1600,7 @@ public class WUNA_Ranking : WUNC_Core{
 				getbyPIDArg.uniqueIdUseCurrentLogin = false;
 				getbyPIDArg.uniqueId = WUNC_Core.GetUid();
 				this.GetRankByPIDListAsync(getbyPIDArg);
-			}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+			}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 				this.GetRankByPIDListAsync((WUNA_Ranking.GETRANK_BYPIDLIST_ARG)coreArg);
 			}else{
 				WUNA_Ranking.GETRANK_BYPIDLIST_ARG	getbyPIDArg	= (WUNA_Ranking.GETRANK_BYPIDLIST_ARG)coreArg;
@@ -1621,7 +1621,7 @@ public class WUNA_Ranking : WUNC_Core{
 					getbyUIDArg.uniqueIdUseCurrentLogin = false;
 					getbyUIDArg.uniqueId = WUNC_Core.GetUid();
 					this.GetRankByUIDListAsync(getbyUIDArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.GetRankByUIDListAsync((WUNA_Ranking.GETRANK_BYUIDLIST_ARG)coreArg);
 				}else{
 					WUNA_Ranking.GETRANK_BYUIDLIST_ARG	getbyUIDArg	= (WUNA_Ranking.GETRANK_BYUIDLIST_ARG)coreArg;
@@ -1642,7 +1642,7 @@ public class WUNA_Ranking : WUNC_Core{
 					getappArg.uniqueIdUseCurrentLogin = false;
 					getappArg.uniqueId = WUNC_Core.GetUid();
 					this.GetApproxOrderAsync(getappArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.GetApproxOrderAsync((WUNA_Ranking.GET_APPROX_ARG)coreArg);
 				}else{
 					WUNA_Ranking.GET_APPROX_ARG	getappArg	= (WUNA_Ranking.GET_APPROX_ARG)coreArg;
@@ -1664,7 +1664,7 @@ public class WUNA_Ranking : WUNC_Core{
 					uploadArg.uniqueIdUseCurrentLogin = false;
 					uploadArg.uniqueId = WUNC_Core.GetUid();
 					this.UploadAsync(uploadArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.UploadAsync((WUNA_Ranking.UPLOADRANK_ARG)coreArg);
 				}else{
 					WUNA_Ranking.UPLOADRANK_ARG uploadArg	= (WUNA_Ranking.UPLOADRANK_ARG)coreArg;
@@ -1681,7 +1681,7 @@ public class WUNA_Ranking : WUNC_Core{
 					deleteArg.uniqueIdUseCurrentLogin = false;
 					deleteArg.uniqueId = WUNC_Core.GetUid();
 					this.DeleteAsync(deleteArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.DeleteAsync((WUNA_Ranking.DELETERANK_ARG)coreArg);
 				}else{
 					WUNA_Ranking.DELETERANK_ARG deleteArg	= (WUNA_Ranking.DELETERANK_ARG)coreArg;
@@ -1698,7 +1698,7 @@ public class WUNA_Ranking : WUNC_Core{
 					uploadArg.uniqueIdUseCurrentLogin = false;
 					uploadArg.uniqueId = WUNC_Core.GetUid();
 					this.UploadCommonAsync(uploadArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.UploadCommonAsync((WUNA_Ranking.UPLOADCOMMON_ARG)coreArg);
 				}else{
 					WUNA_Ranking.UPLOADCOMMON_ARG uploadArg	= (WUNA_Ranking.UPLOADCOMMON_ARG)coreArg;
@@ -1715,7 +1715,7 @@ public class WUNA_Ranking : WUNC_Core{
 					getArg.uniqueIdUseCurrentLogin = false;
 					getArg.uniqueId = WUNC_Core.GetUid();
 					this.GetCommonAsync(getArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.GetCommonAsync((WUNA_Ranking.GETCOMMON_ARG)coreArg);
 				}else{
 					WUNA_Ranking.GETCOMMON_ARG getArg	= (WUNA_Ranking.GETCOMMON_ARG)coreArg;
@@ -1736,7 +1736,7 @@ public class WUNA_Ranking : WUNC_Core{
 					deleteArg.uniqueIdUseCurrentLogin = false;
 					deleteArg.uniqueId = WUNC_Core.GetUid();
 					this.DeleteCommonAsync(deleteArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.DeleteCommonAsync((WUNA_Ranking.DELETECOMMON_ARG)coreArg);
 				}else{
 					WUNA_Ranking.DELETECOMMON_ARG deleteArg	= (WUNA_Ranking.DELETECOMMON_ARG)coreArg;
@@ -1748,7 +1748,7 @@ public class WUNA_Ranking : WUNC_Core{
 			break;
 			
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETSTATS:
-				if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.GetStatsAsync((WUNA_Ranking.GETSTATS_ARG)coreArg);
 				}else{
 					WUNA_Ranking.GETSTATS_ARG getArg	= (WUNA_Ranking.GETSTATS_ARG)coreArg;
@@ -1769,7 +1769,7 @@ public class WUNA_Ranking : WUNC_Core{
 					changeArg.uniqueIdUseCurrentLogin = false;
 					changeArg.uniqueId = WUNC_Core.GetUid();
 					this.ChangeAttributesAsync(changeArg);
-				}else if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				}else if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.ChangeAttributesAsync((WUNA_Ranking.CHANGE_ATTRIBUTE_ARG)coreArg);
 				}else{
 					WUNA_Ranking.CHANGE_ATTRIBUTE_ARG changeArg	= (WUNA_Ranking.CHANGE_ATTRIBUTE_ARG)coreArg;
@@ -1781,7 +1781,7 @@ public class WUNA_Ranking : WUNC_Core{
 			break;
 			
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
-				if(callbackCase == CALLBACK_CASE.DEFAULT && ret != false){
+				if(callbackCase == CALLBACK_CASE.INIT && ret != false){
 					this.GetCachedTopXRankingsAsync((WUNA_Ranking.GET_CACHERANK_ARG)coreArg);
 				}else{
 					WUNA_Ranking.GET_CACHERANK_ARG getArg	= (WUNA_Ranking.GET_CACHERANK_ARG)coreArg;

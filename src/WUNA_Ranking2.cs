@@ -376,7 +376,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<GETRANKING_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETRANKING, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -415,7 +415,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<GETRANKINGBYLIST_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETRANKINGBYLISTPARAM, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -442,7 +442,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<PUTSCORE_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_PUTSCORE, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -472,7 +472,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<PUTCOMMON_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_PUTCOMMONDATA, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -502,7 +502,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<GETCOMMON_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETCOMMONDATA, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -533,7 +533,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<DELETECOMMON_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_DELETECOMMONDATA, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -563,7 +563,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 		var innerarg = arg.Clone<GETCATEGORY_ARG>();
 
 		ASYNCSTATE state = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETCATEGORYSETTING, innerarg);
-		if (state != ASYNCSTATE.OK) {
+		if (state != ASYNCSTATE.INVALID) {
 			return state;
 		}
 
@@ -1022,7 +1022,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 						GetRankingAsync(getRankingInnerArg);
 					}
 					// 通常の呼出コールバックの場合
-					else if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					else if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						GetRankingAsync((GETRANKING_ARG)coreArg);
 					}
@@ -1051,7 +1051,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETRANKINGBYLISTPARAM:
 				{
 					// 通常の呼出コールバックの場合
-					if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						GetRankingByListAsync((GETRANKINGBYLIST_ARG)coreArg);
 					}
@@ -1080,7 +1080,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 						PutScoreAsync(putScoreInnerArg);
 					}
 					// 通常の呼出コールバックの場合
-					else if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					else if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						PutScoreAsync((PUTSCORE_ARG)coreArg);
 					}
@@ -1104,7 +1104,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 						PutCommonAsync(putCommonInnerArg);
 					}
 					// 通常の呼出コールバックの場合
-					else if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					else if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						PutCommonAsync((PUTCOMMON_ARG)coreArg);
 					}
@@ -1128,7 +1128,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 						GetCommonAsync(getCommonInnerArg);
 					}
 					// 通常の呼出コールバックの場合
-					else if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					else if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						GetCommonAsync((GETCOMMON_ARG)coreArg);
 					}
@@ -1157,7 +1157,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 						DeleteCommonAsync(deleteCommonInnerArg);
 					}
 					// 通常の呼出コールバックの場合
-					else if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					else if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						DeleteCommonAsync((DELETECOMMON_ARG)coreArg);
 					}
@@ -1171,7 +1171,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETCATEGORYSETTING:
 				{
 					// 通常の呼出コールバックの場合
-					if ((callbackCase == CALLBACK_CASE.DEFAULT) && (ret != false)) {
+					if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false)) {
 
 						GetCategorySettingAsync((GETCATEGORY_ARG)coreArg);
 					}

@@ -4,7 +4,7 @@ using System.Collections.Generic;		// Listを使用
 using System.Runtime.InteropServices;		// DllImport用
 
 /// <summary>
-/// Size=8 pads the single pointer to the same 8 bytes as CppArray.
+/// Size=8 holds the single eight-byte pointer.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size=8)]
 public struct CppArray_INT
@@ -20,8 +20,8 @@ public struct CppArray_INT
 	}
 }
 
-// C++リスト用
-[StructLayout(LayoutKind.Sequential, Size=8)]
+// C++リスト用 (count padded to 8, then the pointer: 16 bytes)
+[StructLayout(LayoutKind.Sequential, Size=16)]
 public struct CppArray
 {
 	// 個数
@@ -53,8 +53,7 @@ public struct CppArray
 		for(int i = 0; i < this.count; i++)
 		{
 			list.Add((T)Marshal.PtrToStructure(tp, typeof(T)));
-			// Pointer arithmetic goes through int, which assumes 32-bit addresses.
-			tp = (IntPtr)((int)tp + Marshal.SizeOf(typeof(T)));				// ポインタを進める
+			tp = IntPtr.Add(tp, Marshal.SizeOf(typeof(T)));				// ポインタを進める
 		}
 	}
 
@@ -146,11 +145,11 @@ public struct CppArray
 			}
 
 			// ArrayにListの中身を詰め込む
-			IntPtr tp = new IntPtr(ca.ptr.ToInt32());
+			IntPtr tp = new IntPtr(ca.ptr.ToInt64());
 			for(int i = 0; i < param.Count; i++)
 			{
 				Marshal.StructureToPtr(param[i], tp, false);
-				tp = new IntPtr(tp.ToInt32() + size);				// ポインタを進める
+				tp = new IntPtr(tp.ToInt64() + size);				// ポインタを進める
 			}
 		}
 

@@ -1131,7 +1131,7 @@ public class WUNC_Core : UnityEngine.MonoBehaviour
     }
 
     //ステーションID指定でPIAステーション情報を取得
-    public static WiiUNexPlugin.WUPP_STATION_DATA GetPiaStationInfoFromSID(uint stationId)
+    public static WiiUNexPlugin.WUPP_STATION_DATA GetPiaStationInfoFromSID(ulong stationId)
     {
         for (int i = 0; i < s_PiaStationBuffer.Length; ++i)
         {

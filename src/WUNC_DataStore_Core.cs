@@ -94,7 +94,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPTHREADPRIORITY, localArg);
 		// If CoreBefore does not accept the request, the plugin is never called and the status is
 		// returned as is.
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -108,7 +108,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		GET_HTTP_THREAD_PRIORITY_ARG localArg = arg.Clone<GET_HTTP_THREAD_PRIORITY_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPTHREADPRIORITY, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -122,7 +122,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		SET_RELAYBUFFER_SIZE_ARG localArg = arg.Clone<SET_RELAYBUFFER_SIZE_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETRELAYBUFFERSIZE, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -136,7 +136,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		GET_RELAYBUFFER_SIZE_ARG localArg = arg.Clone<GET_RELAYBUFFER_SIZE_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -150,7 +150,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		SET_HTTPBUFFER_SIZE_ARG localArg = arg.Clone<SET_HTTPBUFFER_SIZE_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPBUFFERSIZE, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -164,7 +164,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		GET_HTTPBUFFER_SIZE_ARG localArg = arg.Clone<GET_HTTPBUFFER_SIZE_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -178,7 +178,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 		SET_DATATRANSFER_TIMEOUT_ARG localArg = arg.Clone<SET_DATATRANSFER_TIMEOUT_ARG>();
 
 		ASYNCSTATE acceptStatus = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETDATATRANSFERTIMEOUT, localArg);
-		if (acceptStatus != ASYNCSTATE.WUNC_ASYNCSTATE_START)
+		if (acceptStatus != ASYNCSTATE.INVALID)
 		{
 			return acceptStatus;
 		}
@@ -249,7 +249,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				// A retry re-issues the request with the same arg object, so it passes through
 				// CoreBefore again and can be refused there. Any other case, including failure,
 				// goes to the caller's callback.
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					SetHTTPThreadPriorityAsync((SET_HTTP_THREAD_PRIORITY_ARG)coreArg);
 				}
@@ -259,7 +259,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPTHREADPRIORITY:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					GetHTTPThreadPriorityAsync((GET_HTTP_THREAD_PRIORITY_ARG)coreArg);
 				}
@@ -276,7 +276,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETRELAYBUFFERSIZE:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					SetRelayBufferSizeAsync((SET_RELAYBUFFER_SIZE_ARG)coreArg);
 				}
@@ -286,7 +286,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					GetRelayBufferSizeAsync((GET_RELAYBUFFER_SIZE_ARG)coreArg);
 				}
@@ -304,7 +304,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETHTTPBUFFERSIZE:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					SetHTTPBufferSizeAsync((SET_HTTPBUFFER_SIZE_ARG)coreArg);
 				}
@@ -314,7 +314,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					GetHTTPBufferSizeAsync((GET_HTTPBUFFER_SIZE_ARG)coreArg);
 				}
@@ -332,7 +332,7 @@ public class WUNC_DataStore_Core : WUNC_Core
 				}
 				break;
 			case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SETDATATRANSFERTIMEOUT:
-				if ((callbackCase == CALLBACK_CASE.WUNC_CALLBACK_CASE_RETRY) && (ret != false))
+				if ((callbackCase == CALLBACK_CASE.INIT) && (ret != false))
 				{
 					SetDataTransferTimeoutAsync((SET_DATATRANSFER_TIMEOUT_ARG)coreArg);
 				}

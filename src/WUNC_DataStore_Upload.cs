@@ -362,7 +362,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         POSTDATA_ARG clone_arg = arg.Clone<POSTDATA_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_PostObjectAsync<byte>(ref clone_arg.asyncId
                                                                        , ref clone_arg.param
@@ -371,7 +371,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
 
         // The guideline call is made only when the plugin accepted the request. A refused start
         // skips it and goes straight to CoreAfter with false.
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0007);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.POST_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -382,13 +382,13 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         POSTDATA_ARG clone_arg = arg.Clone<POSTDATA_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTMETA, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_PostMetaAsync(ref clone_arg.asyncId
                                                                , ref clone_arg.param
                                                                , clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0007);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.POST_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -399,9 +399,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         POSTMETA_BYLIST_ARG clone_arg = arg.Clone<POSTMETA_BYLIST_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTMETA_DATALIST, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
-        // These checks run only after CoreBefore has returned SUCCESS. A rejected list returns
+        // These checks run only after CoreBefore has returned INVALID (ready). A rejected list returns
         // IRREGULAR_PARAMETER directly, without passing through CoreAfter. A null list and an
         // empty list are treated the same way.
         if (clone_arg.dataIdList == null) return WUNC_Core.ASYNCSTATE.IRREGULAR_PARAMETER;
@@ -444,7 +444,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             return WUNC_Core.ASYNCSTATE.IRREGULAR_PARAMETER;
         }
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0007);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.POST_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -456,7 +456,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         COMPDATA_ARG clone_arg = arg.Clone<COMPDATA_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_COMPLETEPOSTOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         // Completing suspended objects makes no guideline call, unlike post and update.
         bool pluginRes = WiiUNexPlugin.DataStore_CompleteSuspendedPostObjectAsync(ref clone_arg.asyncId
@@ -472,11 +472,11 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         UPDATEDATA_ARG clone_arg = arg.Clone<UPDATEDATA_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPDATEOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_UpdateObjectAsync(ref clone_arg.asyncId, ref clone_arg.param, ref clone_arg.dataArray, clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0008);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.UPDATE_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -486,11 +486,11 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         CHANGEMETA_ARG clone_arg = arg.Clone<CHANGEMETA_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEMETA, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_ChangeMetaAsync(ref clone_arg.asyncId, ref clone_arg.param, clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0005);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.CHANGE_META);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -500,7 +500,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         CHANGEMETA_BYLIST_ARG clone_arg = arg.Clone<CHANGEMETA_BYLIST_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEMETA_DATALIST, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = false;
 
@@ -537,7 +537,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         }
 
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0005);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.CHANGE_META);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -549,14 +549,14 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         PERPETUATE_ARG clone_arg = arg.Clone<PERPETUATE_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_PERPETUATEOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_PerpetuateObjectAsync(ref clone_arg.asyncId
                                                                        , clone_arg.slotId
                                                                        , clone_arg.dataId
                                                                        , clone_arg.deleteFlag
                                                                        , clone_arg.timeOut);
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0011);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.PERPETUATE_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -568,14 +568,14 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         UNPERPETUATE_ARG clone_arg = arg.Clone<UNPERPETUATE_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UNPERPETUATEOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_UnperpetuateObjectAsync(ref clone_arg.asyncId
                                                                          , clone_arg.slotId
                                                                          , clone_arg.deleteFlag
                                                                          , clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0012);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.UNPERPETUATE_OBJECT);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -587,14 +587,14 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         RATING_ARG clone_arg = arg.Clone<RATING_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_RateObjectAsync(ref clone_arg.asyncId
                                                                  , ref clone_arg.target
                                                                  , ref clone_arg.param
                                                                  , clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0009);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.RATE_OBJECT);
         return CoreAfter(pluginRes, clone_arg);
     }
 
@@ -603,7 +603,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         RATING_BYLIST_ARG clone_arg = arg.Clone<RATING_BYLIST_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT_DATALIST, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = false;
 
@@ -635,7 +635,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             return WUNC_Core.ASYNCSTATE.IRREGULAR_PARAMETER;
         }
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0009);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.RATE_OBJECT);
         return CoreAfter(pluginRes, clone_arg);
     }
 
@@ -646,14 +646,14 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         RESETRATING_ARG clone_arg = arg.Clone<RESETRATING_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RESETRATING, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_ResetRatingAsync(ref clone_arg.asyncId
                                                                   , ref clone_arg.param
                                                                   , clone_arg.accessPassword
                                                                   , clone_arg.timeOut);
 
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0002);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.RESET_RATING);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -663,13 +663,13 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         RESETRATING_BYLIST_ARG clone_arg = arg.Clone<RESETRATING_BYLIST_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RESETRATING_DATALIST, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         bool pluginRes = WiiUNexPlugin.DataStore_ResetRatingAsyncByDataList(ref clone_arg.asyncId
                                                                             , ref clone_arg.dataIdList
                                                                             , clone_arg.transactional
                                                                             , clone_arg.timeOut);
-        if (pluginRes != false) GuidelineSafeDataStore((int)guideline_num.Guideline_0002);
+        if (pluginRes != false) GuidelineSafeDataStore((int)GUIDELINE_DATASTORE.RESET_RATING);
 
         return CoreAfter(pluginRes, clone_arg);
     }
@@ -681,7 +681,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         RATEWITH_POST_ARG clone_arg = arg.Clone<RATEWITH_POST_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECTSWITHPOSTING, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         // No list checks are made here. Null or mismatched lists are handed to the plugin as they
         // are, and this method makes no guideline call.
@@ -702,7 +702,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         TOUCH_OBJECT_ARG clone_arg = arg.Clone<TOUCH_OBJECT_ARG>();
 
         WUNC_Core.ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_TOUCHOBJECT, clone_arg);
-        if (ret != WUNC_Core.ASYNCSTATE.SUCCESS) return ret;
+        if (ret != WUNC_Core.ASYNCSTATE.INVALID) return ret;
 
         // Touch makes no guideline call. Only the plugin's acceptance reaches CoreAfter.
         bool pluginRes = WiiUNexPlugin.DataStore_TouchObjectAsync(ref clone_arg.asyncId, ref clone_arg.param, clone_arg.timeOut);
@@ -933,9 +933,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count = 0"); return false;
         }
 
-        // begin must be below end, and both must be below the child count. The span end minus
-        // begin is then capped at the batch capacity by moving end down. For example, with a
-        // capacity of 10, begin 2 and end 30 build children 2 through 11.
+        // begin must be below end and the child count, and end may equal the child count. The
+        // span end minus begin is then capped at the batch capacity by moving end down. For
+        // example, with a capacity of 10, begin 2 and end 30 build children 2 through 11.
         if (begin >= end)
         {
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange begin >= end"); return false;
@@ -946,9 +946,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count <= begin"); return false;
         }
 
-        if (end >= uploadChildObjectList.Count)
+        if (end > uploadChildObjectList.Count)
         {
-            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count <= end"); return false;
+            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetPostMetaDataListParamRange Child Object Count < end"); return false;
         }
 
         uint num = end - begin;
@@ -1183,7 +1183,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             }
             else
             {
-                pChangeMetaParam.compareParam.period = (ushort)m_ChangeMetaComparePeriod;
+                pChangeMetaParam.compareParam.period = 90;
             }
 
             // Unlike the other compare fields, tags are copied whenever the list has entries,
@@ -1324,9 +1324,9 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count <= begin"); return false;
         }
 
-        if (end >= uploadChildObjectList.Count)
+        if (end > uploadChildObjectList.Count)
         {
-            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count <= end"); return false;
+            WUNC_Core.WUNC_LOG("WUNC_DataStore_Uploader::GetChangeMetaDataListParamRange Child Object Count < end"); return false;
         }
 
         uint num = end - begin;
@@ -1406,7 +1406,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
     {
         base.innerCoreCallback(ret, pluginResult, assetResult, coreArg, callbackCase);
 
-        // Every case follows one pattern. A successful ASYNC_END re-enters the matching start
+        // Every case follows one pattern. A successful INIT re-enters the matching start
         // method with the same argument. Any other outcome calls the caller's callback, if there
         // is one, and result data is read from the plugin only when ret is true. Async numbers not
         // listed fall through to default and do nothing here after the base class has run.
@@ -1414,11 +1414,11 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
         {
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTOBJECT:
             {
-                // A successful ASYNC_END does not reach the caller. The same argument object is
+                // A successful INIT does not reach the caller. The same argument object is
                 // passed back into PostDataAsync, which goes through CoreBefore again. The
                 // caller's callback runs only on the other branch, meaning any other callback case
                 // or a failed result.
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     PostDataAsync(coreArg as POSTDATA_ARG);
                 }
@@ -1440,7 +1440,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTMETA:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     PostMetaAsync(coreArg as POSTDATA_ARG);
                 }
@@ -1460,7 +1460,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTMETA_DATALIST:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     PostMetaByDataListAsync(coreArg as POSTMETA_BYLIST_ARG);
                 }
@@ -1482,7 +1482,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_COMPLETEPOSTOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     CompDataAsync(coreArg as COMPDATA_ARG);
                 }
@@ -1497,7 +1497,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UPDATEOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     UpdateDataAsync(coreArg as UPDATEDATA_ARG);
                 }
@@ -1512,7 +1512,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEMETA:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     ChangeMetaAsync(coreArg as CHANGEMETA_ARG);
                 }
@@ -1527,7 +1527,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEMETA_DATALIST:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     ChangeMetaByDataListAsync(coreArg as CHANGEMETA_BYLIST_ARG);
                 }
@@ -1547,7 +1547,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_PERPETUATEOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     PerpetuateAsync(coreArg as PERPETUATE_ARG);
                 }
@@ -1562,7 +1562,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_UNPERPETUATEOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     UnperpetuateAsync(coreArg as UNPERPETUATE_ARG);
                 }
@@ -1577,7 +1577,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     RatingAsync(coreArg as RATING_ARG);
                 }
@@ -1598,7 +1598,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT_DATALIST:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     RatingByDataListAsync(coreArg as RATING_BYLIST_ARG);
                 }
@@ -1622,7 +1622,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RESETRATING:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     ResetRatingAsync(coreArg as RESETRATING_ARG);
                 }
@@ -1637,7 +1637,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RESETRATING_DATALIST:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     ResetRatingByDataListAsync(coreArg as RESETRATING_BYLIST_ARG);
                 }
@@ -1657,7 +1657,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECTSWITHPOSTING:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     RatingWithPostAsync(coreArg as RATEWITH_POST_ARG);
                 }
@@ -1680,7 +1680,7 @@ public class WUNC_DataStore_Upload : WUNC_DataStore_Core
             break;
         case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_TOUCHOBJECT:
             {
-                if (callbackCase == WUNC_Core.CALLBACK_CASE.ASYNC_END && ret != false)
+                if (callbackCase == WUNC_Core.CALLBACK_CASE.INIT && ret != false)
                 {
                     TouchObjectAsync(coreArg as TOUCH_OBJECT_ARG);
                 }

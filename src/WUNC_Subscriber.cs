@@ -56,7 +56,7 @@ public class WUNC_Subscriber : WUNC_Core
 
 		// CoreBeforeの中で共通処理を行います
 		ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_POSTCONTENT, myarg);
-		if (ret != ASYNCSTATE.ASYNC_SUCCESS)
+		if (ret != ASYNCSTATE.INVALID)
 		{
 			// 前回のAsyncがまだ完了していない
 			return ret;
@@ -87,7 +87,7 @@ public class WUNC_Subscriber : WUNC_Core
 
 		// CoreBeforeの中で共通処理を行います
 		ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_GETCONTENTS, myarg);
-		if (ret != ASYNCSTATE.ASYNC_SUCCESS)
+		if (ret != ASYNCSTATE.INVALID)
 		{
 			// 前回のAsyncがまだ完了していない
 			return ret;
@@ -117,7 +117,7 @@ public class WUNC_Subscriber : WUNC_Core
 
 		// CoreBeforeの中で共通処理を行います
 		ASYNCSTATE ret = CoreBefore(WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_DELETECONTENT, myarg);
-		if (ret != ASYNCSTATE.ASYNC_SUCCESS)
+		if (ret != ASYNCSTATE.INVALID)
 		{
 			// 前回のAsyncがまだ完了していない
 			return ret;
@@ -150,11 +150,11 @@ public class WUNC_Subscriber : WUNC_Core
 		
 	    if (WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_POSTCONTENT == coreArg.asyncNum)
 		{
-			// A successful DONE callback resubmits the same argument object rather than reporting
+			// A successful INIT callback resubmits the same argument object rather than reporting
 			// to the caller; every other case (failure or any other callback case) falls to the
 			// caller's callback.
 			if (ret != false &&
-			    callbackCase == CALLBACK_CASE.DONE)
+			    callbackCase == CALLBACK_CASE.INIT)
 			{
 				POSTCONTENT_ARG narg = (POSTCONTENT_ARG)coreArg;
 
@@ -185,7 +185,7 @@ public class WUNC_Subscriber : WUNC_Core
 	    else if (WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_GETCONTENTS == coreArg.asyncNum)
 		{
 			if (ret != false &&
-			    callbackCase == CALLBACK_CASE.DONE)
+			    callbackCase == CALLBACK_CASE.INIT)
 			{
 				GETCONTENTS_ARG narg = (GETCONTENTS_ARG)coreArg;
 
@@ -213,7 +213,7 @@ public class WUNC_Subscriber : WUNC_Core
 	    else if (WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_DELETECONTENT == coreArg.asyncNum)
 		{
 			if (ret != false &&
-			    callbackCase == CALLBACK_CASE.DONE)
+			    callbackCase == CALLBACK_CASE.INIT)
 			{
 				DELETECONTENT_ARG narg = (DELETECONTENT_ARG)coreArg;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Util_CppPluginDotNetBridge;
 
 public partial class WiiUNexPlugin
 {

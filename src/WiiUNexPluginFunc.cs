@@ -275,9 +275,10 @@ public partial class WiiUNexPlugin
         
         if(Transport_IsInitialized())
         {
-            // Received packets are appended and never cleared here, so the caller has to empty
-            // transportData between frames or old packets will be handled again.
+            // The list holds only this frame's packets: it is emptied before receiving, so old
+            // packets are not handled again and the list does not grow without end.
             if(transportData == null) transportData = new List<WUPP_TRANSPORT_RECEIVEDATA>();
+            transportData.Clear();
             
             System.IntPtr ptr = System.IntPtr.Zero;
             // Transport_EraseData runs on every pass, even when ptr is zero. The loop relies on it
@@ -337,9 +338,10 @@ public partial class WiiUNexPlugin
             int size = 0;
             
             if(cloneElement == null) cloneElement = new List<WUPP_CLONE_ELEMENTVALUE>();
+            cloneElement.Clear();
             
-            // Every pending element changed this frame is drained. The raw ids are cast straight
-            // to enums with no range check.
+            // The list holds only this frame's elements: every pending element changed this frame
+            // is drained. The raw ids are cast straight to enums with no range check.
             while(Clone_GetElement(ref cloneElementId, ref cloneId, ref stationIdx, ref cloneType, ref elementType, ref elementTypeNo, ref size))
             {
                 WUPP_CLONE_ELEMENTVALUE element = new WUPP_CLONE_ELEMENTVALUE();

@@ -200,10 +200,10 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// The explicit Size pins the struct to the native layout; it assumes four-byte pointers, since
-    /// two ints and two IntPtr fields come to 16 bytes only when IntPtr is four bytes wide.
+    /// The explicit Size pins the struct to the native layout: two ints and two eight-byte IntPtr
+    /// fields come to 24 bytes.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
     private struct WUNP_DATASTOREDATALIST_INT
     {
         /// <summary>
@@ -223,10 +223,10 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// Two UInt64 fields take 16 bytes, the pointer and the int take 8 more, giving the declared
-    /// 24.
+    /// Two UInt64 fields take 16 bytes, the pointer 8 and the int 4 more, padded to the declared
+    /// 32.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
+    [StructLayout(LayoutKind.Sequential, Size = 32)]
     private struct WUNP_DATASTOREGETPARAM_INT
     {
         public UInt64 dataId;
@@ -236,8 +236,8 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// 16 bytes for the two UInt64 fields plus 12 for the pointer and two ints gives 28; the
-    /// declared 32 adds padding that keeps the total a multiple of eight.
+    /// 16 bytes for the two UInt64 fields plus 16 for the pointer and two ints gives the declared
+    /// 32.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     private struct WUNP_DATASTOREGETMETAPARAM_INT
@@ -249,7 +249,7 @@ public partial class WiiUNexPlugin
         public int useDataId;
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
     private struct WUNP_DATASTOREGETMETADATALIST_INT
     {
         public int useDataId;
@@ -264,10 +264,11 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// 16 for the UInt64 pair, 8 for the two uints, 4 for the two UInt16 fields and 24 for six
-    /// four-byte pointers add up to the declared 56; changing any field order breaks that sum.
+    /// 16 for the UInt64 pair, 8 for the two uints, 4 for the two UInt16 fields (padded to 8) and
+    /// 48 for six eight-byte pointers add up to the declared 80; changing any field order breaks
+    /// that sum.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 56)]
+    [StructLayout(LayoutKind.Sequential, Size = 80)]
     private struct WUNP_DATASTORECHANGEMETAPARAM_INT
     {
         public UInt64 dataId;
@@ -329,10 +330,10 @@ public partial class WiiUNexPlugin
         public uint size;
     };
     /// <summary>
-    /// Its total of 68 bytes holds only when IntPtr is four bytes wide; the trailing UInt16 field
-    /// is followed by two padding bytes.
+    /// Its total of 104 bytes counts eight-byte pointers aligned to eight; the trailing UInt16
+    /// field is followed by padding.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 68)]
+    [StructLayout(LayoutKind.Sequential, Size = 104)]
     private struct WUNP_DATASTORESEARCHPARAM_INT
     {
         public uint searchType;
@@ -407,7 +408,7 @@ public partial class WiiUNexPlugin
     /// <summary>
     /// Six bytes of data are padded to 8 to match the native struct.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
     public struct WUNP_DATASTOREPERSISTENCETARGET
     {
         public uint ownerId;
@@ -441,9 +442,9 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// Two four-byte pointers, which is why the declared size is 8.
+    /// Two eight-byte pointers, which is why the declared size is 16.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
     private struct WUNP_GETRANKINGBYLISTPARAM_INT
     {
         public IntPtr ranking2GetByListParam;
@@ -475,7 +476,7 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// A single four-byte pointer padded to 8 bytes.
+    /// A single eight-byte pointer.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     private struct WUNP_GETCONTENTS_PARAM_INT
@@ -553,7 +554,7 @@ public partial class WiiUNexPlugin
         public IntPtr unreliableProtocolNum;
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
     private struct WUPP_TRANSPORT_SENDDATA_INT
     {
         public UInt64 stationId;
@@ -683,10 +684,10 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// Four pointers, six uints, four flag bytes, five uints and seven bytes come to 67 bytes,
-    /// which the declared 68 rounds up.
+    /// Three eight-byte pointers, six uints, four flag bytes, five uints and seven bytes come to 79
+    /// bytes, which the declared 80 rounds up.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 68)]
+    [StructLayout(LayoutKind.Sequential, Size = 80)]
     private struct WUPP_SESSION_SEARCH_CRITERIA_INT
     {
         public IntPtr maxParticipants;
@@ -742,9 +743,9 @@ public partial class WiiUNexPlugin
     }
 
     /// <summary>
-    /// A four-byte pointer and the language byte are padded to 8.
+    /// An eight-byte pointer and the language byte are padded to 16.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
     private struct WUPP_SESSION_PLAYERNAME_INT
     {
         public IntPtr name;
