@@ -99,6 +99,13 @@ public partial class WiiUNexPlugin
         }
 
         /// <summary>
+        /// Keeps new PIA_SYNC_DATA(0) a size: a plain int would otherwise pick the IntPtr form.
+        /// </summary>
+        public PIA_SYNC_DATA(int size) : this((uint)size)
+        {
+        }
+
+        /// <summary>
         /// Reads a PIA_SYNC_DATA_INT the native side has filled.
         /// </summary>
         public PIA_SYNC_DATA(IntPtr src)
