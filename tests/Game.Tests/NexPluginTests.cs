@@ -1,0 +1,291 @@
+// Tests of the console online plug-in (issue 19): its components on objects, frames run through the
+// engine driver, answers from the native stand-in. The stand-in keeps its state for the process, so
+// each test uses its own categories, types and topics.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+public class NexPluginTests
+{
+    const ulong LocalStation = 0x0000000100000001ul;
+
+    // Reaches the received packets, which WUNC_Core keeps for its subclasses.
+    class NexProbe : WUNC_Core
+    {
+        public static List<WiiUNexPlugin.WUPP_TRANSPORT_RECEIVEDATA> Packets { get { return s_PiaTransportList; } }
+    }
+
+    // The shipped prefab: an inactive object whose WUNC_Core holds the inspector values of the file.
+    static UnityEngine.Object BuildNexInitializer()
+    {
+        string dir = AppContext.BaseDirectory;
+        string file = null;
+        while (dir != null && file == null)
+        {
+            string f = Path.Combine(dir, "Resources", "WiiUNexAssets", "NexInitializer.json");
+            if (File.Exists(f)) file = f;
+            dir = Path.GetDirectoryName(dir);
+        }
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+        {
+            GameObject go = new GameObject(doc.RootElement.GetProperty("name").GetString());
+            go.SetActive(false);
+            foreach (JsonElement c in doc.RootElement.GetProperty("components").EnumerateArray())
+            {
+                Component comp = go.AddComponent(typeof(WUNC_Core).Assembly.GetType(c.GetProperty("type").GetString()));
+                foreach (JsonProperty p in c.GetProperty("fields").EnumerateObject())
+                {
+                    FieldInfo f = comp.GetType().GetField(p.Name);
+                    f.SetValue(comp, JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType));
+                }
+            }
+            return EngineDriver.MakePrefab(go);
+        }
+    }
+
+    static void StartEngine()
+    {
+        EngineDriver.Reset();
+        EngineDriver.SetDataFolder(Path.Combine(Path.GetTempPath(), "nex-tests-" + Guid.NewGuid().ToString("N")));
+        EngineDriver.RegisterScenes(("nex", () => { }));
+        EngineDriver.LoadFirstScene();
+        SystemInfo.operatingSystem = "Cafe OS 5.5.5";
+        EngineDriver.RegisterResource("WiiUNexAssets/NexInitializer", BuildNexInitializer);
+    }
+
+    static void RunUntil(Func<bool> done, int maxFrames = 120)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) EngineDriver.RunFrame();
+        Assert.True(done());
+    }
+
+    // Waits for the result of a plug-in call made directly, pumped by the components' Update.
+    static WiiUNexPlugin.WUNP_ASYNCRESULT Await(bool accepted, uint asyncId)
+    {
+        Assert.True(accepted);
+        WiiUNexPlugin.WUNP_ASYNCRESULT result = null;
+        WiiUNexPlugin.AddNexResultCallback(asyncId, r => result = r);
+        RunUntil(() => result != null);
+        Assert.Equal(0u, result.netErrCode);
+        Assert.Equal(0, result.returnCode);
+        return result;
+    }
+
+    // Brings every layer up and logs in through a subscriber request, as any component's first request does.
+    static WUNC_Subscriber BringUp()
+    {
+        WUNC_Subscriber sub = new GameObject("Nex").AddComponent<WUNC_Subscriber>();
+        bool done = false, ok = false;
+        sub.GetContentsAsync(new WUNC_Subscriber.GETCONTENTS_ARG
+        {
+            paramList = new List<WiiUNexPlugin.WUNP_GETCONTENT_PARAM> { new WiiUNexPlugin.WUNP_GETCONTENT_PARAM { size = 10, topic = 9999 } },
+            callback = (ret, res, contents) => { done = true; ok = ret; }
+        });
+        RunUntil(() => done);
+        Assert.True(ok);
+        return sub;
+    }
+
+    static void TearDown(WUNC_Core core)
+    {
+        bool finished = false;
+        core.UninitNexAssetAll(new WUNC_Core.NEXALL_UNINIT_ARG { depth = WUNC_Core.FINALIZE_DEPTH.ALL, callback = (ret, rets, net, codes) => finished = true });
+        RunUntil(() => finished);
+    }
+
+    [Fact]
+    public void BringUpReachesLoginAndTeardownBringsItDown()
+    {
+        StartEngine();
+        WUNC_Subscriber sub = BringUp();
+
+        Assert.True(WiiUNexPlugin.IsCommonInitialized());
+        Assert.True(WiiUNexPlugin.IsInitializedNex());
+        Assert.True(WiiUNexPlugin.Transport_IsInitialized());
+        Assert.True(WiiUNexPlugin.Sync_IsInitialized());
+        Assert.True(WiiUNexPlugin.Clone_IsInitialized());
+        Assert.True(WiiUNexPlugin.Session_IsInitialized());
+        Assert.True(WiiUNexPlugin.IsNGSLogined());
+        Assert.Equal(1001u, WUNC_Core.GetPid());
+
+        TearDown(sub);
+        Assert.False(WiiUNexPlugin.IsNGSLogined());
+        Assert.False(WiiUNexPlugin.Session_IsInitialized());
+        Assert.False(WiiUNexPlugin.Transport_IsInitialized());
+        Assert.False(WiiUNexPlugin.IsInitializedNex());
+        Assert.False(WiiUNexPlugin.IsCommonInitialized());
+    }
+
+    [Fact]
+    public void RankingsGiveBackTheUploadedScoresInOrder()
+    {
+        StartEngine();
+        BringUp();
+        uint id = 0;
+
+        // v1: three players' scores in category 71, then the ranking around the middle one.
+        foreach (var (uid, score) in new[] { (11ul, 500u), (12ul, 900u), (13ul, 700u) })
+        {
+            var s = new WiiUNexPlugin.WUNP_RANKINGSCORE { category = 71, score = score };
+            Await(WiiUNexPlugin.Ranking_UploadScoreAsync(ref id, ref s, uid), id);
+        }
+        var order = new WiiUNexPlugin.WUNP_RANKINGORDER { length = 10 };
+        var res = Await(WiiUNexPlugin.Ranking_GetRankingAsync(ref id, WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR, 71, ref order, 13), id);
+        var ranking = new WiiUNexPlugin.WUNP_RANKINGRESULT();
+        WiiUNexPlugin.Ranking_GetRankingResult(ref res, ref ranking);
+        Assert.Equal(new uint[] { 900, 700, 500 }, ranking.rankDataList.ConvertAll(d => d.score).ToArray());
+        Assert.Equal(new uint[] { 1, 2, 3 }, ranking.rankDataList.ConvertAll(d => d.order).ToArray());
+        Assert.Equal(13ul, ranking.rankDataList[1].nexUniqueId);
+
+        // Ranking2: two players in category 72, the second with a name.
+        var scores = new List<WiiUNexPlugin.WUNP_RANKING2SCOREDATA> { new WiiUNexPlugin.WUNP_RANKING2SCOREDATA { category = 72, score = 40, misc = 1 } };
+        Await(WiiUNexPlugin.Ranking2_PutScoreAsync(ref id, ref scores, 21), id);
+        scores[0] = new WiiUNexPlugin.WUNP_RANKING2SCOREDATA { category = 72, score = 60, misc = 2 };
+        Await(WiiUNexPlugin.Ranking2_PutScoreAsync(ref id, ref scores, 22), id);
+        var common = new WiiUNexPlugin.WUNP_RANKING2COMMONDATA { userName = "Driver" };
+        Await(WiiUNexPlugin.Ranking2_PutCommonDataAsync(ref id, ref common, 22), id);
+        var get = new WiiUNexPlugin.WUNP_RANKING2GETPARAM { category = 72, length = 10, mode = WiiUNexPlugin.Ranking2Mode.RANGE_RANKING };
+        res = Await(WiiUNexPlugin.Ranking2_GetRankingAsync(ref id, ref get), id);
+        var info = new WiiUNexPlugin.WUNP_RANKING2INFO();
+        WiiUNexPlugin.Ranking2_GetRankingResult(ref res, ref info);
+        Assert.Equal(2, info.ranking2RankData.Count);
+        Assert.Equal(60u, info.ranking2RankData[0].score);
+        Assert.Equal(1u, info.ranking2RankData[0].rank);
+        Assert.Equal("Driver", info.ranking2RankData[0].ranking2CommonData.userName);
+        Assert.Equal(40u, info.ranking2RankData[1].score);
+    }
+
+    [Fact]
+    public void DataStoreKeepsPostedObjectsForSearchGetRatingAndMetaChange()
+    {
+        StartEngine();
+        BringUp();
+        var upload = new GameObject("Upload").AddComponent<WUNC_DataStore_Upload>();
+        var post = new WiiUNexPlugin.WUNP_DATASTOREPOSTPARAM
+        {
+            name = "ghost",
+            dataType = 77,
+            period = 90,
+            tags = new List<string> { "track1" },
+            ratingInits = new List<WiiUNexPlugin.WUNP_DATASTORERATINGINIT> { new WiiUNexPlugin.WUNP_DATASTORERATINGINIT { key = 0, min = -5, max = 5 } },
+            persistence = new WiiUNexPlugin.WUNP_DATASTOREPERSISTENCE { slotId = WiiUNexPlugin.INVALID_PERSISTENCE_SLOT_ID }
+        };
+        ulong dataId = 0;
+        bool posted = false;
+        upload.PostDataAsync(new WUNC_DataStore_Upload.POSTDATA_ARG { param = post, dataArray = new byte[] { 1, 2, 3 }, callback = (ret, res, id) => { posted = ret; dataId = id; } });
+        RunUntil(() => dataId != 0);
+        Assert.True(posted);
+
+        uint asyncId = 0;
+        var search = new WiiUNexPlugin.WUNP_DATASTORESEARCHPARAM { dataType = 77, tags = new List<string> { "track1" }, resultRange = new WiiUNexPlugin.WUNP_DATASTORERESULTRANGE { size = 10 } };
+        var r = Await(WiiUNexPlugin.DataStore_SearchObjectAsync(ref asyncId, ref search), asyncId);
+        var found = new WiiUNexPlugin.WUNP_DATASTORESEARCHRESULT();
+        WiiUNexPlugin.DataStore_SearchObjectResult(ref r, ref found);
+        Assert.Single(found.result);
+        Assert.Equal(dataId, found.result[0].dataId);
+        Assert.Equal("ghost", found.result[0].name);
+
+        var getParam = new WiiUNexPlugin.WUNP_DATASTOREGETPARAM { dataId = dataId, useDataId = true };
+        r = Await(WiiUNexPlugin.DataStore_GetObjectAsync(ref asyncId, ref getParam, 1024), asyncId);
+        byte[] data = null;
+        WiiUNexPlugin.DataStore_GetObjectResult(ref r, ref data);
+        Assert.Equal(new byte[] { 1, 2, 3 }, data);
+
+        WiiUNexPlugin.WUNP_DATASTORERATINGINFO rating = default;
+        bool rated = false;
+        upload.RatingAsync(new WUNC_DataStore_Upload.RATING_ARG
+        {
+            target = new WiiUNexPlugin.WUNP_DATASTORERATINGTARGET { dataId = dataId, slot = 0 },
+            param = new WiiUNexPlugin.WUNP_DATASTORERATEOBJECTPARAM { ratingValue = 4 },
+            callback = (ret, res, info) => { rated = ret; rating = info; }
+        });
+        RunUntil(() => rated);
+        Assert.Equal(4, rating.totalValue);
+        Assert.Equal(1u, rating.count);
+
+        bool changed = false;
+        var change = new WiiUNexPlugin.WUNP_DATASTORECHANGEMETAPARAM
+        {
+            dataId = dataId,
+            modificationFlag = WiiUNexPlugin.ModificationFlag.MODIFICATION_FLAG_NAME,
+            name = "ghost v2",
+            compareParam = new WiiUNexPlugin.WUNP_DATASTORECHANGEMETACOMPAREPARAM { comparisonFlag = WiiUNexPlugin.ComparisonFlag.COMPARISON_FLAG_NAME, name = "ghost" }
+        };
+        upload.ChangeMetaAsync(new WUNC_DataStore_Upload.CHANGEMETA_ARG { param = change, callback = (ret, res) => changed = ret });
+        RunUntil(() => changed);
+
+        var metaParam = new WiiUNexPlugin.WUNP_DATASTOREGETMETAPARAM { dataId = dataId, useDataId = true };
+        r = Await(WiiUNexPlugin.DataStore_GetMetaAsync(ref asyncId, ref metaParam), asyncId);
+        var meta = new WiiUNexPlugin.WUNP_DATASTOREMETAINFO();
+        WiiUNexPlugin.DataStore_GetMetaResult(ref r, ref meta);
+        Assert.Equal("ghost v2", meta.name);
+        Assert.Equal(4, meta.ratings[0].totalValue);
+    }
+
+    [Fact]
+    public void SubscriberGivesBackPostedContent()
+    {
+        StartEngine();
+        WUNC_Subscriber sub = BringUp();
+        ulong contentId = 0;
+        sub.PostContentAsync(new WUNC_Subscriber.POSTCONTENT_ARG
+        {
+            param = new WiiUNexPlugin.WUNP_POSTCONTENT_PARAM { topics = new List<uint> { 31 }, contentBinary = new List<byte> { 5, 6 }, contentMessage = "lap record" },
+            callback = (ret, res, id) => contentId = id
+        });
+        RunUntil(() => contentId != 0);
+
+        List<List<WiiUNexPlugin.WUNP_SUBSCRIBERCONTENT>> contents = null;
+        sub.GetContentsAsync(new WUNC_Subscriber.GETCONTENTS_ARG
+        {
+            paramList = new List<WiiUNexPlugin.WUNP_GETCONTENT_PARAM> { new WiiUNexPlugin.WUNP_GETCONTENT_PARAM { size = 10, topic = 31 } },
+            callback = (ret, res, c) => contents = c
+        });
+        RunUntil(() => contents != null);
+        Assert.Single(contents[0]);
+        Assert.Equal(contentId, contents[0][0].contentId);
+        Assert.Equal("lap record", contents[0][0].contentMessage);
+        Assert.Equal(new List<byte> { 5, 6 }, contents[0][0].contentBinary);
+    }
+
+    [Fact]
+    public void P2PSessionWithOneStationSyncsSendsReceivesAndLeaves()
+    {
+        StartEngine();
+        GameObject go = new GameObject("Pia");
+        WUNA_PiaSession session = go.AddComponent<WUNA_PiaSession>();
+        WUNA_PiaSync sync = go.AddComponent<WUNA_PiaSync>();
+
+        bool created = false;
+        session.PiaSessionCreateAsync(new WUNA_PiaSession.CREATE_SESSION_ARG
+        {
+            createSetting = new WiiUNexPlugin.WUPP_CREATE_SESSION_SETTING { MaxParticipants = 2, MinParticipants = 1 },
+            callback = (ret, res) => created = ret
+        });
+        RunUntil(() => created);
+        Assert.Equal(LocalStation, session.GetStationID());
+        Assert.Equal(LocalStation, session.GetHostStationID());
+
+        bool synced = false;
+        sync.PiaSyncStartAsync(new WUNA_PiaSync.START_SYNC_ARG { usingDataIdBitmap = 1, callback = (ret, res) => synced = ret });
+        RunUntil(() => synced);
+        Assert.Equal(WiiUNexPlugin.SyncState.STATE_SYNCHRONIZED, WUNA_PiaSync.GetPiaSyncState());
+
+        uint id = 0;
+        var send = new WiiUNexPlugin.WUPP_TRANSPORT_SENDDATA { stationId = WiiUNexPlugin.STATION_ID_ALL, handle = 0, data = new byte[] { 0xAB, 0xCD } };
+        Assert.True(WiiUNexPlugin.Transport_SendUnreliable(ref id, ref send));
+        RunUntil(() => NexProbe.Packets.Count > 0);
+        Assert.Equal(new byte[] { 0xAB, 0xCD }, NexProbe.Packets[0].data);
+        Assert.Equal(LocalStation, NexProbe.Packets[0].stationId);
+
+        bool left = false;
+        session.PiaSessionLeaveAsync(new WUNA_PiaSession.LEAVE_SESSION_ARG { callback = (ret, res) => left = ret });
+        RunUntil(() => left);
+        Assert.Equal(WiiUNexPlugin.STATION_ID_INVALID, session.GetStationID());
+        Assert.Equal(WiiUNexPlugin.SyncState.STATE_NOT_SYNCHRONIZED, WUNA_PiaSync.GetPiaSyncState());
+    }
+}
