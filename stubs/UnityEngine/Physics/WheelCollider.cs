@@ -1,0 +1,116 @@
+// Stand-in for UnityEngine.WheelCollider, WheelHit and WheelFrictionCurve (Unity engine): inputs kept, ground found by a ray below the wheel; no tyre model.
+namespace UnityEngine
+{
+    public struct WheelFrictionCurve
+    {
+        public float extremumSlip { get; set; }
+        public float extremumValue { get; set; }
+        public float asymptoteSlip { get; set; }
+        public float asymptoteValue { get; set; }
+        public float stiffness { get; set; }
+    }
+
+    public struct WheelHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public Vector3 forwardDir { get; set; }
+        public Vector3 sidewaysDir { get; set; }
+        public float force { get; set; }
+        public float forwardSlip { get; set; }
+        public float sidewaysSlip { get; set; }
+    }
+
+    public class WheelCollider : Collider
+    {
+        private bool mGrounded;
+        private RaycastHit mGround;
+        private float mRpm;
+        private float mSpin;
+
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float suspensionDistance { get; set; } = 0.3f;
+        public float forceAppPointDistance { get; set; }
+        public float mass { get; set; } = 20f;
+        public float wheelDampingRate { get; set; } = 0.25f;
+        public float motorTorque { get; set; }
+        public float brakeTorque { get; set; }
+        public float steerAngle { get; set; }
+        public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
+        public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
+
+        public bool isGrounded { get { return mGrounded; } }
+        public float rpm { get { return mRpm; } }
+
+        // The body's mass shared evenly by its wheels.
+        public float sprungMass
+        {
+            get
+            {
+                Rigidbody body = attachedRigidbody;
+                if (body == null) return 0f;
+                int wheels = 0;
+                foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>())
+                {
+                    if (w.enabled) wheels++;
+                }
+                return body.mass / Mathf.Max(wheels, 1);
+            }
+        }
+
+        public void ConfigureVehicleSubsteps(float speedThreshold, int stepsBelowThreshold, int stepsAboveThreshold) { }
+
+        internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
+
+        internal override Bounds ComputeBounds()
+        {
+            float r = radius * MaxAbs(transform.lossyScale);
+            return new Bounds(WorldCenter, new Vector3(r, r, r) * 2f);
+        }
+
+        private Vector3 Forward { get { return transform.rotation * (Quaternion.Euler(0f, steerAngle, 0f) * Vector3.forward); } }
+
+        // Looks for ground below the wheel and turns it at the speed the ground passes under it.
+        internal void Sense(float dt)
+        {
+            Vector3 down = -transform.up;
+            mGrounded = PhysicsWorld.WheelRay(this, WorldCenter, down, radius + suspensionDistance, out mGround);
+            if (mGrounded)
+            {
+                Rigidbody body = attachedRigidbody;
+                float speed = body != null ? Vector3.Dot(body.GetPointVelocity(mGround.point), Forward) : 0f;
+                mRpm = speed / (2f * Mathf.PI * Mathf.Max(radius, 1e-4f)) * 60f;
+            }
+            mSpin = Mathf.Repeat(mSpin + mRpm * 6f * dt, 360f);
+        }
+
+        public bool GetGroundHit(out WheelHit hit)
+        {
+            hit = default(WheelHit);
+            if (!mGrounded || !IsLive) return false;
+            Vector3 forward = Vector3.ProjectOnPlane(Forward, mGround.normal).normalized;
+            Vector3 sideways = Vector3.Cross(mGround.normal, forward);
+            Rigidbody body = attachedRigidbody;
+            Vector3 v = body != null ? body.GetPointVelocity(mGround.point) : Vector3.zero;
+            float along = Vector3.Dot(v, forward);
+            hit.collider = mGround.collider;
+            hit.point = mGround.point;
+            hit.normal = mGround.normal;
+            hit.forwardDir = forward;
+            hit.sidewaysDir = sideways;
+            hit.force = sprungMass * Physics.gravity.magnitude;
+            hit.forwardSlip = 0f;
+            hit.sidewaysSlip = Vector3.Dot(v, sideways) / Mathf.Max(Mathf.Abs(along), 1f);
+            return true;
+        }
+
+        public void GetWorldPose(out Vector3 pos, out Quaternion quat)
+        {
+            float drop = mGrounded ? Mathf.Clamp(mGround.distance - radius, 0f, suspensionDistance) : suspensionDistance;
+            pos = WorldCenter - transform.up * drop;
+            quat = transform.rotation * Quaternion.Euler(0f, steerAngle, 0f) * Quaternion.Euler(mSpin, 0f, 0f);
+        }
+    }
+}
