@@ -9,10 +9,8 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
 
-        internal static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
-
-        public static Vector3 gravity { get; set; } = DefaultGravity;
-        public static bool queriesHitTriggers { get; set; } = true;
+        public static Vector3 gravity { get { return PhysicsWorld.sGravity; } set { PhysicsWorld.sGravity = value; } }
+        public static bool queriesHitTriggers { get { return PhysicsWorld.sQueriesHitTriggers; } set { PhysicsWorld.sQueriesHitTriggers = value; } }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {

@@ -29,6 +29,15 @@ namespace UnityEngine
         private static Dictionary<long, Contact> sNext = new Dictionary<long, Contact>();
         private static readonly List<Entry> sEntries = new List<Entry>();
 
+        internal static Vector3 sGravity = new Vector3(0f, -9.81f, 0f);
+        internal static bool sQueriesHitTriggers = true;
+
+        static PhysicsWorld()
+        {
+            EngineDriver.AfterFixedUpdate += Step;
+            EngineDriver.OnReset += Reset;
+        }
+
         internal static void Register(Collider c) { sColliders.Add(c); }
         internal static void Register(Rigidbody b) { sBodies.Add(b); }
         internal static void Register(ConstantForce f) { sForces.Add(f); }
@@ -42,8 +51,8 @@ namespace UnityEngine
             Array.Clear(sIgnoredLayers, 0, 32);
             sContacts.Clear();
             sNext.Clear();
-            Physics.gravity = Physics.DefaultGravity;
-            Physics.queriesHitTriggers = true;
+            sGravity = new Vector3(0f, -9.81f, 0f);
+            sQueriesHitTriggers = true;
         }
 
         private static long PairKey(Collider a, Collider b)
