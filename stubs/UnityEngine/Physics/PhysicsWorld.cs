@@ -1,6 +1,8 @@
 // Stand-in for Unity's physics scene (Unity engine): the registry of bodies and colliders, the fixed-step update, contact messages and bounds queries.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -189,9 +191,33 @@ namespace UnityEngine
             Collider c = self.Collider;
             if (c == null) return;
             GameObject go = c.gameObject;
-            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (Listens(go, message)) go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             Rigidbody body = self.Body;
-            if (body != null && body.gameObject != go) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (body != null && body.gameObject != go && Listens(body.gameObject, message)) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        private static readonly Dictionary<(Type, string), bool> sListens = new Dictionary<(Type, string), bool>();
+
+        // Whether a script on the object declares the message, so that contacts nobody hears cost little.
+        private static bool Listens(GameObject go, string message)
+        {
+            if (!go.activeInHierarchy) return false;
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            {
+                if (mb == null) continue;
+                Type type = mb.GetType();
+                bool has;
+                if (!sListens.TryGetValue((type, message), out has))
+                {
+                    for (Type t = type; t != null && t != typeof(MonoBehaviour) && !has; t = t.BaseType)
+                    {
+                        has = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == message);
+                    }
+                    sListens[(type, message)] = has;
+                }
+                if (has) return true;
+            }
+            return false;
         }
 
         // What self learns of other: one contact at the middle of the overlap, its normal pointing from other towards self.
