@@ -11,6 +11,6 @@ namespace kode80.Colliders
         public float widthScale = 1f;
         public bool isTrigger;
         // A PhysicMaterial; typed loosely until the physics stand-in is in this build.
-        public object material;
+        public PhysicMaterial material;
     }
 }
