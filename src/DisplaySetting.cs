@@ -14,9 +14,9 @@ public class DisplaySetting : AbstractSetting
 	/// </summary>
 	void RefreshDisplayData()
 	{
-		Settings = new string[Display.displays.Length];
+		Settings = new string[UnityEngine.Display.displays.Length];
 
-		for (int i = 0; i < Display.displays.Length; i++)
+		for (int i = 0; i < UnityEngine.Display.displays.Length; i++)
 		{
 			Settings[i] = GenericSingletonBehaviour<LocalizationManager>.Instance.GetLocalizedString(StringIdentifier.Settings_Display) + " " + (i + 1);
 

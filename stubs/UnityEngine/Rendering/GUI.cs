@@ -50,16 +50,53 @@ namespace UnityEngine
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void BeginHorizontal(string style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical(string style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
         public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, string style, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+    }
+
+    public enum EventType
+    {
+        MouseDown = 0,
+        MouseUp = 1,
+        MouseMove = 2,
+        MouseDrag = 3,
+        KeyDown = 4,
+        KeyUp = 5,
+        ScrollWheel = 6,
+        Repaint = 7,
+        Layout = 8
+    }
+
+    // The event being processed by OnGUI: a repaint at the mouse's position.
+    public class Event
+    {
+        private static readonly Event sCurrent = new Event();
+
+        public static Event current
+        {
+            get { return sCurrent; }
+        }
+
+        public EventType type
+        {
+            get { return EventType.Repaint; }
+        }
+
+        public Vector2 mousePosition
+        {
+            get { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); }
+        }
     }
 
     public static class Gizmos
