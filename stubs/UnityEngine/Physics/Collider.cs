@@ -140,8 +140,12 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public bool convex { get; set; }
+        public Mesh sharedMesh { get; set; }
 
-        // No mesh yet: the shape is the unit cube of the object's scale.
-        internal override Bounds ComputeBounds() { return BoxBounds(Vector3.zero, Vector3.one * 0.5f); }
+        // The mesh's bounds, or the unit cube of the object's scale without a mesh.
+        internal override Bounds ComputeBounds()
+        {
+            return sharedMesh != null ? BoxBounds(sharedMesh.bounds.center, sharedMesh.bounds.extents) : BoxBounds(Vector3.zero, Vector3.one * 0.5f);
+        }
     }
 }
