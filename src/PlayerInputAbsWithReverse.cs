@@ -2,13 +2,8 @@ using UnityEngine;
 using Rewired;
 
 [RequireComponent(typeof(VehicleControler))]
-public class PlayerInputAbsWithReverse : MonoBehaviour
+public class PlayerInputAbsWithReverse : PlayerInputAbs
 {
-    /// <summary>
-    /// 0 and 1 register as the static player-one and player-two inputs; other IDs are not
-    /// registered.
-    /// </summary>
-    public int PlayerID;
     private VehicleControler mVehicleControler;
 
     private Transform mCameraTransform;

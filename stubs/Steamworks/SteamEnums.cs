@@ -35,9 +35,23 @@ namespace Steamworks
         k_ELeaderboardUploadScoreMethodForceUpdate = 2,
     }
 
-    // The scripts only cast sprite indices to it; no Steam controller is ever connected.
+    // The scripts cast sprite indices to it and name icons by it; no Steam controller is ever connected.
     public enum EControllerActionOrigin
     {
         k_EControllerActionOrigin_None = 0,
+        k_EControllerActionOrigin_A,
+        k_EControllerActionOrigin_B,
+        k_EControllerActionOrigin_X,
+        k_EControllerActionOrigin_Y,
+        k_EControllerActionOrigin_LeftBumper,
+        k_EControllerActionOrigin_RightBumper,
+        k_EControllerActionOrigin_LeftGrip,
+        k_EControllerActionOrigin_RightGrip,
+        k_EControllerActionOrigin_Start,
+        k_EControllerActionOrigin_Back,
+        k_EControllerActionOrigin_LeftTrigger_Pull,
+        k_EControllerActionOrigin_RightTrigger_Pull,
+        k_EControllerActionOrigin_LeftStick_Move,
+        k_EControllerActionOrigin_RightPad_Swipe,
     }
 }
