@@ -58,7 +58,7 @@ public class EndlessModeWaveCountdown : MonoBehaviour {
         Contdown.text = countDown.ToString();
         // Level is zero-based, so level 0 shows wave 1.
         int disp=level+1;
-        WaveCounter.text= disp >= 0 ? disp.ToString() : ("0" + disp.ToString());
+        WaveCounter.text= disp >= 10 ? disp.ToString() : ("0" + disp.ToString());
         runTimer = true;
         Time.timeScale = 0;
     }

@@ -379,7 +379,8 @@ public class SlotMachineManager : MonoBehaviour
 			PlayerTwoSelected = true;
 		}
 		
-		EquipBuggy(equipmentsInMachine[windowIndex][slotIndex], playerInfo, true);
+		RandomSlot selected = equipmentsInMachine[windowIndex][slotIndex];
+		EquipBuggy(selected, playerInfo, true);
 		EquipIncentive(incentivesInMachine[windowIndex], playerInfo);
 		
 		// With two players, the machine closes once both picked or one picked while the other
@@ -403,9 +404,7 @@ public class SlotMachineManager : MonoBehaviour
 		
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		
-		// Reads the same window data after it may have been rerolled above, so the logged item can
-		// differ from what was equipped.
-		data.Add("equipselected", GetEquipName(equipmentsInMachine[windowIndex][slotIndex]));
+		data.Add("equipselected", GetEquipName(selected));
 		data.Add("equipslot1", GetEquipName(SlotMachineUI.GetAvailableSlotDataForWindow(0)));
 		data.Add("equipslot2", GetEquipName(SlotMachineUI.GetAvailableSlotDataForWindow(1)));
 		data.Add("equipslot3", GetEquipName(SlotMachineUI.GetAvailableSlotDataForWindow(2)));

@@ -79,12 +79,12 @@ public class SlotMachineUI : MonoBehaviour
 		SelectorP1.Init(0, SelectorPositions);
 		SelectorP2.Init(SelectorPositions.Length - 1, SelectorPositions);
 
-		slotWindows = GetComponentInChildren<SlotMachineWindows>();
+		slotWindows = GetComponentInChildren<SlotMachineWindows>(true);
 		// This subscribes on every Init. Calling Init more than once would add MachineFinished
 		// again, and it would then run several times per stop.
 		slotWindows.OnMachineFinished += MachineFinished;
 
-		slotDescriptions = GetComponentInChildren<SlotMachineDescriptions>();
+		slotDescriptions = GetComponentInChildren<SlotMachineDescriptions>(true);
 
 		slotWindows.Init(SelectorPositions);
 		slotDescriptions.Init(SelectorPositions);

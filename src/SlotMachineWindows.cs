@@ -78,9 +78,7 @@ public class SlotMachineWindows : MonoBehaviour {
             }
 
             if (windowsStates == WindowsStates.SlowingDown) {
-                // The clamp checks against TimeToToStopMax but divides by TimeToToStopMin, so the
-                // value can go above 1 until the max is reached.
-                float slowPercentage = currentStateTime / TimeToToStopMax > 1 ? 1 : currentStateTime / TimeToToStopMin;
+                float slowPercentage = currentStateTime / TimeToToStopMax > 1 ? 1 : currentStateTime / TimeToToStopMax;
 
                 SetSpinSoundPitch(WindowsSoundPichtDecelerate.Evaluate(slowPercentage));
             }
