@@ -542,11 +542,11 @@ public static class CarrotHelper {
         float ceil = Mathf.Ceil(factor);
         float floor = Mathf.Floor(factor);
 
-        if ((value - floor) > (increment * 0.5F)) {
-            return (floor) * increment;
+        if ((factor - floor) >= 0.5F) {
+            return (ceil) * increment;
         }
         else {
-            return (ceil) * increment;
+            return (floor) * increment;
         }
     }
 

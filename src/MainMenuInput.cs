@@ -221,9 +221,9 @@ public class MainMenuInput : MonoBehaviour
     private System.Collections.IEnumerator QuitGame_CR()
     {
         // Waiting for the end of the frame lets the applicationQuit flag be seen before the
-        // process is killed.
+        // application quits.
         yield return new WaitForEndOfFrame();
-        System.Diagnostics.Process.GetCurrentProcess().Kill();
+        Application.Quit();
         yield break;
     }
 

@@ -466,12 +466,11 @@ public class SettingsData
             sMixer.GetFloat(cINIMusicVolumeKey, out music);
             sMixer.GetFloat("FXVolume", out sfx);
 
-            // Maps a mixer value in decibels back to the 0..1 slider range: clamped to [-sDbRange,
-            // 0], divided by sDbRange, plus 1. So -sDbRange gives 0, 0 dB gives 1, and -sDbRange/2
-            // gives 0.5.
-            sCurrentSettings.MasterVolume = Mathf.Clamp(master, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
-            sCurrentSettings.MusicVolume = Mathf.Clamp(music, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
-            sCurrentSettings.EffectsVolume = Mathf.Clamp(sfx, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
+            // Maps a mixer value in decibels back to the 0..1 slider range over the same
+            // [sMinDbValue, sMaxDbValue] that ApplyAudioSettings uses, clamped.
+            sCurrentSettings.MasterVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, master);
+            sCurrentSettings.MusicVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, music);
+            sCurrentSettings.EffectsVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, sfx);
         }
 
         // leave the rest at default values
