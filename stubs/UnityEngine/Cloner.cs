@@ -123,7 +123,12 @@ namespace UnityEngine
             if (v is UnityEventBase)
             {
                 UnityEventBase ev = (UnityEventBase)PlayerLoop.Create(t);
-                ev.mListeners.AddRange(((UnityEventBase)v).mListeners);
+                // Calls on objects of the copied tree go to their copies, as persistent calls do.
+                foreach (Delegate d in ((UnityEventBase)v).mListeners)
+                {
+                    object target;
+                    ev.mListeners.Add(d.Target is Object && map.TryGetValue(d.Target, out target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+                }
                 return ev;
             }
             if (IsSerializableClass(t) && depth < MaxDepth)
