@@ -127,8 +127,7 @@ namespace PlatformSteam
             switch (achievement)
             {
                 case AchievementTypes.AlltimeKills:
-                    // This API name differs from the one read for index 0 in GetAchievements.
-                    SteamUserStats.SetAchievement("TestAlltimeKills");
+                    SteamUserStats.SetAchievement("AlltimeKills");
                     break;
                 case AchievementTypes.Ramalamadingdong:
                     SteamUserStats.SetAchievement("Ramalamadingdong");

@@ -19,6 +19,7 @@ namespace PlatformSteam
             LeaderboardFindCallback = Steamworks.CallResult<Steamworks.LeaderboardFindResult_t>.Create(OnLeaderboardFound);
             LeaderboardEntriesDownloadedCallback = Steamworks.CallResult<Steamworks.LeaderboardScoresDownloaded_t>.Create(OnLeaderboardEntriesDownloaded);
             LeaderboardScoreUploadedCallback = Steamworks.CallResult<Steamworks.LeaderboardScoreUploaded_t>.Create(OnLeaderboardScoreUploaded);
+            initialized = true;
         }
 
         static HighscoreAdapter Instance = null;
@@ -54,8 +55,8 @@ namespace PlatformSteam
         }
 
         /// <summary>
-        /// Waits for the platform, then for initialized. Nothing shown sets initialized to true, so
-        /// callers should not assume this coroutine finishes.
+        /// Waits for the platform, then for initialized, which the constructor sets once its call
+        /// results exist.
         /// </summary>
         public static IEnumerator<float> Init()
         {
