@@ -28,6 +28,9 @@ public class LocalizedText : MonoBehaviour
 
     public void UpdateLocalization()
     {
+        // A text named by SearchStringID (MainMenuInput's title) is looked up by that name.
+        if (stringIDEnum == StringIdentifier.INVALID && !string.IsNullOrEmpty(SearchStringID))
+            stringIDEnum = LocalizationDB.FindStringIdentifier(SearchStringID);
 
         // Font-only objects may leave the ID as INVALID. Otherwise the error is logged but the
         // update still runs, and the text shows "INVALID".

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Func<Object>> sBuilders = new Dictionary<string, Func<Object>>();
         static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
-        static readonly string[] sTextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly string[] sTextExtensions = { ".txt", ".tsv", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
 
         internal static void Reset()
         {
