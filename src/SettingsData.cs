@@ -315,7 +315,11 @@ public class SettingsData
 
         float defaultFloat = 1f;
 
-        float.TryParse(normalizedFloat, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out defaultFloat);
+        // TryParse leaves 0 on failure, so an unreadable value gets the default back.
+        if (!float.TryParse(normalizedFloat, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out defaultFloat))
+        {
+            defaultFloat = 1f;
+        }
 
         floatValue = defaultFloat;
     }
@@ -325,8 +329,15 @@ public class SettingsData
         int horizontalDefault = 800;
         int verticalDefault = 600;
 
-        int.TryParse(width, out horizontalDefault);
-        int.TryParse(height, out verticalDefault);
+        // As above: an unreadable size falls back to 800x600, not 0.
+        if (!int.TryParse(width, out horizontalDefault))
+        {
+            horizontalDefault = 800;
+        }
+        if (!int.TryParse(height, out verticalDefault))
+        {
+            verticalDefault = 600;
+        }
 
         sCurrentSettings.Resolution.width = horizontalDefault;
         sCurrentSettings.Resolution.height = verticalDefault;
@@ -367,7 +378,7 @@ public class SettingsData
         sConfigINI.WriteValue(cINIVideoSection, cINIGammaKey, sCurrentSettings.GammaCorrection.ToString());
         sConfigINI.WriteValue(cINIVideoSection, cINICursorModeKey, sCurrentSettings.CursorMode.ToString());
         sConfigINI.WriteValue(cINIVideoSection, cINICursorConfinedKey, sCurrentSettings.CursorConfined.ToString());
-        sConfigINI.WriteValue(cINIVideoSection, cINIDownUnderKey, false.ToString());
+        sConfigINI.WriteValue(cINIVideoSection, cINIDownUnderKey, sCurrentSettings.DownUnder.ToString());
 
         if (alsoSaveToFile)
         {
@@ -455,12 +466,11 @@ public class SettingsData
             sMixer.GetFloat(cINIMusicVolumeKey, out music);
             sMixer.GetFloat("FXVolume", out sfx);
 
-            // Maps a mixer value in decibels back to the 0..1 slider range: clamped to [-sDbRange,
-            // 0], divided by sDbRange, plus 1. So -sDbRange gives 0, 0 dB gives 1, and -sDbRange/2
-            // gives 0.5.
-            sCurrentSettings.MasterVolume = Mathf.Clamp(master, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
-            sCurrentSettings.MusicVolume = Mathf.Clamp(music, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
-            sCurrentSettings.EffectsVolume = Mathf.Clamp(sfx, -VolumeSetting.sDbRange, 0) / VolumeSetting.sDbRange + 1;
+            // Maps a mixer value in decibels back to the 0..1 slider range over the same
+            // [sMinDbValue, sMaxDbValue] that ApplyAudioSettings uses, clamped.
+            sCurrentSettings.MasterVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, master);
+            sCurrentSettings.MusicVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, music);
+            sCurrentSettings.EffectsVolume = Mathf.InverseLerp(VolumeSetting.sMinDbValue, VolumeSetting.sMaxDbValue, sfx);
         }
 
         // leave the rest at default values
