@@ -97,6 +97,60 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        static bool Unlocked(string dir, string name)
+        {
+            string path = Path.Combine(dir, "steam_stats.json");
+            return File.Exists(path) && StoredStats(dir).GetProperty("Achievements").TryGetProperty(name, out JsonElement v) && v.GetBoolean();
+        }
+
+        [Fact]
+        public void TimedAndCountedRulesUnlockOnlyAtTheirGoal()
+        {
+            string dir = FreshRun();
+            AchievementManager manager = AchievementManager.Instance;
+            EngineDriver.RunFrames(5);
+
+            // Five kills count only inside 0.3 s of the burst's first kill.
+            for (int i = 0; i < 5; i++)
+            {
+                manager.OnEnemyKilled(false, false, Damageable.DamageType.playerOne);
+                EngineDriver.RunSeconds(0.1f);
+            }
+            Assert.False(Unlocked(dir, "DemolitionMaster"));
+            EngineDriver.RunSeconds(1f);
+            for (int i = 0; i < 5; i++)
+            {
+                manager.OnEnemyKilled(false, false, Damageable.DamageType.playerTwo);
+            }
+            Assert.True(Unlocked(dir, "DemolitionMaster"));
+
+            manager.OnPlayerLiftOff(PlayerInformation.PlayerNumber.one);
+            EngineDriver.RunSeconds(14f);
+            manager.OnPlayerTouchDown(PlayerInformation.PlayerNumber.one);
+            Assert.False(Unlocked(dir, "LetsFlyAKite"));
+            manager.OnPlayerLiftOff(PlayerInformation.PlayerNumber.two);
+            EngineDriver.RunSeconds(15f);
+            manager.OnPlayerTouchDown(PlayerInformation.PlayerNumber.two);
+            Assert.True(Unlocked(dir, "LetsFlyAKite"));
+
+            manager.OnEndlessModeBarnReached(19);
+            manager.OnSuckerKilled(9);
+            Assert.False(Unlocked(dir, "TheEndless20") || Unlocked(dir, "PopThePinata"));
+            manager.OnEndlessModeBarnReached(20);
+            manager.OnSuckerKilled(10);
+            Assert.True(Unlocked(dir, "TheEndless20") && Unlocked(dir, "PopThePinata"));
+
+            // Ram kills are counted across levels: the stat is stored with the next store.
+            for (int i = 0; i < 3; i++)
+            {
+                manager.OnEnemyKilled(false, true, Damageable.DamageType.playerOne);
+            }
+            manager.OnEndlessModeBarnReached(1);
+            Assert.Equal(3, StoredStats(dir).GetProperty("Stats").GetProperty("ram_kills").GetInt32());
+            Assert.False(Unlocked(dir, "Ramalamadingdong"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
         [Fact]
         public void FinishedRunsSendTheirScoresToTheirBoardsAndTheNewRankComesBack()
         {
