@@ -273,7 +273,7 @@ public class PlayerInformation : MonoBehaviour
         if (OtherPlayer.Health + healthTransferQueue > OtherPlayer.MaxHealth - 1.0f)
             return;
 
-        float transferAmount = Mathf.Min(TRANSFER_HEALTH_AMOUNT, OtherPlayer.MaxHealth - OtherPlayer.Health + healthTransferQueue);
+        float transferAmount = Mathf.Min(TRANSFER_HEALTH_AMOUNT, OtherPlayer.MaxHealth - OtherPlayer.Health - healthTransferQueue);
         Damageable thisDamagable = gameObject.GetComponent<Damageable>();
         thisDamagable.Health -= transferAmount;
 
