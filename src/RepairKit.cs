@@ -130,11 +130,11 @@ public class RepairKit : MonoBehaviour, ICooldown
 	{
 		if (Time.time > mCooldownUntilTime)
 		{
-			mDeactivateAtTime = Time.time + Duration;
 			// Use passes up front the whole cost for the full Duration, e.g. 2 per second over 5
 			// seconds takes 10 pressure; nothing is taken while a repair is already running.
 			if (!mActive && mInfo.TryToConsumePressure(ConsumePressurePerSecond * Duration))
 			{
+				mDeactivateAtTime = Time.time + Duration;
 				mRepairRoutine = StartCoroutine(RepairCoroutine());
 			}
 

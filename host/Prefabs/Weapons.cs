@@ -517,6 +517,10 @@ public static class Weapons
     static GameObject Repair(int lv)
     {
         GameObject go = Root("RepairKit");
+        go.AddComponent<AudioSource>();
+        GameObject projector = Child(go, "RepairProjector");
+        projector.AddComponent<Projector>().enabled = false;
+        Child(projector, "RepairParticles").AddComponent<ParticleSystem>();
         RepairKit r = go.AddComponent<RepairKit>();
         r.RepairEffect = go.AddComponent<Animator>();
         r.Duration = 3f;
