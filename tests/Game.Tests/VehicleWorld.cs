@@ -10,8 +10,15 @@ static class VehicleWorld
 {
     public static void Fresh()
     {
+        // The boot scene's input manager (Rewired and the game's PressureInputManager) comes first.
         EngineDriver.Reset();
         EngineDriver.SetDataFolder(Path.Combine(Path.GetTempPath(), "vehicles_" + Guid.NewGuid().ToString("N")));
+        GameObject input = new GameObject("RewiredInputManager");
+        input.SetActive(false);
+        input.AddComponent<InputManager>();
+        input.AddComponent<Rewired.Data.UserDataStore_PlayerPrefs>();
+        input.AddComponent<PressureInputManager>();
+        input.SetActive(true);
         // The game's statics as a new run finds them.
         PlayerInformation.playerOne = null;
         PlayerInformation.playerTwo = null;
