@@ -77,11 +77,11 @@ public class KillCamera : MonoBehaviour
   {
     transform.localRotation = Quaternion.Euler(0f, angle, 0f);
     float distance = KillCam.transform.localPosition.magnitude;
-    // The sphere cast runs from a point ahead of the camera back along its view line, so any
-    // obstacle between the camera and the target blocks that angle.
+    // The sphere cast runs from a point ahead of the camera back along its view line, so an
+    // obstacle on TestWithMask between the camera and the target blocks that angle.
     Ray r = new Ray(KillCam.transform.position + KillCam.transform.forward * distance, -KillCam.transform.forward);    
     RaycastHit hit;
-    bool hitSomething = Physics.SphereCast(r, 0.3f, out hit, 10f);
+    bool hitSomething = Physics.SphereCast(r, 0.3f, out hit, 10f, TestWithMask);
     if (hitSomething == false) return true;
     else return false;
   }
