@@ -172,6 +172,8 @@ public class Damageable : MonoBehaviour
             }
         }
 
+        // A hit blinks the vehicle's FlashEffect.
+        SendMessage("FlashUp", 2f, SendMessageOptions.DontRequireReceiver);
         mOnDamage.Invoke(dealt);
         // Boss parts and trucks take their share of every hit through these handlers.
         SendMessage("ReceiveDamage", dealt, SendMessageOptions.DontRequireReceiver);

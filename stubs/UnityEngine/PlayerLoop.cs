@@ -314,6 +314,8 @@ namespace UnityEngine
             Invokes.Run();
             EngineDriver.Raise(EngineDriver.HookAfterUpdate);
             CallAll("LateUpdate");
+            // The cameras draw after LateUpdate; scripts hear OnRenderObject once they have.
+            if (Camera.allCameras.Length > 0) SendToAll("OnRenderObject");
             Coroutines.RunEndOfFrame();
             ProcessDestroyQueue();
             SceneManager.ProcessPending();

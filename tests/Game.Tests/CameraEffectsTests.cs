@@ -159,5 +159,124 @@ namespace Game.Tests
             Assert.Equal(3f, Vector3.Distance(killCam.transform.position, p1.transform.position), 1);
             VehicleWorld.AssertNoExceptions();
         }
+
+        static T Placed<T>(string name, Vector3 position) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            return go.AddComponent<T>();
+        }
+
+        static void DriveTo(PlayerInformation player, float z)
+        {
+            player.transform.position = new Vector3(0f, 0.2f, z);
+            EngineDriver.RunFrames(2);
+        }
+
+        [Fact]
+        public void TheAmbientLightBlendsBetweenTheTracksKeysAndLightsFadeAndSwitchAsThePlayersGo()
+        {
+            VehicleWorld.Fresh();
+            RenderSettings.ambientSkyColor = Color.black;
+            FollowTargetCamera follow = CameraRig();
+            Arrow(new Vector3(0f, 2f, 50f), new Vector3(0f, 8f, -12f), 0f, 500f);
+            AmbientLightKey dawn = Placed<AmbientLightKey>("AmbientKeyDawn", new Vector3(0f, 0f, 0f));
+            dawn.SkyColor = Color.red;
+            dawn.GroundColor = Color.black;
+            AmbientLightKey night = Placed<AmbientLightKey>("AmbientKeyNight", new Vector3(0f, 0f, 100f));
+            night.SkyColor = Color.blue;
+            night.GroundColor = Color.white;
+            // A lamp fading in over 10 m from z 20 and out over the 10 m before z 80.
+            GameObject lamp = new GameObject("Lamp");
+            lamp.SetActive(false);
+            Light lampLight = lamp.AddComponent<Light>();
+            LightFader fader = lamp.AddComponent<LightFader>();
+            fader.FadeInKey = Placed<SectormapKey>("FadeIn", new Vector3(0f, 0f, 20f));
+            fader.FadeOutKey = Placed<SectormapKey>("FadeOut", new Vector3(0f, 0f, 80f));
+            fader.FadeInOverMeters = 10f;
+            fader.FadeOutOverMeters = 10f;
+            fader.FadeInIntensity = 2f;
+            lamp.SetActive(true);
+            // Tunnel lights, on while the camera is inside the tunnel's box (z 30 to 50).
+            BoxCollider tunnel = Placed<BoxCollider>("Tunnel", new Vector3(0f, 10f, 40f));
+            tunnel.isTrigger = true;
+            tunnel.size = new Vector3(40f, 20f, 20f);
+            Light tunnelLight = new GameObject("TunnelLight").AddComponent<Light>();
+            tunnel.gameObject.AddComponent<LightProximitySwitch>().Lights = new Light[] { tunnelLight };
+            VehicleWorld.Spawn(false);
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().useGravity = false;
+
+            DriveTo(p1, -20f);
+            Near(Color.red, RenderSettings.ambientSkyColor);
+            Assert.Equal(0f, lampLight.intensity);
+            Assert.False(tunnelLight.enabled);
+            DriveTo(p1, 25f);
+            Near(Color.Lerp(Color.red, Color.blue, 0.25f), RenderSettings.ambientSkyColor);
+            Near(new Color(0.25f, 0.25f, 0.25f), RenderSettings.ambientGroundColor);
+            Assert.Equal(1f, lampLight.intensity, 2);
+            Assert.False(tunnelLight.enabled);
+            DriveTo(p1, 50f);
+            Near(Color.Lerp(Color.red, Color.blue, 0.5f), RenderSettings.ambientSkyColor);
+            Assert.Equal(2f, lampLight.intensity, 2);
+            Assert.True(tunnelLight.enabled);
+            DriveTo(p1, 75f);
+            Assert.Equal(1f, lampLight.intensity, 2);
+            Assert.False(tunnelLight.enabled);
+            DriveTo(p1, 150f);
+            Near(Color.blue, RenderSettings.ambientSkyColor);
+            Near(Color.white, RenderSettings.ambientGroundColor);
+            Assert.Equal(0f, lampLight.intensity);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AHitVehicleBlinksAndAnInvulnerableOneGlowsThroughItsGradient()
+        {
+            VehicleWorld.Fresh();
+            VehicleWorld.Spawn(false);
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().useGravity = false;
+            // The buggy's paint glows through its emission; the flash effect drives it.
+            Renderer paint = p1.transform.Find("Body").GetComponent<Renderer>();
+            paint.sharedMaterials[0].SetColor("_EmissionColor", Color.black);
+            FlashEffect flash = p1.gameObject.AddComponent<FlashEffect>();
+            flash.DefaultColor = Color.black;
+            flash.FlashColor = Color.white;
+            flash.InvulGradient.SetKeys(
+                new GradientColorKey[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.blue, 1f) },
+                new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+            EngineDriver.RunFrames(2);
+            Assert.True(paint.materials[0].IsKeywordEnabled("_EMISSION"));
+
+            // A hit flashes it white, fading back within half a second.
+            p1.GetComponent<Damageable>().Damage(10f, Damageable.DamageType.enemy);
+            EngineDriver.RunFrames(2);
+            Assert.True(paint.materials[0].GetColor("_EmissionColor").r > 0.8f);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.True(paint.materials[0].GetColor("_EmissionColor").r < 0.1f);
+
+            // The invulnerability power-up: hits do nothing and the paint runs through the gradient.
+            PowerUp power = p1.gameObject.AddComponent<PowerUp>();
+            power.Params = new PowerUp.PowerUpParameters { PUType = PowerUp.PowerUpType.Invulnerable, Lifetime = 2f };
+            EngineDriver.RunFrames(2);
+            p1.GetComponent<Damageable>().Damage(10f, Damageable.DamageType.enemy);
+            Assert.Equal(90f, p1.Health);
+            HashSet<Color> seen = new HashSet<Color>();
+            for (int i = 0; i < 20; i++)
+            {
+                EngineDriver.RunFrame();
+                Color c = paint.materials[0].GetColor("_EmissionColor");
+                Assert.Equal(0f, c.g);
+                Assert.Equal(1f, c.r + c.b, 3);
+                seen.Add(c);
+            }
+            Assert.True(seen.Count > 10);
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(Color.black, paint.materials[0].GetColor("_EmissionColor"));
+            p1.GetComponent<Damageable>().Damage(10f, Damageable.DamageType.enemy);
+            Assert.Equal(80f, p1.Health);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
