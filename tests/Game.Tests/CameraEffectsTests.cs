@@ -278,5 +278,120 @@ namespace Game.Tests
             Assert.Equal(80f, p1.Health);
             VehicleWorld.AssertNoExceptions();
         }
+
+        [Fact]
+        public void ARammedCrateBreaksIntoDebrisCappedByTheManagerThatDecays()
+        {
+            VehicleWorld.Fresh();
+            // A crate of three boards and a hidden anchor; the manager already holds all but one of its real debris.
+            GameObject crate = new GameObject("Crate");
+            crate.SetActive(false);
+            crate.transform.position = new Vector3(0f, 1f, 20f);
+            crate.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+            crate.AddComponent<Damageable>().InitialHealth = 10f;
+            crate.AddComponent<Destructable>();
+            List<Transform> boards = new List<Transform>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject board = new GameObject("Board" + i);
+                board.transform.SetParent(crate.transform, false);
+                board.transform.localPosition = new Vector3(i - 1f, 0f, 0.5f);
+                board.AddComponent<MeshRenderer>();
+                board.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 0.2f);
+                boards.Add(board.transform);
+            }
+            GameObject anchor = new GameObject("Anchor");
+            anchor.transform.SetParent(crate.transform, false);
+            crate.SetActive(true);
+            for (int i = 0; i < 49; i++)
+            {
+                DebrisManager.Instance.DebrisCreated();
+            }
+            Rigidbody ram = new GameObject("Ram").AddComponent<Rigidbody>();
+            ram.useGravity = false;
+            ram.velocity = new Vector3(0f, 0f, 20f);
+            EngineDriver.RunFrame();
+
+            Damageable crateHealth = crate.GetComponent<Damageable>();
+            crateHealth.SetLastBlow(ram, new Vector3(0f, 1f, 19f));
+            crateHealth.Damage(20f, Damageable.DamageType.playerOne);
+            EngineDriver.RunFrames(10);
+            Assert.True(crate == null);
+            Assert.True(anchor == null);
+            // One board got a real body, the rest fly on pseudo physics; all are debris, pushed away from the hit.
+            int real = 0;
+            foreach (Transform board in boards)
+            {
+                Assert.Null(board.parent);
+                Assert.Equal(LayerMask.NameToLayer("Debris"), board.gameObject.layer);
+                Assert.True(board.position.z > 20.5f);
+                Rigidbody body = board.GetComponent<Rigidbody>();
+                if (body != null)
+                {
+                    real++;
+                    Assert.True(body.velocity.z > 0f);
+                }
+                else
+                {
+                    Assert.NotNull(board.GetComponent<PseudoPhysics>());
+                }
+            }
+            Assert.Equal(1, real);
+            Assert.False(DebrisManager.Instance.ShouldSpawnDebris());
+            // After four seconds the debris is gone and its place under the cap is free again.
+            EngineDriver.RunSeconds(4f);
+            foreach (Transform board in boards)
+            {
+                Assert.True(board == null);
+            }
+            Assert.True(DebrisManager.Instance.ShouldSpawnDebris());
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AnEventClusterSpawnsItsPooledEffectsWhichPlayAndRecycleThemselves()
+        {
+            VehicleWorld.Fresh();
+            // A hit effect: a spark burst and one of two crack sounds at a random pitch, gone after a second.
+            GameObject effectRoot = new GameObject("HitEffect");
+            effectRoot.SetActive(false);
+            AudioSource effectAudio = effectRoot.AddComponent<AudioSource>();
+            effectAudio.playOnAwake = false;
+            GameObject sparks = new GameObject("Sparks");
+            sparks.transform.SetParent(effectRoot.transform, false);
+            AudioVisualEffect av = effectRoot.AddComponent<AudioVisualEffect>();
+            av.Particles = new ParticleSystem[] { sparks.AddComponent<ParticleSystem>() };
+            av.DecayTime = 1f;
+            AudioClip[] cracks = { AudioClip.Create("Crack1", 44100, 1, 44100, false), AudioClip.Create("Crack2", 44100, 1, 44100, false) };
+            av.SoundVariants = cracks;
+            av.SoundPitchRange = new Vector2(0.9f, 1.1f);
+            GameObject effect = EngineDriver.MakePrefab(effectRoot);
+            // A cluster setting the effect off 2 m ahead of itself after half a second.
+            GameObject clusterRoot = new GameObject("ExplosionCluster");
+            clusterRoot.SetActive(false);
+            EventCluster cluster = clusterRoot.AddComponent<EventCluster>();
+            cluster.SpawnEvents = new EventCluster.EventSpawn[] { new EventCluster.EventSpawn { SpawnedPrefab = effect, PositionOffset = new Vector3(0f, 0f, 2f), SpawnDelay = 0.5f } };
+            GameObject clusterPrefab = EngineDriver.MakePrefab(clusterRoot);
+
+            GameObject spawned = clusterPrefab.Spawn(new Vector3(10f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
+            EngineDriver.RunSeconds(0.3f);
+            Assert.Empty(Object.FindObjectsOfType<AudioVisualEffect>());
+            EngineDriver.RunSeconds(0.3f);
+            AudioVisualEffect played = Assert.Single(Object.FindObjectsOfType<AudioVisualEffect>());
+            Near(new Vector3(12f, 0f, 0f), played.transform.position);
+            AudioSource sound = played.GetComponent<AudioSource>();
+            Assert.True(sound.isPlaying);
+            Assert.Contains(sound.clip, cracks);
+            Assert.InRange(sound.pitch, 0.9f, 1.1f);
+            Assert.True(played.GetComponentInChildren<ParticleSystem>().isPlaying);
+            // The cluster went back to its pool once it had spawned everything; the effect after its decay time.
+            Assert.False(spawned.activeSelf);
+            EngineDriver.RunSeconds(1f);
+            Assert.False(played.gameObject.activeSelf);
+            Assert.Same(spawned, clusterPrefab.Spawn(Vector3.zero));
+            Assert.Same(played.gameObject, effect.Spawn(new Vector3(0f, 0f, 5f)));
+            Assert.True(sound.isPlaying);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
