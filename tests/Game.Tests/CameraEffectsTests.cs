@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Rewired;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -391,6 +392,161 @@ namespace Game.Tests
             Assert.Same(spawned, clusterPrefab.Spawn(Vector3.zero));
             Assert.Same(played.gameObject, effect.Spawn(new Vector3(0f, 0f, 5f)));
             Assert.True(sound.isPlaying);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        static AudioClip Clip(string name, float seconds)
+        {
+            AudioClip clip = AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+            clip.name = name;
+            return clip;
+        }
+
+        // The clip now heard: of the sources past their start, the one that started last.
+        static AudioSource Heard(AudioSource[] sources)
+        {
+            AudioSource heard = null;
+            foreach (AudioSource s in sources)
+            {
+                if (s.isPlaying && s.time > 0f && (heard == null || s.time < heard.time))
+                {
+                    heard = s;
+                }
+            }
+            return heard;
+        }
+
+        [Fact]
+        public void TheLevelMusicPlaysItsIntroThenShuffledLoopsAndSwitchesPausesAndFades()
+        {
+            VehicleWorld.Fresh();
+            ScenePreloader.sLoadingScreenVisible = false;
+            AudioMixerGroup musicGroup = ((AudioMixer)Resources.Load("Main")).FindMatchingGroups("Music")[0];
+            GameObject go = new GameObject("MusicManager");
+            go.SetActive(false);
+            AudioSource[] sources = { go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>() };
+            foreach (AudioSource s in sources)
+            {
+                s.playOnAwake = false;
+                s.outputAudioMixerGroup = musicGroup;
+            }
+            MusicManager music = go.AddComponent<MusicManager>();
+            music.Intro = Clip("Intro", 3f);
+            music.Loops = new AudioClip[] { Clip("LoopA", 4f), Clip("LoopB", 5f), Clip("LoopC", 6f) };
+            AudioSource alternative = new GameObject("PauseMusic").AddComponent<AudioSource>();
+            alternative.playOnAwake = false;
+            alternative.loop = true;
+            alternative.volume = 0f;
+            alternative.clip = Clip("PauseLoop", 10f);
+            music.AlternativeMusic = alternative;
+            go.SetActive(true);
+
+            // The intro, then each loop once in some order, then again each once; the two sources take turns.
+            List<string> heard = new List<string>();
+            AudioSource last = null;
+            for (int i = 0; i < 60 * 34; i++)
+            {
+                EngineDriver.RunFrame();
+                AudioSource now = Heard(sources);
+                if (now != null && now != last)
+                {
+                    heard.Add(now.clip.name);
+                    last = now;
+                }
+            }
+            Assert.True(heard.Count >= 7, string.Join(",", heard));
+            Assert.Equal("Intro", heard[0]);
+            Assert.Equal(new[] { "LoopA", "LoopB", "LoopC" }, heard.GetRange(1, 3).OrderBy(n => n));
+            Assert.Equal(new[] { "LoopA", "LoopB", "LoopC" }, heard.GetRange(4, 3).OrderBy(n => n));
+
+            // The pause menu fades over to the alternative music within half a second, and back.
+            music.SwitchBetweenAlternativeMusic(true);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.True(alternative.isPlaying);
+            Assert.True(alternative.volume > 0.95f);
+            Assert.Equal(0f, sources[0].volume);
+            Assert.Equal(0f, sources[1].volume);
+            music.SwitchBetweenAlternativeMusic(false);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.False(alternative.isPlaying);
+            Assert.True(sources[0].volume > 0.95f);
+
+            // Paused mid-clip, the music holds its place and goes on from it.
+            while (Heard(sources).time < 1f || Heard(sources).time > Heard(sources).clip.length - 2f)
+            {
+                EngineDriver.RunFrame();
+            }
+            AudioSource playing = Heard(sources);
+            music.PauseMusic();
+            float at = playing.time;
+            EngineDriver.RunSeconds(3f);
+            Assert.Null(Heard(sources));
+            Assert.Equal(at, playing.time, 3);
+            music.UnPauseMusic();
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Same(playing, Heard(sources));
+            Assert.Equal(at + 0.5f, playing.time, 1);
+
+            // The volume setting goes to the mixer; at the end of the level the music fades out in a second.
+            music.SetMusicVolume(-12f);
+            float volume;
+            musicGroup.audioMixer.GetFloat("MusicVolume", out volume);
+            Assert.Equal(-12f, volume);
+            music.StartCoroutine(music.FadeoutLevelMusic());
+            EngineDriver.RunSeconds(0.5f);
+            Assert.InRange(sources[0].volume, 0.4f, 0.6f);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.Equal(0f, sources[0].volume);
+            Assert.Equal(0f, sources[1].volume);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void MenuSoundsPlayOnSelectBackAndDeleteWithoutStacking()
+        {
+            VehicleWorld.Fresh();
+            GameObject go = new GameObject("MenuSoundPlayer");
+            go.SetActive(false);
+            MenuSoundPlayer player = go.AddComponent<MenuSoundPlayer>();
+            player.BackSoundSource = go.AddComponent<AudioSource>();
+            player.BackSoundSource.clip = Clip("Back", 0.5f);
+            player.DeleteSoundSource = go.AddComponent<AudioSource>();
+            player.DeleteSoundSource.clip = Clip("Delete", 0.5f);
+            player.SelectionVertAudioSource = go.AddComponent<AudioSource>();
+            player.ChangeSelectionVertSounds = new AudioClip[] { Clip("Tick1", 0.3f), Clip("Tick2", 0.3f) };
+            player.SelectionHorAudioSource = go.AddComponent<AudioSource>();
+            player.ChangeSelectionHorSounds = new AudioClip[] { Clip("Slide", 0.3f) };
+            player.DingAudioSource = go.AddComponent<AudioSource>();
+            foreach (AudioSource s in go.GetComponents<AudioSource>())
+            {
+                s.playOnAwake = false;
+            }
+            go.SetActive(true);
+            // A second copy (the next menu scene's) removes itself.
+            GameObject copy = new GameObject("MenuSoundPlayer");
+            copy.AddComponent<MenuSoundPlayer>();
+            Assert.True(copy == null);
+            Assert.Same(player, MenuSoundPlayer.instance);
+
+            MenuSoundPlayer.instance.PlaySelect();
+            AudioSource select = player.SelectionVertAudioSource;
+            Assert.True(select.isPlaying);
+            Assert.Contains(select.clip, player.ChangeSelectionVertSounds);
+            Assert.InRange(select.pitch, 0.8f, 1f);
+            // Scrolling on while the tick sounds does not restart it.
+            EngineDriver.RunSeconds(0.1f);
+            float at = select.time;
+            MenuSoundPlayer.instance.PlaySelect();
+            Assert.Equal(at, select.time, 3);
+            EngineDriver.RunSeconds(0.4f);
+            Assert.False(select.isPlaying);
+
+            MenuSoundPlayer.instance.PlayBack();
+            Assert.True(player.BackSoundSource.isPlaying);
+            Assert.InRange(player.BackSoundSource.pitch, 0.8f, 1f);
+            MenuSoundPlayer.instance.PlayDelete();
+            Assert.True(player.DeleteSoundSource.isPlaying);
+            Assert.False(player.SelectionHorAudioSource.isPlaying);
             VehicleWorld.AssertNoExceptions();
         }
     }
