@@ -10,7 +10,7 @@ public static class Scenes
         ("startScreen", null),
         ("MainMenu", null),
         ("preloaderScene", null),
-        ("preLevel", null),
+        ("preLevel", PreLevelScene.Build),
         ("riverbed1", null),
         ("endlessTrack", null),
         ("cutscene_credits", null),

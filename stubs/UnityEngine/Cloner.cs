@@ -26,7 +26,8 @@ namespace UnityEngine
 
         static bool IsSerializableType(Type t)
         {
-            if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
+            // Game structs serialize only when marked [Serializable], as Unity's do.
+            if (t.IsPrimitive || t.IsEnum || (t.IsValueType && (IsStandIn(t) || t.IsDefined(typeof(SerializableAttribute), false))) || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
             if (IsList(t)) return IsSerializableType(t.GetGenericArguments()[0]);
             return IsSerializableClass(t);
