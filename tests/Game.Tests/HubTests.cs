@@ -14,18 +14,29 @@ namespace Game.Tests
     {
         public static string Folder;
 
-        public static void Enter(GameMode mode, int currentLevel = 0, bool playerTwo = false)
+        public static void Enter(GameMode mode, int currentLevel = 0, bool playerTwo = false, Bistro.BistroSubMenues start = Bistro.BistroSubMenues.Garage)
         {
             Folder = SavesFixture.FreshEngine(typeof(Bistro));
+            Bistro.StartBistroWithSubMenueIndex = start;
             PressureInputManager.StopShakeController(0);
             PressureInputManager.StopShakeController(1);
-            PressureInputManager.PlayerTwoActive = playerTwo;
             GameObject input = new GameObject("RewiredInputManager");
             input.SetActive(false);
             input.AddComponent<Rewired.InputManager>();
             input.AddComponent<UserDataStore_PlayerPrefs>();
             input.AddComponent<PressureInputManager>();
-            input.SetActive(true);
+            EngineDriver.MakePrefab(input);
+            GameObject boot = new GameObject("Boot");
+            boot.SetActive(false);
+            RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
+            bootstrapper.PreloadPreloaderScene = false;
+            bootstrapper.RewiredInputManagerPrefab = input;
+            boot.SetActive(true);
+            EngineDriver.RunFrame();
+            if (playerTwo)
+            {
+                PressureInputManager.PlayerTwoDropIn(ReInputDriver.ConnectJoystick("XInput Gamepad"));
+            }
 
             GameObject loc = new GameObject("LocalizationManager");
             loc.SetActive(false);
@@ -54,6 +65,7 @@ namespace Game.Tests
                 ProgressData.SetLevelStateGlobal(i, LevelCompleteRank.bronze);
             }
             ProgressData.SetLevelState(currentLevel, LevelCompleteRank.current);
+            ProgressData.SetLevelStateGlobal(currentLevel, LevelCompleteRank.current);
 
             EngineDriver.RegisterScenes(Scenes.All);
             SceneManager.LoadScene("preLevel");
@@ -103,6 +115,200 @@ namespace Game.Tests
             Assert.False(bistro.EnvRiverbed.activeSelf);
             Assert.True(bistro.EnvCastle.activeSelf);
             Assert.True(bistro.GarageSpot.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+        [Fact]
+        public void TheSelectorMovesBetweenTheSpotsAndCancelOpensTheExitMenuWhichSavesAndReturnsToTheMainMenu()
+        {
+            HubRig.Enter(GameMode.Campaign, 3);
+            Bistro bistro = HubRig.Find<Bistro>();
+
+            bistro.MoveSelectorRight();
+            Assert.True(bistro.MapSpot.activeSelf);
+            Assert.False(bistro.GarageSpot.activeSelf);
+            ReInputDriver.SetActionAxis("Move Horizontal Menu", 1f);
+            EngineDriver.RunFrames(2);
+            ReInputDriver.SetActionAxis("Move Horizontal Menu", 0f);
+            Assert.True(bistro.BistroSpot.activeSelf);
+            Assert.False(bistro.MapSpot.activeSelf);
+
+            HubRig.Press("Cancel");
+            Assert.True(bistro.ExitPrompt.activeSelf);
+            HubRig.Press("Submit");
+            U3D.Threading.Tasks.Task.WaitForWorkers();
+            Assert.True(File.Exists(Path.Combine(HubRig.Folder, "steam_remote", "slot0.sav")));
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("MainMenu", ScenePreloader.sNextSceneName);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void FreePlayOpensTheMapAndSubmitLoadsTheChosenLevelThroughTheLoadingScreen()
+        {
+            HubRig.Enter(GameMode.Freeplay, 2, start: Bistro.BistroSubMenues.Map);
+            Bistro bistro = HubRig.Find<Bistro>();
+            Assert.True(bistro.WorldMap.activeSelf);
+            WorldMapGUI map = bistro.WorldMap.GetComponentInChildren<WorldMapGUI>();
+
+            // Levels 0 and 1 are ranked, 2 is open, 3 is locked: the cursor stops at 2.
+            LevelPoint[] points = map.GetComponentsInChildren<LevelPoint>();
+            Assert.True(points[0].Gold.activeSelf);
+            Assert.True(points[3].Lock.activeSelf);
+            Assert.False(points[2].Lock.activeSelf);
+            for (int i = 0; i < 4; i++)
+            {
+                map.NextLevel();
+                EngineDriver.RunSeconds(0.3f);
+            }
+            Assert.Equal(2, map.CurrentLevel);
+            Assert.Equal("riverbed3", map.GetSelectedLevelName());
+            Assert.True(map.LevelLockedPanel.gameObject.activeSelf);
+
+            // Submit in free play gives both players the gold of the earlier levels and opens the garage.
+            HubRig.Press("Submit");
+            EngineDriver.RunSeconds(1f);
+            Assert.False(bistro.WorldMap.activeSelf);
+            ShopGarage garage = HubRig.Find<ShopGarage>();
+            Assert.False(garage.inputLocked());
+            HubRig.Press("StartLevel");
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("riverbed3", ScenePreloader.sNextSceneName);
+            Assert.Equal(2, Bistro.freeplayLastPlayedLevel);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheGarageBuysEquipsSellsAndSwitchesPlayersAndLeavingSavesTheProfile()
+        {
+            HubRig.Enter(GameMode.Campaign, 1, playerTwo: true);
+            HubRig.SetMoney(0, 250);
+            HubRig.SetMoney(1, 50);
+            ShopGarage garage = HubRig.OpenGarage();
+            Assert.Equal("250", garage.MoneyLabel.text);
+
+            // The first primary weapon: price 100, its stats shown.
+            Assert.Equal("100", garage.BuyPrice.text);
+            Assert.True(garage.BuyLabel.activeSelf);
+            Assert.True(garage.ItemStatsText[0].enabled);
+            HubRig.Press("Submit");
+            Assert.Equal(150, HubRig.Money(0));
+            Assert.Equal(1, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 0));
+            Assert.True(ShopData.GetEquipStatus(P.one, VehicleSlot.Primary, 0));
+            Assert.Equal("150", garage.MoneyLabel.text);
+            // The buggy shows the equipped weapon with one star.
+            Assert.True(garage.BuggyConfig.PlayerSlots[0].PrimSlot[0].star[0].activeSelf);
+
+            // The second weapon costs 200: refused.
+            ReInputDriver.SetActionAxis("Move Horizontal Menu", 1f);
+            EngineDriver.RunFrames(2);
+            ReInputDriver.SetActionAxis("Move Horizontal Menu", 0f);
+            Assert.Equal(1, garage.CurrentPanel.CurrentItemIndex);
+            Assert.True(garage.NotEnoughGoldLabel.activeSelf);
+            HubRig.Press("Submit");
+            Assert.Equal(150, HubRig.Money(0));
+            Assert.Equal(0, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 1));
+
+            // Sell the first one back (75% on normal difficulty): money back, the slot empty.
+            garage.CurrentPanel.SelectItem(0);
+            HubRig.Press("Secondary Menu");
+            Assert.Equal(225, HubRig.Money(0));
+            Assert.Equal(0, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 0));
+            Assert.False(ShopData.SlotEquipped(VehicleSlot.Primary, P.one));
+            Assert.False(garage.BuggyConfig.PlayerSlots[0].PrimSlot[0].star[0].activeSelf);
+
+            // The next category; then player two's money and buggy.
+            // The shelf's page animation calls ShelfPageForward when the new page faces the player.
+            EngineDriver.RunSeconds(0.3f);
+            HubRig.Press("Right Trigger");
+            garage.ShelfAnim.GetComponent<ShelfAnimKeyForwarder>().ShelfPageForward();
+            Assert.Equal(VehicleSlot.Front, garage.CurrentPanel.CurrentItem.EquipmentType);
+            HubRig.Press("Primary Menu");
+            Assert.Equal(P.two, garage.CurrentPlayer);
+            Assert.Equal("50", garage.MoneyLabel.text);
+            Assert.True(garage.Buggies[1].activeSelf);
+
+            HubRig.Find<Bistro>().ExitGarage();
+            U3D.Threading.Tasks.Task.WaitForWorkers();
+            Assert.True(File.Exists(Path.Combine(HubRig.Folder, "steam_remote", "slot0.sav")));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheDropInDialogSellsPlayerTwosItemsOrKeepsThem()
+        {
+            HubRig.Enter(GameMode.Campaign, 1, playerTwo: true);
+            ProfileDataManager.Instance.SetProfileDropIn(true);
+            HubRig.SetMoney(1, 0);
+            ShopData.BuyItem(P.two, VehicleSlot.Primary, 0);
+            ShopData.EquipItem(P.two, VehicleSlot.Primary, 0);
+            ShopGarage garage = HubRig.OpenGarage();
+
+            HubRig.Press("Primary Menu");
+            Assert.True(garage.DropInDialog.activeSelf);
+            Assert.True(garage.inputLocked());
+            HubRig.Press("Submit", 1);
+            Assert.False(garage.DropInDialog.activeSelf);
+            Assert.Equal(100, HubRig.Money(1));
+            Assert.Equal(0, ShopData.GetUpgradeStatus(P.two, VehicleSlot.Primary, 0));
+            Assert.False(ProfileDataManager.Instance.GetProfileDropIn());
+
+            // Kept: a later drop-in leaves player two's items alone.
+            ShopData.BuyItem(P.two, VehicleSlot.Front, 0);
+            ProfileDataManager.Instance.SetProfileDropIn(true);
+            HubRig.Press("Primary Menu", 1);
+            HubRig.Press("Primary Menu");
+            Assert.True(garage.DropInDialog.activeSelf);
+            HubRig.Press("Cancel", 1);
+            Assert.False(garage.DropInDialog.activeSelf);
+            Assert.Equal(1, ShopData.GetUpgradeStatus(P.two, VehicleSlot.Front, 0));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheBistroSpotQueuesAGossipLineThatDisappearsAfterItsTime()
+        {
+            HubRig.Enter(GameMode.Campaign, 3);
+            Bistro bistro = HubRig.Find<Bistro>();
+            bistro.SelectBistro();
+            HubRig.Press("Submit");
+            DialogueSystem dialogue = DialogueSystem.Instance;
+            EngineDriver.RunSeconds(1f);
+            Assert.NotEqual("", dialogue.DialogueTextField.text);
+            Assert.NotEqual("INVALID", dialogue.DialogueTextField.text);
+            Assert.Equal(Vector3.one, dialogue.SpeechBubble.localScale);
+            Assert.NotNull(dialogue.DialogueImage.sprite);
+
+            EngineDriver.RunSeconds(6f);
+            Assert.Equal(Vector3.zero, dialogue.SpeechBubble.localScale);
+
+            // Queued lines show one after another; finishing the front shows the next; clearing empties the queue.
+            int first = dialogue.QueueDialogue(StringIdentifier.Tutorial_Message_1, "ED1", 100f);
+            dialogue.QueueDialogue(StringIdentifier.Tutorial_Message_7, "ED2", 100f);
+            EngineDriver.RunFrames(2);
+            string firstText = dialogue.DialogueTextField.text;
+            dialogue.FinishDialogue(first);
+            EngineDriver.RunFrames(2);
+            Assert.NotEqual(firstText, dialogue.DialogueTextField.text);
+            Assert.Equal("ED2", dialogue.DialogueImage.sprite.name);
+            dialogue.ClearDialogueQueue();
+            dialogue.HideDialogueCompletely();
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(Vector3.zero, dialogue.SpeechBubble.localScale);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheShopCheatKeysDoNothingWithoutDebugMode()
+        {
+            HubRig.Enter(GameMode.Campaign, 1);
+            HubRig.SetMoney(0, 100);
+            HubRig.OpenGarage();
+            Assert.Null(HubRig.Find<ShopCheat>());
+            EngineDriver.PressKey(KeyCode.LeftControl);
+            EngineDriver.PressKey(KeyCode.LeftShift);
+            EngineDriver.PressKey(KeyCode.Home);
+            EngineDriver.RunFrames(2);
+            Assert.Equal(100, HubRig.Money(0));
             Assert.Empty(EngineDriver.Exceptions);
         }
     }
