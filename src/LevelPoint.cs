@@ -88,7 +88,13 @@ public class LevelPoint : MonoBehaviour {
                     Lock.SetActive(true);
                 break;
             case LevelCompleteRank.bronze:
+                if (Bronze != null)
+                    Bronze.SetActive(true);
+                break;
             case LevelCompleteRank.silver:
+                if (Silver != null)
+                    Silver.SetActive(true);
+                break;
             case LevelCompleteRank.gold:
                 if (Gold != null)
                     Gold.SetActive(true);

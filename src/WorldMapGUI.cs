@@ -508,12 +508,12 @@ public class WorldMapGUI : MonoBehaviour
         else
         {
             BistroObject.InputLock(false);
-            // Environment by index: 0-10 uses 0, 11-20 uses 1, and 21 and above use 2.
+            // Environment by index, as the bistro sets it: 0-10 uses 0, 11-21 uses 1, and 22 and above use 2.
             if (CurrentLevel <= 10)
             {
                 BistroObject.SetEnvironment(0);
             }
-            else if (CurrentLevel <= 20)
+            else if (CurrentLevel <= 21)
             {
                 BistroObject.SetEnvironment(1);
             }
@@ -644,9 +644,9 @@ public class WorldMapGUI : MonoBehaviour
     {
         if (LevelLockedPanel != null)
         {
-            // The slide-in restarts only when the panel is inactive or its y is below zero.
-            // Otherwise repeated calls during navigation leave the current slide alone.
-            if (!LevelLockedPanel.gameObject.activeInHierarchy || LevelLockedPanel.anchoredPosition.y < 0)
+            // The slide-in restarts only when the panel is inactive or slid off to the left (x below
+            // zero). Otherwise repeated calls during navigation leave the current slide alone.
+            if (!LevelLockedPanel.gameObject.activeInHierarchy || LevelLockedPanel.anchoredPosition.x < 0)
             {
                 LevelLockedPanel.gameObject.SetActive(true);
                 LevelLockedPanel.GetComponentInChildren<Text>().text = LocalizationManager.Instance.GetLocalizedString(StringIdentifier.PreLevel_ReplayLevelFreeplay);

@@ -152,7 +152,8 @@ namespace Game.Tests
 
             // Levels 0 and 1 are ranked, 2 is open, 3 is locked: the cursor stops at 2.
             LevelPoint[] points = map.GetComponentsInChildren<LevelPoint>();
-            Assert.True(points[0].Gold.activeSelf);
+            Assert.True(points[0].Bronze.activeSelf);
+            Assert.False(points[0].Gold.activeSelf);
             Assert.True(points[3].Lock.activeSelf);
             Assert.False(points[2].Lock.activeSelf);
             for (int i = 0; i < 4; i++)
@@ -174,6 +175,38 @@ namespace Game.Tests
             Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
             Assert.Equal("riverbed3", ScenePreloader.sNextSceneName);
             Assert.Equal(2, Bistro.freeplayLastPlayedLevel);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheLockedPanelSlidesBackAfterBeingHiddenAndTheCastleBossKeepsTheCastle()
+        {
+            HubRig.Enter(GameMode.Freeplay, 22, start: Bistro.BistroSubMenues.Map);
+            WorldMapGUI map = HubRig.Find<WorldMapGUI>();
+            LevelInfoData level1 = map.LevelInfoData.LevelInfos[1];
+            ProgressData.GetGlobalLevelData(1).MutateBestGold((int)level1.MaxGold);
+
+            // Level 0 is short of gold: the panel slides in; level 1 has it all: out; level 2: in again.
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(81f, map.LevelLockedPanel.anchoredPosition.x, 1);
+            map.NextLevel();
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(-500f, map.LevelLockedPanel.anchoredPosition.x, 1);
+            map.NextLevel();
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(81f, map.LevelLockedPanel.anchoredPosition.x, 1);
+
+            // Level 21 is the castle's boss: the hub shows the castle, as entering the hub does.
+            for (int i = 0; i < 19; i++)
+            {
+                map.NextLevel();
+                EngineDriver.RunSeconds(0.3f);
+            }
+            Assert.Equal(21, map.CurrentLevel);
+            map.PlayLevel();
+            Bistro bistro = HubRig.Find<Bistro>();
+            Assert.True(bistro.EnvCastle.activeSelf);
+            Assert.False(bistro.EnvUnderground.activeSelf);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
