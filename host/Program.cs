@@ -112,6 +112,7 @@ public static class Program
                     ReInputDriver.SetActionAxis(string.Join(" ", words, 1, words.Length - 2), value, player);
                     break;
                 }
+                case "load": UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]); break;
                 case "screen":
                     Console.Write(Screen());
                     break;
