@@ -93,6 +93,8 @@ public static class SlotMachinePrefabs
         for (int i = 0; i < 4; i++)
             slotWindows.SoltMachineLocked[i] = windows.AddComponent<AudioSource>();
         slotWindows.MySlotDescriptions = slotDescriptions;
+        slotWindows.WindowsSoundPichtAccelerate = AnimationCurve.Linear(0, 0.5f, 1, 1);
+        slotWindows.WindowsSoundPichtDecelerate = AnimationCurve.Linear(0, 1, 1, 0.5f);
 
         // The screen hides itself on waking and opens in the barn.
         root.SetActive(true);
@@ -164,14 +166,14 @@ public static class SlotMachinePrefabs
     }
 
     /// <summary>
-    /// A reel: the container its five items scroll in, the blurred strip shown while spinning and
-    /// the item prefab, 200 high.
+    /// A reel: the container its five items scroll in, the blurred strip shown while spinning, the
+    /// item prefab (150 high) and its speed and fade curves.
     /// </summary>
     private static GameObject WindowPrefab()
     {
         GameObject item = UI("SlotmachineItem", null);
         item.SetActive(false);
-        item.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
+        item.GetComponent<RectTransform>().sizeDelta = new Vector2(150, 150);
         item.AddComponent<CanvasRenderer>();
         SlotMachineItem slotItem = item.AddComponent<SlotMachineItem>();
         slotItem.Item = UI("Item", item.transform).AddComponent<Image>();
@@ -189,6 +191,12 @@ public static class SlotMachinePrefabs
         window.SlotContainer = UI("SlotContainer", root.transform);
         window.BlurredSlot = UI("BlurredSlot", root.transform).AddComponent<RawImage>();
         window.SlotmachineItemPrefab = EngineDriver.MakePrefab(item);
+        window.SpeedUp = AnimationCurve.Linear(0, 0, 1, 1);
+        window.SlowDown = AnimationCurve.Linear(0, 1, 1, 0);
+        window.BlureAlphaAccelerate = AnimationCurve.Linear(0, 0, 1, 1);
+        window.BlureAlphaDecelerate = AnimationCurve.Linear(0, 1, 1, 0);
+        window.ItemAlphaAccelerate = AnimationCurve.Linear(0, 1, 1, 0);
+        window.ItemAlphaDecelerate = AnimationCurve.Linear(0, 0, 1, 1);
         return EngineDriver.MakePrefab(root);
     }
 

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Rewired;
 using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -20,6 +24,8 @@ namespace Game.Tests
                 LocalizationDB.LocalizedStrings = Enumerable.Range(0, LocalizationDB.NumberOfLanguages).Select(i => new Dictionary<int, string>()).ToArray();
             PlayerInformation.playerOne = null;
             PlayerInformation.playerTwo = null;
+            PressureInputManager.PlayerOne = ReInput.players.GetPlayer(0);
+            PressureInputManager.PlayerTwoActive = false;
             EngineDriver.RegisterScenes(Scenes.All);
             SceneManager.LoadScene("endlessTrack");
             EngineDriver.RunFrames(10);
@@ -126,6 +132,76 @@ namespace Game.Tests
             Assert.False(BarnBehaviour.HasCapturedBuggie());
             EngineDriver.RunSeconds(2.5f);
             Assert.False(barn.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // A player's HUD panel as far as the slot machine marks and hides its slots.
+        private static void MakeHud(PlayerInformation.PlayerNumber number)
+        {
+            GameObject go = new GameObject("PlayerInfoGUI" + number, typeof(RectTransform));
+            go.SetActive(false);
+            PlayerInfoGUI gui = go.AddComponent<PlayerInfoGUI>();
+            gui.enabled = false;
+            gui.PlayerNumber = number;
+            foreach (FieldInfo f in typeof(PlayerInfoGUI).GetFields().Where(f => f.FieldType == typeof(Image[]) || f.FieldType == typeof(TMPro.TextMeshProUGUI[])))
+            {
+                Type element = f.FieldType.GetElementType();
+                Array parts = Array.CreateInstance(element, 5);
+                for (int i = 0; i < 5; i++)
+                    parts.SetValue(new GameObject(f.Name, typeof(RectTransform)).AddComponent(element), i);
+                f.SetValue(gui, parts);
+            }
+            gui.PanelRoot_Specials = (RectTransform)new GameObject("Specials", typeof(RectTransform), typeof(Canvas)).transform;
+            go.SetActive(true);
+        }
+
+        [Fact]
+        public void SlotMachineStopsRerollsForGoldAndEquipsThePickAndItsBonus()
+        {
+            LoadEndlessTrack();
+            MakeHud(PlayerInformation.PlayerNumber.one);
+            MakeHud(PlayerInformation.PlayerNumber.two);
+            SlotMachineManager machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
+            BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
+            PlayerInformation buggy = MakeBuggy(barn.transform.position + new Vector3(0, 0.5f, -2));
+            BuggyArmorControl armor = buggy.gameObject.AddComponent<BuggyArmorControl>();
+            armor.ArmorParts = Enumerable.Range(0, 6).Select(i => new GameObject("ArmorPart")).ToArray();
+            armor.ArmorBuffs = new[] { 0f, 10f, 20f };
+            PlayerInformation.playerOne = buggy;
+            buggy.Gold = 1000;
+            int score = PlayerInformation.LevelScore;
+            float health = buggy.Health;
+
+            // The barn closes and opens the machine with the first wave's equipment: armor 1.
+            EngineDriver.RunSeconds(4.5f);
+            Assert.True(SlotMachineManager.SlotMachinUIInProgress);
+            Assert.True(machine.SlotMachineUI.gameObject.activeSelf);
+            Assert.Equal(1, machine.CurrentLevel);
+
+            // Stop the reels; once they stand, a reroll costs 150 gold and spins them again.
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunSeconds(12f);
+            ReInputDriver.PressAction("Primary Menu");
+            EngineDriver.RunFrame();
+            Assert.Equal(850f, buggy.Gold);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunSeconds(12f);
+
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunSeconds(2f);
+            Assert.False(SlotMachineManager.SlotMachinUIInProgress);
+            Assert.False(machine.SlotMachineUI.gameObject.activeSelf);
+            Assert.Equal(1, armor.CurrentLevel);
+            var sent = Analytics.sentEvents.Last(e => e.Key == "slotmachineselected");
+            Assert.Equal("armor1", sent.Value["equipselected"]);
+            // The window's bonus: coins, points, health or double damage on leaving.
+            Assert.True(buggy.Gold > 850f || PlayerInformation.LevelScore > score || buggy.Health > health || buggy.GetComponent<PowerUp>() != null);
+
+            // The next wave's countdown runs and the buggy leaves the barn.
+            Assert.True(machine.EndlessModeWaveCountdown.countdownActive());
+            Assert.Equal("02", machine.EndlessModeWaveCountdown.WaveCounter.text);
+            Assert.False(buggy.GetComponent<Rigidbody>().isKinematic);
+            Assert.False(BarnBehaviour.BuggyInsideAndDeactivateInput);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
