@@ -12,7 +12,7 @@ public static class Scenes
         ("preloaderScene", null),
         ("preLevel", null),
         ("riverbed1", null),
-        ("endlessTrack", null),
+        ("endlessTrack", EndlessTrackScene.Build),
         ("cutscene_credits", null),
     };
 }
