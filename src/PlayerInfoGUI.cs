@@ -666,16 +666,18 @@ public class PlayerInfoGUI : MonoBehaviour
                 }
             }
 
-            // Below the warning threshold the warning is set back to full volume and restarted,
-            // which cancels any fade in progress.
+            // Below the warning threshold the warning is set back to full volume, which cancels
+            // any fade in progress, and started when it is not playing.
             if (pressureFactor < PressureWarningSoundThreshold)
             {
                 if (audioLowPressureWarning != null)
                 {
                     audioLowPressureWarning.DOKill();
                     audioLowPressureWarning.volume = audioLowPressureWarningVolume;
-                    audioLowPressureWarning.Stop();
-                    audioLowPressureWarning.Play();
+                    if (!audioLowPressureWarning.isPlaying)
+                    {
+                        audioLowPressureWarning.Play();
+                    }
                 }
             }
             else
@@ -1260,13 +1262,14 @@ public class PlayerInfoGUI : MonoBehaviour
 
 	/// <summary>
 	/// zero is the start x and one is the end x. Showing goes from -350 to 170; hiding goes the
-	/// other way. For player two only the end x is mirrored, so a shown panel ends at -170.
+	/// other way. For player two both are mirrored, so a shown panel slides from 350 to -170.
 	/// </summary>
 	public void SetVisible(bool visible, bool immediate = false) {
 		float zero = visible ? -350 : 170;
 		float one = !visible ? -350 : 170;
         if (this == playerTwo)
         {
+            zero *= -1;
             one *= -1;
         }
 		

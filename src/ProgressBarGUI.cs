@@ -170,10 +170,10 @@ public class ProgressBarGUI : MonoBehaviour
                 else if (checkpoints[i].IsEnd)
                 {
                     var checkpointPos = Sectormap.instance.WorldToSectormap(checkpoints[i].transform.position);
-                    // Uses the scene array index i, not slot 4, for the end checkpoint.
-                    Checkpoints[i].SetActive(true);
+                    // The end checkpoint always takes the last slot, 4.
+                    Checkpoints[4].SetActive(true);
                     levelFrontBackMinMax.y = checkpointPos.y;
-                    CheckpointLevelProgress[i] = 1.0f;
+                    CheckpointLevelProgress[4] = 1.0f;
                 }
             }
 

@@ -181,7 +181,7 @@ public class SectormapCullingSystem : MonoBehaviour
             if (currentVisibleBucketsStart == -1)
             {
                 // rendering first time, just fill everything up
-                for (int i = bucketIndexBegin; i < bucketIndexEnd; i++)
+                for (int i = bucketIndexBegin; i <= bucketIndexEnd; i++)
                 {
                     ShowBucket(i);
                 }
