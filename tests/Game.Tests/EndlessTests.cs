@@ -169,6 +169,8 @@ namespace Game.Tests
             armor.ArmorBuffs = new[] { 0f, 10f, 20f };
             PlayerInformation.playerOne = buggy;
             buggy.Gold = 1000;
+            buggy.MaxHealth = 100;
+            buggy.Health = 50;
             int score = PlayerInformation.LevelScore;
             float health = buggy.Health;
 
