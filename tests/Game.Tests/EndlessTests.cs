@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Rewired;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
@@ -240,17 +241,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRunEndsOnceWithTheCompleteScreen()
+        public void TheRunEndsOnceWithTheEndlessHighscoreAndTheCompleteScreen()
         {
+            SteamAPI.Shutdown();
             LoadEndlessTrack();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            GameManager.Instance.Multiplayer = false;
+            Highscore highscore = Highscore.Instance;
+            EngineDriver.RunFrames(2);
             GameObject completeScreen = EndlessModeManager.Instance.CompleteScreen;
             Assert.False(completeScreen.activeSelf);
 
+            PlayerInformation.LevelScore = 4321;
             EndlessModeManager.Instance.GameFinished();
             Assert.True(completeScreen.activeSelf);
             completeScreen.SetActive(false);
             EndlessModeManager.Instance.GameFinished();
             Assert.False(completeScreen.activeSelf);
+            EngineDriver.RunFrames(10);
+
+            HighscoreRetrievalData board = default;
+            highscore.GetHighscoreEndlessMode(HighscoreRetrievalMode.Global, false, 0, 10, d => board = d);
+            EngineDriver.RunFrames(10);
+            Assert.Equal("4321", Assert.Single(board.Entries).Score);
+            Assert.Empty(EngineDriver.Exceptions);
         }
     }
 }
