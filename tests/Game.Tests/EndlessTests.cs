@@ -243,7 +243,9 @@ namespace Game.Tests
         [Fact]
         public void TheRunEndsOnceWithTheEndlessHighscoreAndTheCompleteScreen()
         {
+            // Steam as a new run finds it.
             SteamAPI.Shutdown();
+            SavesFixture.FreshEngine(typeof(SteamManager));
             LoadEndlessTrack();
             new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
             GameManager.Instance.Multiplayer = false;
