@@ -134,10 +134,6 @@ public class PressureInputManager : MonoBehaviour
         }
         else
         {
-            // This turns off Unity log output for the rest of the run, so later Debug.Log calls
-            // print nothing.
-            Debug.logger.logEnabled = false;
-
             PlatformPC.InputAdapter.Init().Run();
 
             GameManager.Instance.OnGameEnded += CleanupAfterGame;

@@ -1,10 +1,24 @@
-// Scene 0, the boot scene: the object that loads the intro video scene on start.
+// Scene 0, the boot scene: the Rewired bootstrapper (input manager, build date, preloaded loading screen)
+// and the object that loads the intro video scene on start.
+using TMPro;
 using UnityEngine;
 
 public static class BootScene
 {
     public static void Build()
     {
+        GameObject canvas = UiKit.Root("Canvas", typeof(Canvas));
+        TextMeshProUGUI buildDateText = UiKit.Rect("BuildDateText", canvas.transform).AddComponent<TextMeshProUGUI>();
+
+        GameObject boot = UiKit.Root("RewiredBootstrapper");
+        RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
+        bootstrapper.RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
+        bootstrapper.BuildDate = ScriptableObject.CreateInstance<BuildDateContainer>();
+        bootstrapper.BuildDate.SetDate(System.IO.File.GetLastWriteTime(typeof(RewiredBootstrapper).Assembly.Location));
+        bootstrapper.BuildDateText = buildDateText;
+
+        canvas.SetActive(true);
+        boot.SetActive(true);
         new GameObject("LoadMainMenuOnStart").AddComponent<LoadMainMenuOnStart>();
     }
 }

@@ -6,13 +6,13 @@ public static class Scenes
     public static readonly (string name, Action build)[] All =
     {
         ("boot", BootScene.Build),
-        ("vidcarrot", null),
-        ("startScreen", null),
-        ("MainMenu", null),
-        ("preloaderScene", null),
+        ("vidcarrot", VidcarrotScene.Build),
+        ("startScreen", StartScreenScene.Build),
+        ("MainMenu", MainMenuScene.Build),
+        ("preloaderScene", PreloaderScene.Build),
         ("preLevel", null),
         ("riverbed1", null),
         ("endlessTrack", null),
-        ("cutscene_credits", null),
+        ("cutscene_credits", CreditsScene.Build),
     };
 }

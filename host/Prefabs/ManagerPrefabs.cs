@@ -1,0 +1,55 @@
+// Prefabs of the managers the start instantiates: the Rewired input manager (with the game's input hub),
+// the localization manager and the key-tip manager. Built once per engine reset.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class ManagerPrefabs
+{
+    private static readonly Dictionary<string, GameObject> sCache = new Dictionary<string, GameObject>();
+
+    static ManagerPrefabs()
+    {
+        EngineDriver.OnReset += sCache.Clear;
+    }
+
+    private static GameObject Cached(string name, System.Func<GameObject> build)
+    {
+        GameObject prefab;
+        if (!sCache.TryGetValue(name, out prefab) || prefab == null)
+        {
+            prefab = EngineDriver.MakePrefab(build());
+            sCache[name] = prefab;
+        }
+        return prefab;
+    }
+
+    /// <summary>
+    /// Rewired's InputManager with its PlayerPrefs data store, and the game's PressureInputManager.
+    /// </summary>
+    public static GameObject MakeRewiredInputManager()
+    {
+        return Cached("Rewired Input Manager", () => UiKit.Root("Rewired Input Manager",
+            typeof(Rewired.InputManager), typeof(Rewired.Data.UserDataStore_PlayerPrefs), typeof(PressureInputManager)));
+    }
+
+    public static LocalizationManager MakeLocalizationManager()
+    {
+        return Cached("LocalizationManager", () => UiKit.Root("LocalizationManager", typeof(LocalizationManager)))
+            .GetComponent<LocalizationManager>();
+    }
+
+    public static KeyTipManager MakeKeyTipManager()
+    {
+        return Cached("KeyTipManager", () =>
+        {
+            GameObject root = UiKit.Root("KeyTipManager");
+            KeyTipManager manager = root.AddComponent<KeyTipManager>();
+            manager.pointerTextureSoftware = new Texture2D(64, 64);
+            manager.crosshairTextureSoftware = new Texture2D(64, 64);
+            manager.pointerTextureHardware = new Texture2D(32, 32);
+            manager.crosshairTextureHardware = new Texture2D(32, 32);
+            manager.softwarePointerSizes = new[] { 32, 48, 64 };
+            return root;
+        }).GetComponent<KeyTipManager>();
+    }
+}

@@ -1,0 +1,245 @@
+// Prefabs the menus instantiate: the loading screen, the PC settings panel and the highscore panel.
+// Built once per engine reset.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class MenuPrefabs
+{
+    private static readonly Dictionary<string, GameObject> sCache = new Dictionary<string, GameObject>();
+
+    static MenuPrefabs()
+    {
+        EngineDriver.OnReset += sCache.Clear;
+    }
+
+    private static GameObject Cached(string name, System.Func<GameObject> build)
+    {
+        GameObject prefab;
+        if (!sCache.TryGetValue(name, out prefab) || prefab == null)
+        {
+            prefab = EngineDriver.MakePrefab(build());
+            sCache[name] = prefab;
+        }
+        return prefab;
+    }
+
+    /// <summary>
+    /// The loading screen: ScenePreloader with its loading / continue / hint objects and camera, and
+    /// RandomLoadingScreen with eleven blank pictures.
+    /// </summary>
+    public static GameObject MakeLoadingScreen()
+    {
+        return Cached("LoadingScreen", () =>
+        {
+            GameObject root = UiKit.Root("LoadingScreen", typeof(RectTransform), typeof(Canvas));
+            Transform t = root.transform;
+            ScenePreloader preloader = root.AddComponent<ScenePreloader>();
+            RandomLoadingScreen random = root.AddComponent<RandomLoadingScreen>();
+
+            random.loadingImage = UiKit.Picture("LoadingImage", t);
+            random.loadingImages = new Sprite[11];
+            for (int i = 0; i < random.loadingImages.Length; i++)
+            {
+                random.loadingImages[i] = UiKit.BlankSprite("loading_" + i);
+            }
+            preloader.Loading = UiKit.Label("Loading", t, "Loading...").gameObject;
+            preloader.Continue = UiKit.Label("Continue", t, "Press Submit to continue").gameObject;
+            preloader.Hint = UiKit.Picture("Hint", t).gameObject;
+            preloader.HintText = UiKit.Rect("HintText", t);
+            random.LoadingHint_TMP = preloader.HintText.AddComponent<TextMeshProUGUI>();
+            preloader.Camera = new GameObject("LoadingCamera", typeof(Camera));
+            preloader.Camera.transform.SetParent(t, false);
+            typeof(ScenePreloader).GetField("AudioMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(preloader, UiKit.Mixer);
+            return root;
+        });
+    }
+
+    /// <summary>
+    /// The PC settings panel: three pages (video, audio and interface, controller) of setting rows, each
+    /// wired to SettingsMenuInput, SettingsData or ControllerSettingFunctions as the inspector held them.
+    /// </summary>
+    public static GameObject MakeSettingsPanel()
+    {
+        return Cached("SettingsPanel_PC", () =>
+        {
+            GameObject root = UiKit.Root("SettingsPanel_PC", typeof(RectTransform), typeof(Animator));
+            Transform t = root.transform;
+            SubMenu sub = root.AddComponent<SubMenu>();
+            // Cancel_CR closes the panel once the video settings are restored.
+            sub.DisableGameObjectOnCancel = false;
+            SettingsMenuInput menu = root.AddComponent<SettingsMenuInput>();
+            sub.OnCancel.AddListener(menu.OnCancel);
+            menu.Selection = UiKit.Picture("PageSelection", t).rectTransform;
+            menu.SelectorAnimator = menu.Selection.gameObject.AddComponent<Animator>();
+            string[] pages = { "Video", "Audio", "Controls" };
+            menu.MenuPoints = new RectTransform[pages.Length];
+            menu.MenuPanels = new CanvasGroup[pages.Length];
+            for (int i = 0; i < pages.Length; i++)
+            {
+                menu.MenuPoints[i] = UiKit.Label(pages[i] + "Tab", t, pages[i]).rectTransform;
+                menu.MenuPoints[i].anchoredPosition = new Vector2(-300 + 300 * i, 400);
+                menu.MenuPanels[i] = UiKit.Rect(pages[i] + "Panel", t, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+                menu.MenuPanels[i].gameObject.SetActive(i == 0);
+            }
+
+            // Video page.
+            Transform video = menu.MenuPanels[0].transform;
+            var rows = new List<AbstractSetting>();
+            menu.ResolutionSet = Row<ResolutionSetting>(video, "Resolution", rows);
+            menu.DisplaySet = Row<DisplaySetting>(video, "Display", rows);
+            menu.FullscreenSet = Choice(video, "Fullscreen", rows, menu.SetFullscreen, "Off", "On");
+            menu.VSyncSet = Choice(video, "VSync", rows, menu.SetVsync, "Off", "On");
+            menu.TextureResSet = Choice(video, "TextureResolution", rows, menu.SetTextureResolution, "Low", "Medium", "High");
+            menu.ShadowQualSet = Choice(video, "ShadowQuality", rows, menu.SetShadowQuality, "Off", "Low", "Medium", "High", "Very high", "Ultra");
+            menu.PostFXSet = Choice(video, "PostEffects", rows, menu.SetPostFX, "Off", "On");
+            menu.AntialiasSet = Choice(video, "Antialiasing", rows, menu.SetAnitAliasing, "Off", "FXAA", "SMAA", "TAA");
+            menu.AnisoSet = Choice(video, "AnisotropicFilter", rows, menu.SetAniso, "Off", "On");
+            BrightnessSetting brightness = Row<BrightnessSetting>(video, "Brightness", rows);
+            brightness.RampDisplay = UiKit.Picture("Ramp", brightness.transform);
+            brightness.ButtonUp = UiKit.Button("Up", brightness.transform);
+            brightness.ButtonDown = UiKit.Button("Down", brightness.transform);
+            menu.CursorSet = Choice(video, "Cursor", rows, menu.SetCursorSettings, "Hardware", "Software");
+            menu.ConfinedSet = Choice(video, "ConfinedCursor", rows, menu.SetCursorConfined, "On", "Off");
+            menu.DownUnderSet = Choice(video, "DownUnder", rows, menu.SetDownUnderSettings, "Off", "On");
+            TriggerSetting apply = Row<TriggerSetting>(video, "Apply", rows);
+            apply.OnActivate.AddListener(menu.ApplyVideoSettings);
+            apply.OnActivate.AddListener(menu.SaveAudioSettings);
+            SettingsPanel videoPanel = Page(menu.MenuPanels[0].gameObject, rows);
+            videoPanel.ApplyButton = UiKit.Button("ApplyButton", video);
+            videoPanel.ApplyButton.gameObject.AddComponent<CanvasGroup>();
+            videoPanel.ApplyButton.onClick.AddListener(menu.ApplyVideoSettings);
+            videoPanel.ApplyButton.onClick.AddListener(menu.SaveAudioSettings);
+            videoPanel.BackButton = UiKit.Button("BackButton", video);
+            videoPanel.BackButton.onClick.AddListener(sub.CancelMenu);
+
+            // Audio and interface page.
+            Transform audio = menu.MenuPanels[1].transform;
+            rows = new List<AbstractSetting>();
+            menu.MasterVolSet = Volume(audio, "MasterVolume", "MasterVolume", "Master", rows, menu.SetMasterAudioVolume);
+            menu.MusicVolSet = Volume(audio, "MusicVolume", "MusicVolume", "Music", rows, menu.SetMusicAudioVolume);
+            menu.EffectVolSet = Volume(audio, "EffectsVolume", "FXVolume", "FX", rows, menu.SetEffectsAudioVolume);
+            MouseSensitivitySetting mouse = Row<MouseSensitivitySetting>(audio, "MouseSensitivity", rows);
+            mouse.RampDisplay = UiKit.Picture("Ramp", mouse.transform);
+            PaddingSetting padding = Row<PaddingSetting>(audio, "UIPadding", rows);
+            padding.ButtonUp = UiKit.Button("Up", padding.transform);
+            padding.ButtonDown = UiKit.Button("Down", padding.transform);
+            padding.SettingDisplayText = UiKit.Label("Value", padding.transform, "");
+            // The frame the padding setting moves; shown only while its row is selected.
+            UIPadding frame = UiKit.Rect("UIPaddingFrame", t, typeof(Image)).AddComponent<UIPadding>();
+            frame.MaxPadding = 50f;
+            frame.GetComponent<Image>().enabled = false;
+            TriggerSetting saveAudio = Row<TriggerSetting>(audio, "Apply", rows);
+            saveAudio.OnActivate.AddListener(menu.SaveAudioSettings);
+            Page(menu.MenuPanels[1].gameObject, rows);
+
+            // Controller page.
+            GameObject controls = menu.MenuPanels[2].gameObject;
+            rows = new List<AbstractSetting>();
+            SettingsPanel controlsPanel = Page(controls, rows);
+            ControllerSettingFunctions functions = controls.AddComponent<ControllerSettingFunctions>();
+            functions.NotEnoughDevicesInfo = UiKit.Label("NotEnoughDevicesInfo", controls.transform, "").gameObject;
+            functions.NotEnoughDevicesInfo.SetActive(false);
+            AbstractSetting steering = Choice(controls.transform, "SteeringMode", rows, functions.SetSteeringMode, "Simple", "Advanced");
+            AbstractSetting reverse = Choice(controls.transform, "SteeringExtra", rows, null, "Off", "On");
+            functions.SteeringSettingsActivator = steering.gameObject.AddComponent<SettingsActivator>();
+            functions.SteeringSettingsActivator.ActivatedSettings = new[] { reverse.gameObject };
+            steering.OnSwitch.AddListener(functions.SteeringSettingsActivator.ActivateSettings);
+            Choice(controls.transform, "Vibration", rows, functions.SetControllerVibration, "On", "Off");
+            TriggerSetting restore = Row<TriggerSetting>(controls.transform, "RestoreDefaults", rows);
+            restore.OnActivate.AddListener(functions.RestoreKeyboardDefaults);
+            controlsPanel.SettingGroups[0].settings = rows.ToArray();
+            return root;
+        });
+    }
+
+    // A setting row of type T with a value label, placed under the page's earlier rows.
+    private static T Row<T>(Transform page, string name, List<AbstractSetting> rows) where T : AbstractSetting
+    {
+        GameObject row = UiKit.Rect(name, page);
+        row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -60 * rows.Count);
+        T setting = row.AddComponent<T>();
+        UiKit.Label("Name", row.transform, name);
+        setting.Display = UiKit.Label("Value", row.transform, "");
+        rows.Add(setting);
+        return setting;
+    }
+
+    private static AbstractSetting Choice(Transform page, string name, List<AbstractSetting> rows, UnityEngine.Events.UnityAction<int> onSwitch, params string[] values)
+    {
+        AbstractSetting setting = Row<AbstractSetting>(page, name, rows);
+        setting.Settings = values;
+        if (onSwitch != null)
+        {
+            setting.OnSwitch.AddListener(onSwitch);
+        }
+        return setting;
+    }
+
+    private static VolumeSetting Volume(Transform page, string name, string parameter, string group, List<AbstractSetting> rows, UnityEngine.Events.UnityAction<float> onChange)
+    {
+        VolumeSetting volume = Row<VolumeSetting>(page, name, rows);
+        volume.ParameterName = parameter;
+        volume.MixerGroup = UiKit.Group(group);
+        volume.RampDisplay = UiKit.Picture("Ramp", volume.transform);
+        volume.ButtonUp = UiKit.Button("Up", volume.transform);
+        volume.ButtonDown = UiKit.Button("Down", volume.transform);
+        volume.OnVolumeChange.AddListener(onChange);
+        return volume;
+    }
+
+    // The page's SettingsPanel with one group of rows and its selection highlight.
+    private static SettingsPanel Page(GameObject page, List<AbstractSetting> rows)
+    {
+        SettingsPanel panel = page.AddComponent<SettingsPanel>();
+        panel.SettingGroups = new[]
+        {
+            new SettingsPanel.SettingGroup { settings = rows.ToArray(), Selection = UiKit.Picture("Selection", page.transform).rectTransform }
+        };
+        return panel;
+    }
+
+    /// <summary>
+    /// The highscore panel: HighscoreGUI with its rank, name and score columns.
+    /// </summary>
+    public static GameObject MakeHighscorePanel()
+    {
+        return Cached("HighscorePanel", () =>
+        {
+            GameObject root = UiKit.Root("HighscorePanel", typeof(RectTransform));
+            Transform t = root.transform;
+            HighscoreGUI gui = root.AddComponent<HighscoreGUI>();
+            gui.loading = UiKit.Label("Loading", t, "Loading...").gameObject;
+            gui.loadingError = UiKit.Label("LoadingError", t, "").gameObject;
+            gui.loadingError.SetActive(false);
+            gui.LoadingPageText = UiKit.Label("Page", t, "");
+            gui.columnRank = UiKit.Rect("Rank", t);
+            gui.columnName = UiKit.Rect("Name", t);
+            gui.columnScore = UiKit.Rect("Score", t);
+            for (int i = 0; i < 10; i++)
+            {
+                UiKit.Label("Rank" + i, gui.columnRank.transform, "");
+                UiKit.Label("Name" + i, gui.columnName.transform, "");
+                UiKit.Label("Score" + i, gui.columnScore.transform, "");
+            }
+            gui.Btn_ToggleSide = UiKit.Button("ToggleSide", t).gameObject;
+            gui.Btn_ShowProfile = UiKit.Button("ShowProfile", t);
+            gui.ListSelector = UiKit.Picture("ListSelector", t).gameObject;
+            gui.PageSelectorPrevBtn = UiKit.Picture("PrevPage", t);
+            gui.PageSelectorNextBtn = UiKit.Picture("NextPage", t);
+            string[] buttons = { "Gamemode", "View", "Coop", "Difficulty", "Map", "Sorting" };
+            gui.highscoreSettingsItems = new HighscoreGUI.HighscoreSettingsButton[buttons.Length];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                GameObject item = UiKit.Rect("Btn" + buttons[i], t, typeof(CanvasGroup));
+                gui.highscoreSettingsItems[i].item = item;
+                gui.highscoreSettingsItems[i].canvasgroup = item.GetComponent<CanvasGroup>();
+                gui.highscoreSettingsItems[i].buttonText = UiKit.Label("Text", item.transform, "");
+                gui.highscoreSettingsItems[i].selector = UiKit.Picture("Selector", item.transform).rectTransform;
+            }
+            return root;
+        });
+    }
+}
