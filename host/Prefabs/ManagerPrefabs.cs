@@ -1,5 +1,5 @@
 // Prefabs of the managers the start instantiates: the Rewired input manager (with the game's input hub),
-// the localization manager and the key-tip manager. Built once per engine reset.
+// the localization manager and the key-tip manager (with the icon manager). Built once per engine reset.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,7 +49,22 @@ public static class ManagerPrefabs
             manager.pointerTextureHardware = new Texture2D(32, 32);
             manager.crosshairTextureHardware = new Texture2D(32, 32);
             manager.softwarePointerSizes = new[] { 32, 48, 64 };
+            // The icon sheets the key tips and localized texts turn input tags into.
+            StringToIconManager icons = root.AddComponent<StringToIconManager>();
+            icons.KeyBoardIcons = Sheet("KeyboardIcons");
+            icons.XboxIcons = Sheet("XboxIcons");
+            icons.PSIcons = Sheet("PSIcons");
+            icons.Wii = Sheet("WiiIcons");
+            icons.Steam = Sheet("SteamIcons");
+            icons.IconsGeneral = Sheet("GeneralIcons");
             return root;
         }).GetComponent<KeyTipManager>();
+    }
+
+    private static TMPro.TMP_SpriteAsset Sheet(string name)
+    {
+        TMPro.TMP_SpriteAsset sheet = ScriptableObject.CreateInstance<TMPro.TMP_SpriteAsset>();
+        sheet.name = name;
+        return sheet;
     }
 }

@@ -70,6 +70,13 @@ public static class MainMenuScene
         highscores.HighscorePrefab = MenuPrefabs.MakeHighscorePanel().GetComponent<RectTransform>();
         highscores.MainMenuObject = input;
 
+        // Player two's join / leave prompt of the player panels.
+        GameObject joinInfo = UiKit.Rect("JoinInfo", t);
+        JoinInfo join = joinInfo.AddComponent<JoinInfo>();
+        join.JoinText = PromptText("JoinText", joinInfo.transform, StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        join.LeaveText = PromptText("LeaveText", joinInfo.transform, StringIdentifier.MainMenu_PressToLeave);
+        join.ConnectControllerText = PromptText("ConnectControllerText", joinInfo.transform, StringIdentifier.UI_PressToJoinGamepad);
+
         input.CreditsUI = MakeCredits(t, input);
         GameObject yes;
         input.QuitPrompt = MakeQuitPrompt(t, input, out yes);
@@ -87,6 +94,13 @@ public static class MainMenuScene
     {
         text.gameObject.AddComponent<LocalizedText>().stringIDEnum = id;
         return text;
+    }
+
+    private static LocalizedText PromptText(string name, Transform parent, StringIdentifier id)
+    {
+        GameObject go = Localized(UiKit.Rect(name, parent).AddComponent<TMPro.TextMeshProUGUI>(), id).gameObject;
+        go.SetActive(false);
+        return go.GetComponent<LocalizedText>();
     }
 
     private static GameObject MakeMenuSounds()
@@ -221,8 +235,8 @@ public static class MainMenuScene
         GameObject joinInfo = UiKit.Rect("MenueJoinInfo", p);
         joinInfo.SetActive(false);
         MenueJoinInfo menueJoin = joinInfo.AddComponent<MenueJoinInfo>();
-        menueJoin.JoinText = Localized(UiKit.Rect("JoinText", joinInfo.transform).AddComponent<TMPro.TextMeshProUGUI>(), StringIdentifier.UI_PressToJoinKeyboardOrGamepad).GetComponent<LocalizedText>();
-        menueJoin.LeaveText = Localized(UiKit.Rect("LeaveText", joinInfo.transform).AddComponent<TMPro.TextMeshProUGUI>(), StringIdentifier.MainMenu_PressToLeave).GetComponent<LocalizedText>();
+        menueJoin.JoinText = PromptText("JoinText", joinInfo.transform, StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        menueJoin.LeaveText = PromptText("LeaveText", joinInfo.transform, StringIdentifier.MainMenu_PressToLeave);
         joinInfo.SetActive(true);
 
         gui.DeletePanel = UiKit.Rect("DeletePanel", root.transform);

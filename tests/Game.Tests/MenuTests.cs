@@ -66,6 +66,11 @@ namespace Game.Tests
         // The main menu as the start screen leaves it: its scene loaded with the input manager in place.
         private static MainMenuInput OpenMainMenu()
         {
+            if (!KeyTipManager.hasInstance)
+            {
+                UnityEngine.Object.Instantiate(ManagerPrefabs.MakeLocalizationManager());
+                UnityEngine.Object.Instantiate(ManagerPrefabs.MakeKeyTipManager());
+            }
             SceneManager.LoadScene("MainMenu");
             Assert.True(RunUntil(() => Scene() == "MainMenu" && MainMenuInput.instance != null));
             Wait(0.5f);
@@ -163,6 +168,128 @@ namespace Game.Tests
             Assert.True(GameManager.applicationQuit);
             RunUntil(() => EngineDriver.QuitRequested, 0.5f);
             Assert.True(EngineDriver.QuitRequested);
+        }
+    
+        // New Game, then the mode selection as the main menu opens it.
+        private static GameModeSelection OpenModeSelection(MainMenuInput menu)
+        {
+            Stick("Move Vertical Menu", -1f);
+            Press("Submit");
+            Wait(0.2f);
+            Assert.True(Shown("GameModeSelection"));
+            return menu.GamemodeSelectionUI.GetComponent<GameModeSelection>();
+        }
+
+        [Fact]
+        public void ModeSelectionLocksFreeplayAndStartsFreeplayAndEndlessThroughTheLoadingScreen()
+        {
+            Fresh();
+            MainMenuInput menu = OpenMainMenu();
+            int started = 0;
+            GameManager.Instance.OnGameStarted += () => started++;
+            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            GameModeSelection modes = OpenModeSelection(menu);
+
+            // Without a rank on level 0 Freeplay is locked: the stick skips it, from Campaign to Endless.
+            Assert.False(modes.FreeplayButton.Enabled);
+            Stick("Move Vertical Menu", -1f);
+            Press("Submit");
+            Assert.False(Shown("GameModeSelection"));
+            Assert.True(Shown("FreeplayEndlessPlayerSelection"));
+            Assert.Equal(GameMode.EndlessMode, GameManager.Instance.CurrentMode);
+
+            // Player two drops in with the pad's A, and leaves with its B.
+            Wait(0.6f);
+            Assert.True(Shown("JoinText"));
+            ReInputDriver.PressButton(pad, 6);
+            ReInputDriver.ReleaseButton(pad, 6);
+            EngineDriver.RunFrames(2);
+            Assert.True(PressureInputManager.PlayerTwoActive);
+            Assert.True(GameManager.Instance.Multiplayer);
+            Assert.True(Shown("P2ReadyText"));
+            Wait(0.3f);
+            ReInputDriver.PressButton(pad, 7);
+            ReInputDriver.ReleaseButton(pad, 7);
+            EngineDriver.RunFrames(2);
+            Assert.False(PressureInputManager.PlayerTwoActive);
+            Assert.False(GameManager.Instance.Multiplayer);
+
+            // Endless starts on Submit through the loading screen, which waits for Submit once loaded.
+            Wait(0.3f);
+            Press("Submit");
+            Assert.Equal(1, started);
+            Assert.True(RunUntil(() => Scene() == "endlessTrack"));
+            Assert.True(ScenePreloader.sLoadingScreenVisible);
+            Assert.True(RunUntil(() => Shown("Continue"), 1f));
+            Press("Submit");
+            Assert.True(RunUntil(() => !ScenePreloader.sLoadingScreenVisible, 1f));
+
+            // With level 0 ranked, Freeplay opens; the stick changes the difficulty and Submit loads the hub.
+            ProgressData.SetLevelStateGlobal(0, LevelCompleteRank.bronze);
+            ProfileDataManager.Instance.SaveGlobalProfileData();
+            U3D.Threading.Tasks.Task.WaitForWorkers();
+            menu = OpenMainMenu();
+            modes = OpenModeSelection(menu);
+            Assert.True(modes.FreeplayButton.Enabled);
+            Stick("Move Vertical Menu", -1f);
+            Press("Submit");
+            Assert.True(Shown("FreeplayEndlessPlayerSelection"));
+            Assert.Equal(GameMode.Freeplay, GameManager.Instance.CurrentMode);
+            int difficulty = ProfileDataManager.Instance.GetProfileDifficulty();
+            Stick("Move Horizontal Menu", 1f);
+            Assert.Equal((difficulty + 1) % 3, ProfileDataManager.Instance.GetProfileDifficulty());
+            Wait(0.3f);
+            Press("Submit");
+            Assert.Equal(2, started);
+            Assert.Equal(Bistro.BistroSubMenues.Map, Bistro.StartBistroWithSubMenueIndex);
+            Assert.True(RunUntil(() => Scene() == "preLevel" && !ScenePreloader.sLoadingScreenVisible));
+        }
+
+        [Fact]
+        public void ProfileSlotsCreateLoadAndDeleteAProfile()
+        {
+            string dir = Fresh();
+            MainMenuInput menu = OpenMainMenu();
+            OpenModeSelection(menu);
+            Press("Submit");
+            Assert.True(Shown("ProfilePanel"));
+            Assert.True(RunUntil(() => GameObject.Find("Profile0").GetComponentInChildren<Text>().text == "MainMenu_NewProfile", 2f));
+
+            // The second slot: a new profile, whose difficulty the stick sets; Submit saves it and starts the tutorial.
+            Stick("Move Vertical Menu", -1f);
+            Press("Submit");
+            Assert.True(Shown("PlayerPanel"));
+            Assert.True(Shown("DifficultySetting"));
+            Wait(0.6f);
+            int difficulty = ProfileDataManager.Instance.GetProfileDifficulty();
+            Stick("Move Horizontal Menu", 1f);
+            Press("Submit");
+            Assert.True(RunUntil(() => File.Exists(Path.Combine(dir, "SteamRemoteStorage", "slot1.sav")) || Directory.GetFiles(dir, "slot1.sav", SearchOption.AllDirectories).Length > 0, 2f));
+            Assert.Equal(1, ProfileDataManager.Instance.LastPlayedProfile);
+            Assert.Equal(0, GameManager.Instance.CurrentLevelIndex);
+            Assert.True(RunUntil(() => Scene() == "riverbed1" && !ScenePreloader.sLoadingScreenVisible));
+
+            // Back in the menu the slot is an existing one and Continue is offered.
+            menu = OpenMainMenu();
+            Assert.Equal(1f, GameObject.Find("01_Continue").GetComponent<Text>().color.a);
+            OpenModeSelection(menu);
+            Press("Submit");
+            Assert.True(RunUntil(() => GameObject.Find("Profile1").GetComponentInChildren<Text>().text != "LoadingScene_Loading", 2f));
+            Assert.Equal(ProfileDataManager.Instance.GetProfileName(1), GameObject.Find("Profile1").GetComponentInChildren<Text>().text);
+            Stick("Move Vertical Menu", -1f);
+            Assert.Equal((difficulty + 1) % 3, ProfileDataManager.Instance.GetProfileDifficulty());
+
+            // Deleting asks first; Cancel keeps it, Submit removes the file.
+            Press("Secondary Menu");
+            Assert.True(Shown("DeletePanel"));
+            Press("Cancel");
+            Assert.False(Shown("DeletePanel"));
+            Wait(0.2f);
+            Press("Secondary Menu");
+            Press("Submit");
+            Assert.True(RunUntil(() => Directory.GetFiles(dir, "slot1.sav", SearchOption.AllDirectories).Length == 0, 2f));
+            Assert.Equal(-1, ProfileDataManager.Instance.LastPlayedProfile);
+            Assert.True(RunUntil(() => GameObject.Find("Profile1").GetComponentInChildren<Text>().text == "MainMenu_NewProfile", 2f));
         }
     }
 }
