@@ -103,6 +103,13 @@ namespace UnityEngine
                 return map.TryGetValue(uo, out mapped) ? mapped : v;
             }
             Type t = v.GetType();
+            // A game's [Serializable] struct is copied field by field, so its references follow the copied tree too.
+            if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && !IsStandIn(t) && t.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+            {
+                object o = Activator.CreateInstance(t);
+                CopyFields(v, o, map, depth + 1);
+                return o;
+            }
             if (t.IsValueType || t == typeof(string)) return v;
             if (t.IsArray && t.GetArrayRank() == 1)
             {

@@ -291,5 +291,126 @@ namespace Game.Tests
             Assert.Equal(-1, ProfileDataManager.Instance.LastPlayedProfile);
             Assert.True(RunUntil(() => GameObject.Find("Profile1").GetComponentInChildren<Text>().text == "MainMenu_NewProfile", 2f));
         }
+    
+        // Pushes the stick down until the panel's selected row is the named one.
+        private static void RowTo(SettingsPanel panel, string row)
+        {
+            var field = typeof(SettingsPanel).GetField("mCurrentSetting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            for (int i = 0; i < 20 && panel.SettingGroups[0].settings[(int)field.GetValue(panel)].name != row; i++)
+            {
+                Stick("Move Vertical Menu", -1f);
+            }
+            Assert.Equal(row, panel.SettingGroups[0].settings[(int)field.GetValue(panel)].name);
+        }
+
+        private static string Config(string dir, string section, string key)
+        {
+            U3D.Threading.Tasks.Task.WaitForWorkers();
+            INIParser ini = new INIParser();
+            ini.OpenFromString(File.ReadAllText(Path.Combine(dir, "config.ini")));
+            return ini.ReadValue(section, key, "");
+        }
+
+        [Fact]
+        public void SettingsApplySavesToConfigAndCancelDiscardsVideoChanges()
+        {
+            string dir = Fresh();
+            SettingsData.LoadSettings();
+            Assert.True(RunUntil(() => SettingsData.SettingsLoaded));
+            Assert.True(SettingsData.sCurrentSettings.FullScreen);
+            MainMenuInput menu = OpenMainMenu();
+            Stick("Move Vertical Menu", -1f);
+            Stick("Move Vertical Menu", -1f);
+            Press("Submit");
+            Wait(0.3f);
+            SettingsMenuInput settings = menu.SettingsUI.GetComponent<SettingsMenuInput>();
+            Assert.True(settings.gameObject.activeInHierarchy);
+
+            // Video: fullscreen off, then Apply saves it.
+            SettingsPanel video = settings.MenuPanels[0].GetComponent<SettingsPanel>();
+            RowTo(video, "Fullscreen");
+            Stick("Move Horizontal Menu", 1f);
+            Assert.False(SettingsData.sCurrentSettings.FullScreen);
+            Assert.Equal("Off", settings.FullscreenSet.GetTextWrapper());
+            RowTo(video, "Apply");
+            Press("Submit");
+            Wait(0.2f);
+            Assert.Equal("False", Config(dir, "Video", "FullScreen"));
+            Assert.False(Screen.fullScreen);
+
+            // Audio and interface: master volume one step down, padding one step up, then Apply.
+            Press("Right Trigger");
+            SettingsPanel audio = settings.MenuPanels[1].GetComponent<SettingsPanel>();
+            Assert.True(audio.gameObject.activeInHierarchy);
+            // The mixer's 0 dB at the start reads as the top of the range.
+            Assert.Equal(1f, settings.MasterVolSet.VolumeData, 3);
+            Stick("Move Horizontal Menu", -1f);
+            Assert.Equal(14f / 15f, SettingsData.sCurrentSettings.MasterVolume, 3);
+            Assert.Equal(14f / 15f, settings.MasterVolSet.RampDisplay.fillAmount, 3);
+            float master;
+            UiKit.Mixer.GetFloat("MasterVolume", out master);
+            Assert.Equal(-30f + 26f * 14f / 15f, master, 2);
+            RowTo(audio, "UIPadding");
+            Stick("Move Horizontal Menu", 1f);
+            Assert.Equal(5f, SettingsData.sCurrentSettings.UIPadding);
+            RowTo(audio, "Apply");
+            Press("Submit");
+            Assert.Equal(14f / 15f, float.Parse(Config(dir, "Audio", "MasterVolume"), System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal("5", Config(dir, "UI", "UIPadding"));
+
+            // Video again: fullscreen on, then Cancel restores the applied state and closes the panel.
+            Press("Left Trigger");
+            RowTo(video, "Fullscreen");
+            Stick("Move Horizontal Menu", 1f);
+            Assert.True(SettingsData.sCurrentSettings.FullScreen);
+            Press("Cancel");
+            Assert.True(RunUntil(() => !settings.gameObject.activeInHierarchy, 1f));
+            Assert.False(SettingsData.sCurrentSettings.FullScreen);
+            Assert.True(menu.Active);
+        }
+
+        [Fact]
+        public void CreditsRollToTheEndAndTheCreditsSceneReturnsToTheMainMenu()
+        {
+            Fresh();
+            MainMenuInput menu = OpenMainMenu();
+            menu.CreditsFunction();
+            Assert.True(Shown("CreditRoll"));
+            Assert.False(menu.Active);
+            RectTransform roll = GameObject.Find("CreditRoll").GetComponent<RectTransform>();
+            Wait(10f);
+            Assert.InRange(roll.anchoredPosition.y, 1000f, 3000f);
+            Assert.True(RunUntil(() => !Shown("CreditRoll"), 15f));
+            Assert.True(menu.Active);
+
+            // After the last boss: the credits start after the fade, roll, and open the main menu at their end.
+            SceneManager.LoadScene("cutscene_credits");
+            EngineDriver.RunFrame();
+            Assert.Equal("cutscene_credits", Scene());
+            Wait(4f);
+            Assert.False(Shown("Credits"));
+            Wait(1f);
+            Assert.True(Shown("Credits"));
+            Assert.True(RunUntil(() => Scene() == "MainMenu", 25f));
+        }
+
+        [Fact]
+        public void LoadingScreenShowsAPictureAndLoadsTheNextSceneByIndex()
+        {
+            Fresh();
+            OpenMainMenu();
+            ScenePreloader.LoadScene(6);
+            Assert.True(RunUntil(() => ScenePreloader.sLoadingScreenVisible, 0.5f));
+            Assert.Equal("preloaderScene", Scene());
+            RandomLoadingScreen loading = UnityEngine.Object.FindObjectOfType<RandomLoadingScreen>();
+            Assert.Contains(loading.loadingImage.sprite, loading.loadingImages);
+            Assert.False(string.IsNullOrEmpty(loading.LoadingHint_TMP.text));
+            Assert.True(Shown("Loading"));
+            Assert.False(Shown("Hint"));
+
+            Assert.True(RunUntil(() => Scene() == "riverbed1", 1f));
+            Assert.True(RunUntil(() => !ScenePreloader.sLoadingScreenVisible, 1f));
+            Assert.True(UnityEngine.Object.FindObjectOfType<ScenePreloader>() == null);
+        }
     }
 }
