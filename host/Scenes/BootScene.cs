@@ -1,5 +1,5 @@
-// Scene 0, the boot scene: the Rewired bootstrapper (input manager, build date, preloaded loading screen)
-// and the object that loads the intro video scene on start.
+// Scene 0, the boot scene: the Rewired bootstrapper (input manager with its data store and the game's input
+// hub, build date) and the object that loads the intro video scene on start.
 using TMPro;
 using UnityEngine;
 
@@ -16,6 +16,8 @@ public static class BootScene
         bootstrapper.BuildDate = ScriptableObject.CreateInstance<BuildDateContainer>();
         bootstrapper.BuildDate.SetDate(System.IO.File.GetLastWriteTime(typeof(RewiredBootstrapper).Assembly.Location));
         bootstrapper.BuildDateText = buildDateText;
+        // The preloader scene is loaded when a scene change needs it.
+        bootstrapper.PreloadPreloaderScene = false;
 
         canvas.SetActive(true);
         boot.SetActive(true);

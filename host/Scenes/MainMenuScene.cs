@@ -20,9 +20,11 @@ public static class MainMenuScene
         GameObject camera = UiKit.Root("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
 
-        // Preloads the loading screen that the menus leave through.
+        // Makes the input manager when the menu is the first scene; the loading screen's scene is loaded when needed.
         GameObject boot = UiKit.Root("RewiredBootstrapper");
-        boot.AddComponent<RewiredBootstrapper>().RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
+        RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
+        bootstrapper.RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
+        bootstrapper.PreloadPreloaderScene = false;
 
         GameObject sounds = MakeMenuSounds();
         GameObject music = MakeMusic();

@@ -13,9 +13,8 @@ namespace Game.Tests
     {
         private static string Fresh()
         {
-            EngineDriver.Reset();
-            string dir = Path.Combine(Path.GetTempPath(), "menus_" + Guid.NewGuid().ToString("N"));
-            EngineDriver.SetDataFolder(dir);
+            // The settings and the Steam start as a new run finds them.
+            string dir = SavesFixture.FreshEngine(typeof(SettingsData), typeof(SteamManager));
             EngineDriver.RegisterScenes(Scenes.All);
             return dir;
         }
