@@ -32,6 +32,16 @@ public static class ManagerPrefabs
             typeof(Rewired.InputManager), typeof(Rewired.Data.UserDataStore_PlayerPrefs), typeof(PressureInputManager)));
     }
 
+    /// <summary>
+    /// The build date asset: the date the game's scripts were built.
+    /// </summary>
+    public static BuildDateContainer BuildDate()
+    {
+        BuildDateContainer date = ScriptableObject.CreateInstance<BuildDateContainer>();
+        date.SetDate(System.IO.File.GetLastWriteTime(typeof(RewiredBootstrapper).Assembly.Location));
+        return date;
+    }
+
     public static LocalizationManager MakeLocalizationManager()
     {
         return Cached("LocalizationManager", () => UiKit.Root("LocalizationManager", typeof(LocalizationManager)))

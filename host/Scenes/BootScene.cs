@@ -13,8 +13,7 @@ public static class BootScene
         GameObject boot = UiKit.Root("RewiredBootstrapper");
         RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
         bootstrapper.RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
-        bootstrapper.BuildDate = ScriptableObject.CreateInstance<BuildDateContainer>();
-        bootstrapper.BuildDate.SetDate(System.IO.File.GetLastWriteTime(typeof(RewiredBootstrapper).Assembly.Location));
+        bootstrapper.BuildDate = ManagerPrefabs.BuildDate();
         bootstrapper.BuildDateText = buildDateText;
         // The preloader scene is loaded when a scene change needs it.
         bootstrapper.PreloadPreloaderScene = false;

@@ -24,6 +24,7 @@ public static class MainMenuScene
         GameObject boot = UiKit.Root("RewiredBootstrapper");
         RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
         bootstrapper.RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
+        bootstrapper.BuildDate = ManagerPrefabs.BuildDate();
         bootstrapper.PreloadPreloaderScene = false;
 
         GameObject sounds = MakeMenuSounds();
