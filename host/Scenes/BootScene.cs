@@ -1,27 +1,25 @@
-// Scene 0, the boot scene: the object that loads the intro video scene on start, and the bootstrapper
-// that makes the Rewired input manager (its data store and the game's input hub ride along).
-using Rewired.Data;
+// Scene 0, the boot scene: the Rewired bootstrapper (input manager with its data store and the game's input
+// hub, build date) and the object that loads the intro video scene on start.
+using TMPro;
 using UnityEngine;
 
 public static class BootScene
 {
     public static void Build()
     {
-        GameObject inputManager = new GameObject("RewiredInputManager");
-        inputManager.SetActive(false);
-        inputManager.AddComponent<Rewired.InputManager>();
-        inputManager.AddComponent<UserDataStore_PlayerPrefs>();
-        inputManager.AddComponent<PressureInputManager>();
-        EngineDriver.MakePrefab(inputManager);
+        GameObject canvas = UiKit.Root("Canvas", typeof(Canvas));
+        TextMeshProUGUI buildDateText = UiKit.Rect("BuildDateText", canvas.transform).AddComponent<TextMeshProUGUI>();
 
-        GameObject bootstrapper = new GameObject("RewiredBootstrapper");
-        bootstrapper.SetActive(false);
-        RewiredBootstrapper rewired = bootstrapper.AddComponent<RewiredBootstrapper>();
-        rewired.RewiredInputManagerPrefab = inputManager;
+        GameObject boot = UiKit.Root("RewiredBootstrapper");
+        RewiredBootstrapper bootstrapper = boot.AddComponent<RewiredBootstrapper>();
+        bootstrapper.RewiredInputManagerPrefab = ManagerPrefabs.MakeRewiredInputManager();
+        bootstrapper.BuildDate = ManagerPrefabs.BuildDate();
+        bootstrapper.BuildDateText = buildDateText;
         // The preloader scene is loaded when a scene change needs it.
-        rewired.PreloadPreloaderScene = false;
-        bootstrapper.SetActive(true);
+        bootstrapper.PreloadPreloaderScene = false;
 
+        canvas.SetActive(true);
+        boot.SetActive(true);
         new GameObject("LoadMainMenuOnStart").AddComponent<LoadMainMenuOnStart>();
     }
 }
