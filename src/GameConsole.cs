@@ -104,7 +104,7 @@ public class GameConsole : MonoBehaviour {
 		if (GenericSingletonBehaviour<CommandLineArguments>.Instance.ArgumentExists("--debug-mode"))
 		{
 			ConsoleAccess = true;
-			mConsoleInitPath = System.IO.Path.GetFullPath(Application.dataPath + "/..") + "\\console_init.txt";
+			mConsoleInitPath = System.IO.Path.Combine(System.IO.Path.GetFullPath(Application.dataPath + "/.."), cConsoleInitFileName);
 		}
 
 		ConsoleAccess = false;
@@ -745,10 +745,10 @@ public class GameConsole : MonoBehaviour {
 		}
 		if (!AnalyticsLogger.IsLogging()) {
 			if (sampleInterval > 0) {		
-				GenericSingletonBehaviour<AnalyticsLogger>.Instance.StartLoggingTimeBased(sampleInterval);
+				GenericSingletonBehaviour<AnalyticsLogger>.Instance.StartLoggingProgressBased(sampleInterval);
 			}
 			else {
-				GenericSingletonBehaviour<AnalyticsLogger>.Instance.StartLoggingTimeBased(0.5f);
+				GenericSingletonBehaviour<AnalyticsLogger>.Instance.StartLoggingProgressBased();
 			}
 			Output("<color=#00ff00>Progress based logging started.</color>");
 		}
@@ -805,7 +805,7 @@ public class GameConsole : MonoBehaviour {
 					break;
 				default:
 					Output("<color=#ff6600>Parameter unknown. Valid parameters: 'dd' 'split' 'sticky' 'invul' 'love' 'rapid'</color>");
-					break;
+					return;
 			}
 
 			PowerUp p = PlayerInformation.playerOne.gameObject.AddComponent<PowerUp>();
@@ -1530,7 +1530,7 @@ public class GameConsole : MonoBehaviour {
 
             // The parameters are intensity, then the optional player (below 0 means both, 0 is
             // player one, anything else is player two), then the optional decay, which defaults to
-            // 0.5 and is used for both motors.
+            // 0.5 and is the shake's duration; the intensity drives both motors.
             if (mFloatParams.Length > 1)
             {
                 player = (int)mFloatParams[1];
@@ -1542,16 +1542,16 @@ public class GameConsole : MonoBehaviour {
 
             if (player < 0)
             {
-                PressureInputManager.ShakeController(0, leftMotorIntensity, decay, decay);
-                PressureInputManager.ShakeController(1, leftMotorIntensity, decay, decay);
+                PressureInputManager.ShakeController(0, decay, leftMotorIntensity, leftMotorIntensity);
+                PressureInputManager.ShakeController(1, decay, leftMotorIntensity, leftMotorIntensity);
             }
             else if (player == 0)
             {
-                PressureInputManager.ShakeController(0, leftMotorIntensity, decay, decay);
+                PressureInputManager.ShakeController(0, decay, leftMotorIntensity, leftMotorIntensity);
             }
             else
             {
-                PressureInputManager.ShakeController(1, leftMotorIntensity, decay, decay);
+                PressureInputManager.ShakeController(1, decay, leftMotorIntensity, leftMotorIntensity);
             }
         }
     }

@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ConsoleTests
+    {
+        /// <summary>
+        /// The vehicle test level with its real console in place of the placeholder, player one's
+        /// buggy (both in co-op) and the frames past the console's start-up defocus.
+        /// </summary>
+        static GameConsole Level(bool coop = false)
+        {
+            VehicleWorld.Fresh();
+            UnityEngine.Object.DestroyImmediate(GameConsole.instance.gameObject);
+            // What the level's menu shows when the run is lost.
+            GameMenuInput.instance.DeathPanel = new GameObject("DeathPanel");
+            GameMenuInput.instance.Wasted_Text = new GameObject("Wasted");
+            GameConsole console = ConsolePrefabs.Build();
+            VehicleWorld.Spawn(coop);
+            EngineDriver.RunFrames(10);
+            return console;
+        }
+
+        // The profile's money, kept obscured.
+        static int Gold(int player)
+        {
+            return ((ObscureInt)ShopData.Inventories(player).Money).Value;
+        }
+
+        /// <summary>
+        /// The boot scene's bootstrapper, which scene changes go through, and the scene list.
+        /// </summary>
+        static void Scenes()
+        {
+            EngineDriver.RegisterScenes(global::Scenes.All);
+            GameObject boot = new GameObject("RewiredBootstrapper");
+            boot.SetActive(false);
+            boot.AddComponent<RewiredBootstrapper>().PreloadPreloaderScene = false;
+            boot.SetActive(true);
+            EngineDriver.RunFrame();
+        }
+
+        static void Run(GameConsole console, string command)
+        {
+            console.Evaluate(command, false);
+            EngineDriver.RunFrame();
+        }
+
+        [Fact]
+        public void EvaluateRunsTheFirstWordsCommandWithTheOtherWordsAsParameters()
+        {
+            GameConsole console = Level();
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            int money = Gold(0);
+
+            Run(console, "addGold 500");
+            Assert.Equal(money + 500, Gold(0));
+            Run(console, "setHealth 40");
+            Assert.Equal(40f, p1.Health, 3);
+            Run(console, "setHealth 90");
+            Assert.Equal(90f, p1.Health, 3);
+            Run(console, "setTimescale 0.5");
+            Assert.Equal(0.5f, Time.timeScale);
+            Run(console, "godmode true");
+            Assert.True(p1.GetComponent<Damageable>().isInvincible());
+            // The prefab named "<name>_lvl<level>" goes onto the mount the Equip method names.
+            Run(console, "equipBoost 2");
+            VehicleControler vc = p1.GetComponent<VehicleControler>();
+            Assert.Equal("Boost_lvl2", vc.SecondaryWeaponRear.name.Replace("(Clone)", ""));
+            Assert.Same(p1.transform.Find("RearMount"), vc.SecondaryWeaponRear.transform.parent);
+            Run(console, "equipSpittingMary 7");
+            Assert.Equal("Gun_lvl3", vc.Gun.name.Replace("(Clone)", ""));
+            Assert.Contains("level > max level", console.OutputArea.text);
+
+            Run(console, "activatePowerUp dd");
+            Assert.Equal(PowerUp.PowerUpType.DoubleDamage, p1.GetComponent<PowerUp>().Params.PUType);
+            Run(console, "unlockAllLevels");
+            Assert.Equal(LevelCompleteRank.bronze, ProgressData.GetLevelRank(32));
+            Assert.Equal(LevelCompleteRank.bronze, ProgressData.GetGlobalLevelData(32).CompleteRank);
+            Run(console, "suicide");
+            Assert.True(p1.Dead);
+            Run(console, "fly away");
+            Assert.Contains("Command not found: 'fly away'", console.OutputArea.text);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AnUnknownPowerUpNameAddsNoPowerUp()
+        {
+            GameConsole console = Level();
+            Run(console, "activatePowerUp lasers");
+            Assert.Contains("Parameter unknown", console.OutputArea.text);
+            Assert.Null(PlayerInformation.playerOne.GetComponent<PowerUp>());
+            Run(console, "activatePowerUp");
+            Assert.Contains("missing paramerer [string]", console.OutputArea.text);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LoadSceneGoesThroughThePreloaderByNameOrIndex()
+        {
+            GameConsole console = Level();
+            Scenes();
+            Run(console, "loadScene 99");
+            Assert.Contains("scene index out of bounds", console.OutputArea.text);
+            Run(console, "loadScene 6");
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal(6, ScenePreloader.sNextSceneIndex);
+
+            console = Level();
+            Scenes();
+            Run(console, "loadScene riverbed1");
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("riverbed1", ScenePreloader.sNextSceneName);
+            Assert.Equal(-1, ScenePreloader.sNextSceneIndex);
+        }
+
+        [Fact]
+        public void HelpListsTheCommandsAndHistoryAndTabCompletionRecallThem()
+        {
+            GameConsole console = Level();
+            Run(console, "help");
+            Assert.Contains("<color=#ff00ff>addGold</color>", console.OutputArea.text);
+            Assert.Contains("<color=#ff00ff>equipBoost</color>", console.OutputArea.text);
+
+            // Tab walks through the commands starting with what was typed, and wraps.
+            console.InputArea.text = "setGUI";
+            string[] expected = { "setGUIScale", "setGUIPadding", "setGUIVisibility", "setGUIScale" };
+            foreach (string e in expected)
+            {
+                Key(KeyCode.Tab);
+                Assert.Equal(e, console.InputArea.text);
+            }
+
+            // Up recalls the newest command first, down steps back.
+            Run(console, "setTimescale 1");
+            Run(console, "setTimescale 1");
+            Run(console, "addGold 1");
+            Key(KeyCode.UpArrow);
+            Assert.Equal("addGold 1", console.InputArea.text);
+            Key(KeyCode.UpArrow);
+            Assert.Equal("setTimescale 1", console.InputArea.text);
+            Key(KeyCode.UpArrow);
+            Assert.Equal("help", console.InputArea.text);
+            // Past the oldest the walk starts over, and down from there wraps to the oldest.
+            Key(KeyCode.DownArrow);
+            Assert.Equal("help", console.InputArea.text);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        static void Key(KeyCode key)
+        {
+            EngineDriver.PressKey(key);
+            EngineDriver.RunFrame();
+            EngineDriver.ReleaseKey(key);
+            EngineDriver.RunFrame();
+        }
+
+        [Fact]
+        public void WithDebugModeTheInitFilesCommandsRunAtStart()
+        {
+            VehicleWorld.Fresh();
+            // The init file lies beside the data folder.
+            string dir = Path.Combine(Path.GetTempPath(), "console_" + Guid.NewGuid().ToString("N"));
+            EngineDriver.SetDataFolder(Path.Combine(dir, "data"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "console_init.txt"), "# start faster\r\nsetTimescale 2\r\n\r\naddGold 7\r\n");
+            UnityEngine.Object.DestroyImmediate(GameConsole.instance.gameObject);
+            int money = Gold(0);
+
+            // The command line is read through CommandLineArguments, whose list stands for it here.
+            GenericSingletonBehaviour<CommandLineArguments>.Instance.Args.Add("--debug-mode");
+            GameConsole console = ConsolePrefabs.Build();
+            EngineDriver.RunFrame();
+            Assert.Equal(2f, Time.timeScale);
+            Assert.Equal(money + 7, Gold(0));
+            // The console itself stays closed to players in this build.
+            Assert.False(console.ConsoleAccess);
+            VehicleWorld.AssertNoExceptions();
+        }
+    }
+}
