@@ -183,5 +183,150 @@ namespace Game.Tests
             Assert.False(console.ConsoleAccess);
             VehicleWorld.AssertNoExceptions();
         }
+
+        [Fact]
+        public void TheGamesCallsShowHudsDropPlayerTwoInAndOutFadeAndScaleTheGui()
+        {
+            GameConsole console = Level();
+            // Single player: player two's HUD is hidden at start and "show all" leaves it hidden.
+            Assert.True(PlayerInfoGUI.playerOne.IsVisible());
+            Assert.False(PlayerInfoGUI.playerTwo.IsVisible());
+            console.ShowPlayerGameUI(false);
+            Assert.False(PlayerInfoGUI.playerOne.IsVisible());
+            console.ShowPlayerGameUI(true);
+            Assert.True(PlayerInfoGUI.playerOne.IsVisible());
+            Assert.False(PlayerInfoGUI.playerTwo.IsVisible());
+
+            // Player two drops in on player one's buggy with a copy of player one's shop data.
+            ShopData.Inventories(0).MutatePrimaryWeaponEquipped((sbyte)WeaponId.Mortar);
+            ShopData.Inventories(0).MutatePrimaryWeaponsBought((int)WeaponId.Mortar, UpgradeStars.TwoStars);
+            ShopData.Inventories(0).MutateMoney(new ObscureInt(1234).ObscureValue);
+            console.DropInPlayer();
+            EngineDriver.RunFrames(2);
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            Assert.NotNull(p2);
+            Assert.Equal(PlayerInformation.PlayerNumber.two, p2.playerNumber);
+            Assert.StartsWith("Mortar", p2.GetComponent<VehicleControler>().Gun.name);
+            Assert.Equal(PlayerSpawn.PlayerMode.multi, PlayerSpawn.Mode);
+            Assert.True(PlayerInfoGUI.playerTwo.IsVisible());
+            Assert.NotSame(ShopData.Inventories(0), ShopData.Inventories(1));
+            Assert.Equal((sbyte)WeaponId.Mortar, ShopData.Inventories(1).PrimaryWeaponEquipped);
+            Assert.Equal(1234, Gold(1));
+            console.DropOutPlayer();
+            EngineDriver.RunFrame();
+            Assert.True(p2 == null);
+            Assert.False(PlayerInfoGUI.playerTwo.IsVisible());
+            Assert.Equal(PlayerSpawn.PlayerMode.single, PlayerSpawn.Mode);
+
+            // Fade at speed 2: half way after a quarter second, black after half a second.
+            console.StartCoroutine(console.FadeToBlack(2f));
+            EngineDriver.RunSeconds(0.25f);
+            Assert.True(console.FadeToBlackImage.gameObject.activeSelf);
+            Assert.InRange(console.FadeToBlackImage.color.a, 0.4f, 0.6f);
+            EngineDriver.RunSeconds(0.3f);
+            Assert.Equal(Color.black, console.FadeToBlackImage.color);
+
+            // Scale 2 halves the reference resolution; padding insets the safe area up to its maximum.
+            console.SetGUIScale(2f);
+            Assert.Equal(new Vector2(960f, 540f), console.GetComponent<UnityEngine.UI.CanvasScaler>().referenceResolution);
+            console.SetGUIPadding(30f);
+            RectTransform safe = console.GetComponentInChildren<UIPadding>().GetComponent<RectTransform>();
+            Assert.Equal(new Vector2(30f, 30f), safe.offsetMin);
+            Assert.Equal(new Vector2(-30f, -30f), safe.offsetMax);
+            console.SetGUIPadding(500f);
+            Assert.Equal(new Vector2(100f, 100f), safe.offsetMin);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ReloadRestartsTheActiveSceneAtNormalSpeedAndQuitEndsTheGame()
+        {
+            GameConsole console = Level();
+            Scenes();
+            int scene = SceneManager.GetActiveScene().buildIndex;
+            Time.timeScale = 0.2f;
+            console.RelaodLevel();
+            EngineDriver.RunFrame();
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal(scene, ScenePreloader.sNextSceneIndex);
+
+            console = Level();
+            console.QuitGame();
+            Assert.True(GameManager.applicationQuit);
+            Assert.True(EngineDriver.QuitRequested);
+            GameManager.applicationQuit = false;
+        }
+
+        [Fact]
+        public void ControllerShakeDrivesBothMotorsWithTheIntensityForTheDecayTime()
+        {
+            GameConsole console = Level();
+            Rewired.Joystick pad = Rewired.ReInputDriver.ConnectJoystick("XInput Gamepad");
+            EngineDriver.RunFrame();
+            Run(console, "addControllerShake 0.8 0 0.5");
+            Assert.Equal(0.8f, pad.GetVibration(0), 3);
+            Assert.Equal(0.8f, pad.GetVibration(1), 3);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.Equal(0f, pad.GetVibration(0));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheUnlockedCheatMenusEntriesUnlockLevelsToggleGodmodeEquipAndLoadALevel()
+        {
+            GameConsole console = Level();
+            Scenes();
+            // Placed on the console as its Start places the cheat menu, then unlocked.
+            GameObject menu = UnityEngine.Object.Instantiate(ConsolePrefabs.CheatMenu(), console.transform);
+            ConsoleCheats cheats = menu.GetComponent<ConsoleCheats>();
+            EngineDriver.RunFrame();
+            cheats.CheatMenu.SetActive(true);
+            PlayerInformation p1 = PlayerInformation.playerOne;
+
+            Press("Submit");
+            Assert.Equal("UNLOCKED", cheats.MenuPoints[0].GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(LevelCompleteRank.bronze, ProgressData.GetLevelRank(32));
+            Press("DPadDown");
+            Assert.Equal(cheats.MenuPoints[1].position, cheats.Selector.position);
+            Press("Submit");
+            Assert.Equal("CS", cheats.MenuPoints[1].GetComponent<UnityEngine.UI.Text>().text);
+            Press("DPadDown");
+            for (int i = 0; i < 4; i++)
+            {
+                Press("Submit");
+            }
+            Assert.Equal("05", cheats.MenuPoints[2].GetComponent<UnityEngine.UI.Text>().text);
+            Press("DPadDown");
+            Press("DPadDown");
+            Press("Submit");
+            Assert.Equal("ON", cheats.MenuPoints[4].GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(p1.GetComponent<Damageable>().isInvincible());
+            Press("DPadDown");
+            Press("Submit");
+            VehicleControler vc = p1.GetComponent<VehicleControler>();
+            Assert.Equal("Gun_lvl3", vc.Gun.name.Replace("(Clone)", ""));
+            Assert.Equal("Boost_lvl3", vc.SecondaryWeaponRear.name.Replace("(Clone)", ""));
+            Press("DPadDown");
+            Press("Submit");
+            Assert.False(cheats.CheatMenu.activeSelf);
+
+            cheats.CheatMenu.SetActive(true);
+            Press("DPadUp");
+            Press("DPadUp");
+            Press("DPadUp");
+            Press("Submit");
+            EngineDriver.RunFrame();
+            Assert.Equal(4 + 11, GameManager.Instance.CurrentLevelIndex);
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("castle5", ScenePreloader.sNextSceneName);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        static void Press(string action)
+        {
+            Rewired.ReInputDriver.PressAction(action);
+            EngineDriver.RunFrames(2);
+        }
     }
 }
