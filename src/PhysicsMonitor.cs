@@ -105,21 +105,20 @@ public class PhysicsMonitor : MonoBehaviour {
 
             WheelHit h;
             if (mVc.Wheel_FL.GetGroundHit(out h)) {
-                // The Lon labels show sidewaysSlip and the Lat labels show forwardSlip.
-                SlipLonFL.text = h.sidewaysSlip.ToString("F1");
-                SlipLatFL.text = h.forwardSlip.ToString("F1");
+                SlipLonFL.text = h.forwardSlip.ToString("F1");
+                SlipLatFL.text = h.sidewaysSlip.ToString("F1");
             }
             if (mVc.Wheel_FR.GetGroundHit(out h)) {
-                SlipLonFR.text = h.sidewaysSlip.ToString("F1");
-                SlipLatFR.text = h.forwardSlip.ToString("F1");
+                SlipLonFR.text = h.forwardSlip.ToString("F1");
+                SlipLatFR.text = h.sidewaysSlip.ToString("F1");
             }
             if (mVc.Wheel_BL.GetGroundHit(out h)) {
-                SlipLonRL.text = h.sidewaysSlip.ToString("F1");
-                SlipLatRL.text = h.forwardSlip.ToString("F1");
+                SlipLonRL.text = h.forwardSlip.ToString("F1");
+                SlipLatRL.text = h.sidewaysSlip.ToString("F1");
             }
             if (mVc.Wheel_BR.GetGroundHit(out h)) {
-                SlipLonRR.text = h.sidewaysSlip.ToString("F1");
-                SlipLatRR.text = h.forwardSlip.ToString("F1");
+                SlipLonRR.text = h.forwardSlip.ToString("F1");
+                SlipLatRR.text = h.sidewaysSlip.ToString("F1");
             }
         }
 

@@ -110,6 +110,8 @@ public static class Buggy
         destroy.ExplosionPositions = new Vector3[] { Vector3.up };
         destroy.DontDestroyOnDeath = true;
 
+        root.AddComponent<TorqueControl>();
+
         // Armor plates: level n shows plates n-1 .. n+2 and adds ArmorBuffs[n] health.
         BuggyArmorControl armor = root.AddComponent<BuggyArmorControl>();
         armor.ArmorParts = new GameObject[6];

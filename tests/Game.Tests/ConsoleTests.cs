@@ -328,5 +328,137 @@ namespace Game.Tests
             Rewired.ReInputDriver.PressAction(action);
             EngineDriver.RunFrames(2);
         }
+
+        [Fact]
+        public void ThePlaytestScreenshotIsAPngWithItsMetadataRow()
+        {
+            GameConsole console = Level();
+            Run(console, "togglePlaytestGUI");
+            PlaytestGUI playtest = console.PlayTestGUI.GetComponent<PlaytestGUI>();
+            Assert.True(playtest.gameObject.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+
+            // A click away from the panel pins the marker; the annotation is read from the field.
+            EngineDriver.SetMousePosition(new Vector3(640f, 360f, 0f));
+            EngineDriver.PressKey(KeyCode.Mouse0);
+            EngineDriver.RunFrame();
+            EngineDriver.ReleaseKey(KeyCode.Mouse0);
+            playtest.AnnotationField.text = "tree";
+            playtest.TakeScreenshot();
+            EngineDriver.RunSeconds(1.5f);
+            Assert.False(playtest.gameObject.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(console.ConsolePanel.activeSelf);
+
+            string file = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "screenshot_*.png"));
+            Texture2D image = new Texture2D(2, 2);
+            Assert.True(image.LoadImage(File.ReadAllBytes(file)));
+            Assert.Equal(Screen.width, image.width);
+            Color32[] row = image.GetPixels32().Take(image.width).ToArray();
+            Assert.Equal("Pressure!", System.Text.Encoding.ASCII.GetString(row.ToByteArray(0, 9)));
+            // Header (3 pixels), scene name length and name, camera position (3) and rotation (4), then x and y.
+            string scene = SceneManager.GetActiveScene().name;
+            Assert.Equal(scene.Length, row[3].ToInt());
+            int at = 4 + (scene.Length + 3) / 4 + 7;
+            Assert.Equal(640, row[at].ToInt());
+            Assert.Equal(360, row[at + 1].ToInt());
+            Assert.Equal(4, row[at + 2].ToInt());
+            Assert.Equal("tree", System.Text.Encoding.ASCII.GetString(row.ToByteArray(at + 3, 4)));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ThePhysicsMonitorShowsPlayerOnesWheelsSlipAndSpeed()
+        {
+            GameConsole console = Level();
+            Run(console, "showPhysicsMonitor true");
+            PhysicsMonitor monitor = console.PhysicsMonitor.GetComponent<PhysicsMonitor>();
+            Assert.True(monitor.gameObject.activeSelf);
+            // Sliding sideways: the lateral slip shows, the longitudinal one stays 0.
+            Rigidbody rb = PlayerInformation.playerOne.GetComponent<Rigidbody>();
+            rb.velocity = PlayerInformation.playerOne.transform.right * 4f;
+            EngineDriver.RunFrame();
+            Assert.Equal(Color.green, monitor.ContactWheel_FL.color);
+            Assert.Equal("0.0", monitor.SlipLonFL.text);
+            Assert.NotEqual("0.0", monitor.SlipLatFL.text.TrimStart('-'));
+            Assert.StartsWith("Speed: ", monitor.SpeedInfo.text);
+            Assert.Equal("Drag: " + rb.drag.ToString("0.000"), monitor.DragInfo.text);
+            Run(console, "showPhysicsMonitor false");
+            Assert.False(monitor.gameObject.activeSelf);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheSpawnMonitorListsSpawnsColouredByWhereTheySpawnedAndDied()
+        {
+            GameConsole console = Level();
+            Run(console, "showSpawnMonitor true");
+            GameObject seen = Npc("Seen", new Vector3(0f, 0f, 10f));
+            GameObject hidden = Npc("Hidden", new Vector3(0f, 0f, -200f));
+            // What NPCSpawn does with a new enemy while the monitor is shown, and AIBase on its death.
+            NPCSpawnMonitor.instance.RegisterNPCSpawn(seen);
+            NPCSpawnMonitor.instance.RegisterNPCSpawn(hidden);
+            EngineDriver.RunFrame();
+            UnityEngine.UI.Text text = NPCSpawnMonitor.instance.MonitorText;
+            Assert.Equal("<color=#FFFF00>Seen</color>\n<color=#888888>Hidden</color>\n", text.text);
+            Assert.NotNull(seen.GetComponentInChildren<NPCSpawnMonitorVisibility>());
+            NPCSpawnMonitor.instance.RegisterNPCDeath(hidden);
+            NPCSpawnMonitor.instance.RegisterNPCDeath(seen);
+            Assert.Equal("<color=#FF8800>Seen</color>\n<color=#FF0000>Hidden</color>\n", text.text);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        static GameObject Npc(string name, Vector3 position)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            GameObject body = new GameObject("Body");
+            body.transform.SetParent(go.transform, false);
+            body.AddComponent<MeshRenderer>();
+            return go;
+        }
+
+        [Fact]
+        public void SectorMapCoordinatesFollowEachBuggyUntilTurnedOff()
+        {
+            GameConsole console = Level();
+            Run(console, "showSectorMapCoordinates true");
+            EngineDriver.RunFrame();
+            DisplaySectormapCoords label = Assert.Single(UnityEngine.Object.FindObjectsOfType<DisplaySectormapCoords>());
+            Assert.Same(PlayerInformation.playerOne.transform, label.GetComponent<FollowingUI>().FollowTarget);
+            Vector2 pos = Sectormap.instance.WorldToSectormap(PlayerInformation.playerOne.transform.position, false);
+            Assert.StartsWith(pos.x.ToString("0.0000") + " | ", label.TextObject.text);
+            Assert.Equal(Color.white, label.TextObject.color);
+            Run(console, "showSectorMapCoordinates false");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<DisplaySectormapCoords>());
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheFpsGraphTogglesOnTheMainCamera()
+        {
+            Level();
+            FPSGraphSpawner spawner = new GameObject("FPSGraphSpawner").AddComponent<FPSGraphSpawner>();
+            // It starts disabled; enabled, AltGr+F9 or DPadUp held with Y, X, X, X toggles the graph.
+            spawner.enabled = true;
+            EngineDriver.PressKey(KeyCode.AltGr);
+            EngineDriver.PressKey(KeyCode.F9);
+            EngineDriver.RunFrame();
+            EngineDriver.ReleaseKey(KeyCode.F9);
+            EngineDriver.ReleaseKey(KeyCode.AltGr);
+            EngineDriver.RunFrame();
+            DentedPixelPerformance.FPSGraphC graph = Camera.main.GetComponent<DentedPixelPerformance.FPSGraphC>();
+            Assert.NotNull(graph);
+            Assert.Equal(DentedPixelPerformance.FPSGraphC.GraphPositioning.BottomRight, graph.graphPositioning);
+            Assert.Equal(180, graph.frameHistoryLength);
+
+            Rewired.ReInputDriver.HoldAction("DPadUp");
+            Press("Secondary Menu");
+            Press("Primary Menu");
+            Press("Primary Menu");
+            Press("Primary Menu");
+            Assert.Null(Camera.main.GetComponent<DentedPixelPerformance.FPSGraphC>());
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
