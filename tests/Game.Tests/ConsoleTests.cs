@@ -460,5 +460,96 @@ namespace Game.Tests
             Assert.Null(Camera.main.GetComponent<DentedPixelPerformance.FPSGraphC>());
             VehicleWorld.AssertNoExceptions();
         }
+
+        [Fact]
+        public void AnalyticsHelperSendsTheLevelStartedEventsByMode()
+        {
+            Level();
+            new GameObject("AnalyticsHelper").AddComponent<AnalyticsHelper>();
+            EngineDriver.RunFrame();
+            ShopData.Inventories(0).MutatePrimaryWeaponEquipped((sbyte)WeaponId.Tesla);
+            UnityEngine.Analytics.Analytics.sentEvents.Clear();
+
+            GameManager.Instance.CurrentMode = GameMode.Freeplay;
+            GameManager.Instance.Multiplayer = false;
+            GameManager.Instance.TriggerSignal(GameManagerSignalsEnum.LevelLoaded);
+            var sent = Assert.Single(UnityEngine.Analytics.Analytics.sentEvents);
+            Assert.Equal("levelstarted-freeplay", sent.Key);
+            Assert.Equal("e" + (sbyte)WeaponId.Tesla, sent.Value["primary"]);
+            Assert.False(sent.Value.ContainsKey("money"));
+
+            // Campaign with two players: one event per profile, with the money read through its obscuring.
+            UnityEngine.Analytics.Analytics.sentEvents.Clear();
+            ShopData.Inventories(0).MutateMoney(new ObscureInt(250).ObscureValue);
+            ShopData.Inventories(1).MutateMoney(new ObscureInt(40).ObscureValue);
+            GameManager.Instance.CurrentMode = GameMode.Campaign;
+            GameManager.Instance.Multiplayer = true;
+            GameManager.Instance.TriggerSignal(GameManagerSignalsEnum.LevelLoaded);
+            Assert.Equal(new[] { "levelstarted-campaign", "levelstarted-campaign" }, UnityEngine.Analytics.Analytics.sentEvents.Select(e => e.Key));
+            Assert.Equal("e250", UnityEngine.Analytics.Analytics.sentEvents[0].Value["money"]);
+            Assert.Equal("e40", UnityEngine.Analytics.Analytics.sentEvents[1].Value["money"]);
+            Assert.Equal(SceneManager.GetActiveScene().name, UnityEngine.Analytics.Analytics.sentEvents[1].Value["level"]);
+            GameManager.Instance.Multiplayer = false;
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TimeBasedLoggingSamplesEveryIntervalAndWritesItsCsvWhenStopped()
+        {
+            GameConsole console = Level();
+            Run(console, "startAnalyticsLogging_Time 0.25");
+            Assert.True(AnalyticsLogger.IsLogging());
+            // What AIBase and DamagingBullet report while enemies and their bullets are about.
+            AnalyticsLogger.Instance.AddEnemy(60f);
+            AnalyticsLogger.Instance.AddEnemy(40f);
+            AnalyticsLogger.Instance.AddBullet();
+            PlayerInformation.playerOne.Health = 70f;
+            EngineDriver.RunSeconds(1f);
+            Run(console, "startAnalyticsLogging_Time");
+            Assert.Contains("Logging already started.", console.OutputArea.text);
+            Run(console, "stopAnalyticsLogging");
+            Assert.False(AnalyticsLogger.IsLogging());
+
+            string[] lines = File.ReadAllLines(Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.csv")));
+            Assert.Equal("\"stop cause:\",\"stopped\"", lines[2]);
+            int header = Array.IndexOf(lines, "\"Time\",\"FrontBack\",\"Health P1\",\"Health P2\",\"Pressure P1\",\"Pressure P2\",\"V1\",\"V2\",\"Gold\",\"Enemies\",\"Max Enemy Health\",\"Bullets\"");
+            string[] rows = lines.Skip(header + 1).ToArray();
+            Assert.InRange(rows.Length, 3, 5);
+            string[] first = rows[0].Split(',');
+            Assert.Equal(0.25f, float.Parse(rows[1].Split(',')[0]) - float.Parse(first[0]), 2);
+            Assert.Equal("70", first[2]);
+            Assert.Equal("0", first[3]);
+            Assert.Equal(new[] { "2", "100", "1" }, first.Skip(9));
+            Run(console, "stopAnalyticsLogging");
+            Assert.Contains("No logging started, yet.", console.OutputArea.text);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ProgressBasedLoggingSamplesAsTheLeadingPlayerAdvances()
+        {
+            GameConsole console = Level();
+            Run(console, "startAnalyticsLogging_Progress 0.05");
+            Assert.Contains("Progress based logging started.", console.OutputArea.text);
+            // Standing still takes no samples; each step of 0.05 of the track takes one.
+            EngineDriver.RunSeconds(1f);
+            Transform buggy = PlayerInformation.playerOne.transform;
+            Rigidbody rb = buggy.GetComponent<Rigidbody>();
+            for (int i = 0; i < 3; i++)
+            {
+                rb.position = rb.position + Vector3.forward * 30f;
+                buggy.position = rb.position;
+                EngineDriver.RunFrames(3);
+            }
+            float progress = PlayerInformation.HighestProgress;
+            Run(console, "stopAnalyticsLogging");
+
+            string[] lines = File.ReadAllLines(Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.csv")));
+            int header = Array.FindIndex(lines, l => l.StartsWith("\"Time\""));
+            string[] rows = lines.Skip(header + 1).ToArray();
+            Assert.Equal(3, rows.Length);
+            Assert.Equal(progress, float.Parse(rows[2].Split(',')[1]), 3);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
