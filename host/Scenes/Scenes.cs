@@ -10,9 +10,9 @@ public static class Scenes
         ("startScreen", null),
         ("MainMenu", null),
         ("preloaderScene", null),
-        ("preLevel", null),
+        ("preLevel", PreLevelScene.Build),
         ("riverbed1", null),
-        ("endlessTrack", null),
+        ("endlessTrack", EndlessTrackScene.Build),
         ("cutscene_credits", null),
     };
 }
