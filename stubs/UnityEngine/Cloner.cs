@@ -26,7 +26,8 @@ namespace UnityEngine
 
         static bool IsSerializableType(Type t)
         {
-            if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
+            // Game structs serialize only when marked [Serializable], as Unity's do.
+            if (t.IsPrimitive || t.IsEnum || (t.IsValueType && (IsStandIn(t) || t.IsDefined(typeof(SerializableAttribute), false))) || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEventBase).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
             if (IsList(t)) return IsSerializableType(t.GetGenericArguments()[0]);
             return IsSerializableClass(t);
@@ -103,6 +104,13 @@ namespace UnityEngine
                 return map.TryGetValue(uo, out mapped) ? mapped : v;
             }
             Type t = v.GetType();
+            // A game's [Serializable] struct is copied field by field, so its references follow the copied tree too.
+            if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && !IsStandIn(t) && t.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+            {
+                object o = Activator.CreateInstance(t);
+                CopyFields(v, o, map, depth + 1);
+                return o;
+            }
             if (t.IsValueType || t == typeof(string)) return v;
             if (t.IsArray && t.GetArrayRank() == 1)
             {
