@@ -181,10 +181,10 @@ namespace Game.Tests
             RenderSettings.ambientSkyColor = Color.black;
             FollowTargetCamera follow = CameraRig();
             Arrow(new Vector3(0f, 2f, 50f), new Vector3(0f, 8f, -12f), 0f, 500f);
-            AmbientLightKey dawn = Placed<AmbientLightKey>("AmbientKeyDawn", new Vector3(0f, 0f, 0f));
+            AmbientLightKey dawn = Placed<AmbientLightKey>("AmbientKeyDawn", new Vector3(0f, 0f, 10f));
             dawn.SkyColor = Color.red;
             dawn.GroundColor = Color.black;
-            AmbientLightKey night = Placed<AmbientLightKey>("AmbientKeyNight", new Vector3(0f, 0f, 100f));
+            AmbientLightKey night = Placed<AmbientLightKey>("AmbientKeyNight", new Vector3(0f, 0f, 110f));
             night.SkyColor = Color.blue;
             night.GroundColor = Color.white;
             // A lamp fading in over 10 m from z 20 and out over the 10 m before z 80.
@@ -213,11 +213,11 @@ namespace Game.Tests
             Assert.Equal(0f, lampLight.intensity);
             Assert.False(tunnelLight.enabled);
             DriveTo(p1, 25f);
-            Near(Color.Lerp(Color.red, Color.blue, 0.25f), RenderSettings.ambientSkyColor);
-            Near(new Color(0.25f, 0.25f, 0.25f), RenderSettings.ambientGroundColor);
+            Near(Color.Lerp(Color.red, Color.blue, 0.15f), RenderSettings.ambientSkyColor);
+            Near(new Color(0.15f, 0.15f, 0.15f), RenderSettings.ambientGroundColor);
             Assert.Equal(1f, lampLight.intensity, 2);
             Assert.False(tunnelLight.enabled);
-            DriveTo(p1, 50f);
+            DriveTo(p1, 60f);
             Near(Color.Lerp(Color.red, Color.blue, 0.5f), RenderSettings.ambientSkyColor);
             Assert.Equal(2f, lampLight.intensity, 2);
             Assert.True(tunnelLight.enabled);

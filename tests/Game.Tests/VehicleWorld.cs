@@ -30,6 +30,7 @@ static class VehicleWorld
         PlayerSpawn.sWeaponDB = null;
         PressureInputManager.PlayerTwoActive = false;
         ResetKey.sActiveResetKeys.Clear();
+        ScenePreloader.sLoadingScreenVisible = false;
         Time.timeScale = 1f;
 
         GameObject ground = new GameObject("Ground");
