@@ -35,6 +35,14 @@ namespace Game.Tests
             return follow;
         }
 
+        // Player one's pad, with no rumble left queued from before.
+        static Joystick Pad()
+        {
+            PressureInputManager.StopShakeController(0);
+            PressureInputManager.StopShakeController(1);
+            return ReInputDriver.ConnectJoystick("XInput Gamepad");
+        }
+
         static CameraArrow Arrow(Vector3 position, Vector3 direction, float offset, float radius)
         {
             CameraArrow arrow = new GameObject("CameraArrow").AddComponent<CameraArrow>();
@@ -66,7 +74,7 @@ namespace Game.Tests
             PlayerInformation p2 = PlayerInformation.playerTwo;
             p1.GetComponent<Rigidbody>().useGravity = false;
             p2.GetComponent<Rigidbody>().useGravity = false;
-            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            Joystick pad = Pad();
             EngineDriver.RunFrames(2);
 
             // Both buggies at the start: the target sits between them at the height of the arrows'
@@ -547,6 +555,126 @@ namespace Game.Tests
             MenuSoundPlayer.instance.PlayDelete();
             Assert.True(player.DeleteSoundSource.isPlaying);
             Assert.False(player.SelectionHorAudioSource.isPlaying);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AnEnvironmentalShakeRumblesThePadsAlongItsCurvesShakesTheCameraAndEnds()
+        {
+            VehicleWorld.Fresh();
+            FollowTargetCamera follow = CameraRig();
+            Arrow(new Vector3(0f, 5f, 0f), new Vector3(0f, 8f, -12f), 0f, 40f);
+            VehicleWorld.Spawn(false);
+            PlayerInformation.playerOne.GetComponent<Rigidbody>().useGravity = false;
+            Joystick pad = Pad();
+            EngineDriver.RunFrames(2);
+
+            GameObject quake = new GameObject("Quake");
+            quake.SetActive(false);
+            EnvironmentalShake shake = quake.AddComponent<EnvironmentalShake>();
+            shake.Duration = 1f;
+            shake.LeftMotorLevel = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            shake.RightMotorLevel = AnimationCurve.Linear(0f, 0.4f, 1f, 0.4f);
+            quake.SetActive(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.InRange(pad.GetVibration(0), 0.45f, 0.55f);
+            Assert.Equal(0.4f, pad.GetVibration(1), 3);
+            Assert.True(follow.Cam.transform.localPosition.magnitude > 0.01f);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.True(quake == null);
+            Assert.Equal(0f, pad.GetVibration(0));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheGunsContinuousSoundFadesInCrossFadesToTheAlternativeAndFadesOut()
+        {
+            VehicleWorld.Fresh();
+            GameObject go = new GameObject("Minigun");
+            AudioSource loop = go.AddComponent<AudioSource>();
+            AudioSource loopDD = go.AddComponent<AudioSource>();
+            foreach (AudioSource s in new[] { loop, loopDD })
+            {
+                s.playOnAwake = false;
+                s.loop = true;
+                s.volume = 0f;
+                s.pitch = 0.7f;
+            }
+            loop.clip = Clip("Rattle", 1f);
+            loopDD.clip = Clip("RattleDD", 1f);
+            ContinuousSound sound = go.AddComponent<ContinuousSound>();
+            sound.MaxAudioVolume = 0.8f;
+            sound.TargetAudioSource = loop;
+            sound.TargetAudioSourceAlternative = loopDD;
+
+            // Firing: the rattle plays and rises to its volume and full pitch in under half a second.
+            sound.SetSoundState(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.True(loop.isPlaying);
+            Assert.InRange(loop.volume, 0.8f, 0.84f);
+            Assert.Equal(1f, loop.pitch);
+            // Double damage cross-fades to its own rattle.
+            sound.SetAlternativeSoundState(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(loop.isPlaying);
+            Assert.True(loopDD.isPlaying);
+            Assert.InRange(loopDD.volume, 0.8f, 0.84f);
+            // Ceasing fire winds it down and stops it.
+            sound.SetSoundState(false);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(loopDD.isPlaying);
+            Assert.Equal(0.7f, loopDD.pitch, 3);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void SpawnersReplaceThemselvesWithTheirPrefabAndTheRandomOneAvoidsRepeats()
+        {
+            VehicleWorld.Fresh();
+            GameObject parent = new GameObject("Props");
+            GameObject lampRoot = new GameObject("Lamp");
+            lampRoot.SetActive(false);
+            GameObject lampPrefab = EngineDriver.MakePrefab(lampRoot);
+            GameObject spawnerGo = new GameObject("LampSpawner");
+            spawnerGo.SetActive(false);
+            spawnerGo.transform.SetParent(parent.transform, false);
+            spawnerGo.transform.localPosition = new Vector3(3f, 0f, 7f);
+            spawnerGo.AddComponent<PrefabSpawner>().prefab = lampPrefab;
+            spawnerGo.SetActive(true);
+            EngineDriver.RunFrame();
+            Assert.True(spawnerGo == null);
+            Transform lamp = Assert.Single(parent.transform.Cast<Transform>());
+            Assert.Equal("Lamp(Clone)", lamp.name);
+            Near(new Vector3(3f, 0f, 7f), lamp.position);
+
+            // The slot machine's music spawner: never the same tune twice in a row.
+            GameObject[] tunes = new GameObject[3];
+            for (int i = 0; i < tunes.Length; i++)
+            {
+                GameObject tune = new GameObject("Tune" + i);
+                tune.SetActive(false);
+                tunes[i] = EngineDriver.MakePrefab(tune);
+            }
+            Transform jukebox = new GameObject("Jukebox").transform;
+            GameObject musicGo = new GameObject("RandomMusic");
+            musicGo.SetActive(false);
+            musicGo.transform.SetParent(jukebox, false);
+            RandomPrefabSpawner random = musicGo.AddComponent<RandomPrefabSpawner>();
+            random.Prefabs = tunes;
+            random.DestroyAfterSpawn = false;
+            random.SpawnOnAwake = false;
+            musicGo.SetActive(true);
+            string previous = null;
+            for (int i = 0; i < 6; i++)
+            {
+                random.SpawnNewDelayed(0.5f);
+                EngineDriver.RunSeconds(0.4f);
+                Assert.Equal(i + 1, jukebox.childCount);
+                EngineDriver.RunSeconds(0.2f);
+                string name = jukebox.GetChild(jukebox.childCount - 1).name;
+                Assert.NotEqual(previous, name);
+                previous = name;
+            }
             VehicleWorld.AssertNoExceptions();
         }
     }
