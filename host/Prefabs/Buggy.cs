@@ -33,7 +33,7 @@ public static class Buggy
 
         // Body: the mesh collider the death sequence scatters explosions over.
         GameObject body = Child(root, "Body", new Vector3(0f, 0.6f, 0f));
-        body.layer = root.layer;
+        body.layer = root.layer; body.tag = root.tag;
         MeshCollider bodyCollider = body.AddComponent<MeshCollider>();
         bodyCollider.sharedMesh = BoxMesh(new Vector3(2f, 1f, 3.6f));
 

@@ -11,7 +11,7 @@ public static class Scenes
         ("MainMenu", null),
         ("preloaderScene", null),
         ("preLevel", null),
-        ("riverbed1", null),
+        ("riverbed1", Riverbed1Scene.Build),
         ("endlessTrack", null),
         ("cutscene_credits", null),
     };

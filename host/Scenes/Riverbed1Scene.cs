@@ -1,0 +1,374 @@
+// The first level, "riverbed1": a straight track of a few spline points with its sector map, the
+// player spawn, a start and an end checkpoint, one enemy spawn, the HUD, the pause menu and the
+// complete screen, each with the references its scripts look up.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+
+public static class Riverbed1Scene
+{
+    public const float TrackLength = 400f;
+    public const float TrackWidth = 20f;
+    public const float StartZ = 30f;
+    public const float EndZ = 370f;
+
+    public static void Build()
+    {
+        // Roots are built inactive and woken together at the end, as loading a scene does.
+        var roots = new List<GameObject>();
+
+        GameObject level = Root("LevelInfo", roots);
+        LevelInfo info = level.AddComponent<LevelInfo>();
+        // The first level of the world map: a new game starts here (level index 0).
+        info.WorldMapLevelIndex = 0;
+        info.CheckpointCount = 2;
+        info.EnemyCountFromSpawns = 1;
+        info.BestTimeNoBoost = 60;
+        info.BestScoreAverageCombo = 1000;
+        info.LevelGoldTotal = 40;
+        info.TotalCheckpointPressure = 40;
+        info.TotalCheckpointHealth = 40;
+        level.AddComponent<SignalGameManager>().SignalOnAwake = GameManagerSignalsEnum.LevelLoaded;
+        level.AddComponent<ProgressTriggerManager>();
+
+        // The track runs along +z; the left edge is at -x. Nine points: the nearest-point search needs seven.
+        GameObject track = Root("Sectormap", roots);
+        Sectormap map = track.AddComponent<Sectormap>();
+        for (float z = 0; z <= TrackLength; z += 50f)
+        {
+            map.LeftSplineList.Add(new Vector3(-TrackWidth / 2, 0, z));
+            map.RightSplineList.Add(new Vector3(TrackWidth / 2, 0, z));
+        }
+        GameObject ground = Child(track, "Ground");
+        ground.layer = LayerMask.NameToLayer("Track");
+        ground.AddComponent<BoxCollider>().size = new Vector3(TrackWidth, 1, TrackLength);
+        ground.transform.position = new Vector3(0, -0.5f, TrackLength / 2);
+        GameObject resetKey = Child(track, "ResetKey");
+        ResetKey key = resetKey.AddComponent<ResetKey>();
+        key.DeathPlaneYCoordinate = -20f;
+        key.ResetYOffset = 22f;
+
+        GameObject cameraRig = Root("CameraTarget", roots);
+        cameraRig.AddComponent<CameraTarget>();
+        GameObject cam = Child(cameraRig, "GameCamera");
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0, 40, -20);
+        Camera camera = cam.AddComponent<Camera>();
+        cam.AddComponent<FollowTargetCamera>().Cam = camera;
+        cam.AddComponent<CameraShake>();
+        cam.AddComponent<KillCamera>();
+
+        // The level's music: an intro and one loop on two sources routed to the mixer's music group.
+        AudioMixer mixer = Resources.Load("Main") as AudioMixer;
+        GameObject music = Root("MusicManager", roots);
+        for (int i = 0; i < 2; i++)
+        {
+            music.AddComponent<AudioSource>().outputAudioMixerGroup = mixer.FindMatchingGroups("Master/Music")[0];
+        }
+        MusicManager musicManager = music.AddComponent<MusicManager>();
+        musicManager.Intro = Clip("riverbed_intro", 8f);
+        musicManager.Loops = new[] { Clip("riverbed_loop", 30f) };
+        // The pause menu's music.
+        musicManager.AlternativeMusic = Child(music, "AlternativeMusic").AddComponent<AudioSource>();
+        musicManager.AlternativeMusic.clip = Clip("riverbed_pause", 30f);
+        musicManager.AlternativeMusic.loop = true;
+
+        GameObject spawn = Root("PlayerSpawn", roots);
+        spawn.transform.position = new Vector3(0, 1, 10);
+        spawn.transform.rotation = Quaternion.Euler(0, 180, 0);
+        spawn.AddComponent<PlayerSpawn>().weaponDatabase = Weapons.Database();
+
+        GameObject hud = BuildHud(roots);
+        GameObject complete = BuildCompleteScreen(hud);
+        complete.GetComponent<CompleteScreen>().levelSoundMixer = mixer;
+        complete.GetComponent<CompleteScreen>().MusicLoop = new[] { Clip("complete_loop", 20f) };
+        BuildPauseMenu(hud).AudioMixer = mixer;
+
+        Checkpoint start = MakeCheckpoint("StartCheckpoint", StartZ, roots);
+        start.IsStart = true;
+        Checkpoint end = MakeCheckpoint("EndCheckpoint", EndZ, roots);
+        end.IsEnd = true;
+        end.CompleteScreen = complete;
+        end.CompleteTitle = Child(hud, "CompleteTitle").AddComponent<Animator>();
+
+        GameObject enemySpawn = Root("NPCSpawn", roots);
+        enemySpawn.transform.position = new Vector3(0, 1, 150);
+        NPCSpawn npc = enemySpawn.AddComponent<NPCSpawn>();
+        npc.EnemyType = "hornet";
+        npc.EnemyPrefab = Enemy.Make();
+        npc.EnemyBehaviourPrefab = Enemy.Behaviour();
+        enemySpawn.AddComponent<BoxCollider>().isTrigger = true;
+
+        foreach (GameObject root in roots)
+        {
+            root.SetActive(true);
+        }
+    }
+
+    private static Checkpoint MakeCheckpoint(string name, float z, List<GameObject> roots)
+    {
+        GameObject go = Root(name, roots);
+        go.transform.position = new Vector3(0, 2, z);
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(TrackWidth, 6, 2);
+        go.AddComponent<AudioSource>();
+        Checkpoint checkpoint = go.AddComponent<Checkpoint>();
+        checkpoint.DelayBuggyDragModification = 0.5f;
+        return checkpoint;
+    }
+
+    /// <summary>The HUD canvas: the console's player panels, score, combo meter, progress bar, join info.</summary>
+    private static GameObject BuildHud(List<GameObject> roots)
+    {
+        GameObject hud = Root("HUD", roots, true);
+        hud.AddComponent<Canvas>();
+
+        GameObject consoleGo = Child(hud, "GameConsole");
+        consoleGo.AddComponent<Animator>();
+        GameConsole console = consoleGo.AddComponent<GameConsole>();
+        Fill(console);
+
+        for (int p = 0; p < 2; p++)
+        {
+            GameObject panel = Child(hud, p == 0 ? "PlayerOneInfo" : "PlayerTwoInfo");
+            PlayerInfoGUI gui = panel.AddComponent<PlayerInfoGUI>();
+            gui.PlayerNumber = (PlayerInformation.PlayerNumber)p;
+            gui.HealthFillRed = Child(panel, "HealthFillRed").AddComponent<Image>().rectTransform;
+            gui.PressureFillRed = Child(panel, "PressureFillRed").AddComponent<Image>().rectTransform;
+            Fill(gui);
+            gui.PanelRoot_Specials.gameObject.AddComponent<Canvas>();
+            gui.healthTransfer = Child(panel, "HealthTransfer").AddComponent<CanvasGroup>();
+        }
+
+        GameObject bar = Child(hud, "ProgressBar");
+        bar.AddComponent<Animator>();
+        ProgressBarGUI progress = bar.AddComponent<ProgressBarGUI>();
+        progress.Checkpoints = new GameObject[5];
+        progress.CheckpointFlags = new RectTransform[5];
+        Fill(progress);
+        progress.HudElement.sizeDelta = new Vector2(500, 20);
+        foreach (RectTransform flag in progress.CheckpointFlags)
+        {
+            flag.gameObject.SetActive(false);
+        }
+
+        GameObject combo = Child(hud, "ComboMeter");
+        combo.AddComponent<AudioSource>();
+        Fill(combo.AddComponent<ComboMeterGUI>());
+        Fill(Child(hud, "ScorePanel").AddComponent<ScorePanelGUI>());
+        JoinInfo join = Child(hud, "JoinInfo").AddComponent<JoinInfo>();
+        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
+        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
+        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        return hud;
+    }
+
+    /// <summary>The pause menu: the menu points GameMenuInput's names stand for, and its confirmation dialog.</summary>
+    private static GameMenuInput BuildPauseMenu(GameObject hud)
+    {
+        GameObject input = Child(hud, "GameMenuInput");
+        GameMenuInput menuInput = input.AddComponent<GameMenuInput>();
+        menuInput.ConsoleComponent = hud.GetComponentInChildren<GameConsole>(true);
+        menuInput.gameMenuParent = Child(input, "GameMenuParent");
+        menuInput.gameMenuParent.SetActive(false);
+        GameObject menu = Child(menuInput.gameMenuParent, "GameMenu");
+        menu.SetActive(false);
+        GameMenu gameMenu = menu.AddComponent<GameMenu>();
+        string[] points = { "0_Resume", "1_Shop", "2_ReduceDifficulty", "3_Restart_Level", "4_Settings", "5_MainMenu" };
+        gameMenu.MenuPoints = new RectTransform[points.Length];
+        for (int i = 0; i < points.Length; i++)
+        {
+            GameObject point = Child(menu, points[i]);
+            point.AddComponent<Text>().text = points[i].Substring(2).Replace('_', ' ');
+            gameMenu.MenuPoints[i] = (RectTransform)point.transform;
+            gameMenu.MenuPoints[i].anchoredPosition = new Vector2(0, -60 * i);
+        }
+        gameMenu.resumeButton = gameMenu.MenuPoints[0].gameObject;
+        gameMenu.backToShopButton = gameMenu.MenuPoints[1].gameObject;
+        gameMenu.difficultyButton = gameMenu.MenuPoints[2].gameObject;
+        Fill(gameMenu);
+        menuInput.gameMenu = gameMenu;
+        Fill(menuInput);
+        menuInput.ConfirmationDialog.SetActive(false);
+        menuInput.txt_confirmationWindowContent.transform.SetParent(menuInput.ConfirmationDialog.transform, false);
+        menuInput.DeathPanel.SetActive(false);
+        return menuInput;
+    }
+
+    /// <summary>The complete screen (inactive until the end checkpoint shows it), its stat rows, stars and buttons.</summary>
+    private static GameObject BuildCompleteScreen(GameObject hud)
+    {
+        GameObject go = Child(hud, "CompleteScreen");
+        go.SetActive(false);
+        go.AddComponent<CanvasGroup>();
+        go.AddComponent<AudioSource>();
+        go.AddComponent<AudioSource>();
+        CompleteScreen screen = go.AddComponent<CompleteScreen>();
+        Fill(screen);
+        screen.highscorePlatePrefab = HighscorePlate();
+
+        // Four rows: time, score, enemies, gold; a row's parent is scaled in, its stars beside it.
+        string[] stats = { "Time", "Score", "Enemies", "Gold" };
+        var descriptions = new Text[stats.Length];
+        var values = new Text[stats.Length];
+        var stars = new CompleteStarArray[stats.Length];
+        Type statType = typeof(CompleteScreen).GetNestedType("DisplayStat", BindingFlags.NonPublic);
+        Array slots = Array.CreateInstance(statType, stats.Length);
+        for (int i = 0; i < stats.Length; i++)
+        {
+            GameObject row = Child(screen.completescreenPlate, "Row" + stats[i]);
+            descriptions[i] = Child(row, "Description").AddComponent<Text>();
+            values[i] = Child(row, "Value").AddComponent<Text>();
+            GameObject starRow = Child(row, "Stars");
+            stars[i] = starRow.AddComponent<CompleteStarArray>();
+            Fill(stars[i]);
+            slots.SetValue(Enum.Parse(statType, stats[i]), i);
+        }
+        Set(screen, "PrimaryDescriptions", descriptions);
+        Set(screen, "PrimaryValues", values);
+        Set(screen, "StarArrays", stars);
+        Set(screen, "StatSlot", slots);
+        Set(screen, "StatSlotEndlessMode", slots.Clone());
+
+        // Each two-player stat sits in a row with its label.
+        foreach (string stat in new[] { "Accuracy", "DamageDealt", "DamageTaken", "PressureUsed", "FlyingTime" })
+        {
+            GameObject row = Child(screen.completescreenPlate, stat);
+            for (int p = 1; p <= 2; p++)
+            {
+                FieldInfo field = typeof(CompleteScreen).GetField(stat + "P" + p);
+                ((Text)field.GetValue(screen)).transform.SetParent(row.transform, false);
+            }
+        }
+
+        string[] buttons = { "Highscore", "PlayAgain", "Continue" };
+        screen.buttons = new RectTransform[buttons.Length];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            GameObject button = Child(screen.ButtonPlate, buttons[i]);
+            button.AddComponent<Image>();
+            button.AddComponent<Button>();
+            Child(button, "Label").AddComponent<Text>();
+            Child(button, "KeyTip").AddComponent<KeyTip>();
+            screen.buttons[i] = (RectTransform)button.transform;
+        }
+        return go;
+    }
+
+    /// <summary>
+    /// The highscore plate the complete screen instantiates under itself: the highscore panel,
+    /// saved inactive (the screen shows it on the highscore button).
+    /// </summary>
+    private static GameObject HighscorePlate()
+    {
+        GameObject holder = new GameObject("holder");
+        holder.SetActive(false);
+        GameObject plate = UnityEngine.Object.Instantiate(HighscorePrefabs.MakeHighscorePanel(), holder.transform);
+        plate.name = "HighscorePlate";
+        plate.SetActive(false);
+        plate.transform.SetParent(null);
+        UnityEngine.Object.DestroyImmediate(holder);
+        EngineDriver.MakePrefab(plate).SetActive(false);
+        return plate;
+    }
+
+    // --- building helpers, shared with the level's prefabs
+
+    public static GameObject Root(string name, List<GameObject> roots, bool rect = false)
+    {
+        GameObject go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        go.SetActive(false);
+        roots.Add(go);
+        return go;
+    }
+
+    public static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = parent.GetComponent<RectTransform>() != null ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id)
+    {
+        GameObject go = Child(parent, name);
+        go.AddComponent<Text>();
+        LocalizedText text = go.AddComponent<LocalizedText>();
+        text.stringIDEnum = id;
+        return text;
+    }
+
+    public static AudioClip Clip(string name, float seconds)
+    {
+        return AudioClip.Create(name, (int)(seconds * 44100), 2, 44100, false);
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Gives every empty inspector reference of an engine type (GameObject, Transform, Image, Text,
+    /// AudioSource, ...) a child object of its own named after the field, as a prefab's inspector
+    /// holds them; arrays keep their length and get one child per empty slot.
+    /// </summary>
+    public static void Fill(Component c)
+    {
+        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                {
+                    continue;
+                }
+                if (f.FieldType.IsArray && Placeable(f.FieldType.GetElementType()))
+                {
+                    var array = (Array)f.GetValue(c);
+                    for (int i = 0; array != null && i < array.Length; i++)
+                    {
+                        if (array.GetValue(i) == null)
+                        {
+                            array.SetValue(Make(c, f.Name + i, f.FieldType.GetElementType()), i);
+                        }
+                    }
+                }
+                else if (Placeable(f.FieldType) && (f.GetValue(c) as UnityEngine.Object) == null)
+                {
+                    f.SetValue(c, Make(c, f.Name, f.FieldType));
+                }
+            }
+        }
+    }
+
+    private static bool Placeable(Type t)
+    {
+        if (t == typeof(GameObject))
+        {
+            return true;
+        }
+        string ns = t.Namespace ?? string.Empty;
+        return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (ns.StartsWith("UnityEngine") || ns == "TMPro");
+    }
+
+    private static object Make(Component owner, string name, Type type)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(owner.transform, false);
+        if (type == typeof(GameObject))
+        {
+            return go;
+        }
+        if (type == typeof(RectTransform) || type == typeof(Transform))
+        {
+            return go.transform;
+        }
+        return go.AddComponent(type);
+    }
+}

@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Task = U3D.Threading.Tasks.Task;
+
+namespace Game.Tests
+{
+    // Playing the first level, "riverbed1", as the host builds it, with a new profile on normal.
+    public class LevelTests
+    {
+        private static string sDir;
+
+        // A new run with a fresh profile in slot 0, then the level loaded and a few frames run.
+        private static void StartLevel(int difficulty = 1, bool afterTutorial = false)
+        {
+            Task.WaitForWorkers();
+            Steamworks.SteamAPI.Shutdown();
+            SavesFixture.FreshEngine(typeof(SteamManager));
+            sDir = InputRig.NewDataFolder();
+            InputRig.Boot(sDir);
+            EngineDriver.RegisterScenes(Scenes.All);
+            // The game's statics as a new run finds them.
+            ResetKey.sActiveResetKeys.Clear();
+            PlayerInformation.FinishedTrack = false;
+            PlayerInformation.LevelScore = 0;
+            PlayerInformation.TotalScore = 0;
+            PlayerInformation.ComboMeter = 1;
+            PlayerInformation.PlayerSectorCoords[0] = Vector2.zero;
+            PlayerInformation.PlayerSectorCoords[1] = Vector2.zero;
+            Time.timeScale = 1;
+
+            // What the start screen and the main menu leave running: the platform, the string
+            // table, the highscores and a new profile in slot 0.
+            SettingsData.LoadSettings();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            InputRig.Localization(Languages.en);
+            Highscore highscore = Highscore.Instance;
+            ProfileDataManager manager = ProfileDataManager.Instance;
+            int slots = 0;
+            manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
+            SavesFixture.RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
+            manager.SelectProfile(0);
+            manager.CreateProfileIfEmpty(0);
+            manager.SetProfileDifficulty(difficulty);
+            if (afterTutorial)
+            {
+                // The next level on the world map is level 1.
+                ProgressData.SetLevelState(1, LevelCompleteRank.current);
+            }
+            GameManager.Instance.CurrentMode = GameMode.Campaign;
+            GameManager.Instance.CurrentLevelIndex = 0;
+            SavesFixture.RunUntil(() => highscore.AllChecksDone);
+
+            SceneManager.LoadScene("riverbed1");
+            EngineDriver.RunFrames(5);
+        }
+
+        private static PlayerInformation Player { get { return PlayerInformation.playerOne; } }
+
+        // Puts the player's buggy at a point of the track, at rest, and lets the physics step see it.
+        private static void PlaceAt(Vector3 position)
+        {
+            Player.transform.position = position;
+            Rigidbody body = Player.GetComponent<Rigidbody>();
+            body.velocity = Vector3.zero;
+            EngineDriver.RunFrames(2);
+        }
+
+        private static Vector3 OnTrack(float z)
+        {
+            return new Vector3(0, 1, z);
+        }
+
+        // Drives through the end checkpoint and waits for the complete screen's buttons.
+        private static CompleteScreen FinishLevel()
+        {
+            PlaceAt(OnTrack(Riverbed1Scene.StartZ));
+            EngineDriver.RunSeconds(2);
+            PlaceAt(OnTrack(Riverbed1Scene.EndZ));
+            EngineDriver.RunSeconds(4);
+            CompleteScreen screen = CompleteScreen.instance;
+            Assert.True(screen.gameObject.activeInHierarchy);
+            // Any button skips the presentation; the buttons take input after the last half second.
+            ReInputDriver.PressAction("Shoot");
+            EngineDriver.RunSeconds(2);
+            return screen;
+        }
+
+        [Fact]
+        public void LevelStartSpawnsThePlayerAndTheHudShowsItsState()
+        {
+            StartLevel();
+
+            Assert.True(GameManager.Instance.IsInGame);
+            LevelInfo info = LevelInfo.Instance;
+            Assert.Equal(LevelInfo.DifficultySetting.normal, info.Difficulty);
+            Assert.Equal(40f, info.LevelPressureFromCheckpoints.Value);
+            Assert.Equal(60f * (2 - 0.94f), info.TimeRating.fourStars, 3);
+            Assert.NotNull(Player);
+            Assert.Equal(10f, Player.transform.position.z, 1);
+
+            PlayerInfoGUI hud = PlayerInfoGUI.playerOne;
+            Assert.True(hud.IsVisible());
+            Assert.Equal(((int)Player.Gold).ToString(), hud.GoldText.text);
+            // A full health bar: the mask does not cut the fill.
+            Assert.Equal(-hud.HealthFillMask.offsetMax.y, -hud.HealthFillMask.offsetMax.y);
+            Damageable health = Player.GetComponent<Damageable>();
+            float before = health.Health;
+            health.Damage(30, Damageable.DamageType.enemy);
+            EngineDriver.RunFrames(2);
+            Assert.True(health.Health < before);
+            Assert.Equal("-" + (int)(before - health.Health), hud.HitText.text);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void SectorMapMapsTrackCoordinatesAndTheProgressFollowsThePlayer()
+        {
+            StartLevel();
+            Sectormap map = Sectormap.instance;
+
+            // Across 0..1 from the left edge (-x), along 0..1 from the start (z = 0).
+            Vector2 coord = map.WorldToSectormap(new Vector3(5, 0, 100));
+            Assert.Equal(0.75f, coord.x, 3);
+            Assert.Equal(0.25f, coord.y, 3);
+            Vector3 back = map.SectormapToWorld(coord);
+            Assert.Equal(5f, back.x, 2);
+            Assert.Equal(100f, back.z, 2);
+            Assert.Equal(new Vector2(-1, -1), map.WorldToSectormap(new Vector3(0, 0, -50)));
+
+            PlaceAt(OnTrack(200));
+            Assert.Equal(0.5f, PlayerInformation.AveragePlayerFrontBack, 2);
+            Assert.Equal(0.5f, PlayerInformation.HighestProgress, 2);
+            Assert.Same(Player, PlayerInformation.GetFrontmostPlayer());
+            Assert.Same(Player, PlayerInformation.GetBackmostPlayer());
+
+            // The bar runs from the start checkpoint (0) to the end checkpoint (its width).
+            ProgressBarGUI bar = ProgressBarGUI.instance;
+            float expected = (200 - Riverbed1Scene.StartZ) / (Riverbed1Scene.EndZ - Riverbed1Scene.StartZ) * 500;
+            Assert.Equal(expected, bar.PlayerIndicator.anchoredPosition.x, 0);
+            // The end flag is not raised before the end is reached.
+            Assert.False(bar.CheckpointFlags[4].gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void EndCheckpointRanksPaysSavesAndOpensTheCompleteScreen()
+        {
+            StartLevel();
+            PlaceAt(OnTrack(Riverbed1Scene.StartZ));
+            Assert.True(Player.FirstCheckpointPassed);
+            float start = LevelInfo.Instance.StartTime;
+            Assert.True(start > 0);
+
+            LevelInfo.Instance.GoldCollectedCount = 25;
+            EngineDriver.RunSeconds(1);
+            PlaceAt(OnTrack(Riverbed1Scene.EndZ));
+
+            Assert.True(PlayerInformation.FinishedTrack);
+            Assert.True(LevelInfo.Instance.LevelFinished);
+            Assert.Equal(25, ((ObscureInt)ShopData.Inventories(0).Money).Value);
+            Assert.Equal(25, ((ObscureInt)ShopData.Inventories(1).Money).Value);
+            Assert.NotEqual(LevelCompleteRank.locked, ProgressData.GetLevelRank(0));
+            Assert.Equal(25, ProgressData.GetLevelData(0).BestGold);
+            Task.WaitForWorkers();
+            Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "slot0.sav")));
+            Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "global.dat")));
+
+            EngineDriver.RunSeconds(3.5f);
+            Assert.True(CompleteScreen.instance.gameObject.activeInHierarchy);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void FallingBelowTheDeathPlaneRespawnsThePlayerOnTheTrackAtACost()
+        {
+            StartLevel();
+            Damageable health = Player.GetComponent<Damageable>();
+            float before = health.Health;
+            PlaceAt(OnTrack(150));
+            Player.transform.position = new Vector3(0, -30, 150);
+            EngineDriver.RunSeconds(1.5f);
+
+            Assert.True(Player.gameObject.activeSelf);
+            Assert.True(Player.transform.position.y > -20);
+            Assert.Equal(0.5f, Sectormap.instance.WorldToSectormap(Player.transform.position).x, 2);
+            Assert.Equal(before - (health.InitialHealth + health.BonusHealthArmor) * 0.1f, health.Health, 2);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuPausesResumesAndGoesBackToTheShopAfterConfirmation()
+        {
+            StartLevel(afterTutorial: true);
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            Assert.True(GameMenu.Open);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(MusicManager.instance.AlternativeMusic.isPlaying);
+            Assert.False(PlayerInfoGUI.playerOne.IsVisible());
+
+            // Start again resumes.
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(3);
+            Assert.False(GameMenu.Open);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(PlayerInfoGUI.playerOne.IsVisible());
+
+            // Down to "back to the shop", Submit, then Submit again in the confirmation dialog.
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            GameMenuInput menu = GameMenuInput.instance;
+            ReInputDriver.SetActionAxis("Move Vertical Menu", -1);
+            EngineDriver.RunFrames(1);
+            ReInputDriver.SetActionAxis("Move Vertical Menu", 0);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal("1_Shop", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.True(menu.ConfirmationDialog.activeSelf);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void CompleteScreenShowsTheStatsThenContinuesToTheHub()
+        {
+            StartLevel();
+            LevelInfo.Instance.GoldCollectedCount = 12;
+            CompleteScreen screen = FinishLevel();
+
+            Assert.Contains("12/40", Program.Screen());
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunSeconds(1);
+            // The loading screen scene takes over and loads the hub.
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+    }
+}
