@@ -106,14 +106,23 @@ namespace Game.Tests
             PlayerInfoGUI hud = PlayerInfoGUI.playerOne;
             Assert.True(hud.IsVisible());
             Assert.Equal(((int)Player.Gold).ToString(), hud.GoldText.text);
-            // A full health bar: the mask does not cut the fill.
-            Assert.Equal(-hud.HealthFillMask.offsetMax.y, -hud.HealthFillMask.offsetMax.y);
+            float fullHealthMask = hud.HealthFillMask.offsetMax.y;
+
+            // A rear slot item, equipped as the spawn equips a bought one, shows its cooldown.
+            GameObject boost = Weapons.Database().RearSlot[(int)RearSlotItemManager.Slots.EngineBoost].LevelPrefabs[0];
+            Player.GetComponent<VehicleControler>().EquipWeapon(boost, "RearMount", (int)RearSlotItemManager.Slots.EngineBoost, 1);
+            EngineDriver.RunFrames(2);
+            ICooldown cooldown = hud.AttachmentCooldown[1];
+            Assert.NotNull(cooldown);
+            Assert.Equal(1f - cooldown.Cooldown(), hud.AttachmentFill[1].fillAmount, 3);
             Damageable health = Player.GetComponent<Damageable>();
             float before = health.Health;
             health.Damage(30, Damageable.DamageType.enemy);
             EngineDriver.RunFrames(2);
             Assert.True(health.Health < before);
             Assert.Equal("-" + (int)(before - health.Health), hud.HitText.text);
+            // The health bar's mask cuts the lost health off the fill.
+            Assert.Equal(fullHealthMask - hud.PixelsPerHealthUnit * (before - health.Health), hud.HealthFillMask.offsetMax.y, 2);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -144,6 +153,12 @@ namespace Game.Tests
             Assert.Equal(expected, bar.PlayerIndicator.anchoredPosition.x, 0);
             // The end flag is not raised before the end is reached.
             Assert.False(bar.CheckpointFlags[4].gameObject.activeSelf);
+
+            // Passing the enemy spawn's progress sends its enemy in from behind: half a screen length
+            // (25 m) behind the spawn point (z 150).
+            AIBase enemy = UnityEngine.Object.FindObjectOfType<AIBase>();
+            Assert.NotNull(enemy);
+            Assert.Equal(125f, enemy.transform.position.z, 0);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -170,6 +185,12 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "slot0.sav")));
             Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "global.dat")));
 
+            // The level board and the campaign board get the run's score.
+            EngineDriver.RunFrames(5);
+            string boards = File.ReadAllText(Path.Combine(sDir, "steam_leaderboards.json"));
+            Assert.Contains("lvl0", boards);
+            Assert.Contains("campaign", boards);
+
             EngineDriver.RunSeconds(3.5f);
             Assert.True(CompleteScreen.instance.gameObject.activeInHierarchy);
             Assert.Empty(EngineDriver.Exceptions);
@@ -189,6 +210,24 @@ namespace Game.Tests
             Assert.True(Player.transform.position.y > -20);
             Assert.Equal(0.5f, Sectormap.instance.WorldToSectormap(Player.transform.position).x, 2);
             Assert.Equal(before - (health.InitialHealth + health.BonusHealthArmor) * 0.1f, health.Health, 2);
+
+            // A death zone puts the player at its own respawn point and raises its respawn events.
+            GameObject zone = new GameObject("DeathZone");
+            zone.SetActive(false);
+            zone.transform.position = new Vector3(0, 0, 250);
+            zone.AddComponent<BoxCollider>().isTrigger = true;
+            GameObject respawn = new GameObject("RespawnPoint");
+            respawn.transform.SetParent(zone.transform, false);
+            respawn.transform.position = new Vector3(3, 1, 220);
+            TemporaryDeath death = zone.AddComponent<TemporaryDeath>();
+            int respawned = 0;
+            ((TemporaryDeath.RespawnEvent)typeof(TemporaryDeath).GetField("mOnRespawn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(death)).AddListener(() => respawned++);
+            zone.SetActive(true);
+            PlaceAt(new Vector3(0, 0.5f, 250));
+            EngineDriver.RunSeconds(1.5f);
+            Assert.Equal(1, respawned);
+            Assert.Equal(3f, Player.transform.position.x, 1);
+            Assert.Equal(220f, Player.transform.position.z, 1);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
