@@ -283,5 +283,70 @@ namespace Game.Tests
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
         }
+
+        [Fact]
+        public void CompleteScreenPlaysAgainOnCancelAndShowsTheHighscores()
+        {
+            StartLevel();
+            CompleteScreen screen = FinishLevel();
+
+            ReInputDriver.PressAction("Primary Menu");
+            EngineDriver.RunFrames(2);
+            Assert.True(screen.highscoreGui.gameObject.activeInHierarchy);
+            Assert.False(screen.completescreenPlate.activeSelf);
+            screen.showCompletescreen();
+            EngineDriver.RunFrames(2);
+
+            // Cancel twice in a row still leaves once.
+            int loads = 0;
+            SceneManager.sceneLoaded += (scene, mode) => loads++;
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunFrames(3);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunSeconds(1);
+            Assert.Equal(1, loads);
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("riverbed1", ScenePreloader.sNextSceneName);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuReducesTheDifficultyAndRestartsTheLevel()
+        {
+            StartLevel(difficulty: 2);
+            GameMenuInput menu = GameMenuInput.instance;
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            // Resume, reduce difficulty (back to the shop is greyed out before the tutorial is done).
+            Assert.Equal(5, menu.gameMenu.MenuPoints.Length);
+            ReInputDriver.SetActionAxis("Move Vertical Menu", -1);
+            EngineDriver.RunFrames(1);
+            ReInputDriver.SetActionAxis("Move Vertical Menu", 0);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal("2_ReduceDifficulty", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal((int)LevelInfo.DifficultySetting.normal, ProfileDataManager.Instance.GetProfileDifficulty());
+            Assert.Equal(LevelInfo.DifficultySetting.normal, LevelInfo.Instance.Difficulty);
+
+            // Restart: a confirmation, then the level again through the loading screen.
+            menu.RestartConfirmFunction();
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunFrames(2);
+            Assert.False(menu.ConfirmationDialog.activeSelf);
+            Assert.Equal("riverbed1", SceneManager.GetActiveScene().name);
+            menu.RestartConfirmFunction();
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            // riverbed1 is scene 6 of the build list.
+            Assert.Equal(6, ScenePreloader.sNextSceneIndex);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
     }
 }
