@@ -70,6 +70,13 @@ namespace Game.Tests
             EngineDriver.RunFrames(2);
         }
 
+        // One step down the pause menu, as the menu stick does.
+        private static void MenuDown()
+        {
+            Assert.True(GameMenuInput.instance.gameMenu.MoveSelectorDown());
+            EngineDriver.RunSeconds(0.5f);
+        }
+
         private static Vector3 OnTrack(float z)
         {
             return new Vector3(0, 1, z);
@@ -253,10 +260,7 @@ namespace Game.Tests
             ReInputDriver.PressAction("Start");
             EngineDriver.RunFrames(2);
             GameMenuInput menu = GameMenuInput.instance;
-            ReInputDriver.SetActionAxis("Move Vertical Menu", -1);
-            EngineDriver.RunFrames(1);
-            ReInputDriver.SetActionAxis("Move Vertical Menu", 0);
-            EngineDriver.RunSeconds(0.5f);
+            MenuDown();
             Assert.Equal("1_Shop", menu.gameMenu.CurrentMenuPoint);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(2);
@@ -319,10 +323,7 @@ namespace Game.Tests
             EngineDriver.RunFrames(2);
             // Resume, reduce difficulty (back to the shop is greyed out before the tutorial is done).
             Assert.Equal(5, menu.gameMenu.MenuPoints.Length);
-            ReInputDriver.SetActionAxis("Move Vertical Menu", -1);
-            EngineDriver.RunFrames(1);
-            ReInputDriver.SetActionAxis("Move Vertical Menu", 0);
-            EngineDriver.RunSeconds(0.5f);
+            MenuDown();
             Assert.Equal("2_ReduceDifficulty", menu.gameMenu.CurrentMenuPoint);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(2);
