@@ -142,6 +142,9 @@ public static class Riverbed1Scene
             gui.PressureFillRed = Child(panel, "PressureFillRed").AddComponent<Image>().rectTransform;
             Fill(gui);
             gui.PanelRoot_Specials.gameObject.AddComponent<Canvas>();
+            gui.audioLowPressureWarning.clip = Clip("pressure_warning", 2f);
+            gui.audioLowPressure.clip = Clip("pressure_low", 1f);
+            gui.audioPressureReplenishing.clip = Clip("pressure_replenishing", 1f);
             gui.healthTransfer = Child(panel, "HealthTransfer").AddComponent<CanvasGroup>();
         }
 

@@ -349,5 +349,50 @@ namespace Game.Tests
             Assert.Equal(6, ScenePreloader.sNextSceneIndex);
             Assert.Empty(EngineDriver.Exceptions);
         }
+
+        [Fact]
+        public void CullingShowsTheBucketsInViewAndHidesThemBehind()
+        {
+            StartLevel();
+            // A rock 115 m along: in the view window (30 m behind to 100 m ahead of the player at 10 m).
+            GameObject rock = new GameObject("Rock");
+            rock.transform.position = new Vector3(0, 0, 115);
+            MeshRenderer renderer = rock.AddComponent<MeshRenderer>();
+            GameObject go = new GameObject("SectormapCullingSystem");
+            go.SetActive(false);
+            SectormapCullingSystem culling = go.AddComponent<SectormapCullingSystem>();
+            culling.CollectCullingObjects();
+            go.SetActive(true);
+            EngineDriver.RunFrames(2);
+            Assert.True(renderer.enabled);
+
+            // Far ahead the rock is behind the window and hidden; back at the start it shows again.
+            PlaceAt(OnTrack(300));
+            Assert.False(renderer.enabled);
+            PlaceAt(OnTrack(20));
+            Assert.True(renderer.enabled);
+            PlaceAt(OnTrack(300));
+            Assert.False(renderer.enabled);
+        }
+
+        [Fact]
+        public void HudWarnsOfLowPressureWithoutRestartingTheWarningAndSlidesPlayerTwoInFromItsSide()
+        {
+            StartLevel();
+            PlayerInfoGUI hud = PlayerInfoGUI.playerOne;
+            // Under the warning threshold (20 %) but not slowed down (under 5 %): the warning plays on.
+            Player.Pressure = Player.MaxPressure * 0.08f;
+            EngineDriver.RunFrames(12);
+            Assert.True(hud.audioLowPressureWarning.isPlaying);
+            Assert.True(hud.audioLowPressureWarning.time > 0.15f);
+
+            // Player two's panel slides in from the right edge, mirrored from player one's.
+            GameConsole.instance.ShowPlayerGameUI(true, 1);
+            RectTransform panel = PlayerInfoGUI.playerTwo.GetComponent<RectTransform>();
+            Assert.Equal(350f, panel.anchoredPosition.x, 1);
+            EngineDriver.RunSeconds(1);
+            Assert.Equal(-170f, panel.anchoredPosition.x, 1);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
     }
 }
