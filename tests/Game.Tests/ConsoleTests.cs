@@ -318,7 +318,8 @@ namespace Game.Tests
             Press("Submit");
             EngineDriver.RunFrame();
             Assert.Equal(4 + 11, GameManager.Instance.CurrentLevelIndex);
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            // Through the loading screen, which may already have gone on to the level.
+            Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "castle5" });
             Assert.Equal("castle5", ScenePreloader.sNextSceneName);
             VehicleWorld.AssertNoExceptions();
         }
