@@ -177,8 +177,7 @@ public class EnemyDistributionSystem : MonoBehaviour
 		}
 		
 		
-		// Stops at Length - 1, so the last percentage entry is never used as a threshold.
-		if(NumberOfHealthEnemysSpawned == HealthEnemySpwanPercentages.Length - 1) //Health pickups are already spawned off all possible levels
+		if(NumberOfHealthEnemysSpawned >= HealthEnemySpwanPercentages.Length) //Health pickups are already spawned off all possible levels
 		{
 			return;
 		}

@@ -1,0 +1,198 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EnemyTests
+    {
+        // A straight track along +z (x -20..20, z -100..1000: 1100 m), the level info and player one.
+        static PlayerInformation World()
+        {
+            EngineDriver.Reset();
+            EngineDriver.SetDataFolder(Path.Combine(Path.GetTempPath(), "enemies_" + Guid.NewGuid().ToString("N")));
+            PlayerInformation.playerOne = null;
+            PlayerInformation.playerTwo = null;
+            PlayerInformation.ComboMeter = 1;
+            PlayerInformation.LevelScore = 0;
+            PlayerInformation.TotalScore = 0;
+            RepairEffect.RepairEffectAvailable = false;
+            Time.timeScale = 1f;
+
+            Sectormap map = new GameObject("Sectormap").AddComponent<Sectormap>();
+            for (int z = -100; z <= 1000; z += 10)
+            {
+                map.LeftSplineList.Add(new Vector3(-20f, 0f, z));
+                map.RightSplineList.Add(new Vector3(20f, 0f, z));
+            }
+            LevelInfo level = new GameObject("LevelInfo").AddComponent<LevelInfo>();
+            level.UseProgressBar = false;
+            // No ground holds the vehicles up here (no collision response), so the death plane lies deep.
+            new GameObject("ResetKey").AddComponent<ResetKey>().DeathPlaneYCoordinate = -100000f;
+            ProfileDataManager.Instance.StartFreeplayMode();
+            GameManager.Instance.CurrentMode = GameMode.Freeplay;
+            return Player(PlayerInformation.PlayerNumber.one, new Vector3(0f, 0f, 0f));
+        }
+
+        // A player vehicle as far as enemies see it: body, health, pressure and its place on the
+        // sector map. The test moves it; Move updates the map coordinates as its fixed step would.
+        static PlayerInformation Player(PlayerInformation.PlayerNumber number, Vector3 position)
+        {
+            GameObject go = new GameObject("Player" + number);
+            go.SetActive(false);
+            go.tag = "player";
+            go.layer = LayerMask.NameToLayer("Vehicle");
+            go.transform.position = position;
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<BoxCollider>().size = new Vector3(2f, 1.2f, 3.5f);
+            go.AddComponent<Damageable>();
+            VehicleControler vc = go.AddComponent<VehicleControler>();
+            vc.TorqueToSpeed = AnimationCurve.Linear(0f, 1500f, 150f, 0f);
+            vc.BoostTorqueToSpeed = AnimationCurve.Linear(0f, 2500f, 200f, 0f);
+            vc.BoostInitForce = go.AddComponent<ForceControl>();
+            vc.BoostEndForce = go.AddComponent<ForceControl>();
+            vc.Wheel_FL = Wheel(go, new Vector3(-0.9f, 0.5f, 1.3f));
+            vc.Wheel_FR = Wheel(go, new Vector3(0.9f, 0.5f, 1.3f));
+            vc.Wheel_BL = Wheel(go, new Vector3(-0.9f, 0.5f, -1.3f));
+            vc.Wheel_BR = Wheel(go, new Vector3(0.9f, 0.5f, -1.3f));
+            // Its input and turret are what Init numbers; they stay idle here.
+            go.AddComponent<PlayerInputAbsWithReverse>().enabled = false;
+            GameObject mount = new GameObject("GunMount");
+            mount.transform.SetParent(go.transform, false);
+            mount.AddComponent<PlayerTurret>().enabled = false;
+            PlayerInformation info = go.AddComponent<PlayerInformation>();
+            info.playerNumber = number;
+            info.enabled = false;
+            go.SetActive(true);
+            info.Init(number);
+            return info;
+        }
+
+        static WheelCollider Wheel(GameObject go, Vector3 localPosition)
+        {
+            GameObject wheel = new GameObject("Wheel");
+            wheel.transform.SetParent(go.transform, false);
+            wheel.transform.localPosition = localPosition;
+            WheelCollider collider = wheel.AddComponent<WheelCollider>();
+            collider.radius = 0.5f;
+            return collider;
+        }
+
+        static void Move(PlayerInformation player, Vector3 position)
+        {
+            player.transform.position = position;
+            player.UpdateAverageSectorCoords();
+        }
+
+        static GameObject[] Active(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ToArray();
+        }
+
+        [Fact]
+        public void AnNPCSpawnPlacesItsPooledEnemyOffScreenWithItsKeysGoldAndDifficultyWhenThePlayersPassIt()
+        {
+            PlayerInformation player = World();
+            GameObject hornet = Enemies.Vehicle();
+            GameObject behaviour = Enemies.Behaviour("hornet_default", 0.4f, 0.2f, 1f);
+            NPCSpawn spawn = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(hornet, behaviour), new Vector3(5f, 0f, 100f), Quaternion.identity).GetComponent<NPCSpawn>();
+            spawn.GoldFactor = 2f;
+            spawn.EndlessDifficultyFactor = 0.5f;
+            GameObject spawned = null;
+            spawn.PublicOnSpawnEvent += who => spawned = who;
+            EngineDriver.RunFrames(2);
+            Assert.Null(spawned);
+
+            Move(player, new Vector3(0f, 0f, 110f));
+            EngineDriver.RunFrame();
+            Assert.Empty(EngineDriver.Exceptions);
+            Assert.NotNull(spawned);
+            // 1.2 screens (60 m) ahead of the spawn point, in its lane, facing down the track.
+            Assert.Equal(160f, spawned.transform.position.z, 1);
+            Assert.Equal(5f, spawned.transform.position.x, 1);
+            Assert.Equal(1f, spawned.transform.forward.z, 3);
+            Assert.Equal(2f, spawned.GetComponent<AIBase>().GoldFactor);
+            Assert.Equal(0.5f, spawned.GetComponent<Damageable>().EndlessDifficultyFactor);
+            AIMovementKeys keys = spawned.GetComponent<AIMovementKeys>();
+            Assert.Equal(0.4f, keys.FrontBackOverTime.Evaluate(5f), 3);
+            Assert.Equal(0.2f, keys.LeftRightOverTime.Evaluate(5f), 3);
+            Assert.Equal(1f, keys.ShootingOverTime.Evaluate(5f), 3);
+            Assert.False(spawn.GetComponent<Collider>().enabled);
+
+            // It fires once; the next spawn point behind takes the recycled vehicle from the pool.
+            spawned.Recycle();
+            NPCSpawn behind = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(hornet, behaviour), new Vector3(-5f, 0f, 150f), Quaternion.identity).GetComponent<NPCSpawn>();
+            behind.FrontBack = NPCSpawn.FrontBackEnum.behind;
+            GameObject second = null;
+            behind.PublicOnSpawnEvent += who => second = who;
+            EngineDriver.RunFrame();
+            Move(player, new Vector3(0f, 0f, 160f));
+            EngineDriver.RunFrame();
+            Assert.Same(spawned, second);
+            Assert.True(second.activeSelf);
+            // Half a screen behind the spawn point.
+            Assert.Equal(125f, second.transform.position.z, 1);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<AIBase>());
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheDistributionSystemPlacesALevelsSpawnsFromItsSeedAndRampsTheirDifficulty()
+        {
+            PlayerInformation player = World();
+            // Endless mode's track factory, its first chunk already laid.
+            GameObject factory = new GameObject("TrackFactory");
+            factory.SetActive(false);
+            factory.AddComponent<TrackFactory>().GenerateChunkOnAwake = false;
+            factory.SetActive(true);
+            GameObject spawnPrefab = Enemies.SpawnPoint(Enemies.Vehicle(), Enemies.Behaviour("hornet_default", 0.3f, 0.5f, 0f));
+            Func<int, int, Vector3[]> place = (seed, level) =>
+            {
+                GameObject go = new GameObject("EnemyDistributionSystem");
+                go.SetActive(false);
+                EnemyDistributionSystem eds = go.AddComponent<EnemyDistributionSystem>();
+                eds.RandomSeed = seed;
+                eds.TESTLevel = level;
+                eds.SpawnNormalEveryXMeters = 100f;
+                eds.SpawnLargeEveryXMeters = 1000f;
+                eds.SpawnableNormalEnemies = new[] { new SpawnableEnemy { SpawnPrefab = spawnPrefab.GetComponent<NPCSpawn>(), RelativeSpawnProbability = 1f, MinLevel = 0, MaxLevel = 99 } };
+                eds.SpawnableLargeEnemies = new SpawnableEnemy[0];
+                eds.HealthEnemySpwanPercentages = new float[0];
+                go.SetActive(true);
+                EngineDriver.RunFrames(2);
+                NPCSpawn[] spawns = UnityEngine.Object.FindObjectsOfType<NPCSpawn>().OrderBy(s => s.transform.position.z).ToArray();
+                Assert.All(spawns, s => Assert.Equal(level >= 60 ? 0.25f : 1f, s.EndlessDifficultyFactor, 3));
+                Vector3[] positions = spawns.Select(s => s.transform.position).ToArray();
+                eds.DestroyAllSpawnPoints();
+                UnityEngine.Object.Destroy(go);
+                EngineDriver.RunFrame();
+                return positions;
+            };
+
+            Vector3[] first = place(7, 10);
+            // One every 100 m from 100 m in, short of 400 m before the end: z 0, 100 ... 500.
+            Assert.Equal(6, first.Length);
+            Assert.Equal(0f, first[0].z, 1);
+            Assert.All(first, p => Assert.InRange(p.x, -20f * 0.8f, 20f * 0.8f));
+            Assert.Equal(first, place(7, 10));
+            Assert.NotEqual(first.Select(p => p.x), place(8, 10).Select(p => p.x));
+            place(7, 60);
+            Assert.Empty(EngineDriver.Exceptions);
+
+            // Each health threshold the players pass makes the repair effect available once, the last too.
+            EnemyDistributionSystem health = new GameObject("EnemyDistributionSystem").AddComponent<EnemyDistributionSystem>();
+            health.TESTLevel = -1;
+            health.HealthEnemySpwanPercentages = new[] { 0.2f, 0.4f };
+            foreach (float z in new[] { 150f, 350f, 600f })
+            {
+                RepairEffect.RepairEffectAvailable = false;
+                Move(player, new Vector3(0f, 0f, z));
+                EngineDriver.RunFrames(2);
+                Assert.Equal(z < 600f, RepairEffect.RepairEffectAvailable);
+            }
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+    }
+}
