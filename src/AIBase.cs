@@ -299,6 +299,12 @@ public class AIBase : MonoBehaviour
                 accelerationFactor = Mathf.Max(accelerationFactor, 1f - CarrotHelper.faktorAusProzentualenAnteilen(-5f, 0f, mVehicleControler.CurrentSpeed - MinSpeed));
             }
 
+            // Above the current top speed (raised while catching up) the vehicle never accelerates.
+            if (mVehicleControler.CurrentSpeed > mCurrentMaxSpeed)
+            {
+                accelerationFactor = Mathf.Min(accelerationFactor, 0f);
+            }
+
             // Zero or negative acceleration means brake, never reverse.
             if (accelerationFactor > 0.0f)
             {

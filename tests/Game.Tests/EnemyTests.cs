@@ -194,5 +194,84 @@ namespace Game.Tests
             }
             Assert.Empty(EngineDriver.Exceptions);
         }
+
+        static GameObject Place(GameObject prefab, Vector3 position)
+        {
+            return UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+        }
+
+        [Fact]
+        public void AnEnemyDrivesToItsKeysPlaceShootsCatchesUpChangesLaneInAZoneAndIsRemovedFarOffScreen()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            GameObject prefab = Enemies.Vehicle();
+            // Keys: hold 0.3 screens ahead, in lane 0.8 (right), and shoot.
+            SetKeys(prefab, 0.3f, 0.8f, 1f);
+
+            // Ahead of its place, in the left lane, faster than its top speed: it brakes and steers right.
+            GameObject enemy = Place(prefab, new Vector3(-12f, 0f, 150f));
+            AIBase ai = enemy.GetComponent<AIBase>();
+            VehicleControler vc = enemy.GetComponent<VehicleControler>();
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(3);
+            Assert.Equal(1f, ai.CurrentRelativeFrontBack, 1);
+            Assert.Equal(0.3f, ai.TargetFrontBack, 3);
+            Assert.Equal(0.8f, ai.TargetLeftRight, 3);
+            Assert.False(vc.Accelerating);
+            Assert.True(vc.CurrentTorque < 0f);
+            Assert.True(vc.Steering > 0f);
+            // Its gun fires as the shooting key says.
+            Assert.True(vc.Gun.ShootingState());
+            enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            EngineDriver.RunSeconds(1f);
+            Assert.NotEmpty(Active("EnemyGunShell(Clone)"));
+
+            // Behind its place it speeds up, but not past its top speed (150).
+            enemy.transform.position = new Vector3(12f, enemy.transform.position.y, 60f);
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 30f);
+            EngineDriver.RunFrames(2);
+            Assert.True(vc.Accelerating);
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(2);
+            Assert.False(vc.Accelerating);
+
+            // Spawned behind the backmost player it catches up: extra torque, no top speed of 150, no shooting.
+            GameObject late = Place(prefab, new Vector3(0f, 0f, 70f));
+            VehicleControler lateVc = late.GetComponent<VehicleControler>();
+            late.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(2);
+            Assert.Equal(12000f, lateVc.IncreasedTorque);
+            Assert.True(lateVc.Accelerating);
+            Assert.False(lateVc.Gun.ShootingState());
+            // Level with the player it ramps the catch-up down within a second and shoots again.
+            late.transform.position = new Vector3(0f, late.transform.position.y, 105f);
+            late.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            EngineDriver.RunSeconds(1.2f);
+            Assert.True(lateVc.IncreasedTorque <= 0f);
+            Assert.True(lateVc.Gun.ShootingState());
+
+            // A lane-change zone sends it to the lane between its two parameters.
+            GameObject zone = Enemies.OverrideZone(AIOverride.OverrideType.LeftRight, 0.15f, 0.15f);
+            zone.transform.position = late.transform.position;
+            EngineDriver.RunFrames(3);
+            Assert.Equal(0.15f, late.GetComponent<AIBase>().TargetLeftRight, 3);
+            Assert.Equal(0.8f, ai.TargetLeftRight, 3);
+
+            // More than 1.5 screens behind the players it is removed.
+            Move(player, new Vector3(0f, 0f, 300f));
+            EngineDriver.RunFrames(2);
+            Assert.True(enemy == null);
+            Assert.True(late == null);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        static void SetKeys(GameObject vehicle, float frontBack, float leftRight, float shoot)
+        {
+            AIMovementKeys keys = vehicle.GetComponent<AIMovementKeys>();
+            keys.FrontBackOverTime = AnimationCurve.Linear(0f, frontBack, 60f, frontBack);
+            keys.LeftRightOverTime = AnimationCurve.Linear(0f, leftRight, 60f, leftRight);
+            keys.ShootingOverTime = AnimationCurve.Linear(0f, shoot, 60f, shoot);
+        }
     }
 }
