@@ -195,9 +195,12 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        // An enemy on the track; the engine stand-in has no ground response, so nothing lets it sink.
         static GameObject Place(GameObject prefab, Vector3 position)
         {
-            return UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+            GameObject go = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+            go.GetComponent<Rigidbody>().useGravity = false;
+            return go;
         }
 
         [Fact]
@@ -263,6 +266,52 @@ namespace Game.Tests
             EngineDriver.RunFrames(2);
             Assert.True(enemy == null);
             Assert.True(late == null);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void AnEnemyTouchedByTheLovePowerUpTurnsFriendlyAimsAtOtherEnemiesAndBack()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            GameObject prefab = Enemies.Vehicle();
+            SetKeys(prefab, 0.2f, 0.5f, 0f);
+            // One enemy beside the player, another ahead on the left.
+            GameObject loved = Place(prefab, new Vector3(10f, 0f, 100f));
+            GameObject other = Place(prefab, new Vector3(-15f, 0f, 125f));
+            Transform turret = loved.transform.Find("Turret");
+            EngineDriver.RunSeconds(1f);
+            // Hostile, its turret turns to the player on its left.
+            Assert.True(turret.forward.x < -0.9f);
+
+            PowerUp love = player.gameObject.AddComponent<PowerUp>();
+            love.Params = new PowerUp.PowerUpParameters { PUType = PowerUp.PowerUpType.LoveRay, Lifetime = 10f };
+            EngineDriver.RunFrame();
+            // The player drives into it.
+            Move(player, new Vector3(9f, 0f, 100f));
+            EngineDriver.RunFrames(2);
+            Assert.Empty(EngineDriver.Exceptions);
+
+            AIBase ai = loved.GetComponent<AIBase>();
+            Assert.True(ai.mFriendly);
+            Assert.True(loved.CompareTag("player"));
+            Assert.True(other.CompareTag("enemy"));
+            // The love touch counts as player one's kill, and the friendly keys hold it behind the players.
+            Assert.Equal(1, LevelInfo.Instance.KillCountP1);
+            Assert.Equal(-0.3f, loved.GetComponent<AIMovementKeys>().FrontBackOverTime.Evaluate(1f), 3);
+            VehicleGun gun = (VehicleGun)loved.GetComponent<VehicleControler>().Gun;
+            Assert.Equal(Damageable.DamageType.playerOne, gun.GunOwner);
+            EngineDriver.RunSeconds(1f);
+            Vector3 toOther = (other.transform.position - turret.position).normalized;
+            Assert.True(Vector3.Dot(turret.forward, new Vector3(toOther.x, 0f, toOther.z).normalized) > 0.95f);
+
+            // Turned hostile again, it aims at the player once more.
+            PowerUp.ToggleFriendly(loved.transform, false);
+            Assert.False(ai.mFriendly);
+            Assert.True(loved.CompareTag("enemy"));
+            Move(player, new Vector3(-10f, 0f, 100f));
+            EngineDriver.RunSeconds(1f);
+            Assert.True(turret.forward.x < -0.9f);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
