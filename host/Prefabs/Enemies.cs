@@ -76,6 +76,100 @@ public static partial class Enemies
         return root;
     }
 
+    /// <summary>
+    /// The boss bar of the level's HUD (BossBarGUI.instance): hidden until a boss enables it.
+    /// </summary>
+    public static BossBarGUI BossBar()
+    {
+        GameObject root = Root("BossBar");
+        root.AddComponent<Animator>();
+        BossBarGUI bar = root.AddComponent<BossBarGUI>();
+        bar.HudElement = Child(root, "Hud", Vector3.zero);
+        bar.HudElement.SetActive(false);
+        bar.HealthBar = Child(bar.HudElement, "Health", Vector3.zero).AddComponent<UnityEngine.UI.Image>();
+        bar.HealthBar.fillAmount = 1f;
+        bar.AlarmFlash = Child(bar.HudElement, "Alarm", Vector3.zero).AddComponent<UnityEngine.UI.Image>();
+        root.SetActive(true);
+        return bar;
+    }
+
+    /// <summary>
+    /// The final boss's last phase as the level holds it: the shredder vehicle that chases the
+    /// players down the track (-z), hit only by lava splashes on its "enemy" body, with its death
+    /// cutscene (inactive until the boss is down).
+    /// </summary>
+    public static TitancountPhase3 TitancountPhase3(GameObject inGameCamera)
+    {
+        GameObject root = Root("Titancount_Phase3");
+        root.tag = "enemy";
+        root.layer = LayerMask.NameToLayer("Vehicle");
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        root.AddComponent<Damageable>().InitialHealth = 100000f;
+        TitancountPhase3 boss = root.AddComponent<TitancountPhase3>();
+        GameObject body = Child(root, "Body", new Vector3(0f, 3f, 0f));
+        body.tag = "enemy";
+        body.AddComponent<BoxCollider>().size = new Vector3(12f, 6f, 10f);
+        boss.SpeedOverSignedDistance = AnimationCurve.Linear(-100f, 0f, 100f, 0f);
+        boss.Aim = Child(root, "Aim", Vector3.zero).transform;
+        boss.RotationPivot = Child(root, "RotationPivot", Vector3.zero).transform;
+        boss.Radkasten = Child(boss.RotationPivot.gameObject, "Radkasten", Vector3.zero).transform;
+        boss.ShredderRotatingCylinder = Child(root, "ShredderCylinder", Vector3.zero).transform;
+        boss.ShredderRotatingCylinderDiameter = 3f;
+        boss.ShredderFixedPart1 = Child(root, "ShredderFixed1", Vector3.zero).transform;
+        boss.ShredderFixedPart2 = Child(root, "ShredderFixed2", Vector3.zero).transform;
+        boss.RotationSpeed = 2f;
+        boss.LeftTileXPos = -6f;
+        boss.RightTileXPos = 6f;
+        boss.AimingTime = 2f;
+        boss.TitancountAnimator = Child(root, "Titancount", Vector3.zero).AddComponent<Animator>();
+        boss.ExplosionPrefab = Prop("BossExplosion", typeof(AudioSource));
+        boss.MortarHitPrefab = Prop("MortarHit", typeof(AudioSource));
+        boss.MortarAimAndHitPrefab = Prop("MortarAimAndHit", typeof(AudioSource));
+        boss.MortarParticles = Child(root, "MortarParticles", Vector3.zero).AddComponent<ParticleSystem>();
+        boss.BossDriveSound = root.AddComponent<AudioSource>();
+        boss.LavaAtmoSound = root.AddComponent<AudioSource>();
+        boss.MortarShotLongSound = root.AddComponent<AudioSource>();
+        boss.MortarShotShortSound = root.AddComponent<AudioSource>();
+        boss.BossLavaDamageSound = root.AddComponent<AudioSource>();
+        boss.MortarShotLongClips = new[] { Clip() };
+        boss.MortarShotShortClip = new[] { Clip() };
+        boss.BossLavaDamageClips = new[] { Clip() };
+
+        // The cutscene: its own actors and audio, the in-game camera it switches off.
+        GameObject scene = Child(root, "BossDeathScene", Vector3.zero);
+        scene.SetActive(false);
+        TitancountDeathScene death = scene.AddComponent<TitancountDeathScene>();
+        death.InGameCamera = inGameCamera;
+        death.FinalTitanCount = Child(scene, "FinalTitanCount", Vector3.zero);
+        death.TikiBuggy = Child(scene, "TikiBuggy", Vector3.zero);
+        death.Music = scene.AddComponent<AudioSource>();
+        death.Ambient = scene.AddComponent<AudioSource>();
+        death.MetalCountA = scene.AddComponent<AudioSource>();
+        death.MetalCountB = scene.AddComponent<AudioSource>();
+        death.BuggyA = scene.AddComponent<AudioSource>();
+        death.BuggyB = scene.AddComponent<AudioSource>();
+        death.SoundBits = new[] { Clip() };
+        boss.BossDeathScene = scene;
+        root.transform.SetParent(null);
+        root.SetActive(true);
+        return boss;
+    }
+
+    /// <summary>
+    /// A lava splash (pooled): hurts the final boss when it touches its body.
+    /// </summary>
+    public static GameObject LavaSplash()
+    {
+        GameObject root = Root("LavaSplash");
+        root.layer = LayerMask.NameToLayer("Trigger");
+        SphereCollider c = root.AddComponent<SphereCollider>();
+        c.isTrigger = true;
+        c.radius = 3f;
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        root.AddComponent<TitancountLavaSplash>();
+        return EngineDriver.MakePrefab(root);
+    }
+
     static void SetKeys(AIMovementKeys keys, float frontBack, float leftRight, float shoot)
     {
         keys.FrontBackOverTime = AnimationCurve.Linear(0f, frontBack, 60f, frontBack);
@@ -166,6 +260,11 @@ public static partial class Enemies
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = localPosition;
         return go;
+    }
+
+    static AudioClip Clip()
+    {
+        return AudioClip.Create("clip", 44100, 1, 44100, false);
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -312,6 +313,79 @@ namespace Game.Tests
             Move(player, new Vector3(-10f, 0f, 100f));
             EngineDriver.RunSeconds(1f);
             Assert.True(turret.forward.x < -0.9f);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // What a boss level adds to the world: the HUD's boss bar, console and combo meter, the start
+        // checkpoint, the in-game camera and the scene list.
+        static GameObject BossLevel(int levelIndex)
+        {
+            // The Steam client the scores go to, as the boot scene starts it.
+            Steamworks.SteamAPI.Shutdown();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            Assert.NotNull(Highscore.Instance);
+            EngineDriver.RegisterScenes(Scenes.All);
+            LevelInfo.Instance.WorldMapLevelIndex = levelIndex;
+            LevelInfo.Instance.LevelCompletedBonusScore = 1000;
+            LevelInfo.Instance.BestTimeNoBoost = 100;
+            Enemies.BossBar();
+            GameObject console = new GameObject("GameConsole");
+            console.SetActive(false);
+            GameConsole.instance = console.AddComponent<GameConsole>();
+            GameObject fade = new GameObject("FadeToBlack");
+            fade.SetActive(false);
+            GameConsole.instance.FadeToBlackImage = fade.AddComponent<UnityEngine.UI.Image>();
+            GameConsole.instance.ScoreGUI = new GameObject("ScoreGUI");
+            Checkpoint start = new GameObject("StartCheckpoint").AddComponent<Checkpoint>();
+            start.IsStart = true;
+            Checkpoint.StartCheckpoint = start;
+            GameObject cam = new GameObject("Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            return cam;
+        }
+
+        [Fact]
+        public void TheFinalBossDownedByLavaScoresSavesAndLoadsTheCredits()
+        {
+            PlayerInformation player = World();
+            GameObject cam = BossLevel(32);
+            Move(player, new Vector3(0f, 0f, 600f));
+            TitancountPhase3 boss = Enemies.TitancountPhase3(cam);
+            EngineDriver.RunFrame();
+            // Phase 2 hands over what is left of the health.
+            boss.Init(70f, 100f);
+            Assert.Equal(700f, boss.transform.position.z, 1);
+            Assert.True(BossBarGUI.instance.HealthBar.fillAmount > 0.99f);
+
+            // Lava splashing on its body hurts it (40 each); the boss bar shows it.
+            GameObject splash = Enemies.LavaSplash();
+            splash.Spawn(boss.transform.position + Vector3.up * 3f);
+            EngineDriver.RunFrames(3);
+            Assert.Equal(0.3f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            EngineDriver.RunSeconds(1.5f);
+            splash.Spawn(boss.transform.position + Vector3.up * 3f);
+            EngineDriver.RunFrames(3);
+            Assert.True(LevelInfo.Instance.LevelFinished);
+            Assert.True(player.GetComponent<Damageable>().isInvincible());
+            int score = PlayerInformation.LevelScore;
+
+            // Six explosions later the death cutscene runs: the level bonus is scored, the result saved.
+            EngineDriver.RunSeconds(8f);
+            Assert.True(boss.BossDeathScene.activeSelf);
+            Assert.False(cam.activeSelf);
+            Assert.True(PlayerInformation.LevelScore >= score + 1000);
+            EngineDriver.RunFrames(5);
+            Assert.True((int)ProgressData.GetLevelRank(32) > 1);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "steam_stats.json")));
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "steam_leaderboards.json")));
+            // The credits are loaded but wait for the cutscene.
+            Assert.NotEqual("cutscene_credits", SceneManager.GetActiveScene().name);
+
+            // At the cutscene's end it fades to black and cuts to the credits.
+            boss.BossDeathScene.GetComponent<TitancountDeathScene>().CutToCredits();
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal("cutscene_credits", SceneManager.GetActiveScene().name);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
