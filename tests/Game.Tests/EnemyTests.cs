@@ -12,8 +12,9 @@ namespace Game.Tests
         // A straight track along +z (x -20..20, z -100..1000: 1100 m), the level info and player one.
         static PlayerInformation World()
         {
-            EngineDriver.Reset();
-            EngineDriver.SetDataFolder(Path.Combine(Path.GetTempPath(), "enemies_" + Guid.NewGuid().ToString("N")));
+            // A fresh engine and data folder; the Steam client as a new process finds it.
+            Steamworks.SteamAPI.Shutdown();
+            SavesFixture.FreshEngine(typeof(SteamManager));
             PlayerInformation.playerOne = null;
             PlayerInformation.playerTwo = null;
             PlayerInformation.ComboMeter = 1;
@@ -321,7 +322,6 @@ namespace Game.Tests
         static GameObject BossLevel(int levelIndex)
         {
             // The Steam client the scores go to, as the boot scene starts it.
-            Steamworks.SteamAPI.Shutdown();
             new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
             Assert.NotNull(Highscore.Instance);
             EngineDriver.RegisterScenes(Scenes.All);
