@@ -99,8 +99,8 @@ public static class Riverbed1Scene
         enemySpawn.transform.position = new Vector3(0, 1, 150);
         NPCSpawn npc = enemySpawn.AddComponent<NPCSpawn>();
         npc.EnemyType = "hornet";
-        npc.EnemyPrefab = Enemy.Make();
-        npc.EnemyBehaviourPrefab = Enemy.Behaviour();
+        npc.EnemyPrefab = Enemies.Vehicle();
+        npc.EnemyBehaviourPrefab = Enemies.Behaviour("hornet_default", 0.3f, 0.5f, 0f);
         enemySpawn.AddComponent<BoxCollider>().isTrigger = true;
 
         foreach (GameObject root in roots)
