@@ -5,30 +5,12 @@ using UnityEngine;
 
 public static class ManagerPrefabs
 {
-    private static readonly Dictionary<string, GameObject> sCache = new Dictionary<string, GameObject>();
-
-    static ManagerPrefabs()
-    {
-        EngineDriver.OnReset += sCache.Clear;
-    }
-
-    private static GameObject Cached(string name, System.Func<GameObject> build)
-    {
-        GameObject prefab;
-        if (!sCache.TryGetValue(name, out prefab) || prefab == null)
-        {
-            prefab = EngineDriver.MakePrefab(build());
-            sCache[name] = prefab;
-        }
-        return prefab;
-    }
-
     /// <summary>
     /// Rewired's InputManager with its PlayerPrefs data store, and the game's PressureInputManager.
     /// </summary>
     public static GameObject MakeRewiredInputManager()
     {
-        return Cached("Rewired Input Manager", () => UiKit.Root("Rewired Input Manager",
+        return UiKit.Cached("Rewired Input Manager", () => UiKit.Root("Rewired Input Manager",
             typeof(Rewired.InputManager), typeof(Rewired.Data.UserDataStore_PlayerPrefs), typeof(PressureInputManager)));
     }
 
@@ -44,13 +26,13 @@ public static class ManagerPrefabs
 
     public static LocalizationManager MakeLocalizationManager()
     {
-        return Cached("LocalizationManager", () => UiKit.Root("LocalizationManager", typeof(LocalizationManager)))
+        return UiKit.Cached("LocalizationManager", () => UiKit.Root("LocalizationManager", typeof(LocalizationManager)))
             .GetComponent<LocalizationManager>();
     }
 
     public static KeyTipManager MakeKeyTipManager()
     {
-        return Cached("KeyTipManager", () =>
+        return UiKit.Cached("KeyTipManager", () =>
         {
             GameObject root = UiKit.Root("KeyTipManager");
             KeyTipManager manager = root.AddComponent<KeyTipManager>();

@@ -1,4 +1,4 @@
-// Prefabs the menus instantiate: the loading screen, the PC settings panel and the highscore panel.
+// Prefabs the menus instantiate: the loading screen and the PC settings panel.
 // Built once per engine reset.
 using System.Collections.Generic;
 using TMPro;
@@ -7,31 +7,13 @@ using UnityEngine.UI;
 
 public static class MenuPrefabs
 {
-    private static readonly Dictionary<string, GameObject> sCache = new Dictionary<string, GameObject>();
-
-    static MenuPrefabs()
-    {
-        EngineDriver.OnReset += sCache.Clear;
-    }
-
-    private static GameObject Cached(string name, System.Func<GameObject> build)
-    {
-        GameObject prefab;
-        if (!sCache.TryGetValue(name, out prefab) || prefab == null)
-        {
-            prefab = EngineDriver.MakePrefab(build());
-            sCache[name] = prefab;
-        }
-        return prefab;
-    }
-
     /// <summary>
     /// The loading screen: ScenePreloader with its loading / continue / hint objects and camera, and
     /// RandomLoadingScreen with eleven blank pictures.
     /// </summary>
     public static GameObject MakeLoadingScreen()
     {
-        return Cached("LoadingScreen", () =>
+        return UiKit.Cached("LoadingScreen", () =>
         {
             GameObject root = UiKit.Root("LoadingScreen", typeof(RectTransform), typeof(Canvas));
             Transform t = root.transform;
@@ -63,7 +45,7 @@ public static class MenuPrefabs
     /// </summary>
     public static GameObject MakeSettingsPanel()
     {
-        return Cached("SettingsPanel_PC", () =>
+        return UiKit.Cached("SettingsPanel_PC", () =>
         {
             GameObject root = UiKit.Root("SettingsPanel_PC", typeof(RectTransform), typeof(Animator));
             Transform t = root.transform;
@@ -199,47 +181,5 @@ public static class MenuPrefabs
             new SettingsPanel.SettingGroup { settings = rows.ToArray(), Selection = UiKit.Picture("Selection", page.transform).rectTransform }
         };
         return panel;
-    }
-
-    /// <summary>
-    /// The highscore panel: HighscoreGUI with its rank, name and score columns.
-    /// </summary>
-    public static GameObject MakeHighscorePanel()
-    {
-        return Cached("HighscorePanel", () =>
-        {
-            GameObject root = UiKit.Root("HighscorePanel", typeof(RectTransform));
-            Transform t = root.transform;
-            HighscoreGUI gui = root.AddComponent<HighscoreGUI>();
-            gui.loading = UiKit.Label("Loading", t, "Loading...").gameObject;
-            gui.loadingError = UiKit.Label("LoadingError", t, "").gameObject;
-            gui.loadingError.SetActive(false);
-            gui.LoadingPageText = UiKit.Label("Page", t, "");
-            gui.columnRank = UiKit.Rect("Rank", t);
-            gui.columnName = UiKit.Rect("Name", t);
-            gui.columnScore = UiKit.Rect("Score", t);
-            for (int i = 0; i < 10; i++)
-            {
-                UiKit.Label("Rank" + i, gui.columnRank.transform, "");
-                UiKit.Label("Name" + i, gui.columnName.transform, "");
-                UiKit.Label("Score" + i, gui.columnScore.transform, "");
-            }
-            gui.Btn_ToggleSide = UiKit.Button("ToggleSide", t).gameObject;
-            gui.Btn_ShowProfile = UiKit.Button("ShowProfile", t);
-            gui.ListSelector = UiKit.Picture("ListSelector", t).gameObject;
-            gui.PageSelectorPrevBtn = UiKit.Picture("PrevPage", t);
-            gui.PageSelectorNextBtn = UiKit.Picture("NextPage", t);
-            string[] buttons = { "Gamemode", "View", "Coop", "Difficulty", "Map", "Sorting" };
-            gui.highscoreSettingsItems = new HighscoreGUI.HighscoreSettingsButton[buttons.Length];
-            for (int i = 0; i < buttons.Length; i++)
-            {
-                GameObject item = UiKit.Rect("Btn" + buttons[i], t, typeof(CanvasGroup));
-                gui.highscoreSettingsItems[i].item = item;
-                gui.highscoreSettingsItems[i].canvasgroup = item.GetComponent<CanvasGroup>();
-                gui.highscoreSettingsItems[i].buttonText = UiKit.Label("Text", item.transform, "");
-                gui.highscoreSettingsItems[i].selector = UiKit.Picture("Selector", item.transform).rectTransform;
-            }
-            return root;
-        });
     }
 }

@@ -70,7 +70,7 @@ public static class MainMenuScene
         settings.MainMenuObject = input;
         settings.StartPanelInactive = true;
         HighscorePanelSpawner highscores = UiKit.Rect("HighscorePanelSpawner", t).AddComponent<HighscorePanelSpawner>();
-        highscores.HighscorePrefab = MenuPrefabs.MakeHighscorePanel().GetComponent<RectTransform>();
+        highscores.HighscorePrefab = HighscorePrefabs.MakeHighscorePanel().GetComponent<RectTransform>();
         highscores.MainMenuObject = input;
 
         // Player two's join / leave prompt of the player panels.

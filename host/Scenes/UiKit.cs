@@ -1,11 +1,33 @@
 // Small builders for the host's scenes and prefabs: UI objects and blank art, as the inspector would hold them.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 
 public static class UiKit
 {
+    private static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>();
+
+    static UiKit()
+    {
+        EngineDriver.OnReset += sPrefabs.Clear;
+    }
+
+    /// <summary>
+    /// The prefab of that name, built once per engine reset.
+    /// </summary>
+    public static GameObject Cached(string name, Func<GameObject> build)
+    {
+        GameObject prefab;
+        if (!sPrefabs.TryGetValue(name, out prefab) || prefab == null)
+        {
+            prefab = EngineDriver.MakePrefab(build());
+            sPrefabs[name] = prefab;
+        }
+        return prefab;
+    }
+
     /// <summary>
     /// A root object built inactive, so its scripts wake only once the builder has set their fields.
     /// </summary>
