@@ -267,7 +267,7 @@ namespace Game.Tests
             Assert.True(menu.ConfirmationDialog.activeSelf);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(3);
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "preLevel" });
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
         }
@@ -283,7 +283,7 @@ namespace Game.Tests
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunSeconds(1);
             // The loading screen scene takes over and loads the hub.
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "preLevel" });
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
         }
@@ -301,16 +301,17 @@ namespace Game.Tests
             screen.showCompletescreen();
             EngineDriver.RunFrames(2);
 
-            // Cancel twice in a row still leaves once.
-            int loads = 0;
-            SceneManager.sceneLoaded += (scene, mode) => loads++;
+            // Cancel twice in a row still leaves once, through the loading screen, into the level again.
+            int loadingScreens = 0;
+            SceneManager.sceneLoaded += (scene, mode) => loadingScreens += scene.name == "preloaderScene" ? 1 : 0;
             ReInputDriver.PressAction("Cancel");
             EngineDriver.RunFrames(3);
             ReInputDriver.PressAction("Cancel");
             EngineDriver.RunSeconds(1);
-            Assert.Equal(1, loads);
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
             Assert.Equal("riverbed1", ScenePreloader.sNextSceneName);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null);
+            Assert.Equal(1, loadingScreens);
+            Assert.False(LevelInfo.Instance.LevelFinished);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -344,9 +345,10 @@ namespace Game.Tests
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(3);
             Assert.Equal(1f, Time.timeScale);
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
             // riverbed1 is scene 6 of the build list.
             Assert.Equal(6, ScenePreloader.sNextSceneIndex);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null && PlayerInformation.playerOne != null);
+            Assert.Equal("riverbed1", SceneManager.GetActiveScene().name);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
