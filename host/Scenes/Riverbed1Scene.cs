@@ -168,6 +168,9 @@ public static class Riverbed1Scene
         join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
         join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
         join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        // The join text shows at first; the others when JoinInfo switches to them.
+        join.LeaveText.gameObject.SetActive(false);
+        join.ConnectControllerText.gameObject.SetActive(false);
         return hud;
     }
 
@@ -183,11 +186,12 @@ public static class Riverbed1Scene
         menu.SetActive(false);
         GameMenu gameMenu = menu.AddComponent<GameMenu>();
         string[] points = { "0_Resume", "1_Shop", "2_ReduceDifficulty", "3_Restart_Level", "4_Settings", "5_MainMenu" };
+        StringIdentifier[] labels = { StringIdentifier.UI_MenuResume, StringIdentifier.UI_MenuShop, StringIdentifier.UI_DifficultySwitchButton,
+            StringIdentifier.UI_MenuRestart, StringIdentifier.UI_MenuSettings, StringIdentifier.UI_MenuBackToMain };
         gameMenu.MenuPoints = new RectTransform[points.Length];
         for (int i = 0; i < points.Length; i++)
         {
-            GameObject point = Child(menu, points[i]);
-            point.AddComponent<Text>().text = points[i].Substring(2).Replace('_', ' ');
+            GameObject point = LocalizedLabel(menu, points[i], labels[i]).gameObject;
             gameMenu.MenuPoints[i] = (RectTransform)point.transform;
             gameMenu.MenuPoints[i].anchoredPosition = new Vector2(0, -60 * i);
         }
