@@ -200,6 +200,10 @@ public static class Riverbed1Scene
         gameMenu.difficultyButton = gameMenu.MenuPoints[2].gameObject;
         Fill(gameMenu);
         menuInput.gameMenu = gameMenu;
+        // The settings panel, spawned beside the menu and handed to GameMenuInput.
+        SettingsPanelSpawner settings = Child(menuInput.gameMenuParent, "SettingsPanelSpawner").AddComponent<SettingsPanelSpawner>();
+        settings.SettingsPanelPrefab_PC = MenuPrefabs.MakeSettingsPanel().GetComponent<RectTransform>();
+        settings.StartPanelInactive = true;
         Fill(menuInput);
         menuInput.ConfirmationDialog.SetActive(false);
         menuInput.txt_confirmationWindowContent.transform.SetParent(menuInput.ConfirmationDialog.transform, false);

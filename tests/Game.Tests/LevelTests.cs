@@ -333,6 +333,19 @@ namespace Game.Tests
             Assert.Equal((int)LevelInfo.DifficultySetting.normal, ProfileDataManager.Instance.GetProfileDifficulty());
             Assert.Equal(LevelInfo.DifficultySetting.normal, LevelInfo.Instance.Difficulty);
 
+            // Settings: the panel replaces the menu; Cancel there brings the menu back.
+            MenuDown();
+            MenuDown();
+            Assert.Equal("4_Settings", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.True(menu.settingsPanel.activeInHierarchy);
+            Assert.False(menu.gameMenu.gameObject.activeSelf);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(menu.settingsPanel.activeInHierarchy);
+            Assert.True(menu.gameMenu.gameObject.activeSelf);
+
             // Restart: a confirmation, then the level again through the loading screen.
             menu.RestartConfirmFunction();
             EngineDriver.RunFrames(2);
@@ -395,6 +408,27 @@ namespace Game.Tests
             EngineDriver.RunSeconds(1);
             Assert.Equal(-170f, panel.anchoredPosition.x, 1);
             Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuGoesBackToTheMainMenuAfterConfirmation()
+        {
+            StartLevel();
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            GameMenuInput menu = GameMenuInput.instance;
+            // Up from Resume wraps to the last point.
+            Assert.True(menu.gameMenu.MoveSelectorUp());
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal("5_MainMenu", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.True(menu.ConfirmationDialog.activeSelf);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal("MainMenu", ScenePreloader.sNextSceneName);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
     }
 }
