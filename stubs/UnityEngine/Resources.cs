@@ -1,7 +1,9 @@
-// Stand-in for UnityEngine.Resources (Unity engine): assets registered through the driver, or text files under Resources/.
+// Stand-in for UnityEngine.Resources (Unity engine): assets registered through the driver, or files under Resources/ (text, or prefabs in plain JSON).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -93,12 +95,40 @@ namespace UnityEngine
                 {
                     string file = Path.Combine(root, path + ext);
                     if (!File.Exists(file)) continue;
+                    GameObject prefab = ext == ".json" ? PrefabFromJson(File.ReadAllText(file)) : null;
+                    if (prefab != null) return prefab;
                     TextAsset t = new TextAsset(File.ReadAllBytes(file));
                     t.name = Path.GetFileNameWithoutExtension(file);
                     return t;
                 }
             }
             return null;
+        }
+
+        // A prefab in its plain form, {"name", "components": [{"type", "fields": {name: value}}]}, built as
+        // EngineDriver.MakePrefab builds one, so its scripts never wake; any other JSON stays text.
+        static GameObject PrefabFromJson(string json)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json))
+            {
+                JsonElement root = doc.RootElement, components;
+                if (root.ValueKind != JsonValueKind.Object || !root.TryGetProperty("components", out components)) return null;
+                GameObject go = new GameObject(root.GetProperty("name").GetString());
+                go.SetActive(false);
+                foreach (JsonElement c in components.EnumerateArray())
+                {
+                    string typeName = c.GetProperty("type").GetString();
+                    Type type = null;
+                    foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) type = type ?? a.GetType(typeName);
+                    Component comp = go.AddComponent(type);
+                    foreach (JsonProperty p in c.GetProperty("fields").EnumerateObject())
+                    {
+                        FieldInfo f = type.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        f.SetValue(comp, JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType));
+                    }
+                }
+                return EngineDriver.MakePrefab(go);
+            }
         }
 
         public static void UnloadAsset(Object assetToUnload) { }

@@ -180,7 +180,6 @@ typedef struct { uint32_t gameServerId; CppArray *accessKey; uint32_t timeOut; }
 EXPORT BOOL32 NGSLoginAsync(const NgsInfoInt *info, uint32_t id)
 {
     if (!s_nex || !info) return 0;
-    s_logined = 1;
     Result *r = post(id, 100);
     r->pub.p1 = rvalue(r, &PID, 4);
     return 1;
@@ -1636,7 +1635,12 @@ EXPORT BOOL32 UpdateNexPiaPlugin(void **out)
     s_handed = malloc(sizeof(AsyncResultInt) * n);
     int k = 0;
     for (Result *r = s_results; r; r = r->next)
-        if (!r->delivered) { r->delivered = 1; s_handed[k++] = r->pub; }
+        if (!r->delivered)
+        {
+            r->delivered = 1;
+            s_handed[k++] = r->pub;
+            if (r->pub.asyncNum == 100) s_logined = 1;   /* logged in once the login's result is out */
+        }
     s_handedArray.count = n;
     s_handedArray.ptr = s_handed;
     *out = &s_handedArray;

@@ -4,47 +4,24 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
 public class NexPluginTests
 {
     const ulong LocalStation = 0x0000000100000001ul;
+    readonly ITestOutputHelper mOutput;
+
+    public NexPluginTests(ITestOutputHelper output)
+    {
+        mOutput = output;
+    }
 
     // Reaches the received packets, which WUNC_Core keeps for its subclasses.
     class NexProbe : WUNC_Core
     {
         public static List<WiiUNexPlugin.WUPP_TRANSPORT_RECEIVEDATA> Packets { get { return s_PiaTransportList; } }
-    }
-
-    // The shipped prefab: an inactive object whose WUNC_Core holds the inspector values of the file.
-    static UnityEngine.Object BuildNexInitializer()
-    {
-        string dir = AppContext.BaseDirectory;
-        string file = null;
-        while (dir != null && file == null)
-        {
-            string f = Path.Combine(dir, "Resources", "WiiUNexAssets", "NexInitializer.json");
-            if (File.Exists(f)) file = f;
-            dir = Path.GetDirectoryName(dir);
-        }
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-        {
-            GameObject go = new GameObject(doc.RootElement.GetProperty("name").GetString());
-            go.SetActive(false);
-            foreach (JsonElement c in doc.RootElement.GetProperty("components").EnumerateArray())
-            {
-                Component comp = go.AddComponent(typeof(WUNC_Core).Assembly.GetType(c.GetProperty("type").GetString()));
-                foreach (JsonProperty p in c.GetProperty("fields").EnumerateObject())
-                {
-                    FieldInfo f = comp.GetType().GetField(p.Name);
-                    f.SetValue(comp, JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType));
-                }
-            }
-            return EngineDriver.MakePrefab(go);
-        }
     }
 
     static void StartEngine()
@@ -54,7 +31,6 @@ public class NexPluginTests
         EngineDriver.RegisterScenes(("nex", () => { }));
         EngineDriver.LoadFirstScene();
         SystemInfo.operatingSystem = "Cafe OS 5.5.5";
-        EngineDriver.RegisterResource("WiiUNexAssets/NexInitializer", BuildNexInitializer);
     }
 
     static void RunUntil(Func<bool> done, int maxFrames = 120)
@@ -120,43 +96,126 @@ public class NexPluginTests
         Assert.False(WiiUNexPlugin.IsCommonInitialized());
     }
 
+    // Uploads one score through the ranking component and waits for its callback.
+    static void Upload(WUNA_Ranking ranking, uint category, uint score, ulong uid)
+    {
+        bool done = false, ok = false;
+        ranking.UploadAsync(new WUNA_Ranking.UPLOADRANK_ARG
+        {
+            param = new WiiUNexPlugin.WUNP_RANKINGSCORE { category = category, score = score },
+            uniqueId = uid,
+            uniqueIdUseCurrentLogin = uid == 0,
+            callback = (ret, res) => { done = true; ok = ret; }
+        });
+        RunUntil(() => done);
+        Assert.True(ok);
+    }
+
+    static void PutScore(WUNA_Ranking2 ranking, uint category, uint score, ulong uid)
+    {
+        bool done = false, ok = false;
+        ranking.PutScoreAsync(new WUNA_Ranking2.PUTSCORE_ARG
+        {
+            paramList = new List<WiiUNexPlugin.WUNP_RANKING2SCOREDATA> { new WiiUNexPlugin.WUNP_RANKING2SCOREDATA { category = category, score = score, misc = uid } },
+            uniqueId = uid,
+            uniqueIdUseCurrentLogin = uid == 0,
+            callback = (ret, res) => { done = true; ok = ret; }
+        });
+        RunUntil(() => done);
+        Assert.True(ok);
+    }
+
     [Fact]
-    public void RankingsGiveBackTheUploadedScoresInOrder()
+    public void RankingsGiveBackTheStoredScoresAroundOursInOrder()
     {
         StartEngine();
-        BringUp();
-        uint id = 0;
+        WUNA_Ranking ranking = new GameObject("Ranking").AddComponent<WUNA_Ranking>();
+        WUNA_Ranking2 ranking2 = new GameObject("Ranking2").AddComponent<WUNA_Ranking2>();
 
-        // v1: three players' scores in category 71, then the ranking around the middle one.
-        foreach (var (uid, score) in new[] { (11ul, 500u), (12ul, 900u), (13ul, 700u) })
+        // v1: four players in category 71, then ours under the unique id the login gives; the window of
+        // three around ours holds the places 2 to 4.
+        foreach (var (uid, score) in new[] { (11ul, 900u), (12ul, 300u), (13ul, 800u), (14ul, 500u) }) Upload(ranking, 71, score, uid);
+        Upload(ranking, 71, 600, 0);
+        ulong mine = WUNC_Core.GetUid();
+        Assert.NotEqual(0ul, mine);
+        WiiUNexPlugin.WUNP_RANKINGRESULT result = null;
+        bool got = false;
+        ranking.GetRankAsync(new WUNA_Ranking.GETRANK_ARG
         {
-            var s = new WiiUNexPlugin.WUNP_RANKINGSCORE { category = 71, score = score };
-            Await(WiiUNexPlugin.Ranking_UploadScoreAsync(ref id, ref s, uid), id);
-        }
-        var order = new WiiUNexPlugin.WUNP_RANKINGORDER { length = 10 };
-        var res = Await(WiiUNexPlugin.Ranking_GetRankingAsync(ref id, WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR, 71, ref order, 13), id);
-        var ranking = new WiiUNexPlugin.WUNP_RANKINGRESULT();
-        WiiUNexPlugin.Ranking_GetRankingResult(ref res, ref ranking);
-        Assert.Equal(new uint[] { 900, 700, 500 }, ranking.rankDataList.ConvertAll(d => d.score).ToArray());
-        Assert.Equal(new uint[] { 1, 2, 3 }, ranking.rankDataList.ConvertAll(d => d.order).ToArray());
-        Assert.Equal(13ul, ranking.rankDataList[1].nexUniqueId);
+            rankingMode = WiiUNexPlugin.RankingMode.RANKING_MODE_NEAR,
+            category = 71,
+            param = new WiiUNexPlugin.WUNP_RANKINGORDER { length = 3 },
+            uniqueId = mine,
+            callback = (ret, res, r) => { got = ret; result = r; }
+        });
+        RunUntil(() => result != null);
+        Assert.True(got);
+        Assert.Equal(5u, result.totalCount);
+        Assert.Equal(new uint[] { 800, 600, 500 }, result.rankDataList.ConvertAll(d => d.score).ToArray());
+        Assert.Equal(new uint[] { 2, 3, 4 }, result.rankDataList.ConvertAll(d => d.order).ToArray());
+        Assert.Equal(new ulong[] { 13, mine, 14 }, result.rankDataList.ConvertAll(d => d.nexUniqueId).ToArray());
 
-        // Ranking2: two players in category 72, the second with a name.
-        var scores = new List<WiiUNexPlugin.WUNP_RANKING2SCOREDATA> { new WiiUNexPlugin.WUNP_RANKING2SCOREDATA { category = 72, score = 40, misc = 1 } };
-        Await(WiiUNexPlugin.Ranking2_PutScoreAsync(ref id, ref scores, 21), id);
-        scores[0] = new WiiUNexPlugin.WUNP_RANKING2SCOREDATA { category = 72, score = 60, misc = 2 };
-        Await(WiiUNexPlugin.Ranking2_PutScoreAsync(ref id, ref scores, 22), id);
-        var common = new WiiUNexPlugin.WUNP_RANKING2COMMONDATA { userName = "Driver" };
-        Await(WiiUNexPlugin.Ranking2_PutCommonDataAsync(ref id, ref common, 22), id);
-        var get = new WiiUNexPlugin.WUNP_RANKING2GETPARAM { category = 72, length = 10, mode = WiiUNexPlugin.Ranking2Mode.RANGE_RANKING };
-        res = Await(WiiUNexPlugin.Ranking2_GetRankingAsync(ref id, ref get), id);
-        var info = new WiiUNexPlugin.WUNP_RANKING2INFO();
-        WiiUNexPlugin.Ranking2_GetRankingResult(ref res, ref info);
-        Assert.Equal(2, info.ranking2RankData.Count);
-        Assert.Equal(60u, info.ranking2RankData[0].score);
-        Assert.Equal(1u, info.ranking2RankData[0].rank);
+        // Ranking2: the same in category 72, one neighbour with a name.
+        foreach (var (uid, score) in new[] { (21ul, 40u), (22ul, 60u), (23ul, 90u) }) PutScore(ranking2, 72, score, uid);
+        bool named = false;
+        ranking2.PutCommonAsync(new WUNA_Ranking2.PUTCOMMON_ARG { param = new WiiUNexPlugin.WUNP_RANKING2COMMONDATA { userName = "Driver" }, uniqueId = 22, callback = (ret, res) => named = ret });
+        RunUntil(() => named);
+        PutScore(ranking2, 72, 50, 0);
+        mine = WUNC_Core.GetUid();
+        WiiUNexPlugin.WUNP_RANKING2INFO info = null;
+        ranking2.GetRankingAsync(new WUNA_Ranking2.GETRANKING_ARG
+        {
+            param = new WiiUNexPlugin.WUNP_RANKING2GETPARAM { category = 72, length = 3, mode = WiiUNexPlugin.Ranking2Mode.NEAR_RANKING, nexUniqueId = mine },
+            callback = (ret, res, i) => { got = ret; info = i; }
+        });
+        RunUntil(() => info != null);
+        Assert.True(got);
+        Assert.Equal(new uint[] { 60, 50, 40 }, info.ranking2RankData.ConvertAll(d => d.score).ToArray());
+        Assert.Equal(new uint[] { 2, 3, 4 }, info.ranking2RankData.ConvertAll(d => d.rank).ToArray());
+        Assert.Equal(new ulong[] { 22, mine, 21 }, info.ranking2RankData.ConvertAll(d => d.nexUniqueId).ToArray());
         Assert.Equal("Driver", info.ranking2RankData[0].ranking2CommonData.userName);
-        Assert.Equal(40u, info.ranking2RankData[1].score);
+        Assert.Empty(EngineDriver.Exceptions);
+    }
+
+    // The console build's part (README's example): the core and a ranking component on objects, frames
+    // run; the first request logs in, then a score goes up and the ranking comes down.
+    [Fact]
+    public void ConsoleBuildExampleLogsInUploadsAScoreAndDownloadsTheRanking()
+    {
+        StartEngine();
+        new GameObject("NexCore").AddComponent<WUNC_Core>();
+        WUNA_Ranking ranking = new GameObject("Ranking").AddComponent<WUNA_Ranking>();
+
+        bool uploaded = false;
+        ranking.UploadAsync(new WUNA_Ranking.UPLOADRANK_ARG
+        {
+            param = new WiiUNexPlugin.WUNP_RANKINGSCORE { category = 81, score = 1200 },
+            uniqueIdUseCurrentLogin = true,
+            callback = (ret, res) => uploaded = ret
+        });
+        RunUntil(WiiUNexPlugin.IsNGSLogined);
+        mOutput.WriteLine("login: principal id {0}", WUNC_Core.GetPid());
+        RunUntil(() => uploaded);
+        mOutput.WriteLine("upload: score 1200 in category 81 as unique id {0:x}", WUNC_Core.GetUid());
+
+        WiiUNexPlugin.WUNP_RANKINGRESULT top = null;
+        ranking.GetRankAsync(new WUNA_Ranking.GETRANK_ARG
+        {
+            rankingMode = WiiUNexPlugin.RankingMode.RANKING_MODE_RANGE,
+            category = 81,
+            param = new WiiUNexPlugin.WUNP_RANKINGORDER { length = 10 },
+            callback = (ret, res, r) => top = r
+        });
+        RunUntil(() => top != null);
+        foreach (WiiUNexPlugin.WUNP_RANKINGRANKDATA d in top.rankDataList)
+        {
+            mOutput.WriteLine("ranking: #{0} score {1}, unique id {2:x}", d.order, d.score, d.nexUniqueId);
+        }
+
+        Assert.Equal(1001u, WUNC_Core.GetPid());
+        WiiUNexPlugin.WUNP_RANKINGRANKDATA first = top.rankDataList[0];
+        Assert.Equal((1u, 1200u, WUNC_Core.GetUid()), (first.order, first.score, first.nexUniqueId));
+        Assert.Empty(EngineDriver.Exceptions);
     }
 
     [Fact]
