@@ -25,6 +25,11 @@ static class VehicleWorld
         PlayerInformation.ComboMeter = 1;
         PlayerInformation.LevelScore = 0;
         PlayerInformation.TotalScore = 0;
+        PlayerInformation.FinishedTrack = false;
+        FollowTargetCamera.UseCameraVelocityForBullets = false;
+        GameMenu.OnGameMenueOpen = null;
+        GameMenu.OnGameMenueClose = null;
+        GameMenu.Open = false;
         PlayerInfoGUI.playerOne = null;
         PlayerInfoGUI.playerTwo = null;
         PlayerSpawn.sWeaponDB = null;
