@@ -94,6 +94,15 @@ public static class Buggy
             new PlayerInformation.ColoredBuggyPart { renderer = paint, blueMaterials = new Material[] { new Material(Shader.Find("Standard")) { name = "BuggyBlue" } } }
         };
 
+        // The body glows with heat, flashes on hits and shimmers while invulnerable.
+        FlashEffect flash = root.AddComponent<FlashEffect>();
+        flash.FlashColor = Color.white;
+        flash.DefaultColor = Color.black;
+        flash.InvulGradient = new Gradient();
+        flash.InvulGradient.SetKeys(
+            new GradientColorKey[] { new GradientColorKey(Color.yellow, 0f), new GradientColorKey(Color.red, 1f) },
+            new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+
         // In co-op the two buggies are pulled together along the track.
         root.AddComponent<VehicleRubberband>();
 

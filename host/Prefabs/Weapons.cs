@@ -137,6 +137,8 @@ public static class Weapons
     static GameObject ExplosionPrefab(string name, float damage, float diameter)
     {
         GameObject go = Root(name);
+        go.AddComponent<SphereCollider>().isTrigger = true;
+        go.AddComponent<AudioSource>();
         Explosion e = go.AddComponent<Explosion>();
         e.AreaDamage = damage;
         e.ExplosionDiameter = diameter;
@@ -144,8 +146,8 @@ public static class Weapons
         e.UpwardsModifier = 1f;
         e.ExplosionLifetime = 2f;
         e.DamageLifetime = 0.1f;
-        e.IgnoreTags = new string[] { "player" };
-        e.IgnoreTagsFriendly = new string[] { "player", "enemy" };
+        e.IgnoreTags = new string[] { "enemy" };
+        e.IgnoreTagsFriendly = new string[] { "player", "playerShield" };
         e.SphereCastedLayers = LayerMask.GetMask("Vehicle", "Debris", "Default");
         return EngineDriver.MakePrefab(go);
     }
@@ -180,12 +182,37 @@ public static class Weapons
         return EngineDriver.MakePrefab(go);
     }
 
+    // A copy of a bullet prefab with its damage scaled and, if given, another impact on vehicles.
+    static GameObject Variant(GameObject bullet, string name, float damageFactor, GameObject vehicleImpact)
+    {
+        DamagingBullet b = bullet.GetComponent<DamagingBullet>();
+        GameObject go = Bullet(name, b.DamageOnHit * damageFactor, b.Speed, b.FireEffect, b.BounceOffEnvironment);
+        if (vehicleImpact != null)
+        {
+            go.GetComponent<DamagingBullet>().VehicleImpact = vehicleImpact;
+        }
+        return go;
+    }
+
+    // The sticky bullets' impact on a vehicle: a harmless burst that slows what it touches.
+    static GameObject Sticky()
+    {
+        GameObject go = ExplosionPrefab("StickyImpact", 0f, 2f);
+        Explosion e = go.GetComponent<Explosion>();
+        e.SlowEffect = true;
+        e.ExplosionForce = 0f;
+        e.DontCountToStats = true;
+        return go;
+    }
+
     static GameObject Gun(string name, float period, float pressure, int perShot, float fan, GameObject bullet)
     {
         GameObject go = Root(name);
         go.AddComponent<AudioSource>();
         VehicleGun gun = go.AddComponent<VehicleGun>();
         gun.BulletPrefab = bullet;
+        gun.BulletPrefabDD = Variant(bullet, name + "DD", 2f, null);
+        gun.BulletPrefabST = Variant(bullet, name + "ST", 1f, Sticky());
         gun.ShootPeriod = period;
         gun.ConsumePressure = pressure;
         gun.BulletPerShot = perShot;
@@ -268,11 +295,12 @@ public static class Weapons
         m.Speed = 40f;
         m.DamageOnHit = 20f + 10f * lv;
         m.Lifetime = 4f;
-        m.IgnoreTags = new string[] { "player" };
-        m.IgnoreTagsFriendly = new string[] { "player", "enemy" };
+        m.IgnoreTags = new string[] { "enemy" };
+        m.IgnoreTagsFriendly = new string[] { "player", "playerShield" };
         m.DefaultImpact = ExplosionPrefab("MissleExplosion", 10f * lv, 4f);
-        m.FriendlyImpact = Effect("MissleFriendlyImpact");
+        m.FriendlyImpact = m.DefaultImpact;
         m.MissleSmoke = Effect("MissleSmoke");
+        m.MissleSmoke.AddComponent<MissleSmoke>();
         m.SoundPitchRange = new Vector2(0.9f, 1.1f);
         m.StartFlyingTimeRange = new Vector2(0.1f, 0.2f);
         EngineDriver.MakePrefab(missile);
@@ -322,24 +350,50 @@ public static class Weapons
     {
         GameObject go = Root(name);
         go.AddComponent<BoxCollider>().isTrigger = true;
+        go.AddComponent<AudioSource>();
         Grinder g = go.AddComponent<Grinder>();
         g.DamagePerSecond = 10f * lv;
         return EngineDriver.MakePrefab(go);
     }
 
+    // The gun fires a rope (RopeRenderer at the gun) whose child is the flying hook; rope nodes trail behind it.
     static GameObject Hook(string name, int lv)
     {
-        GameObject hook = Root(name + "Hook");
-        hook.AddComponent<Rigidbody>().useGravity = false;
+        GameObject node = Root("RopeNode");
+        node.AddComponent<SphereCollider>().radius = 0.1f;
+        node.AddComponent<RopeNode>();
+        EngineDriver.MakePrefab(node);
+
+        GameObject rope = Root(name + "Rope");
+        RopeRenderer r = rope.AddComponent<RopeRenderer>();
+        GameObject hook = Child(rope, "Hook");
+        r.Hook = hook.AddComponent<Rigidbody>();
+        r.Hook.useGravity = false;
         hook.AddComponent<SphereCollider>().isTrigger = true;
-        hook.AddComponent<GrapplingHook>();
-        hook.AddComponent<LineRenderer>();
-        hook.AddComponent<RopeRenderer>();
-        EngineDriver.MakePrefab(hook);
+        hook.AddComponent<GrapplingHook>().HookHitEffect = Effect("HookHit");
+        r.Speed = 60f;
+        r.RopeMaterial = Mat("Rope");
+        r.RopeWidth = 4f;
+        r.DistancePerNode = 3f;
+        r.RopeNodePrefab = node;
+        r.NodeSpawnOffsets = new Vector3[] { Vector3.zero };
+        r.Segments = 16;
+        r.MaxRopeLength = 40f + 10f * lv;
+        if (name == "DrainerHook")
+        {
+            r.IsDrainer = true;
+            r.DrainerMaterial = Mat("Drainer");
+            r.PressureDrainedPerSecond = 10f * lv;
+            r.HealthDrainedPerSecond = 3f * lv;
+            r.DrainingInterval = 0.5f;
+            r.DrainingDamage = 2f * lv;
+        }
+        EngineDriver.MakePrefab(rope);
 
         GameObject go = Root(name);
+        go.AddComponent<AudioSource>();
         GrapplingHookGun g = go.AddComponent<GrapplingHookGun>();
-        g.GrapplingHookPrefab = hook;
+        g.GrapplingHookPrefab = rope;
         g.ShootingOffset = new Vector3(0f, 0f, 1f);
         g.HookModel = Child(go, "HookModel");
         g.CooldownTime = 6f - lv;
@@ -367,19 +421,21 @@ public static class Weapons
         return EngineDriver.MakePrefab(go);
     }
 
+    // Bombs that stick to the enemy they touch and blow up when their timer runs out.
     static GameObject StickyBombs(int lv)
     {
         GameObject bomb = Root("StickyBomb");
         bomb.AddComponent<Rigidbody>();
-        bomb.AddComponent<SphereCollider>().isTrigger = true;
-        bomb.AddComponent<StickyBomb>();
-        bomb.AddComponent<Damageable>().InitialHealth = 1f;
-        Explosive e = bomb.AddComponent<Explosive>();
-        e.SpawnOnExplosion = new GameObject[] { ExplosionPrefab("StickyBombExplosion", 20f * lv, 5f) };
-        e.Delay = 2f;
+        bomb.AddComponent<SphereCollider>().radius = 0.3f;
+        Child(bomb, "BombMesh").AddComponent<MeshRenderer>().material = Mat("StickyBomb");
+        StickyBomb sb = bomb.AddComponent<StickyBomb>();
+        sb.SpawnOnExplode = ExplosionPrefab("StickyBombExplosion", 20f * lv, 5f);
+        sb.Timer = 2f;
+        sb.StickToTags = new string[] { "enemy" };
         EngineDriver.MakePrefab(bomb);
 
         GameObject go = Root("StickyBombLauncher");
+        Child(go, "LaunchSound").AddComponent<AudioSource>();
         StickyBombLauncher l = go.AddComponent<StickyBombLauncher>();
         l.StickyBombPrefab = bomb.GetComponent<StickyBomb>();
         l.BombCount = lv;
@@ -407,7 +463,8 @@ public static class Weapons
         g.CooldownDuration = 5f;
         GameObject bomb = Root("Gliderbomb");
         bomb.AddComponent<Rigidbody>();
-        bomb.AddComponent<Gliderbomb>();
+        bomb.AddComponent<SphereCollider>().isTrigger = true;
+        bomb.AddComponent<Gliderbomb>().ExplosionPrefab = ExplosionPrefab("GliderbombExplosion", 15f * lv, 4f);
         g.GliderBombPrefab = EngineDriver.MakePrefab(bomb);
         g.numberOfBombs = lv - 1;
         g.BombPos = new Vector3[] { Vector3.left, Vector3.right };
@@ -417,6 +474,7 @@ public static class Weapons
     static GameObject Shield(int lv)
     {
         GameObject go = Root("Shield");
+        go.AddComponent<AudioSource>();
         VehicleShield s = go.AddComponent<VehicleShield>();
         s.ShieldEffect = go.AddComponent<Animator>();
         GameObject dome = Child(go, "ShieldDome");
@@ -434,6 +492,7 @@ public static class Weapons
     static GameObject MagnetPrefab(int lv)
     {
         GameObject go = Root("Magnet");
+        go.AddComponent<AudioSource>();
         Magnet m = go.AddComponent<Magnet>();
         m.MagnetEffect = go.AddComponent<Animator>();
         m.MagnetWiggle = Child(go, "Wiggle").AddComponent<Animator>();
@@ -462,6 +521,8 @@ public static class Weapons
     static GameObject BulletTime(int lv)
     {
         GameObject go = Root("Bullettime");
+        go.AddComponent<AudioSource>();
+        go.AddComponent<AudioSource>();
         Bullettime b = go.AddComponent<Bullettime>();
         b.TimescaleOverride = 0.8f - 0.1f * lv;
         b.MaxDuration = 2f + lv;
@@ -470,11 +531,26 @@ public static class Weapons
 
     static GameObject Hangar(int lv)
     {
+        // A drone: a trigger that blows up on enemies it touches, and a turret that aims its gun at the nearest enemy.
         GameObject drone = Root("Drone");
-        drone.AddComponent<Drone>();
+        drone.AddComponent<Rigidbody>().isKinematic = true;
+        drone.AddComponent<SphereCollider>().isTrigger = true;
+        drone.AddComponent<Drone>().ExplosionPrefab = ExplosionPrefab("DroneExplosion", 10f * lv, 4f);
         drone.AddComponent<Damageable>().InitialHealth = 20f;
-        GameObject gun = Gun("DroneGun", 0.3f, 0f, 1, 0f, Bullet("DroneBullet", 3f, 80f, false, false));
-        UnityEngine.Object.Instantiate(gun).transform.SetParent(drone.transform, false);
+        GameObject turret = Child(drone, "DroneTurret");
+        VehicleGun gun = turret.AddComponent<VehicleGun>();
+        gun.BulletPrefab = Bullet("DroneBullet", 3f, 80f, false, false);
+        gun.ShootPeriod = 0.3f;
+        gun.ConsumePressure = 0f;
+        gun.BulletSpawnOffset = new Vector3(0f, 0f, 1f);
+        EnemyTurret t = turret.AddComponent<EnemyTurret>();
+        t.Gun = gun;
+        t.RotationSpeed = 360f;
+        t.AimWhileShooting = true;
+        t.ReferenceVectorForward = Vector3.forward;
+        t.ReferenceVectorUp = Vector3.up;
+        t.ReferenceVectorLeft = Vector3.left;
+        t.AimingMode = EnemyTurret.AimMode.AimAtPlayer;
         EngineDriver.MakePrefab(drone);
 
         GameObject go = Root("Droneyard");
@@ -498,6 +574,7 @@ public static class Weapons
     static GameObject Mines(string name, int lv)
     {
         GameObject go = Root(name);
+        go.AddComponent<AudioSource>();
         UnderBodyExposives u = go.AddComponent<UnderBodyExposives>();
         u.CooldownTime = 6f;
         u.PushForce = 8000f;

@@ -19,6 +19,114 @@ namespace Game.Tests
             return d;
         }
 
+        // An enemy vehicle's body: a box with a rigidbody, floating where it is put.
+        static Damageable Vehicle(Vector3 position, Vector3 size, float health, string layer = "Vehicle")
+        {
+            Damageable d = Target(position, health);
+            d.gameObject.layer = LayerMask.NameToLayer(layer);
+            d.GetComponent<BoxCollider>().size = size;
+            Rigidbody rb = d.gameObject.AddComponent<Rigidbody>();
+            rb.useGravity = false;
+            rb.mass = 100f;
+            return d;
+        }
+
+        // Player one's buggy with the given primary weapon, floating, its turret aimed with the mouse at a point.
+        static PlayerInformation Armed(WeaponId weapon, UpgradeStars stars)
+        {
+            VehicleWorld.Fresh();
+            VehicleWorld.Spawn(false, (one, two) =>
+            {
+                one.MutatePrimaryWeaponEquipped((sbyte)weapon);
+                one.MutatePrimaryWeaponsBought((int)weapon, stars);
+            });
+            PlayerInformation info = PlayerInformation.playerOne;
+            info.GetComponent<Rigidbody>().useGravity = false;
+            return info;
+        }
+
+        static void AimAt(PlayerInformation info, Vector3 point)
+        {
+            Transform turret = info.GetComponentInChildren<PlayerTurret>().transform;
+            EngineDriver.SetMousePosition(FollowTargetCamera.GameCamera.WorldToScreenPoint(new Vector3(point.x, turret.position.y, point.z)));
+            EngineDriver.RunFrames(2);
+        }
+
+        [Fact]
+        public void BulletsFlyHitByTriggerShowTheirImpactAndGoBackToThePool()
+        {
+            PlayerInformation info = Armed(WeaponId.Mechgun, UpgradeStars.OneStar);
+            Damageable target = Target(info.transform.position + new Vector3(0f, 1.3f, 12f), 500f);
+            AimAt(info, target.transform.position);
+            var seen = new System.Collections.Generic.HashSet<GameObject>();
+            System.Action watch = () =>
+            {
+                foreach (DamagingBullet b in Object.FindObjectsOfType<DamagingBullet>())
+                {
+                    seen.Add(b.gameObject);
+                }
+            };
+            EngineDriver.AfterUpdate += watch;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(2f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            EngineDriver.AfterUpdate -= watch;
+
+            // Every shot hit; each bullet went back to the pool on impact, so a few copies served them all.
+            int shots = Mathf.RoundToInt((500f - target.Health) / 8f);
+            Assert.InRange(shots, 19, 21);
+            Assert.Equal(500f - 8f * shots, target.Health);
+            Assert.Equal(LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false), LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true));
+            Assert.Empty(Object.FindObjectsOfType<DamagingBullet>());
+            Assert.InRange(seen.Count, 1, 4);
+            // The impact shows where the bullet struck, just inside the target's near face.
+            GameObject impact = GameObject.Find("MechgunBulletImpact(Clone)");
+            Assert.NotNull(impact);
+            Assert.InRange(impact.transform.position.z, target.transform.position.z - 1.5f, target.transform.position.z);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AMissileFliesToTheAimAndItsExplosionDamagesAndPushesWhatIsInItsRadius()
+        {
+            PlayerInformation info = Armed(WeaponId.Missile, UpgradeStars.OneStar);
+            Damageable target = Vehicle(info.transform.position + new Vector3(3f, 1.5f, 25f), new Vector3(3f, 6f, 3f), 500f);
+            AimAt(info, target.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunFrames(2);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(1.5f);
+
+            // 30 from the missile, 10 from its explosion, which pushed the target away.
+            Assert.Equal(460f, target.Health);
+            Assert.True(target.GetComponent<Rigidbody>().velocity.z > 0.5f);
+            Assert.Empty(Object.FindObjectsOfType<Missle>());
+            Assert.Single(Object.FindObjectsOfType<Explosion>());
+            EngineDriver.RunSeconds(2f);
+            Assert.Empty(Object.FindObjectsOfType<Explosion>());
+            Assert.Empty(Object.FindObjectsOfType<MissleSmoke>());
+
+            // A player's explosion hurts every enemy in its radius once and spares the players and what lies outside.
+            GameObject explosionPrefab = Weapons.Database().PrimaryWeapons[(int)WeaponId.Missile].LevelPrefabs[0]
+                .GetComponent<MissleLauncher>().MisslePrefab.GetComponent<Missle>().DefaultImpact;
+            Vector3 at = info.transform.position + new Vector3(0f, 1f, 3.5f);
+            Damageable left = Vehicle(at + new Vector3(-1.5f, 0f, 1f), Vector3.one, 50f);
+            Damageable right = Vehicle(at + new Vector3(1.5f, 0f, 1f), Vector3.one, 50f);
+            Damageable far = Vehicle(at + new Vector3(0f, 0f, 6f), Vector3.one, 50f);
+            Rigidbody debris = Vehicle(at + new Vector3(0f, 1.5f, 0f), Vector3.one, 50f, "Debris").GetComponent<Rigidbody>();
+            float health = info.Health;
+            explosionPrefab.Spawn(at).GetComponent<Explosion>().ExplosionOwner = Damageable.DamageType.playerOne;
+            EngineDriver.RunFrames(3);
+            Assert.Equal(40f, left.Health);
+            Assert.Equal(40f, right.Health);
+            Assert.Equal(50f, far.Health);
+            Assert.Equal(health, info.Health);
+            Assert.True(debris.velocity.y > 0.5f);
+            Assert.True(left.GetComponent<Rigidbody>().velocity.x < -0.5f || right.GetComponent<Rigidbody>().velocity.x > 0.5f);
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void HoldingShootFiresTheGunAtItsRateAndHitsDamageTheTarget()
         {
