@@ -127,6 +127,70 @@ namespace Game.Tests
             VehicleWorld.AssertNoExceptions();
         }
 
+        // A trigger box of the level around a point.
+        static T Area<T>(string name, Vector3 position, Vector3 size) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = position;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = size;
+            T t = go.AddComponent<T>();
+            return t;
+        }
+
+        [Fact]
+        public void FlamesHeatAndBurnAndPuddlesAndDamageAreasHurtWhatStaysInThem()
+        {
+            PlayerInformation info = Armed(WeaponId.Flamethrower, UpgradeStars.ThreeStars);
+            Damageable target = Target(info.transform.position + new Vector3(0f, 1.3f, 10f), 60f);
+            AimAt(info, target.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.4f);
+            // The flames heat the target up instead of hurting it ...
+            FlameThrowerDamage flame = target.GetComponent<FlameThrowerDamage>();
+            Assert.NotNull(flame);
+            Assert.True(flame.TotalHeat > 6f);
+            Assert.Equal(60f, target.Health);
+            // ... until the heat passes its health and it burns.
+            EngineDriver.RunSeconds(1f);
+            VehicleWorld.Release("Shoot");
+            Assert.True(target.isDead());
+
+            // A green puddle heats up a buggy that stays in it, then hurts it every second; it cools off outside.
+            Vector3 at = info.transform.position;
+            GreenPuddle puddle = Area<GreenPuddle>("GreenPuddle", at, new Vector3(6f, 2f, 6f));
+            puddle.DealsDamage = true;
+            puddle.HeatupFactor = 1f;
+            puddle.CooldownFactor = 0.75f;
+            puddle.InflictedDamage = 4f;
+            puddle.DamageInterval = 1f;
+            puddle.gameObject.SetActive(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(100f, info.Health);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.Equal(100f - 3 * 4f, info.Health);
+            info.transform.position = at + new Vector3(10f, 0f, 0f);
+            EngineDriver.RunSeconds(3f);
+            Assert.Null(info.GetComponent<GreenPuddleDamage>());
+            Assert.InRange(info.Health, 84f, 88f);
+
+            // A damage area hurts what stays in it at its interval, and stops once it has left.
+            float health = info.Health;
+            DamageArea area = Area<DamageArea>("DamageArea", info.transform.position, new Vector3(6f, 4f, 6f));
+            area.DamageAmount = 2f;
+            area.DamageInterval = 0.3f;
+            area.damageSource = Damageable.DamageType.enemy;
+            area.gameObject.SetActive(true);
+            EngineDriver.RunSeconds(1.45f);
+            Assert.Equal(health - 10f, info.Health);
+            info.transform.position += new Vector3(10f, 0f, 0f);
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(health - 10f, info.Health);
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void HoldingShootFiresTheGunAtItsRateAndHitsDamageTheTarget()
         {
