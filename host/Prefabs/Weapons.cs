@@ -577,10 +577,11 @@ public static class Weapons
         go.AddComponent<AudioSource>();
         UnderBodyExposives u = go.AddComponent<UnderBodyExposives>();
         u.CooldownTime = 6f;
-        u.PushForce = 8000f;
-        u.PushDirection = Vector3.up;
+        // A velocity change of the buggy: mostly up (x), a little forward (y).
+        u.PushForce = 10f;
+        u.PushDirection = new Vector3(1f, 0.2f, 0f);
         u.PressureOnUse = 20f;
-        u.BlastForce = 20000f;
+        u.BlastForce = 1500f;
         u.EnemyDamage = 20f * lv;
         u.ExplosionRadius = 6f;
         u.ReloadDuration = 1f;

@@ -102,6 +102,8 @@ static class VehicleWorld
         Spawner(0, false, new Vector3(-4f, 0.2f, 0f));
         if (coop)
         {
+            // Player two drives with a gamepad of its own.
+            PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
             Spawner(0, true, new Vector3(-4f, 0.2f, 0f));
             Spawner(1, true, new Vector3(4f, 0.2f, 0f));
         }
