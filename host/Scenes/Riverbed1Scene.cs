@@ -60,7 +60,7 @@ public static class Riverbed1Scene
         Camera camera = cam.AddComponent<Camera>();
         cam.AddComponent<FollowTargetCamera>().Cam = camera;
         cam.AddComponent<CameraShake>();
-        cam.AddComponent<KillCamera>();
+        KillCameraRig.Add(cameraRig);
 
         // The level's music: an intro and one loop on two sources routed to the mixer's music group.
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;

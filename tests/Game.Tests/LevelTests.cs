@@ -15,7 +15,7 @@ namespace Game.Tests
         private static string sDir;
 
         // A new run with a fresh profile in slot 0, then the level loaded and a few frames run.
-        private static void StartLevel(int difficulty = 1, bool afterTutorial = false)
+        internal static void StartLevel(int difficulty = 1, bool afterTutorial = false)
         {
             Task.WaitForWorkers();
             Steamworks.SteamAPI.Shutdown();

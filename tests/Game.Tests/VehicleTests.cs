@@ -246,6 +246,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WhenTheLastPlayerDiesTheGameEndsInTheFailMenu()
+        {
+            // The first level as the host builds it (HUD, pause menu, kill camera), played alone.
+            LevelTests.StartLevel();
+            PlayerInformation player = PlayerInformation.playerOne;
+            GameMenuInput menu = GameMenuInput.instance;
+            Assert.False(menu.DeathPanel.activeSelf);
+
+            player.GetComponent<Damageable>().Damage(1000f, Damageable.DamageType.enemy);
+            Assert.True(PlayerInformation.BothPlayersDead);
+            // The fail state shows at once; the game ends once the death sequence is over.
+            Assert.True(menu.DeathPanel.activeSelf);
+            Assert.True(menu.Wasted_Text.activeSelf);
+            Assert.False(PlayerInformation.GameEnd);
+            EngineDriver.RunSeconds(5f);
+            Assert.True(player.playerDeath.DeathAnimationFinished);
+            Assert.True(PlayerInformation.GameEnd);
+            Assert.False(GameMenu.Open);
+            // The kill camera has its time, then the menu opens on the fail state.
+            EngineDriver.RunSeconds(6f);
+            Assert.True(GameMenu.Open);
+            Assert.True(menu.DeathPanel.activeSelf);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
         public void AtZeroHealthTheBuggyBlowsUpAndTheOtherPlayerPlaysOn()
         {
             VehicleWorld.Fresh();
