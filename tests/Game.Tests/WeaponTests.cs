@@ -191,6 +191,112 @@ namespace Game.Tests
             VehicleWorld.AssertNoExceptions();
         }
 
+        // The level HUD's power-up display: one panel per power-up with its timer, icon and rays, and the music it plays.
+        static PowerupGUI PowerupHud()
+        {
+            GameObject go = new GameObject("PowerupGUI", typeof(RectTransform));
+            go.SetActive(false);
+            go.AddComponent<AudioSource>();
+            PowerupGUI gui = go.AddComponent<PowerupGUI>();
+            typeof(PowerupGUI).GetField("audioMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(gui, Resources.Load("Main") as UnityEngine.Audio.AudioMixer);
+            foreach (System.Reflection.FieldInfo f in typeof(PowerupGUI).GetFields())
+            {
+                if (f.FieldType == typeof(RectTransform))
+                {
+                    GameObject panel = new GameObject(f.Name, typeof(RectTransform));
+                    panel.transform.SetParent(go.transform, false);
+                    panel.AddComponent<UnityEngine.UI.Image>();
+                    foreach (string part in new[] { "TimerBG", "Timer", "Icon", "Rays" })
+                    {
+                        GameObject child = new GameObject(part, typeof(RectTransform));
+                        child.transform.SetParent(panel.transform, false);
+                        child.AddComponent<UnityEngine.UI.Image>();
+                    }
+                    panel.SetActive(false);
+                    f.SetValue(gui, panel.GetComponent<RectTransform>());
+                }
+                else if (f.FieldType == typeof(AudioClip))
+                {
+                    f.SetValue(gui, AudioClip.Create(f.Name, 44100 * 10, 1, 44100, false));
+                }
+            }
+            go.SetActive(true);
+            return gui;
+        }
+
+        static void Collect(PlayerInformation by, PowerUp.PowerUpType type, float lifetime)
+        {
+            Collectable pickup = Object.Instantiate(Weapons.Pickup(0f, 0f, 0f).GetComponent<Collectable>());
+            pickup.ActivatedPowerUp = new PowerUp.PowerUpParameters { PUType = type, Lifetime = lifetime };
+            pickup.transform.position = by.transform.position + new Vector3(0f, 2f, 3f);
+            pickup.Init(Vector3.zero, by.transform);
+        }
+
+        [Fact]
+        public void APowerUpGivesBothPlayersItsEffectShowsOnTheHudAndEndsOnTime()
+        {
+            VehicleWorld.Fresh();
+            PowerupGUI hud = PowerupHud();
+            VehicleWorld.Spawn(true, (one, two) =>
+            {
+                foreach (PlayerShopData p in new[] { one, two })
+                {
+                    p.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Mechgun);
+                    p.MutatePrimaryWeaponsBought((int)WeaponId.Mechgun, UpgradeStars.OneStar);
+                }
+            });
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            // Both buggies held where they stand.
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+            p2.GetComponent<Rigidbody>().isKinematic = true;
+            Damageable target = Target(p1.transform.position + new Vector3(0f, 1.3f, 12f), 1000f);
+            AimAt(p1, target.transform.position);
+
+            // Double damage, collected by player two, for 6 s: player one's bullets hit for 16 instead of 8.
+            Collect(p2, PowerUp.PowerUpType.DoubleDamage, 6f);
+            EngineDriver.RunSeconds(1f);
+            Assert.NotNull(p1.GetComponent<PowerUp>());
+            Assert.NotNull(p2.GetComponent<PowerUp>());
+            Assert.True(hud.Powerup_DoubleDamage.gameObject.activeSelf);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            float dealt = 1000f - target.Health;
+            Assert.True(dealt >= 64f);
+            Assert.Equal(0f, dealt % 16f);
+            // It ends on time, on both buggies and on the HUD.
+            EngineDriver.RunSeconds(4.5f);
+            Assert.Null(p1.GetComponent<PowerUp>());
+            Assert.Null(p2.GetComponent<PowerUp>());
+            EngineDriver.RunSeconds(2f);
+            Assert.False(hud.Powerup_DoubleDamage.gameObject.activeSelf);
+            float health = target.Health;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            // The same burst now deals half: 8 a hit.
+            Assert.InRange(health - target.Health, dealt / 2f - 8f, dealt / 2f + 8f);
+
+            // Invulnerability keeps both from harm; rapid fire halves the gun's period; both end on time.
+            Collect(p1, PowerUp.PowerUpType.Invulnerable, 3f);
+            Collect(p1, PowerUp.PowerUpType.RapidFire, 3f);
+            EngineDriver.RunSeconds(1f);
+            VehicleGun gun = (VehicleGun)p2.GetComponent<VehicleControler>().Gun;
+            Assert.Equal(0.05f, gun.ShootPeriod, 4);
+            p2.GetComponent<Damageable>().Damage(30f, Damageable.DamageType.enemy);
+            Assert.Equal(100f, p2.Health);
+            Assert.True(hud.Powerup_RapidFire.gameObject.activeSelf);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.Equal(0.1f, gun.ShootPeriod, 4);
+            p2.GetComponent<Damageable>().Damage(30f, Damageable.DamageType.enemy);
+            Assert.Equal(70f, p2.Health);
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void HoldingShootFiresTheGunAtItsRateAndHitsDamageTheTarget()
         {
