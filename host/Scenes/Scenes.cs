@@ -6,13 +6,13 @@ public static class Scenes
     public static readonly (string name, Action build)[] All =
     {
         ("boot", BootScene.Build),
-        ("vidcarrot", null),
-        ("startScreen", null),
-        ("MainMenu", null),
-        ("preloaderScene", null),
-        ("preLevel", null),
+        ("vidcarrot", VidcarrotScene.Build),
+        ("startScreen", StartScreenScene.Build),
+        ("MainMenu", MainMenuScene.Build),
+        ("preloaderScene", PreloaderScene.Build),
+        ("preLevel", PreLevelScene.Build),
         ("riverbed1", Riverbed1Scene.Build),
-        ("endlessTrack", null),
-        ("cutscene_credits", null),
+        ("endlessTrack", EndlessTrackScene.Build),
+        ("cutscene_credits", CreditsScene.Build),
     };
 }

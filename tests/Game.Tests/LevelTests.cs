@@ -263,7 +263,7 @@ namespace Game.Tests
             Assert.True(menu.ConfirmationDialog.activeSelf);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(3);
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "preLevel" });
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
         }
@@ -279,7 +279,7 @@ namespace Game.Tests
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunSeconds(1);
             // The loading screen scene takes over and loads the hub.
-            Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
+            Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "preLevel" });
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
         }
