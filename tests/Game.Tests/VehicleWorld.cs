@@ -25,6 +25,11 @@ static class VehicleWorld
         PlayerInformation.ComboMeter = 1;
         PlayerInformation.LevelScore = 0;
         PlayerInformation.TotalScore = 0;
+        PlayerInformation.FinishedTrack = false;
+        FollowTargetCamera.UseCameraVelocityForBullets = false;
+        GameMenu.OnGameMenueOpen = null;
+        GameMenu.OnGameMenueClose = null;
+        GameMenu.Open = false;
         PlayerInfoGUI.playerOne = null;
         PlayerInfoGUI.playerTwo = null;
         PlayerSpawn.sWeaponDB = null;
@@ -98,6 +103,8 @@ static class VehicleWorld
         Spawner(0, false, new Vector3(-4f, 0.2f, 0f));
         if (coop)
         {
+            // Player two drives with a gamepad of its own.
+            PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
             Spawner(0, true, new Vector3(-4f, 0.2f, 0f));
             Spawner(1, true, new Vector3(4f, 0.2f, 0f));
         }

@@ -19,6 +19,284 @@ namespace Game.Tests
             return d;
         }
 
+        // An enemy vehicle's body: a box with a rigidbody, floating where it is put.
+        static Damageable Vehicle(Vector3 position, Vector3 size, float health, string layer = "Vehicle")
+        {
+            Damageable d = Target(position, health);
+            d.gameObject.layer = LayerMask.NameToLayer(layer);
+            d.GetComponent<BoxCollider>().size = size;
+            Rigidbody rb = d.gameObject.AddComponent<Rigidbody>();
+            rb.useGravity = false;
+            rb.mass = 100f;
+            return d;
+        }
+
+        // Player one's buggy with the given primary weapon, floating, its turret aimed with the mouse at a point.
+        static PlayerInformation Armed(WeaponId weapon, UpgradeStars stars)
+        {
+            VehicleWorld.Fresh();
+            VehicleWorld.Spawn(false, (one, two) =>
+            {
+                one.MutatePrimaryWeaponEquipped((sbyte)weapon);
+                one.MutatePrimaryWeaponsBought((int)weapon, stars);
+            });
+            PlayerInformation info = PlayerInformation.playerOne;
+            info.GetComponent<Rigidbody>().useGravity = false;
+            return info;
+        }
+
+        static void AimAt(PlayerInformation info, Vector3 point)
+        {
+            Transform turret = info.GetComponentInChildren<PlayerTurret>().transform;
+            EngineDriver.SetMousePosition(FollowTargetCamera.GameCamera.WorldToScreenPoint(new Vector3(point.x, turret.position.y, point.z)));
+            EngineDriver.RunFrames(2);
+        }
+
+        [Fact]
+        public void BulletsFlyHitByTriggerShowTheirImpactAndGoBackToThePool()
+        {
+            PlayerInformation info = Armed(WeaponId.Mechgun, UpgradeStars.OneStar);
+            Damageable target = Target(info.transform.position + new Vector3(0f, 1.3f, 12f), 500f);
+            AimAt(info, target.transform.position);
+            var seen = new System.Collections.Generic.HashSet<GameObject>();
+            System.Action watch = () =>
+            {
+                foreach (DamagingBullet b in Object.FindObjectsOfType<DamagingBullet>())
+                {
+                    seen.Add(b.gameObject);
+                }
+            };
+            EngineDriver.AfterUpdate += watch;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(2f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            EngineDriver.AfterUpdate -= watch;
+
+            // Every shot hit; each bullet went back to the pool on impact, so a few copies served them all.
+            int shots = Mathf.RoundToInt((500f - target.Health) / 8f);
+            Assert.InRange(shots, 19, 21);
+            Assert.Equal(500f - 8f * shots, target.Health);
+            Assert.Equal(LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false), LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true));
+            Assert.Empty(Object.FindObjectsOfType<DamagingBullet>());
+            Assert.InRange(seen.Count, 1, 4);
+            // The impact shows where the bullet struck, just inside the target's near face.
+            GameObject impact = GameObject.Find("MechgunBulletImpact(Clone)");
+            Assert.NotNull(impact);
+            Assert.InRange(impact.transform.position.z, target.transform.position.z - 1.5f, target.transform.position.z);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AMissileFliesToTheAimAndItsExplosionDamagesAndPushesWhatIsInItsRadius()
+        {
+            PlayerInformation info = Armed(WeaponId.Missile, UpgradeStars.OneStar);
+            Damageable target = Vehicle(info.transform.position + new Vector3(3f, 1.5f, 25f), new Vector3(3f, 6f, 3f), 500f);
+            AimAt(info, target.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunFrames(2);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(1.5f);
+
+            // 30 from the missile, 10 from its explosion, which pushed the target away.
+            Assert.Equal(460f, target.Health);
+            Assert.True(target.GetComponent<Rigidbody>().velocity.z > 0.5f);
+            Assert.Empty(Object.FindObjectsOfType<Missle>());
+            Assert.Single(Object.FindObjectsOfType<Explosion>());
+            EngineDriver.RunSeconds(2f);
+            Assert.Empty(Object.FindObjectsOfType<Explosion>());
+            Assert.Empty(Object.FindObjectsOfType<MissleSmoke>());
+
+            // A player's explosion hurts every enemy in its radius once and spares the players and what lies outside.
+            GameObject explosionPrefab = Weapons.Database().PrimaryWeapons[(int)WeaponId.Missile].LevelPrefabs[0]
+                .GetComponent<MissleLauncher>().MisslePrefab.GetComponent<Missle>().DefaultImpact;
+            Vector3 at = info.transform.position + new Vector3(0f, 1f, 3.5f);
+            Damageable left = Vehicle(at + new Vector3(-1.5f, 0f, 1f), Vector3.one, 50f);
+            Damageable right = Vehicle(at + new Vector3(1.5f, 0f, 1f), Vector3.one, 50f);
+            Damageable far = Vehicle(at + new Vector3(0f, 0f, 6f), Vector3.one, 50f);
+            Rigidbody debris = Vehicle(at + new Vector3(0f, 1.5f, 0f), Vector3.one, 50f, "Debris").GetComponent<Rigidbody>();
+            float health = info.Health;
+            explosionPrefab.Spawn(at).GetComponent<Explosion>().ExplosionOwner = Damageable.DamageType.playerOne;
+            EngineDriver.RunFrames(3);
+            Assert.Equal(40f, left.Health);
+            Assert.Equal(40f, right.Health);
+            Assert.Equal(50f, far.Health);
+            Assert.Equal(health, info.Health);
+            Assert.True(debris.velocity.y > 0.5f);
+            Assert.True(left.GetComponent<Rigidbody>().velocity.x < -0.5f || right.GetComponent<Rigidbody>().velocity.x > 0.5f);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        // A trigger box of the level around a point.
+        static T Area<T>(string name, Vector3 position, Vector3 size) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = position;
+            BoxCollider box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = size;
+            T t = go.AddComponent<T>();
+            return t;
+        }
+
+        [Fact]
+        public void FlamesHeatAndBurnAndPuddlesAndDamageAreasHurtWhatStaysInThem()
+        {
+            PlayerInformation info = Armed(WeaponId.Flamethrower, UpgradeStars.ThreeStars);
+            Damageable target = Target(info.transform.position + new Vector3(0f, 1.3f, 10f), 60f);
+            AimAt(info, target.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.4f);
+            // The flames heat the target up instead of hurting it ...
+            FlameThrowerDamage flame = target.GetComponent<FlameThrowerDamage>();
+            Assert.NotNull(flame);
+            Assert.True(flame.TotalHeat > 6f);
+            Assert.Equal(60f, target.Health);
+            // ... until the heat passes its health and it burns.
+            EngineDriver.RunSeconds(1f);
+            VehicleWorld.Release("Shoot");
+            Assert.True(target.isDead());
+
+            // A green puddle heats up a buggy that stays in it, then hurts it every second; it cools off outside.
+            Vector3 at = info.transform.position;
+            GreenPuddle puddle = Area<GreenPuddle>("GreenPuddle", at, new Vector3(6f, 2f, 6f));
+            puddle.DealsDamage = true;
+            puddle.HeatupFactor = 1f;
+            puddle.CooldownFactor = 0.75f;
+            puddle.InflictedDamage = 4f;
+            puddle.DamageInterval = 1f;
+            puddle.gameObject.SetActive(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(100f, info.Health);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.Equal(100f - 3 * 4f, info.Health);
+            info.transform.position = at + new Vector3(10f, 0f, 0f);
+            EngineDriver.RunSeconds(3f);
+            Assert.Null(info.GetComponent<GreenPuddleDamage>());
+            Assert.InRange(info.Health, 84f, 88f);
+
+            // A damage area hurts what stays in it at its interval, and stops once it has left.
+            float health = info.Health;
+            DamageArea area = Area<DamageArea>("DamageArea", info.transform.position, new Vector3(6f, 4f, 6f));
+            area.DamageAmount = 2f;
+            area.DamageInterval = 0.3f;
+            area.damageSource = Damageable.DamageType.enemy;
+            area.gameObject.SetActive(true);
+            EngineDriver.RunSeconds(1.45f);
+            Assert.Equal(health - 10f, info.Health);
+            info.transform.position += new Vector3(10f, 0f, 0f);
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal(health - 10f, info.Health);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        // The level HUD's power-up display: one panel per power-up with its timer, icon and rays, and the music it plays.
+        static PowerupGUI PowerupHud()
+        {
+            GameObject go = new GameObject("PowerupGUI", typeof(RectTransform));
+            go.SetActive(false);
+            go.AddComponent<AudioSource>();
+            PowerupGUI gui = go.AddComponent<PowerupGUI>();
+            typeof(PowerupGUI).GetField("audioMixer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(gui, Resources.Load("Main") as UnityEngine.Audio.AudioMixer);
+            foreach (System.Reflection.FieldInfo f in typeof(PowerupGUI).GetFields())
+            {
+                if (f.FieldType == typeof(RectTransform))
+                {
+                    GameObject panel = new GameObject(f.Name, typeof(RectTransform));
+                    panel.transform.SetParent(go.transform, false);
+                    panel.AddComponent<UnityEngine.UI.Image>();
+                    foreach (string part in new[] { "TimerBG", "Timer", "Icon", "Rays" })
+                    {
+                        GameObject child = new GameObject(part, typeof(RectTransform));
+                        child.transform.SetParent(panel.transform, false);
+                        child.AddComponent<UnityEngine.UI.Image>();
+                    }
+                    panel.SetActive(false);
+                    f.SetValue(gui, panel.GetComponent<RectTransform>());
+                }
+                else if (f.FieldType == typeof(AudioClip))
+                {
+                    f.SetValue(gui, AudioClip.Create(f.Name, 44100 * 10, 1, 44100, false));
+                }
+            }
+            go.SetActive(true);
+            return gui;
+        }
+
+        static void Collect(PlayerInformation by, PowerUp.PowerUpType type, float lifetime)
+        {
+            Collectable pickup = Object.Instantiate(Weapons.Pickup(0f, 0f, 0f).GetComponent<Collectable>());
+            pickup.ActivatedPowerUp = new PowerUp.PowerUpParameters { PUType = type, Lifetime = lifetime };
+            pickup.transform.position = by.transform.position + new Vector3(0f, 2f, 3f);
+            pickup.Init(Vector3.zero, by.transform);
+        }
+
+        [Fact]
+        public void APowerUpGivesBothPlayersItsEffectShowsOnTheHudAndEndsOnTime()
+        {
+            VehicleWorld.Fresh();
+            PowerupGUI hud = PowerupHud();
+            VehicleWorld.Spawn(true, (one, two) =>
+            {
+                foreach (PlayerShopData p in new[] { one, two })
+                {
+                    p.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Mechgun);
+                    p.MutatePrimaryWeaponsBought((int)WeaponId.Mechgun, UpgradeStars.OneStar);
+                }
+            });
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            // Both buggies held where they stand.
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+            p2.GetComponent<Rigidbody>().isKinematic = true;
+            Damageable target = Target(p1.transform.position + new Vector3(0f, 1.3f, 12f), 1000f);
+            AimAt(p1, target.transform.position);
+
+            // Double damage, collected by player two, for 6 s: player one's bullets hit for 16 instead of 8.
+            Collect(p2, PowerUp.PowerUpType.DoubleDamage, 6f);
+            EngineDriver.RunSeconds(1f);
+            Assert.NotNull(p1.GetComponent<PowerUp>());
+            Assert.NotNull(p2.GetComponent<PowerUp>());
+            Assert.True(hud.Powerup_DoubleDamage.gameObject.activeSelf);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            float dealt = 1000f - target.Health;
+            Assert.True(dealt >= 64f);
+            Assert.Equal(0f, dealt % 16f);
+            // It ends on time, on both buggies and on the HUD.
+            EngineDriver.RunSeconds(4.5f);
+            Assert.Null(p1.GetComponent<PowerUp>());
+            Assert.Null(p2.GetComponent<PowerUp>());
+            EngineDriver.RunSeconds(2f);
+            Assert.False(hud.Powerup_DoubleDamage.gameObject.activeSelf);
+            float health = target.Health;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            // The same burst now deals half: 8 a hit.
+            Assert.InRange(health - target.Health, dealt / 2f - 8f, dealt / 2f + 8f);
+
+            // Invulnerability keeps both from harm; rapid fire halves the gun's period; both end on time.
+            Collect(p1, PowerUp.PowerUpType.Invulnerable, 3f);
+            Collect(p1, PowerUp.PowerUpType.RapidFire, 3f);
+            EngineDriver.RunSeconds(1f);
+            VehicleGun gun = (VehicleGun)p2.GetComponent<VehicleControler>().Gun;
+            Assert.Equal(0.05f, gun.ShootPeriod, 4);
+            p2.GetComponent<Damageable>().Damage(30f, Damageable.DamageType.enemy);
+            Assert.Equal(100f, p2.Health);
+            Assert.True(hud.Powerup_RapidFire.gameObject.activeSelf);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.Equal(0.1f, gun.ShootPeriod, 4);
+            p2.GetComponent<Damageable>().Damage(30f, Damageable.DamageType.enemy);
+            Assert.Equal(70f, p2.Health);
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void HoldingShootFiresTheGunAtItsRateAndHitsDamageTheTarget()
         {
