@@ -19,19 +19,9 @@ namespace Game.Tests
         {
             Task.WaitForWorkers();
             Steamworks.SteamAPI.Shutdown();
-            SavesFixture.FreshEngine(typeof(SteamManager));
             sDir = InputRig.NewDataFolder();
             InputRig.Boot(sDir);
             EngineDriver.RegisterScenes(Scenes.All);
-            // The game's statics as a new run finds them.
-            ResetKey.sActiveResetKeys.Clear();
-            PlayerInformation.FinishedTrack = false;
-            PlayerInformation.LevelScore = 0;
-            PlayerInformation.TotalScore = 0;
-            PlayerInformation.ComboMeter = 1;
-            PlayerInformation.PlayerSectorCoords[0] = Vector2.zero;
-            PlayerInformation.PlayerSectorCoords[1] = Vector2.zero;
-            Time.timeScale = 1;
 
             // What the start screen and the main menu leave running: the platform, the string
             // table, the highscores and a new profile in slot 0.

@@ -33,7 +33,6 @@ static class VehicleWorld
         PlayerInfoGUI.playerOne = null;
         PlayerInfoGUI.playerTwo = null;
         PlayerSpawn.sWeaponDB = null;
-        FollowTargetCamera.instance = null; FollowTargetCamera.UseCameraVelocityForBullets = false;
         PressureInputManager.PlayerTwoActive = false;
         ResetKey.sActiveResetKeys.Clear();
         Time.timeScale = 1f;
