@@ -11,7 +11,7 @@ public static class Scenes
         ("MainMenu", MainMenuScene.Build),
         ("preloaderScene", PreloaderScene.Build),
         ("preLevel", PreLevelScene.Build),
-        ("riverbed1", null),
+        ("riverbed1", Riverbed1Scene.Build),
         ("endlessTrack", EndlessTrackScene.Build),
         ("cutscene_credits", CreditsScene.Build),
     };

@@ -1,0 +1,400 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EnemyTests
+    {
+        // A straight track along +z (x -20..20, z -100..1000: 1100 m), the level info and player one.
+        static PlayerInformation World()
+        {
+            // A fresh engine and data folder; the Steam client as a new process finds it.
+            Steamworks.SteamAPI.Shutdown();
+            SavesFixture.FreshEngine(typeof(SteamManager));
+            PlayerInformation.playerOne = null;
+            PlayerInformation.playerTwo = null;
+            PlayerInformation.ComboMeter = 1;
+            PlayerInformation.LevelScore = 0;
+            PlayerInformation.TotalScore = 0;
+            RepairEffect.RepairEffectAvailable = false;
+            Time.timeScale = 1f;
+
+            Sectormap map = new GameObject("Sectormap").AddComponent<Sectormap>();
+            for (int z = -100; z <= 1000; z += 10)
+            {
+                map.LeftSplineList.Add(new Vector3(-20f, 0f, z));
+                map.RightSplineList.Add(new Vector3(20f, 0f, z));
+            }
+            LevelInfo level = new GameObject("LevelInfo").AddComponent<LevelInfo>();
+            level.UseProgressBar = false;
+            // No ground holds the vehicles up here (no collision response), so the death plane lies deep.
+            new GameObject("ResetKey").AddComponent<ResetKey>().DeathPlaneYCoordinate = -100000f;
+            ProfileDataManager.Instance.StartFreeplayMode();
+            GameManager.Instance.CurrentMode = GameMode.Freeplay;
+            return Player(PlayerInformation.PlayerNumber.one, new Vector3(0f, 0f, 0f));
+        }
+
+        // A player vehicle as far as enemies see it: body, health, pressure and its place on the
+        // sector map. The test moves it; Move updates the map coordinates as its fixed step would.
+        static PlayerInformation Player(PlayerInformation.PlayerNumber number, Vector3 position)
+        {
+            GameObject go = new GameObject("Player" + number);
+            go.SetActive(false);
+            go.tag = "player";
+            go.layer = LayerMask.NameToLayer("Vehicle");
+            go.transform.position = position;
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<BoxCollider>().size = new Vector3(2f, 1.2f, 3.5f);
+            go.AddComponent<Damageable>();
+            VehicleControler vc = go.AddComponent<VehicleControler>();
+            vc.TorqueToSpeed = AnimationCurve.Linear(0f, 1500f, 150f, 0f);
+            vc.BoostTorqueToSpeed = AnimationCurve.Linear(0f, 2500f, 200f, 0f);
+            vc.BoostInitForce = go.AddComponent<ForceControl>();
+            vc.BoostEndForce = go.AddComponent<ForceControl>();
+            vc.Wheel_FL = Wheel(go, new Vector3(-0.9f, 0.5f, 1.3f));
+            vc.Wheel_FR = Wheel(go, new Vector3(0.9f, 0.5f, 1.3f));
+            vc.Wheel_BL = Wheel(go, new Vector3(-0.9f, 0.5f, -1.3f));
+            vc.Wheel_BR = Wheel(go, new Vector3(0.9f, 0.5f, -1.3f));
+            // Its input and turret are what Init numbers; they stay idle here.
+            go.AddComponent<PlayerInputAbsWithReverse>().enabled = false;
+            GameObject mount = new GameObject("GunMount");
+            mount.transform.SetParent(go.transform, false);
+            mount.AddComponent<PlayerTurret>().enabled = false;
+            PlayerInformation info = go.AddComponent<PlayerInformation>();
+            info.playerNumber = number;
+            info.enabled = false;
+            go.SetActive(true);
+            info.Init(number);
+            return info;
+        }
+
+        static WheelCollider Wheel(GameObject go, Vector3 localPosition)
+        {
+            GameObject wheel = new GameObject("Wheel");
+            wheel.transform.SetParent(go.transform, false);
+            wheel.transform.localPosition = localPosition;
+            WheelCollider collider = wheel.AddComponent<WheelCollider>();
+            collider.radius = 0.5f;
+            return collider;
+        }
+
+        static void Move(PlayerInformation player, Vector3 position)
+        {
+            player.transform.position = position;
+            player.UpdateAverageSectorCoords();
+        }
+
+        static GameObject[] Active(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ToArray();
+        }
+
+        [Fact]
+        public void AnNPCSpawnPlacesItsPooledEnemyOffScreenWithItsKeysGoldAndDifficultyWhenThePlayersPassIt()
+        {
+            PlayerInformation player = World();
+            GameObject hornet = Enemies.Vehicle();
+            GameObject behaviour = Enemies.Behaviour("hornet_default", 0.4f, 0.2f, 0f);
+            NPCSpawn spawn = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(hornet, behaviour), new Vector3(5f, 0f, 100f), Quaternion.identity).GetComponent<NPCSpawn>();
+            spawn.GoldFactor = 2f;
+            spawn.EndlessDifficultyFactor = 0.5f;
+            GameObject spawned = null;
+            spawn.PublicOnSpawnEvent += who => spawned = who;
+            EngineDriver.RunFrames(2);
+            Assert.Null(spawned);
+
+            Move(player, new Vector3(0f, 0f, 110f));
+            EngineDriver.RunFrame();
+            Assert.Empty(EngineDriver.Exceptions);
+            Assert.NotNull(spawned);
+            // 1.2 screens (60 m) ahead of the spawn point, in its lane, facing down the track.
+            Assert.Equal(160f, spawned.transform.position.z, 1);
+            Assert.Equal(5f, spawned.transform.position.x, 1);
+            Assert.Equal(1f, spawned.transform.forward.z, 3);
+            Assert.Equal(2f, spawned.GetComponent<AIBase>().GoldFactor);
+            Assert.Equal(0.5f, spawned.GetComponent<Damageable>().EndlessDifficultyFactor);
+            AIMovementKeys keys = spawned.GetComponent<AIMovementKeys>();
+            Assert.Equal(0.4f, keys.FrontBackOverTime.Evaluate(5f), 3);
+            Assert.Equal(0.2f, keys.LeftRightOverTime.Evaluate(5f), 3);
+            Assert.Equal(0f, keys.ShootingOverTime.Evaluate(5f), 3);
+            Assert.False(spawn.GetComponent<Collider>().enabled);
+
+            // It fires once; the next spawn point behind takes the recycled vehicle from the pool.
+            spawned.Recycle();
+            NPCSpawn behind = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(hornet, behaviour), new Vector3(-5f, 0f, 150f), Quaternion.identity).GetComponent<NPCSpawn>();
+            behind.FrontBack = NPCSpawn.FrontBackEnum.behind;
+            GameObject second = null;
+            behind.PublicOnSpawnEvent += who => second = who;
+            EngineDriver.RunFrame();
+            Move(player, new Vector3(0f, 0f, 160f));
+            EngineDriver.RunFrame();
+            Assert.Same(spawned, second);
+            Assert.True(second.activeSelf);
+            // Half a screen behind the spawn point.
+            Assert.Equal(125f, second.transform.position.z, 1);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<AIBase>());
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheDistributionSystemPlacesALevelsSpawnsFromItsSeedAndRampsTheirDifficulty()
+        {
+            PlayerInformation player = World();
+            // Endless mode's track factory, its first chunk already laid.
+            GameObject factory = new GameObject("TrackFactory");
+            factory.SetActive(false);
+            factory.AddComponent<TrackFactory>().GenerateChunkOnAwake = false;
+            factory.SetActive(true);
+            GameObject spawnPrefab = Enemies.SpawnPoint(Enemies.Vehicle(), Enemies.Behaviour("hornet_default", 0.3f, 0.5f, 0f));
+            Func<int, int, Vector3[]> place = (seed, level) =>
+            {
+                GameObject go = new GameObject("EnemyDistributionSystem");
+                go.SetActive(false);
+                EnemyDistributionSystem eds = go.AddComponent<EnemyDistributionSystem>();
+                eds.RandomSeed = seed;
+                eds.TESTLevel = level;
+                eds.SpawnNormalEveryXMeters = 100f;
+                eds.SpawnLargeEveryXMeters = 1000f;
+                eds.SpawnableNormalEnemies = new[] { new SpawnableEnemy { SpawnPrefab = spawnPrefab.GetComponent<NPCSpawn>(), RelativeSpawnProbability = 1f, MinLevel = 0, MaxLevel = 99 } };
+                eds.SpawnableLargeEnemies = new SpawnableEnemy[0];
+                eds.HealthEnemySpwanPercentages = new float[0];
+                go.SetActive(true);
+                EngineDriver.RunFrames(2);
+                NPCSpawn[] spawns = UnityEngine.Object.FindObjectsOfType<NPCSpawn>().OrderBy(s => s.transform.position.z).ToArray();
+                Assert.All(spawns, s => Assert.Equal(level >= 60 ? 0.25f : 1f, s.EndlessDifficultyFactor, 3));
+                Vector3[] positions = spawns.Select(s => s.transform.position).ToArray();
+                eds.DestroyAllSpawnPoints();
+                UnityEngine.Object.Destroy(go);
+                EngineDriver.RunFrame();
+                return positions;
+            };
+
+            Vector3[] first = place(7, 10);
+            // One every 100 m from 100 m in, short of 400 m before the end: z 0, 100 ... 500.
+            Assert.Equal(6, first.Length);
+            Assert.Equal(0f, first[0].z, 1);
+            Assert.All(first, p => Assert.InRange(p.x, -20f * 0.8f, 20f * 0.8f));
+            Assert.Equal(first, place(7, 10));
+            Assert.NotEqual(first.Select(p => p.x), place(8, 10).Select(p => p.x));
+            place(7, 60);
+            Assert.Empty(EngineDriver.Exceptions);
+
+            // Each health threshold the players pass makes the repair effect available once, the last too.
+            EnemyDistributionSystem health = new GameObject("EnemyDistributionSystem").AddComponent<EnemyDistributionSystem>();
+            health.TESTLevel = -1;
+            health.HealthEnemySpwanPercentages = new[] { 0.2f, 0.4f };
+            foreach (float z in new[] { 150f, 350f, 600f })
+            {
+                RepairEffect.RepairEffectAvailable = false;
+                Move(player, new Vector3(0f, 0f, z));
+                EngineDriver.RunFrames(2);
+                Assert.Equal(z < 600f, RepairEffect.RepairEffectAvailable);
+            }
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // An enemy on the track; the engine stand-in has no ground response, so nothing lets it sink.
+        static GameObject Place(GameObject prefab, Vector3 position)
+        {
+            GameObject go = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+            go.GetComponent<Rigidbody>().useGravity = false;
+            return go;
+        }
+
+        [Fact]
+        public void AnEnemyDrivesToItsKeysPlaceShootsCatchesUpChangesLaneInAZoneAndIsRemovedFarOffScreen()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            GameObject prefab = Enemies.Vehicle();
+            // Keys: hold 0.3 screens ahead, in lane 0.8 (right), and shoot.
+            SetKeys(prefab, 0.3f, 0.8f, 1f);
+
+            // Ahead of its place, in the left lane, faster than its top speed: it brakes and steers right.
+            GameObject enemy = Place(prefab, new Vector3(-12f, 0f, 150f));
+            AIBase ai = enemy.GetComponent<AIBase>();
+            VehicleControler vc = enemy.GetComponent<VehicleControler>();
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(3);
+            Assert.Equal(1f, ai.CurrentRelativeFrontBack, 1);
+            Assert.Equal(0.3f, ai.TargetFrontBack, 3);
+            Assert.Equal(0.8f, ai.TargetLeftRight, 3);
+            Assert.False(vc.Accelerating);
+            Assert.True(vc.CurrentTorque < 0f);
+            Assert.True(vc.Steering > 0f);
+            // Its gun fires as the shooting key says.
+            Assert.True(vc.Gun.ShootingState());
+            enemy.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            EngineDriver.RunSeconds(1f);
+            Assert.NotEmpty(Active("EnemyGunShell(Clone)"));
+
+            // Behind its place it speeds up, but not past its top speed (150).
+            enemy.transform.position = new Vector3(12f, enemy.transform.position.y, 60f);
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 30f);
+            EngineDriver.RunFrames(2);
+            Assert.True(vc.Accelerating);
+            enemy.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(2);
+            Assert.False(vc.Accelerating);
+
+            // Spawned behind the backmost player it catches up: extra torque, no top speed of 150, no shooting.
+            GameObject late = Place(prefab, new Vector3(0f, 0f, 70f));
+            VehicleControler lateVc = late.GetComponent<VehicleControler>();
+            late.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 45f);
+            EngineDriver.RunFrames(2);
+            Assert.Equal(12000f, lateVc.IncreasedTorque);
+            Assert.True(lateVc.Accelerating);
+            Assert.False(lateVc.Gun.ShootingState());
+            // Level with the player it ramps the catch-up down within a second and shoots again.
+            late.transform.position = new Vector3(0f, late.transform.position.y, 105f);
+            late.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            EngineDriver.RunSeconds(1.2f);
+            Assert.True(lateVc.IncreasedTorque <= 0f);
+            Assert.True(lateVc.Gun.ShootingState());
+
+            // A lane-change zone sends it to the lane between its two parameters.
+            GameObject zone = Enemies.OverrideZone(AIOverride.OverrideType.LeftRight, 0.15f, 0.15f);
+            zone.transform.position = late.transform.position;
+            EngineDriver.RunFrames(3);
+            Assert.Equal(0.15f, late.GetComponent<AIBase>().TargetLeftRight, 3);
+            Assert.Equal(0.8f, ai.TargetLeftRight, 3);
+
+            // More than 1.5 screens behind the players it is removed.
+            Move(player, new Vector3(0f, 0f, 300f));
+            EngineDriver.RunFrames(2);
+            Assert.True(enemy == null);
+            Assert.True(late == null);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void AnEnemyTouchedByTheLovePowerUpTurnsFriendlyAimsAtOtherEnemiesAndBack()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            GameObject prefab = Enemies.Vehicle();
+            SetKeys(prefab, 0.2f, 0.5f, 0f);
+            // One enemy beside the player, another ahead on the left.
+            GameObject loved = Place(prefab, new Vector3(10f, 0f, 100f));
+            GameObject other = Place(prefab, new Vector3(-15f, 0f, 125f));
+            Transform turret = loved.transform.Find("Turret");
+            EngineDriver.RunSeconds(1f);
+            // Hostile, its turret turns to the player on its left.
+            Assert.True(turret.forward.x < -0.9f);
+
+            PowerUp love = player.gameObject.AddComponent<PowerUp>();
+            love.Params = new PowerUp.PowerUpParameters { PUType = PowerUp.PowerUpType.LoveRay, Lifetime = 10f };
+            EngineDriver.RunFrame();
+            // The player drives into it.
+            Move(player, new Vector3(9f, 0f, 100f));
+            EngineDriver.RunFrames(2);
+            Assert.Empty(EngineDriver.Exceptions);
+
+            AIBase ai = loved.GetComponent<AIBase>();
+            Assert.True(ai.mFriendly);
+            Assert.True(loved.CompareTag("player"));
+            Assert.True(other.CompareTag("enemy"));
+            // The love touch counts as player one's kill, and the friendly keys hold it behind the players.
+            Assert.Equal(1, LevelInfo.Instance.KillCountP1);
+            Assert.Equal(-0.3f, loved.GetComponent<AIMovementKeys>().FrontBackOverTime.Evaluate(1f), 3);
+            VehicleGun gun = (VehicleGun)loved.GetComponent<VehicleControler>().Gun;
+            Assert.Equal(Damageable.DamageType.playerOne, gun.GunOwner);
+            EngineDriver.RunSeconds(1f);
+            Vector3 toOther = (other.transform.position - turret.position).normalized;
+            Assert.True(Vector3.Dot(turret.forward, new Vector3(toOther.x, 0f, toOther.z).normalized) > 0.95f);
+
+            // Turned hostile again, it aims at the player once more.
+            PowerUp.ToggleFriendly(loved.transform, false);
+            Assert.False(ai.mFriendly);
+            Assert.True(loved.CompareTag("enemy"));
+            Move(player, new Vector3(-10f, 0f, 100f));
+            EngineDriver.RunSeconds(1f);
+            Assert.True(turret.forward.x < -0.9f);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // What a boss level adds to the world: the HUD's boss bar, console and combo meter, the start
+        // checkpoint, the in-game camera and the scene list.
+        static GameObject BossLevel(int levelIndex)
+        {
+            // The Steam client the scores go to, as the boot scene starts it.
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            Assert.NotNull(Highscore.Instance);
+            EngineDriver.RegisterScenes(Scenes.All);
+            LevelInfo.Instance.WorldMapLevelIndex = levelIndex;
+            LevelInfo.Instance.LevelCompletedBonusScore = 1000;
+            LevelInfo.Instance.BestTimeNoBoost = 100;
+            Enemies.BossBar();
+            GameObject console = new GameObject("GameConsole");
+            console.SetActive(false);
+            GameConsole.instance = console.AddComponent<GameConsole>();
+            GameObject fade = new GameObject("FadeToBlack");
+            fade.SetActive(false);
+            GameConsole.instance.FadeToBlackImage = fade.AddComponent<UnityEngine.UI.Image>();
+            GameConsole.instance.ScoreGUI = new GameObject("ScoreGUI");
+            Checkpoint start = new GameObject("StartCheckpoint").AddComponent<Checkpoint>();
+            start.IsStart = true;
+            Checkpoint.StartCheckpoint = start;
+            GameObject cam = new GameObject("Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            return cam;
+        }
+
+        [Fact]
+        public void TheFinalBossDownedByLavaScoresSavesAndLoadsTheCredits()
+        {
+            PlayerInformation player = World();
+            GameObject cam = BossLevel(32);
+            Move(player, new Vector3(0f, 0f, 600f));
+            TitancountPhase3 boss = Enemies.TitancountPhase3(cam);
+            EngineDriver.RunFrame();
+            // Phase 2 hands over what is left of the health.
+            boss.Init(70f, 100f);
+            Assert.Equal(700f, boss.transform.position.z, 1);
+            Assert.True(BossBarGUI.instance.HealthBar.fillAmount > 0.99f);
+
+            // Lava splashing on its body hurts it (40 each); the boss bar shows it.
+            GameObject splash = Enemies.LavaSplash();
+            splash.Spawn(boss.transform.position + Vector3.up * 3f);
+            EngineDriver.RunFrames(3);
+            Assert.Equal(0.3f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            EngineDriver.RunSeconds(1.5f);
+            splash.Spawn(boss.transform.position + Vector3.up * 3f);
+            EngineDriver.RunFrames(3);
+            Assert.True(LevelInfo.Instance.LevelFinished);
+            Assert.True(player.GetComponent<Damageable>().isInvincible());
+            int score = PlayerInformation.LevelScore;
+
+            // Six explosions later the death cutscene runs: the level bonus is scored, the result saved.
+            EngineDriver.RunSeconds(8f);
+            Assert.True(boss.BossDeathScene.activeSelf);
+            Assert.False(cam.activeSelf);
+            Assert.True(PlayerInformation.LevelScore >= score + 1000);
+            EngineDriver.RunFrames(5);
+            Assert.True((int)ProgressData.GetLevelRank(32) > 1);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "steam_stats.json")));
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "steam_leaderboards.json")));
+            // The credits are loaded but wait for the cutscene.
+            Assert.NotEqual("cutscene_credits", SceneManager.GetActiveScene().name);
+
+            // At the cutscene's end it fades to black and cuts to the credits.
+            boss.BossDeathScene.GetComponent<TitancountDeathScene>().CutToCredits();
+            EngineDriver.RunSeconds(1f);
+            Assert.Equal("cutscene_credits", SceneManager.GetActiveScene().name);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        static void SetKeys(GameObject vehicle, float frontBack, float leftRight, float shoot)
+        {
+            AIMovementKeys keys = vehicle.GetComponent<AIMovementKeys>();
+            keys.FrontBackOverTime = AnimationCurve.Linear(0f, frontBack, 60f, frontBack);
+            keys.LeftRightOverTime = AnimationCurve.Linear(0f, leftRight, 60f, leftRight);
+            keys.ShootingOverTime = AnimationCurve.Linear(0f, shoot, 60f, shoot);
+        }
+    }
+}
