@@ -93,6 +93,9 @@ public static class Buggy
         {
             new PlayerInformation.ColoredBuggyPart { renderer = paint, blueMaterials = new Material[] { new Material(Shader.Find("Standard")) { name = "BuggyBlue" } } }
         };
+        // Both paints are Standard materials, which carry an emission colour (the flash effect drives it).
+        paint.sharedMaterials[0].SetColor("_EmissionColor", Color.black);
+        info.ColoredBuggyParts[0].blueMaterials[0].SetColor("_EmissionColor", Color.black);
 
         // The body glows with heat, flashes on hits and shimmers while invulnerable.
         FlashEffect flash = root.AddComponent<FlashEffect>();

@@ -53,14 +53,13 @@ public static class Riverbed1Scene
         key.ResetYOffset = 22f;
 
         GameObject cameraRig = Root("CameraTarget", roots);
-        cameraRig.AddComponent<CameraTarget>();
-        GameObject cam = Child(cameraRig, "GameCamera");
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 40, -20);
-        Camera camera = cam.AddComponent<Camera>();
-        cam.AddComponent<FollowTargetCamera>().Cam = camera;
-        cam.AddComponent<CameraShake>();
+        CameraRig.Build(cameraRig, null);
         KillCameraRig.Add(cameraRig);
+        // The camera looks on from 14 m back and 18 m up, along the whole track.
+        for (float z = 0; z <= TrackLength; z += 50f)
+        {
+            CameraRig.Arrow(track, new Vector3(0, 0, z), new Vector3(0, 18, -14), 4f, 60f);
+        }
 
         // The level's music: an intro and one loop on two sources routed to the mixer's music group.
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;

@@ -9,29 +9,15 @@ namespace Game.Tests
 {
     public class CameraEffectsTests
     {
-        /// <summary>
-        /// The level's camera rig as the scene holds it: the camera target, the following camera
-        /// holder under it and the world's camera (with its shaker) under that; the camera arrow
-        /// manager beside it.
-        /// </summary>
+        // The level's camera rig around the world's camera, with no arrows or listeners left from before.
         static FollowTargetCamera CameraRig()
         {
             CameraArrow.AllArrows.Clear();
             CameraTarget.OnPlayerUpdateSectorPosition = (a, b) => { };
-            new GameObject("CameraArrowManager").AddComponent<CameraArrowManager>();
             GameObject target = new GameObject("CameraTarget");
-            target.AddComponent<CameraTarget>();
-            GameObject holder = new GameObject("FollowTargetCamera");
-            holder.SetActive(false);
-            holder.transform.SetParent(target.transform, false);
-            Camera cam = FollowTargetCamera.GameCamera;
-            cam.transform.SetParent(holder.transform, false);
-            cam.transform.localPosition = Vector3.zero;
-            cam.transform.localRotation = Quaternion.identity;
-            FollowTargetCamera follow = holder.AddComponent<FollowTargetCamera>();
-            follow.Cam = cam;
-            follow.Shaker = cam.gameObject.AddComponent<CameraShake>();
-            holder.SetActive(true);
+            target.SetActive(false);
+            FollowTargetCamera follow = global::CameraRig.Build(target, FollowTargetCamera.GameCamera);
+            target.SetActive(true);
             return follow;
         }
 
@@ -45,11 +31,7 @@ namespace Game.Tests
 
         static CameraArrow Arrow(Vector3 position, Vector3 direction, float offset, float radius)
         {
-            CameraArrow arrow = new GameObject("CameraArrow").AddComponent<CameraArrow>();
-            arrow.transform.position = position;
-            arrow.data = new CameraArrow.CameraArrowData(offset, direction, 0f);
-            arrow.Radius = radius;
-            return arrow;
+            return global::CameraRig.Arrow(new GameObject("Track"), position, direction, offset, radius);
         }
 
         static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
@@ -57,9 +39,14 @@ namespace Game.Tests
             Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
         }
 
+        static bool Close(Color expected, Color actual)
+        {
+            return Mathf.Abs(expected.r - actual.r) + Mathf.Abs(expected.g - actual.g) + Mathf.Abs(expected.b - actual.b) < 0.02f;
+        }
+
         static void Near(Color expected, Color actual)
         {
-            Assert.True(Mathf.Abs(expected.r - actual.r) + Mathf.Abs(expected.g - actual.g) + Mathf.Abs(expected.b - actual.b) < 0.02f, "expected " + expected + " got " + actual);
+            Assert.True(Close(expected, actual), "expected " + expected + " got " + actual);
         }
 
         [Fact]
@@ -120,37 +107,26 @@ namespace Game.Tests
             VehicleWorld.Fresh();
             FollowTargetCamera follow = CameraRig();
             Arrow(new Vector3(0f, 5f, 0f), new Vector3(0f, 8f, -12f), 0f, 40f);
-            // The kill cam: a pitch axis tilted 30 degrees down, the camera 8 m back on it, off.
-            GameObject rig = new GameObject("KillCamera");
-            rig.SetActive(false);
-            KillCamera kill = rig.AddComponent<KillCamera>();
-            GameObject pitch = new GameObject("PitchAxis");
-            pitch.transform.SetParent(rig.transform, false);
-            pitch.transform.localRotation = Quaternion.Euler(30f, 0f, 0f);
-            GameObject killCam = new GameObject("KillCam");
-            killCam.transform.SetParent(pitch.transform, false);
-            killCam.transform.localPosition = new Vector3(0f, 0f, -8f);
-            kill.KillCam = killCam.AddComponent<Camera>();
-            killCam.SetActive(false);
-            kill.PitchAxis = pitch.transform;
-            kill.TestWithMask = LayerMask.GetMask("Default", "Track", "Walls");
-            kill.MoveInSpeed = 1f;
-            kill.ProbingAngles = new float[] { 0f, 180f };
-            rig.SetActive(true);
+            // The level's kill cam: its camera 4 m up and 8 m back, probing six angles around the buggy.
+            KillCamera kill = KillCameraRig.Add(follow.transform.parent.gameObject);
+            GameObject rig = kill.gameObject;
+            GameObject killCam = kill.KillCam.gameObject;
             // The pause menu's fail panel, shown when the last buggy dies.
             GameMenuInput.instance.DeathPanel = new GameObject("DeathPanel");
             GameMenuInput.instance.Wasted_Text = new GameObject("Wasted_Text");
             VehicleWorld.Spawn(false);
             PlayerInformation p1 = PlayerInformation.playerOne;
             p1.GetComponent<Rigidbody>().useGravity = false;
-            // A wall blocks the view from behind; ahead lies only a loose piece of debris.
-            Box("Wall", "Walls", new Vector3(-4f, 5f, -4f), new Vector3(20f, 10f, 0.5f));
-            Box("Debris", "Debris", new Vector3(-4f, 2f, 3.2f), new Vector3(2f, 2f, 0.5f));
+            // Walls block the view from behind and both sides; ahead lies only a loose piece of debris.
+            Box("WallBack", "Walls", new Vector3(-4f, 5f, -4f), new Vector3(20f, 10f, 0.5f));
+            Box("WallLeft", "Walls", new Vector3(-8f, 5f, 0f), new Vector3(0.5f, 10f, 20f));
+            Box("WallRight", "Walls", new Vector3(0f, 5f, 0f), new Vector3(0.5f, 10f, 20f));
+            Box("Debris", "Debris", new Vector3(-4f, 1.8f, 3.2f), new Vector3(2f, 2f, 0.5f));
             EngineDriver.RunFrames(2);
 
             p1.GetComponent<Damageable>().Damage(500f, Damageable.DamageType.enemy);
             // The death sequence runs in slow motion until the buggy blows up.
-            for (int i = 0; i < 600 && rig.transform.parent == null; i++)
+            for (int i = 0; i < 600 && rig.transform.parent != p1.transform; i++)
             {
                 EngineDriver.RunFrame();
             }
@@ -158,14 +134,15 @@ namespace Game.Tests
             Assert.Same(p1.transform, rig.transform.parent);
             Assert.True(Vector3.Angle(Vector3.back, killCam.transform.forward - Vector3.Project(killCam.transform.forward, Vector3.up)) < 1f);
             Assert.False(killCam.activeSelf);
-            Assert.Equal(8f, Vector3.Distance(killCam.transform.position, p1.transform.position), 2);
+            float start = Vector3.Distance(killCam.transform.position, p1.transform.position);
+            Assert.Equal(Mathf.Sqrt(80f), start, 2);
             EngineDriver.RunSeconds(1.1f);
             Assert.True(killCam.activeSelf);
             Assert.False(follow.Cam.gameObject.activeInHierarchy);
             Assert.Same(kill.KillCam, CameraFacingBillboard.sMainCamera);
-            // It moves 5 m in along its view within a second.
-            EngineDriver.RunSeconds(1.2f);
-            Assert.Equal(3f, Vector3.Distance(killCam.transform.position, p1.transform.position), 1);
+            // It moves 5 m in along its view within two seconds.
+            EngineDriver.RunSeconds(2.2f);
+            Assert.Equal(start - 5f, Vector3.Distance(killCam.transform.position, p1.transform.position), 1);
             VehicleWorld.AssertNoExceptions();
         }
 
@@ -248,13 +225,7 @@ namespace Game.Tests
             p1.GetComponent<Rigidbody>().useGravity = false;
             // The buggy's paint glows through its emission; the flash effect drives it.
             Renderer paint = p1.transform.Find("Body").GetComponent<Renderer>();
-            paint.sharedMaterials[0].SetColor("_EmissionColor", Color.black);
-            FlashEffect flash = p1.gameObject.AddComponent<FlashEffect>();
-            flash.DefaultColor = Color.black;
-            flash.FlashColor = Color.white;
-            flash.InvulGradient.SetKeys(
-                new GradientColorKey[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.blue, 1f) },
-                new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+            Gradient invul = p1.GetComponent<FlashEffect>().InvulGradient;
             EngineDriver.RunFrames(2);
             Assert.True(paint.materials[0].IsKeywordEnabled("_EMISSION"));
 
@@ -276,8 +247,7 @@ namespace Game.Tests
             {
                 EngineDriver.RunFrame();
                 Color c = paint.materials[0].GetColor("_EmissionColor");
-                Assert.Equal(0f, c.g);
-                Assert.Equal(1f, c.r + c.b, 3);
+                Assert.Contains(Enumerable.Range(0, 101), k => Close(invul.Evaluate(k / 100f), c));
                 seen.Add(c);
             }
             Assert.True(seen.Count > 10);

@@ -27,7 +27,6 @@ namespace Game.Tests
             PlayerInformation.playerTwo = null;
             PressureInputManager.PlayerOne = ReInput.players.GetPlayer(0);
             PressureInputManager.PlayerTwoActive = false;
-            ScenePreloader.sLoadingScreenVisible = false;
             EngineDriver.RegisterScenes(Scenes.All);
             SceneManager.LoadScene("endlessTrack");
             EngineDriver.RunFrames(10);

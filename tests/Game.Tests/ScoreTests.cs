@@ -21,7 +21,7 @@ namespace Game.Tests
         static string FreshRun(string dir = null)
         {
             SteamAPI.Shutdown();
-            string fresh = SavesFixture.FreshEngine(typeof(SteamManager), typeof(PlayerSpawn));
+            string fresh = SavesFixture.FreshEngine(typeof(SteamManager));
             if (dir != null)
             {
                 EngineDriver.SetDataFolder(dir);

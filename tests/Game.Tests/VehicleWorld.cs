@@ -35,7 +35,6 @@ static class VehicleWorld
         PlayerSpawn.sWeaponDB = null;
         PressureInputManager.PlayerTwoActive = false;
         ResetKey.sActiveResetKeys.Clear();
-        ScenePreloader.sLoadingScreenVisible = false;
         Time.timeScale = 1f;
 
         GameObject ground = new GameObject("Ground");
