@@ -234,6 +234,7 @@ public static partial class Enemies
     {
         GameObject go = Root(name);
         go.layer = LayerMask.NameToLayer("Bullets");
+        go.AddComponent<SphereCollider>().radius = 0.2f;
         go.AddComponent<Rigidbody>().useGravity = false;
         // A pooled shot: it returns to its pool after its flight.
         go.AddComponent<AudioVisualEffect>().DecayTime = 1.5f;

@@ -98,7 +98,7 @@ namespace Game.Tests
         {
             PlayerInformation player = World();
             GameObject hornet = Enemies.Vehicle();
-            GameObject behaviour = Enemies.Behaviour("hornet_default", 0.4f, 0.2f, 0f);
+            GameObject behaviour = Enemies.Behaviour("hornet_default", 0.4f, 0.2f, 1f);
             NPCSpawn spawn = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(hornet, behaviour), new Vector3(5f, 0f, 100f), Quaternion.identity).GetComponent<NPCSpawn>();
             spawn.GoldFactor = 2f;
             spawn.EndlessDifficultyFactor = 0.5f;
@@ -120,7 +120,7 @@ namespace Game.Tests
             AIMovementKeys keys = spawned.GetComponent<AIMovementKeys>();
             Assert.Equal(0.4f, keys.FrontBackOverTime.Evaluate(5f), 3);
             Assert.Equal(0.2f, keys.LeftRightOverTime.Evaluate(5f), 3);
-            Assert.Equal(0f, keys.ShootingOverTime.Evaluate(5f), 3);
+            Assert.Equal(1f, keys.ShootingOverTime.Evaluate(5f), 3);
             Assert.False(spawn.GetComponent<Collider>().enabled);
 
             // It fires once; the next spawn point behind takes the recycled vehicle from the pool.
