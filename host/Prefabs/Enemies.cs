@@ -170,6 +170,226 @@ public static partial class Enemies
         return EngineDriver.MakePrefab(root);
     }
 
+    /// <summary>
+    /// A gun turret on a fixed post: EnemyTurret turns its VehicleGun toward the nearest player
+    /// within maxRotation degrees of the post's forward and opens fire when one comes within 50 m.
+    /// </summary>
+    public static GameObject GunTurret(float maxRotation)
+    {
+        GameObject root = Root("GunTurret");
+        root.tag = "enemy";
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        root.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+        root.AddComponent<Damageable>().InitialHealth = 30f;
+        GameObject turret = Child(root, "Turret", new Vector3(0f, 1.4f, 0f));
+        EnemyTurret t = turret.AddComponent<EnemyTurret>();
+        t.ReferenceBody = root.transform;
+        t.ReferenceVectorForward = Vector3.forward;
+        t.ReferenceVectorUp = Vector3.up;
+        t.ReferenceVectorLeft = Vector3.left;
+        t.RotationSpeed = 360f;
+        t.MaxRotation = maxRotation;
+        t.AimWhileShooting = true;
+        t.ShootWhenTargetNearby_AiOverride = true;
+        t.ShootWhenTargetNearbyRange = 50f;
+        t.Gun = Gun(turret, "TurretGun", 0.4f);
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The enemy tesla gun alone (its target a child 20 m ahead), as a boss carries it.
+    /// </summary>
+    public static GameObject TeslaGun()
+    {
+        GameObject root = Root("EnemyTeslaGun");
+        TeslaGunPart(root, Child(root, "Target", new Vector3(0f, 0f, 20f)).transform);
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// EnemyTeslaGun on the given object: an arc line of ten points over eight nodes from its
+    /// origin to the target, charge and muzzle particles, its sounds and the impact it leaves.
+    /// </summary>
+    static EnemyTeslaGun TeslaGunPart(GameObject go, Transform target)
+    {
+        go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>().clip = Clip();
+        EnemyTeslaGun gun = go.AddComponent<EnemyTeslaGun>();
+        gun.Target = target;
+        gun.ArcOrigin = Child(go, "ArcOrigin", new Vector3(0f, 2f, 0f)).transform;
+        gun.EvironmentLayermask = LayerMask.GetMask("Track");
+        GameObject arc = Child(go, "LightningArc", Vector3.zero);
+        gun.LightningArc = arc.AddComponent<LineRenderer>();
+        gun.LightningArc.positionCount = 10;
+        gun.LightningArc.material = new Material(Shader.Find("Standard")) { name = "Lightning" };
+        arc.SetActive(false);
+        gun.ArcNodes = new Transform[8];
+        for (int i = 0; i < 8; i++)
+        {
+            gun.ArcNodes[i] = Child(go, "ArcNode" + i, Vector3.zero).transform;
+        }
+        gun.MuzzleParticles = Child(go, "Muzzle", Vector3.zero).AddComponent<ParticleSystem>();
+        gun.ChargeMuzzle = Child(go, "ChargeMuzzle", Vector3.zero).AddComponent<ParticleSystem>();
+        gun.ChargeSound = gun.ChargeMuzzle.gameObject.AddComponent<AudioSource>();
+        gun.ChargeSound.clip = Clip();
+        gun.ImpactPrefab = Prop("TeslaImpact", typeof(ParticleSystem));
+        gun.ImpactInterval = 0.1f;
+        return gun;
+    }
+
+    /// <summary>
+    /// The mine blimp: flies at its height half a screen ahead of the players, its lane and mine
+    /// drops by curves over its lifetime (a mine each time the shooting curve rises past 0.75).
+    /// </summary>
+    public static GameObject Blimp()
+    {
+        GameObject root = Root("Blimp");
+        root.tag = "enemy";
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        root.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 10f);
+        root.AddComponent<Damageable>().InitialHealth = 60f;
+        Blimp blimp = root.AddComponent<Blimp>();
+        blimp.FlightHeight = 12f;
+        blimp.TargetRelativeFrontBack = 0.5f;
+        blimp.LeftRightOverTime = AnimationCurve.Linear(0f, 0.3f, 60f, 0.3f);
+        // Up at 1 s, down at 2 s, up again at 3 s.
+        blimp.ShootOverTime = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f), new Keyframe(2f, 0f), new Keyframe(3f, 1f), new Keyframe(60f, 1f));
+        // Fast while behind its place on screen, still once there.
+        blimp.SpeedModifier = AnimationCurve.Linear(-1f, 30f, 0.5f, 0f);
+        blimp.Speed = 1f;
+        blimp.MinePrefab = Prop("Mine", typeof(Rigidbody), typeof(SphereCollider));
+        blimp.MineDropPosition = Child(root, "MineDrop", new Vector3(0f, -2f, 0f)).transform;
+        blimp.RosettaAnimator = Child(root, "Rosetta", Vector3.zero).AddComponent<Animator>();
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The end of the blimp's stretch: a trigger across the track that sends it up and away.
+    /// </summary>
+    public static GameObject BlimpEnd()
+    {
+        GameObject root = new GameObject("BlimpEnd");
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(40f, 40f, 4f);
+        root.AddComponent<BlimpEnd>();
+        return root;
+    }
+
+    /// <summary>
+    /// The driller: a driving enemy that, with a player ahead within 45 m, aims at it, boosts and
+    /// drills; its drill hurts players it touches (25, once a second) while active.
+    /// </summary>
+    public static GameObject Driller()
+    {
+        GameObject root = Driving("driller", 50f);
+        Driller d = root.AddComponent<Driller>();
+        d.AttackDelay = 0.5f;
+        d.BoostTime = 1f;
+        d.BoostCooldown = 2f;
+        GameObject drill = Child(root, "Drill", new Vector3(0f, 0.8f, 2.5f));
+        BoxCollider box = drill.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(1.5f, 1f, 1.5f);
+        drill.AddComponent<AudioSource>().clip = Clip();
+        DrillerDamageArea area = drill.AddComponent<DrillerDamageArea>();
+        area.Damage = 25f;
+        area.OnlyDamageEveryXSeconds = 1f;
+        area.DamageParticles = new[] { Child(drill, "Sparks", Vector3.zero).AddComponent<ParticleSystem>() };
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The dynamite enemy: armed a second after it appears (one hit point left), it dies on
+    /// touching a player and its destroy animation spawns the explosion.
+    /// </summary>
+    public static GameObject Dynamite()
+    {
+        GameObject root = Driving("dynamite", 20f);
+        DynaMite d = root.AddComponent<DynaMite>();
+        d.ChassisAnim = Child(root, "Chassis", Vector3.zero).AddComponent<Animator>();
+        d.FriendlyExplosion = Prop("FriendlyExplosion", typeof(AudioSource));
+        d.EnableExplosionStatusTime = 1f;
+        d.dynaMiteAudioSource = root.AddComponent<AudioSource>();
+        d.dynaMiteAudioSource.clip = Clip();
+        Destroyer(root, Prop("DynamiteExplosion", typeof(AudioSource)));
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The gold truck: drops a coin for every 10 damage (health 100) and six more when destroyed.
+    /// </summary>
+    public static GameObject GoldTruck()
+    {
+        GameObject root = Driving("goldtruck", 100f);
+        GoldTruck truck = root.AddComponent<GoldTruck>();
+        truck.CoinPrefab = Weapons.Pickup(1f, 0f, 0f);
+        truck.DamagePerDrop = 10f;
+        truck.GoldValuePerSingleDrop = 2f;
+        truck.GoldValueFinalDrop = 5f;
+        truck.GoldCoinCount = 6;
+        truck.DamageableComponent = root.GetComponent<Damageable>();
+        truck.ChainA = Child(root, "ChainA", Vector3.zero);
+        truck.SpawnPosition = Child(root, "CoinSpawn", new Vector3(0f, 2f, -2f)).transform;
+        root.GetComponent<Damageable>().mOnDeath.AddListener(truck.DropManyCoins);
+        Destroyer(root, Prop("TruckExplosion", typeof(AudioSource)));
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The sucker: its turret's gun drains 5 pressure a second from the nearest player within
+    /// 22 m (a pill flies from the player to it) and, destroyed, drops that pressure as pickups.
+    /// </summary>
+    public static GameObject Sucker()
+    {
+        GameObject root = Driving("sucker", 40f);
+        GameObject turret = Child(root, "Turret", new Vector3(0f, 1.4f, 0f));
+        EnemyTurret t = turret.AddComponent<EnemyTurret>();
+        t.ReferenceBody = root.transform;
+        t.ReferenceVectorForward = Vector3.forward;
+        t.ReferenceVectorUp = Vector3.up;
+        t.ReferenceVectorLeft = Vector3.left;
+        t.RotationSpeed = 180f;
+        GameObject nozzle = Child(turret, "Nozzle", Vector3.zero);
+        nozzle.AddComponent<AudioSource>().clip = Clip();
+        nozzle.AddComponent<CollectableDropper>();
+        Sucker sucker = nozzle.AddComponent<Sucker>();
+        sucker.Turret = t;
+        GameObject pill = Root("SuckedPressure");
+        pill.AddComponent<SuckedPressure>().Speed = 2f;
+        sucker.SuckedPressurePillPrefab = EngineDriver.MakePrefab(pill);
+        sucker.SpawnedPressurePrefab = Weapons.Pickup(0f, 0f, 1f).GetComponent<Collectable>();
+        t.Gun = sucker;
+        root.GetComponent<VehicleControler>().Gun = sucker;
+        root.GetComponent<Damageable>().mOnDeath.AddListener(sucker.SpawnSuckerReward);
+        Destroyer(root, Prop("SuckerExplosion", typeof(AudioSource)));
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// A driving enemy's body with the keys AIBase drives it by (0.3 screens ahead, mid lane).
+    /// </summary>
+    static GameObject Driving(string name, float health)
+    {
+        GameObject root = Body(name, health);
+        SetKeys(root.AddComponent<AIMovementKeys>(), 0.3f, 0.5f, 0f);
+        root.AddComponent<AIBase>();
+        return root;
+    }
+
+    /// <summary>
+    /// The destroy animation its death sets off: the explosion spawned where it stood.
+    /// </summary>
+    static void Destroyer(GameObject root, GameObject explosion)
+    {
+        VehicleDestroyAnimation anim = root.AddComponent<VehicleDestroyAnimation>();
+        anim.SpawnOnExplosion = new[] { explosion };
+        anim.ExplosionPositions = new Vector3[0];
+        anim.ExplosionParts = new VehicleDestroyAnimation.DebrisPart[0];
+        anim.DetachAndPreserveObjects = new GameObject[0];
+        root.GetComponent<Damageable>().mOnDeath.AddListener(anim.Explode);
+    }
+
     static void SetKeys(AIMovementKeys keys, float frontBack, float leftRight, float shoot)
     {
         keys.FrontBackOverTime = AnimationCurve.Linear(0f, frontBack, 60f, frontBack);

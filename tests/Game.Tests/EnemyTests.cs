@@ -67,6 +67,12 @@ namespace Game.Tests
             PlayerInformation info = go.AddComponent<PlayerInformation>();
             info.playerNumber = number;
             info.enabled = false;
+            // Its two driver figures (player two drives Tiki).
+            info.DriverMorgan = new GameObject("DriverMorgan");
+            info.DriverMorgan.transform.SetParent(go.transform, false);
+            info.DriverTiki = new GameObject("DriverTiki");
+            info.DriverTiki.transform.SetParent(go.transform, false);
+            info.ColoredBuggyParts = new PlayerInformation.ColoredBuggyPart[0];
             go.SetActive(true);
             info.Init(number);
             return info;
@@ -314,6 +320,193 @@ namespace Game.Tests
             Move(player, new Vector3(-10f, 0f, 100f));
             EngineDriver.RunSeconds(1f);
             Assert.True(turret.forward.x < -0.9f);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // The track's ground (Track layer) under the stretch the tests use.
+        static void Ground()
+        {
+            GameObject ground = new GameObject("Ground");
+            ground.layer = LayerMask.NameToLayer("Track");
+            BoxCollider box = ground.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, -0.5f, 300f);
+            box.size = new Vector3(40f, 1f, 800f);
+        }
+
+        [Fact]
+        public void ATurretAimsAtTheNearestPlayerWithinItsLimitsAndFiresAndTheTeslaGunChargesAndArcs()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 60f));
+            PlayerInformation two = Player(PlayerInformation.PlayerNumber.two, new Vector3(-10f, 0f, 125f));
+            two.UpdateAverageSectorCoords();
+            // A post facing down the track towards the players, free to turn 60 degrees either way.
+            GameObject post = UnityEngine.Object.Instantiate(Enemies.GunTurret(60f), new Vector3(0f, 0f, 150f), Quaternion.Euler(0f, 180f, 0f));
+            Transform turret = post.transform.Find("Turret");
+            VehicleGun gun = turret.GetComponentInChildren<VehicleGun>();
+            EngineDriver.RunSeconds(0.5f);
+            // It turns to player two, the nearer one, and fires at it (within 50 m).
+            Vector3 toTwo = two.transform.position - turret.position;
+            Assert.True(Vector3.Dot(turret.forward, new Vector3(toTwo.x, 0f, toTwo.z).normalized) > 0.99f);
+            Assert.True(gun.ShootingState());
+            Assert.NotEmpty(Active("TurretGunShell(Clone)"));
+
+            // Player one off to its side and out of range, player two gone far back: it stops at
+            // its limit, 60 degrees off its forward, and stops firing five seconds after it began.
+            Move(two, new Vector3(-10f, 0f, -100f));
+            Move(player, new Vector3(60f, 0f, 150f));
+            EngineDriver.RunSeconds(5f);
+            Assert.Equal(0.866f, turret.forward.x, 2);
+            Assert.Equal(-0.5f, turret.forward.z, 2);
+            Assert.False(gun.ShootingState());
+            Assert.Empty(EngineDriver.Exceptions);
+
+            // The tesla gun, its target 20 m ahead, pinned to the ground below.
+            Ground();
+            GameObject teslaGo = UnityEngine.Object.Instantiate(Enemies.TeslaGun(), new Vector3(0f, 3f, 100f), Quaternion.identity);
+            EnemyTeslaGun tesla = teslaGo.GetComponent<EnemyTeslaGun>();
+            EngineDriver.RunFrame();
+            Assert.Equal(0f, tesla.Target.position.y, 3);
+            // Charging takes its time: the charge particles and sound rise to full and stop.
+            tesla.Charge(0.5f);
+            EngineDriver.RunFrame();
+            Assert.True(tesla.Charging);
+            Assert.True(tesla.ChargeMuzzle.emission.enabled);
+            Assert.True(tesla.ChargeSound.isPlaying);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.False(tesla.Charging);
+            Assert.False(tesla.ChargeMuzzle.emission.enabled);
+            Assert.Equal(1.6f, tesla.ChargeSound.pitch, 3);
+
+            // Fired, the arc runs from its origin up over (5 m at the middle) and down to the target,
+            // and impacts strike the target every 0.1 s until it stops.
+            tesla.Shoot(true);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.True(tesla.LightningArc.gameObject.activeSelf);
+            Assert.Equal(tesla.ArcOrigin.position, tesla.LightningArc.GetPosition(0));
+            Assert.Equal(tesla.Target.position, tesla.LightningArc.GetPosition(9));
+            float straight = Mathf.Lerp(tesla.ArcOrigin.position.y, 0f, 0.444f);
+            Assert.InRange(tesla.ArcNodes[3].position.y, straight + 4.9f - 0.75f, straight + 4.9f + 0.75f);
+            GameObject[] impacts = Active("TeslaImpact(Clone)");
+            Assert.InRange(impacts.Length, 4, 6);
+            Assert.All(impacts, i => Assert.Equal(120f, i.transform.position.z, 3));
+            tesla.Shoot(false);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(tesla.LightningArc.gameObject.activeSelf);
+            Assert.Equal(impacts.Length, Active("TeslaImpact(Clone)").Length);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheBlimpDropsMinesTheDrillerRamsAndTheDynamiteBlowsUpOnContact()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            // The blimp makes for its place half a screen ahead, in lane 0.3, and drops a mine each
+            // time its shooting curve rises (1 s and 3 s in), opening its rosette first.
+            GameObject blimp = UnityEngine.Object.Instantiate(Enemies.Blimp(), new Vector3(0f, 12f, 90f), Quaternion.identity);
+            EngineDriver.RunSeconds(1.2f);
+            Assert.True(blimp.transform.Find("Rosetta").GetComponent<Animator>().GetBool("open"));
+            GameObject[] mines = Active("Mine(Clone)");
+            Assert.Single(mines);
+            Assert.True(mines[0].GetComponent<Rigidbody>().velocity.z > 0f);
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(2, Active("Mine(Clone)").Length);
+            Assert.True(blimp.transform.position.z > 100f);
+            Assert.True(blimp.transform.position.x < 0f);
+            Assert.Equal(12f, blimp.transform.position.y, 1);
+            // At the end of its stretch it rises away and is gone ten seconds later.
+            Enemies.BlimpEnd().transform.position = blimp.transform.position;
+            EngineDriver.RunSeconds(2f);
+            Assert.True(blimp.transform.position.y > 12.5f);
+            EngineDriver.RunSeconds(8.5f);
+            Assert.True(blimp == null);
+
+            // The driller behind the player aims at it, boosts and drills after its delay; its drill
+            // hurts the player it touches, then it cools down.
+            Damageable health = player.GetComponent<Damageable>();
+            GameObject driller = Place(Enemies.Driller(), new Vector3(-10f, 0f, 85f));
+            AIMovementKeys keys = driller.GetComponent<AIMovementKeys>();
+            DrillerDamageArea drill = driller.GetComponentInChildren<DrillerDamageArea>();
+            EngineDriver.RunFrames(2);
+            Assert.True(keys.AimAtPlayer);
+            Assert.Same(player, keys.TargetPlayer);
+            Assert.False(drill.DrillActive);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.True(drill.DrillActive);
+            Assert.True(driller.GetComponent<VehicleControler>().IsBoosting);
+            Move(player, drill.transform.position);
+            EngineDriver.RunFrames(2);
+            Assert.Equal(75f, health.Health, 3);
+            Assert.True(drill.DamageParticles[0].isPlaying);
+            EngineDriver.RunSeconds(1f);
+            Assert.False(drill.DrillActive);
+            Assert.False(keys.AimAtPlayer);
+            Assert.False(driller.GetComponent<VehicleControler>().IsBoosting);
+            UnityEngine.Object.Destroy(driller);
+
+            // The dynamite enemy does nothing on contact until armed; armed, it blows up on touching
+            // the player.
+            Move(player, new Vector3(0f, 0f, 100f));
+            GameObject dynamite = Place(Enemies.Dynamite(), new Vector3(0f, 0f, 100f));
+            Damageable dynamiteHealth = dynamite.GetComponent<Damageable>();
+            EngineDriver.RunFrames(3);
+            Assert.False(dynamiteHealth.isDead());
+            Move(player, new Vector3(0f, 0f, 80f));
+            EngineDriver.RunSeconds(1.1f);
+            Assert.True(dynamite.transform.Find("Chassis").GetComponent<Animator>().GetBool("init"));
+            Assert.Equal(1f, dynamiteHealth.Health);
+            Move(player, dynamite.transform.position);
+            EngineDriver.RunFrames(3);
+            Assert.True(dynamiteHealth.isDead());
+            Assert.Single(Active("DynamiteExplosion(Clone)"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheGoldTruckDropsCoinsWhenHitAndTheSuckerDrainsPressure()
+        {
+            PlayerInformation player = World();
+            Move(player, new Vector3(0f, 0f, 100f));
+            // A coin for every 10 damage, the chain falls below half health; destroyed, it drops the
+            // coins left (ten in all) and six more.
+            GameObject truck = Place(Enemies.GoldTruck(), new Vector3(10f, 0f, 120f));
+            Damageable truckHealth = truck.GetComponent<Damageable>();
+            EngineDriver.RunFrame();
+            truckHealth.Damage(10f, Damageable.DamageType.playerOne);
+            Assert.Single(Active("Pickup(Clone)"));
+            truckHealth.Damage(10f, Damageable.DamageType.playerOne);
+            Assert.True(truck.transform.Find("ChainA").gameObject.activeSelf);
+            truckHealth.Damage(40f, Damageable.DamageType.playerOne);
+            Assert.Equal(6, Active("Pickup(Clone)").Length);
+            Assert.False(truck.transform.Find("ChainA").gameObject.activeSelf);
+            truckHealth.Damage(40f, Damageable.DamageType.playerOne);
+            Assert.True(truckHealth.isDead());
+            Assert.Equal(16, Active("Pickup(Clone)").Length);
+            Assert.Empty(EngineDriver.Exceptions);
+            UnityEngine.Object.Destroy(truck);
+            foreach (GameObject coin in Active("Pickup(Clone)"))
+            {
+                coin.Recycle();
+            }
+
+            // The sucker drains 5 pressure a second from the player within 22 m, a pill flying
+            // from the player to it each time; out of range it drains nothing.
+            GameObject sucker = Place(Enemies.Sucker(), new Vector3(5f, 0f, 110f));
+            EngineDriver.RunSeconds(1.1f);
+            Assert.Equal(95f, player.Pressure, 3);
+            Assert.Single(Active("SuckedPressure(Clone)"));
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(85f, player.Pressure, 3);
+            Move(player, new Vector3(0f, 0f, 70f));
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(85f, player.Pressure, 3);
+            // Destroyed, it gives back what it drained as pressure pickups.
+            sucker.GetComponent<Damageable>().Damage(40f, Damageable.DamageType.playerOne);
+            EngineDriver.RunFrame();
+            GameObject[] pills = Active("Pickup(Clone)");
+            Assert.Equal(3, pills.Length);
+            Assert.All(pills, p => Assert.Equal(5f, p.GetComponent<Collectable>().PressureValue, 3));
             Assert.Empty(EngineDriver.Exceptions);
         }
 
