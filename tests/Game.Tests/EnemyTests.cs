@@ -529,6 +529,12 @@ namespace Game.Tests
             fade.SetActive(false);
             GameConsole.instance.FadeToBlackImage = fade.AddComponent<UnityEngine.UI.Image>();
             GameConsole.instance.ScoreGUI = new GameObject("ScoreGUI");
+            // The combo meter a finished level resets.
+            GameObject combo = new GameObject("ComboMeter", typeof(RectTransform));
+            combo.SetActive(false);
+            combo.AddComponent<AudioSource>();
+            Riverbed1Scene.Fill(combo.AddComponent<ComboMeterGUI>());
+            combo.SetActive(true);
             Checkpoint start = new GameObject("StartCheckpoint").AddComponent<Checkpoint>();
             start.IsStart = true;
             Checkpoint.StartCheckpoint = start;
@@ -536,6 +542,127 @@ namespace Game.Tests
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             return cam;
+        }
+
+        [Fact]
+        public void TheMantisLosesItsTrailersFortressAndHeadInTurnOnTheBossBarAndItsDefeatFinishesTheLevel()
+        {
+            PlayerInformation player = World();
+            BossLevel(10);
+            Move(player, new Vector3(0f, 0f, 100f));
+            MantisMain mantis = Enemies.Mantis(new Vector3(0f, 0f, 160f));
+            EngineDriver.RunFrames(2);
+            BossBarGUI bar = BossBarGUI.instance;
+            Assert.True(bar.HudElement.activeSelf);
+            Assert.Equal(1f, bar.HealthBar.fillAmount);
+            Func<int, MantisTrailer> trailer = i => mantis.transform.Find("Trailer" + i).GetComponent<MantisTrailer>();
+            Func<int, string, Damageable> chain = (i, side) => trailer(i).transform.Find(side).GetComponent<Damageable>();
+
+            // The first trailer's chains hold until a player drives up to its ramp.
+            chain(0, "ChainL").Damage(30f, Damageable.DamageType.playerOne);
+            Assert.False(chain(0, "ChainL").isDead());
+            Move(player, trailer(0).transform.Find("MakeVulnerable").position);
+            EngineDriver.RunFrames(2);
+            for (int i = 0; i < 3; i++)
+            {
+                // Both chains broken, the ramp opens, the turrets blow up and a ninth of the bar goes.
+                GameObject[] tubes = trailer(i).Tubes;
+                Assert.False(chain(i, "ChainL").isInvincible());
+                chain(i, "ChainL").Damage(30f, Damageable.DamageType.playerOne);
+                chain(i, "ChainR").Damage(30f, Damageable.DamageType.playerOne);
+                Assert.Equal(1f - (i + 1) / 9f, bar.HealthBar.fillAmount, 3);
+                Assert.True(trailer(i).RampAnimator.GetBool("open"));
+                Assert.False(trailer(i).BlockCollider.activeSelf);
+                Assert.Equal(i + 1, Active("TurretExplosion(Clone)").Length);
+                // The tubes roll out towards the players and fall apart; the next trailer's chains unlock.
+                EngineDriver.RunSeconds(1.8f);
+                Assert.All(tubes, t => Assert.Null(t.transform.parent));
+                float z = tubes[2].transform.position.z;
+                EngineDriver.RunFrames(5);
+                Assert.True(tubes[2].transform.position.z < z);
+                EngineDriver.RunSeconds(1.2f);
+                Assert.All(tubes, t => Assert.True(t == null || t.GetComponent<Damageable>().isDead()));
+                if (i < 2)
+                {
+                    Assert.False(chain(i + 1, "ChainR").isInvincible());
+                }
+                // The ramp's animation lets it go; it slides off behind.
+                trailer(i).RampAnimator.GetComponent<MantisRamp>().ReleaseRamp();
+                trailer(i).DropTrailerAnimationFinished();
+                Assert.True(trailer(i).PhysicalTrailer.activeSelf);
+            }
+            Assert.Equal(3, Active("DetachedRamp(Clone)").Length);
+            Assert.Equal(9, Active("TubeExplosion(Clone)").Length);
+
+            // The fortress's modules can be hit only while their doors are open to refill.
+            MantisFortressMain fortress = mantis.Fortress;
+            fortress.StartFortressPatterns();
+            EngineDriver.RunSeconds(1f);
+            Assert.True(fortress.Modules[0].Shooting);
+            Assert.True(fortress.Modules[0].GetComponent<Damageable>().isInvincible());
+            EngineDriver.RunSeconds(1.9f);
+            Assert.True(fortress.Modules[0].LavaFlow.activeSelf);
+            Assert.False(fortress.Modules[0].GetComponent<Damageable>().isInvincible());
+            foreach (MantisFortressModule module in fortress.Modules)
+            {
+                module.GetComponent<Damageable>().Damage(20f, Damageable.DamageType.playerOne);
+                Assert.True(module.Dead);
+            }
+            // Five modules take a third of the bar; the grenadiers have opened up and the fortress
+            // tumbles and blows up.
+            Assert.Equal(1f / 3f, bar.HealthBar.fillAmount, 3);
+            Assert.True(fortress.Grenadiers[0].ShootingState());
+            Assert.True(fortress.MantisTumble.GetBool("tumble"));
+            EngineDriver.RunSeconds(1f);
+            Assert.True(fortress == null);
+
+            // The head: ready, it idles with its wheels shut, then bombs the far player.
+            MantisHead head = mantis.GetComponentInChildren<MantisHead>();
+            MantisHeadAnimKeyForwarder keys = head.HeadAnimator.GetComponent<MantisHeadAnimKeyForwarder>();
+            head.GetReady();
+            keys.ReadyFinished();
+            Assert.True(head.LeftWheel.isInvincible());
+            EngineDriver.RunSeconds(1.1f);
+            Assert.True(head.HeadAnimator.GetBool("open"));
+            keys.OpenFinished();
+            EngineDriver.RunFrame();
+            Assert.True(head.Cannon.ShootingState());
+            EngineDriver.RunSeconds(1.1f);
+            Assert.False(head.Cannon.ShootingState());
+            Assert.True(head.HeadAnimator.GetBool("close"));
+            // A player close by is threatened; while it threatens, its wheels can be hit.
+            // (The boss drives on; the player keeps up 15 m behind the head.)
+            keys.CloseFinished();
+            for (int f = 0; f < 70; f++)
+            {
+                Move(player, head.transform.position - new Vector3(0f, 0f, 15f));
+                EngineDriver.RunFrame();
+            }
+            Assert.True(head.HeadAnimator.GetBool("threat"));
+            keys.ThreatFinished();
+            Assert.False(head.LeftWheel.isInvincible());
+            head.LeftWheel.Damage(60f, Damageable.DamageType.playerOne);
+            Assert.Equal(1f / 6f, bar.HealthBar.fillAmount, 3);
+            head.RightWheel.Damage(60f, Damageable.DamageType.playerOne);
+            Assert.Equal(0f, bar.HealthBar.fillAmount, 3);
+            Assert.True(head.HeadAnimator.GetBool("die"));
+            Assert.True(player.GetComponent<Damageable>().isInvincible());
+
+            // Its explosions done, it is defeated: the bar goes, and the level finishes with the bonus,
+            // is saved and shows its complete screen.
+            EngineDriver.RunSeconds(1.5f);
+            Assert.True(BossBarGUI.instance.GetComponent<Animator>().GetBool("disable"));
+            Assert.False(mantis.FinalCollider.activeSelf);
+            int score = PlayerInformation.LevelScore;
+            EngineDriver.RunSeconds(1.6f);
+            Assert.True(LevelInfo.Instance.LevelFinished);
+            Assert.True(PlayerInformation.LevelScore >= score + 1000);
+            EngineDriver.RunSeconds(3f);
+            Assert.True((int)ProgressData.GetLevelRank(10) > 1);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.True(mantis.CompleteTitle.GetBool("showTitle"));
+            Assert.True(mantis.CompleteScreen.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
         }
 
         [Fact]
