@@ -270,4 +270,172 @@ public static partial class Enemies
         impact.ProjectorObject = Child(root, "Projector", Vector3.zero);
         return EngineDriver.MakePrefab(root);
     }
+
+    /// <summary>
+    /// The Wellnesstrain's Metalcount on its rails (x -8 and 8): its trigger body (stunned by a
+    /// barrel, hurt only while stunned), the shield belt that bombs break, the quencher guns, bomb
+    /// dropper and bullet gun, its helpers (hornets, then a spa tank), the last-phase collider and
+    /// the end cutscene that finishes the level. Built active in the level.
+    /// </summary>
+    public static WellnesstrainMetalcount Metalcount(Vector3 position, Shredder shredder)
+    {
+        GameObject root = Root("Metalcount");
+        root.tag = "enemy";
+        root.layer = LayerMask.NameToLayer("Vehicle");
+        root.transform.position = position;
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        BoxCollider body = root.AddComponent<BoxCollider>();
+        body.isTrigger = true;
+        body.center = new Vector3(0f, 3f, 0f);
+        body.size = new Vector3(8f, 6f, 8f);
+        Damageable damageable = root.AddComponent<Damageable>();
+        damageable.InitialHealth = 100000f;
+        damageable.SetInvincible(true);
+        root.AddComponent<FlashEffect>();
+        WellnesstrainMetalcount boss = root.AddComponent<WellnesstrainMetalcount>();
+        boss.SpeedOverSignedDistance = AnimationCurve.Linear(-100f, -200f, 100f, 200f);
+        boss.StunnedTime = 1f;
+        boss.FallBehindTime = 1.5f;
+        boss.SpawnDelayTime = 2f;
+        boss.LeftRailX = -8f;
+        boss.RightRailX = 8f;
+        boss.DamageableBody = damageable;
+        boss.FlashBody = root.GetComponent<FlashEffect>();
+
+        GameObject belt = Child(root, "Belt", new Vector3(0f, 3f, 0f));
+        boss.Belt = belt.transform;
+        boss.BeltFlash = Child(belt, "BeltFlash", Vector3.zero).AddComponent<FlashEffect>();
+        boss.BeltParticles = Child(belt, "BeltParticles", Vector3.zero).AddComponent<ParticleSystem>();
+        boss.BeltDestroyParticles = Child(belt, "BeltDestroyParticles", Vector3.zero).AddComponent<ParticleSystem>();
+        boss.BeltSpinningSpeed = 90f;
+        boss.IntactShield = Child(belt, "IntactShield", Vector3.zero).AddComponent<MeshRenderer>();
+        boss.DamagedShield = Child(belt, "DamagedShield", Vector3.zero).AddComponent<MeshRenderer>();
+        boss.DamagedShield.enabled = false;
+
+        boss.Phase1Gun_L = Gun(root, "Phase1GunL", 0.1f);
+        boss.Phase1Gun_R = Gun(root, "Phase1GunR", 0.1f);
+        boss.Phase2Gun_L = Gun(root, "Phase2GunL", 0.1f);
+        boss.Phase2Gun_R = Gun(root, "Phase2GunR", 0.1f);
+        boss.Phase1GunParticles_L = boss.Phase1Gun_L.gameObject.AddComponent<ParticleSystem>();
+        boss.Phase1GunParticles_R = boss.Phase1Gun_R.gameObject.AddComponent<ParticleSystem>();
+        boss.Phase2GunParticles_L = boss.Phase2Gun_L.gameObject.AddComponent<ParticleSystem>();
+        boss.Phase2GunParticles_R = boss.Phase2Gun_R.gameObject.AddComponent<ParticleSystem>();
+        GameObject dropper = Child(root, "BombDropper", new Vector3(0f, 4f, 0f));
+        boss.BombDropper = dropper.AddComponent<VehicleGun>();
+        boss.BombDropper.ShootPeriod = 0.3f;
+        boss.BombDropper.BulletPrefab = WellnessBomb();
+        boss.BombDropper.BulletsFriendly = boss.BombDropper.BulletPrefab;
+        boss.BombDropperVelocities = new[] { -6f, 0f, 6f };
+        boss.BulletGun = Gun(root, "BulletGun", 0.2f);
+        boss.StreamPatterns = new[] { new WellnesstrainMetalcount.QuencherStreamPatterns { duration = 2f, XOffsetOverTime = AnimationCurve.Linear(0f, 0f, 2f, 6f) } };
+        boss.BulletShootPatterns = new[] { new WellnesstrainMetalcount.BulletPattern { angles = new[] { -20f, 0f, 20f } } };
+        boss.MaxHealth_Easy = 1200f;
+        boss.MaxHealth_Medium = 1200f;
+        boss.MaxHealth_Hard = 1200f;
+        GameObject model = Child(root, "Model", Vector3.zero);
+        boss.MetalcountAnimator = model.AddComponent<Animator>();
+        model.AddComponent<WellnesstrainAnimKeyForwarder>();
+        boss.StompEffectPrefab = Prop("StompEffect", typeof(AudioSource));
+        boss.StompPosition = Child(root, "StompPosition", new Vector3(0f, 0f, -4f)).transform;
+        boss.ExplosionPrefab = Prop("MetalcountExplosion", typeof(AudioSource));
+        boss.ExplosionPosions = new[] { Child(root, "Explosion0", new Vector3(-2f, 4f, 0f)).transform, Child(root, "Explosion1", new Vector3(2f, 4f, 0f)).transform };
+        boss.ShredderVehicle = shredder;
+        boss.HornetPrefab = Vehicle("hornet");
+        boss.SpatankPrefab = Vehicle("spatank", 80f);
+        boss.ScreenRelSpawnFrontBack = 0.6f;
+        boss.StunnedAudioClips = new[] { Clip() };
+        boss.StunnedSounds = root.AddComponent<AudioSource>();
+        boss.ShieldDamageAudioClips = new[] { Clip() };
+        boss.ShieldDamageSound = belt.AddComponent<AudioSource>();
+        boss.ShieldDestroyedAudioClips = new[] { Clip() };
+        boss.ShieldDestroyedSound = boss.BeltParticles.gameObject.AddComponent<AudioSource>();
+        boss.BombsDropAudioClips = new[] { Clip() };
+        boss.BombsDropSound = dropper.AddComponent<AudioSource>();
+        boss.Phase3Collider = Child(root, "Phase3Collider", new Vector3(0f, 3f, 0f));
+        boss.Phase3Collider.layer = root.layer;
+        boss.Phase3Collider.AddComponent<BoxCollider>().size = new Vector3(10f, 6f, 10f);
+        boss.Phase3Collider.SetActive(false);
+
+        GameObject cutscene = Child(root, "EndCutscene", Vector3.zero);
+        cutscene.SetActive(false);
+        cutscene.AddComponent<AudioSource>();
+        WellnesstrainEnding ending = cutscene.AddComponent<WellnesstrainEnding>();
+        ending.ExplosionPositions = boss.ExplosionPosions;
+        ending.Explosions = new[] { boss.ExplosionPrefab, boss.ExplosionPrefab };
+        ending.MetalcountAnimator = boss.MetalcountAnimator;
+        ending.CompleteScreen = Child(cutscene, "CompleteScreen", Vector3.zero);
+        ending.CompleteScreen.SetActive(false);
+        ending.CompleteTitle = Child(cutscene, "CompleteTitle", Vector3.zero).AddComponent<Animator>();
+        boss.EndCutscene = cutscene;
+        root.SetActive(true);
+        return boss;
+    }
+
+    /// <summary>
+    /// The Metalcount's bomb (pooled): blinks down its four-second fuse, bounces off players and
+    /// breaks the belt of the boss whose vehicle colliders it explodes among.
+    /// </summary>
+    static GameObject WellnessBomb()
+    {
+        GameObject root = Root("Bomb");
+        root.tag = "bomb";
+        root.AddComponent<Rigidbody>();
+        SphereCollider c = root.AddComponent<SphereCollider>();
+        c.isTrigger = true;
+        c.radius = 4f;
+        root.AddComponent<Damageable>().InitialHealth = 10f;
+        root.AddComponent<AudioSource>().clip = Clip();
+        root.AddComponent<TrailRenderer>();
+        WellnesstrainBomb bomb = root.AddComponent<WellnesstrainBomb>();
+        bomb.BounceFactor = 10f;
+        bomb.SpawnOnExplode = Prop("BombExplosion", typeof(AudioSource));
+        bomb.Timer = 4f;
+        bomb.PushvelocityOverFactor = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        bomb.BombRenderer = Child(root, "Model", Vector3.zero).AddComponent<MeshRenderer>();
+        bomb.BombRenderer.material = new Material(Shader.Find("Standard")) { name = "Bomb" };
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// An explosive barrel (as the players push them at the Metalcount).
+    /// </summary>
+    public static GameObject Barrel()
+    {
+        GameObject root = Root("Barrel");
+        root.AddComponent<Rigidbody>();
+        root.AddComponent<BoxCollider>();
+        root.AddComponent<Explosive>().SpawnOnExplosion = new[] { Prop("BarrelExplosion", typeof(AudioSource)) };
+        return EngineDriver.MakePrefab(root);
+    }
+
+    /// <summary>
+    /// The train's scrolling surroundings: two 1000 m segments, the start area and the block
+    /// collider raised when the train starts.
+    /// </summary>
+    public static WellnesstrainScrollingEnv ScrollingEnv()
+    {
+        GameObject root = new GameObject("ScrollingEnv");
+        WellnesstrainScrollingEnv env = root.AddComponent<WellnesstrainScrollingEnv>();
+        env.MaxSpeed = 30f;
+        env.Acceleration = 10f;
+        env.StartArea = new GameObject("StartArea");
+        env.TrainBlockCollider = new GameObject("TrainBlockCollider");
+        env.TrainBlockCollider.SetActive(false);
+        env.SegmentA = new GameObject("SegmentA").transform;
+        env.SegmentB = new GameObject("SegmentB").transform;
+        env.SegmentB.position = new Vector3(0f, 0f, -1000f);
+        return env;
+    }
+
+    /// <summary>
+    /// A barrel-holder switch on a train wagon: its holders show only while barrels are handed out.
+    /// </summary>
+    public static WellnesstrainBarrelHolderSwitch BarrelHolderSwitch()
+    {
+        GameObject root = Root("BarrelHolderSwitch");
+        WellnesstrainBarrelHolderSwitch s = root.AddComponent<WellnesstrainBarrelHolderSwitch>();
+        s.BarrelholderObjects = new[] { Child(root, "HolderL", Vector3.zero), Child(root, "HolderR", Vector3.zero) };
+        root.SetActive(true);
+        return s;
+    }
 }

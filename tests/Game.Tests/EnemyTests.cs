@@ -665,6 +665,120 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        // The level's shredder, parked far behind (the Metalcount backs it off when it dies).
+        static Shredder ParkedShredder()
+        {
+            GameObject go = new GameObject("Shredder");
+            go.SetActive(false);
+            Shredder shredder = go.AddComponent<Shredder>();
+            shredder.SpeedModifier = AnimationCurve.Linear(-1f, 0f, 1f, 0f);
+            shredder.FollowSectormapHeight = false;
+            go.transform.position = new Vector3(0f, 0f, -50f);
+            go.SetActive(true);
+            return shredder;
+        }
+
+        [Fact]
+        public void TheWellnesstrainsMetalcountIsStunnedByBarrelsLosesItsBeltToBombsStompsAndItsDefeatFinishesTheLevel()
+        {
+            PlayerInformation player = World();
+            BossLevel(21);
+            Move(player, new Vector3(0f, 0f, 100f));
+            // The train starts: the surroundings scroll past, the block collider rises; the segments
+            // leapfrog.
+            WellnesstrainScrollingEnv env = Enemies.ScrollingEnv();
+            env.StartTrain();
+            EngineDriver.RunSeconds(1f);
+            Assert.True(env.TrainBlockCollider.activeSelf);
+            Assert.InRange(env.transform.position.z, 4f, 6f);
+            env.PutSegmentAToFront();
+            Assert.Equal(env.SegmentB.position.z - 1000f, env.SegmentA.position.z, 3);
+            Assert.False(env.StartArea.activeSelf);
+
+            Shredder shredder = ParkedShredder();
+            WellnesstrainMetalcount boss = Enemies.Metalcount(new Vector3(-8f, 0f, 70f), shredder);
+            Damageable body = boss.DamageableBody;
+            // It keeps 15 m off the players, turns and streams from its inner gun; hornets come.
+            EngineDriver.RunSeconds(2.6f);
+            Assert.True(BossBarGUI.instance.HudElement.activeSelf);
+            Assert.Equal(85f, boss.transform.position.z, 0);
+            Assert.True(boss.MetalcountAnimator.GetBool("turn_right"));
+            Assert.True(boss.Phase1Gun_R.ShootingState());
+            GameObject[] hornets = Active("hornet(Clone)");
+            Assert.Equal(2, hornets.Length);
+            // Hits do nothing until a barrel stuns it.
+            body.Damage(100f, Damageable.DamageType.playerOne);
+            Assert.Equal(1f, BossBarGUI.instance.HealthBar.fillAmount);
+
+            Action stunAndHit = () =>
+            {
+                GameObject barrel = Place(Enemies.Barrel(), boss.transform.position + Vector3.up * 3f);
+                EngineDriver.RunFrames(2);
+                Assert.True(barrel == null);
+                Assert.True(boss.MetalcountAnimator.GetBool("stunned"));
+                Assert.False(boss.Phase1Gun_R.ShootingState());
+                EngineDriver.RunSeconds(0.9f);
+                Assert.False(body.isInvincible());
+                body.Damage(401f, Damageable.DamageType.playerOne);
+                EngineDriver.RunSeconds(2.6f);
+            };
+            // Stunned and hit below two thirds, it changes rails for its second phase.
+            stunAndHit();
+            Assert.Single(Active("BarrelExplosion(Clone)"));
+            Assert.Equal(799f / 1200f, BossBarGUI.instance.HealthBar.fillAmount, 2);
+            Assert.True(body.isInvincible());
+            Assert.Equal(8f, boss.transform.position.x, 3);
+            // Again, below a third: its body shuts, its belt is all that can be hit; it moves to the
+            // middle, its helpers are gone, barrels are no longer handed out, and it drops bombs.
+            EngineDriver.RunSeconds(1.6f);
+            stunAndHit();
+            Assert.Equal(398f / 1200f, BossBarGUI.instance.HealthBar.fillAmount, 2);
+            Assert.False(boss.GetComponent<Collider>().enabled);
+            Assert.True(boss.Phase3Collider.activeSelf);
+            Assert.Equal(0f, boss.transform.position.x, 3);
+            Assert.All(hornets, h => Assert.True(h.GetComponent<Damageable>().isDead()));
+            Assert.False(WellnesstrainBarrelHolderSwitch.SpawnBarrelHolders);
+            Assert.All(Enemies.BarrelHolderSwitch().BarrelholderObjects, h => Assert.False(h.activeSelf));
+            EngineDriver.RunSeconds(3.5f);
+            Assert.True(boss.MetalcountAnimator.GetBool("shoot"));
+            Assert.NotEmpty(Active("Bomb(Clone)"));
+
+            // Five bombs going off against it break the belt (70 each); then its body can be hit,
+            // at half damage.
+            for (int i = 0; i < 5; i++)
+            {
+                GameObject bomb = boss.BombDropper.BulletPrefab.Spawn(boss.Phase3Collider.transform.position);
+                EngineDriver.RunFrames(2);
+                bomb.GetComponent<WellnesstrainBomb>().Explode();
+                Assert.Equal(i >= 1, boss.DamagedShield.enabled);
+                EngineDriver.RunFrame();
+            }
+            Assert.Equal(48f / 1200f, BossBarGUI.instance.HealthBar.fillAmount, 2);
+            Assert.False(body.isInvincible());
+            Assert.Equal(0.5f, body.DamageFactor);
+            Assert.False(boss.Phase3Collider.activeSelf);
+            // It stomps (the stomp's animation event spawns the effect).
+            EngineDriver.RunSeconds(1.6f);
+            Assert.True(boss.MetalcountAnimator.GetBool("stomp"));
+            boss.MetalcountAnimator.GetComponent<WellnesstrainAnimKeyForwarder>().Stomp();
+            Assert.Single(Active("StompEffect(Clone)"));
+
+            // Down: the players are safe, the shredder backs off, and after its explosions the end
+            // cutscene finishes the level with its bonus, saves it and shows the complete screen.
+            int score = PlayerInformation.LevelScore;
+            body.Damage(110f, Damageable.DamageType.playerOne);
+            Assert.True(LevelInfo.Instance.LevelFinished);
+            Assert.True(boss.MetalcountAnimator.GetBool("die"));
+            Assert.True(player.GetComponent<Damageable>().isInvincible());
+            EngineDriver.RunSeconds(2.6f);
+            Assert.True(boss.EndCutscene.activeSelf);
+            Assert.True(PlayerInformation.LevelScore >= score + 1000);
+            Assert.True((int)ProgressData.GetLevelRank(21) > 1);
+            EngineDriver.RunSeconds(4.6f);
+            Assert.True(boss.EndCutscene.GetComponent<WellnesstrainEnding>().CompleteScreen.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
         [Fact]
         public void TheFinalBossDownedByLavaScoresSavesAndLoadsTheCredits()
         {
