@@ -293,8 +293,8 @@ public class TitancountPhase3 : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This gives null when z lies outside the node span or when fewer than two nodes remain. Note
-	/// that it returns the CarrotHelper factor between the bracketing nodes, not an X position.
+	/// This gives null when z lies outside the node span or when fewer than two nodes remain;
+	/// otherwise the path's X at z, between the bracketing nodes as Update follows them.
 	/// </summary>
 	private float? GetPathXPosition(float z)
 	{
@@ -310,7 +310,7 @@ public class TitancountPhase3 : MonoBehaviour
 			
 			if(z > nextZ && z <= previousZ)
 			{
-				return CarrotHelper.faktorAusProzentualenAnteilen(nextZ, previousZ, z);
+				return Mathf.Lerp(node.x, mPathNodes[i].x, CarrotHelper.faktorAusProzentualenAnteilen(nextZ, previousZ, z));
 			}
 		}
 		return null;

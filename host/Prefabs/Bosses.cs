@@ -438,4 +438,83 @@ public static partial class Enemies
         root.SetActive(true);
         return s;
     }
+
+    /// <summary>
+    /// The trigger across the track where the final boss's last phase begins: it lets the boss
+    /// loose, parks the shredder, raises the wall behind and darkens the light.
+    /// </summary>
+    public static GameObject TitancountPhase3Trigger()
+    {
+        GameObject root = Root("TitancountPhase3_Trigger");
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(40f, 10f, 4f);
+        TitancountPhase3_Trigger trigger = root.AddComponent<TitancountPhase3_Trigger>();
+        trigger.SeparatingWall = new GameObject("SeparatingWall");
+        trigger.SeparatingWall.SetActive(false);
+        trigger.NewAmbientColor = new Color(0.5f, 0.2f, 0.1f);
+        trigger.AmbientChangeTime = 1f;
+        trigger.NewFogDistance = 40f;
+        trigger.FogChangeTime = 1f;
+        root.SetActive(true);
+        return root;
+    }
+
+    /// <summary>
+    /// A path appender: hands the last phase the x course of the next stretch (nodes relative to it).
+    /// </summary>
+    public static GameObject PathAppender(params Vector3[] nodes)
+    {
+        GameObject root = Root("TitancountPathAppender");
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(40f, 10f, 4f);
+        root.AddComponent<PathShape>().PathNodes.AddRange(nodes);
+        root.AddComponent<TitancountPathAppender>();
+        root.SetActive(true);
+        return root;
+    }
+
+    /// <summary>
+    /// A breakable flagstone tile of the lava stretch (its trigger on Debris_Trigger, where the last
+    /// phase looks for tiles to break); broken, it shows its broken model and leaves a rising
+    /// collider effect.
+    /// </summary>
+    public static TitancountFlagstone Flagstone(Vector3 position)
+    {
+        GameObject root = Root("Flagstone");
+        root.layer = LayerMask.NameToLayer("Debris_Trigger");
+        root.transform.position = position;
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(36f, 1f, 20f);
+        TitancountFlagstone stone = root.AddComponent<TitancountFlagstone>();
+        stone.BrokenModel = new GameObject("FlagstoneBroken");
+        stone.BrokenModel.transform.position = position;
+
+        GameObject effect = Root("FlagstoneEffect");
+        TitancountFlagstoneEffect e = effect.AddComponent<TitancountFlagstoneEffect>();
+        e.ColliderTransform = Child(effect, "Collider", Vector3.zero).transform;
+        e.ColliderTransform.gameObject.AddComponent<BoxCollider>();
+        e.ColliderLifetime = 0.5f;
+        e.TotalLifetime = 1f;
+        e.Particles = new[] { effect.AddComponent<ParticleSystem>() };
+        stone.TempColliderPrefab = EngineDriver.MakePrefab(effect);
+        root.SetActive(true);
+        return stone;
+    }
+
+    /// <summary>
+    /// A lamp whose lens flares go on and off with it.
+    /// </summary>
+    public static TitancountLampSwitch Lamp()
+    {
+        GameObject root = Root("Lamp");
+        TitancountLampSwitch lamp = root.AddComponent<TitancountLampSwitch>();
+        lamp.LensFlareParent = Child(root, "Flares", Vector3.zero).transform;
+        Child(lamp.LensFlareParent.gameObject, "Flare0", Vector3.zero).AddComponent<LensFlare>();
+        Child(lamp.LensFlareParent.gameObject, "Flare1", Vector3.zero).AddComponent<LensFlare>();
+        root.SetActive(true);
+        return lamp;
+    }
 }

@@ -101,9 +101,13 @@ public static partial class Enemies
     public static TitancountPhase3 TitancountPhase3(GameObject inGameCamera)
     {
         GameObject root = Root("Titancount_Phase3");
-        root.tag = "enemy";
         root.layer = LayerMask.NameToLayer("Vehicle");
         root.AddComponent<Rigidbody>().isKinematic = true;
+        // Its chassis meets the path appenders along the track.
+        BoxCollider chassis = root.AddComponent<BoxCollider>();
+        chassis.isTrigger = true;
+        chassis.center = new Vector3(0f, 0.5f, 0f);
+        chassis.size = new Vector3(12f, 1f, 10f);
         root.AddComponent<Damageable>().InitialHealth = 100000f;
         TitancountPhase3 boss = root.AddComponent<TitancountPhase3>();
         GameObject body = Child(root, "Body", new Vector3(0f, 3f, 0f));

@@ -780,6 +780,60 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFinalBossLastPhaseStartsAtItsTriggerFollowsItsPathAndBreaksTheTilesAwayFromIt()
+        {
+            PlayerInformation player = World();
+            GameObject cam = BossLevel(32);
+            Move(player, new Vector3(0f, 0f, 600f));
+            Shredder shredder = ParkedShredder();
+            TitancountPhase3 boss = Enemies.TitancountPhase3(cam);
+            EngineDriver.RunFrame();
+            boss.Init(300f, 900f);
+            // The lamps' flares go with them.
+            TitancountLampSwitch lamp = Enemies.Lamp();
+            lamp.gameObject.SetActive(false);
+            Assert.All(lamp.LensFlareParent.GetComponentsInChildren<LensFlare>(true), f => Assert.False(f.gameObject.activeSelf));
+            lamp.gameObject.SetActive(true);
+            Assert.All(lamp.LensFlareParent.GetComponentsInChildren<LensFlare>(true), f => Assert.True(f.gameObject.activeSelf));
+
+            // A flagstone 120 m down the track from it; the path it meets keeps to x -10 past there.
+            TitancountFlagstone stone = Enemies.Flagstone(new Vector3(0f, -0.5f, 580f));
+            GameObject appender = Enemies.PathAppender(new Vector3(-10f, 0f, -20f), new Vector3(-10f, 0f, -60f), new Vector3(-10f, 0f, -100f), new Vector3(-10f, 0f, -140f), new Vector3(-10f, 0f, -180f));
+            appender.transform.position = boss.transform.position;
+            EngineDriver.RunFrames(2);
+            Assert.False(appender.activeSelf);
+
+            // The player reaching the trigger lets it loose: the shredder goes, the wall rises.
+            GameObject trigger = Enemies.TitancountPhase3Trigger();
+            trigger.transform.position = player.transform.position;
+            EngineDriver.RunFrames(2);
+            Assert.False(shredder.gameObject.activeSelf);
+            Assert.True(trigger.GetComponent<TitancountPhase3_Trigger>().SeparatingWall.activeSelf);
+            // First a mortar aimed at the player, then two at the flagstone: the path runs on the
+            // left, so they land in the middle and on the right.
+            EngineDriver.RunSeconds(4f);
+            GameObject[] hit = Active("MortarHit(Clone)");
+            Assert.Single(hit);
+            Assert.Equal(600f, hit[0].transform.position.z, 0);
+            EngineDriver.RunSeconds(4.5f);
+            GameObject[] mortars = Active("MortarAimAndHit(Clone)");
+            Assert.Equal(2, mortars.Length);
+            Assert.Equal(new[] { 0f, 12f }, mortars.Select(m => m.transform.position.x).OrderBy(x => x).ToArray());
+            Assert.All(mortars, m => Assert.Equal(580f, m.transform.position.z, 1));
+            // The stone they break shows its broken model and leaves a rising collider for a while.
+            stone.Destroy();
+            Assert.True(stone.BrokenModel.activeSelf);
+            GameObject[] effect = Active("FlagstoneEffect(Clone)");
+            Assert.Single(effect);
+            Transform rising = effect[0].transform.Find("Collider");
+            EngineDriver.RunSeconds(0.3f);
+            Assert.True(rising.position.y > -0.3f);
+            EngineDriver.RunSeconds(0.9f);
+            Assert.Empty(Active("FlagstoneEffect(Clone)"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheFinalBossDownedByLavaScoresSavesAndLoadsTheCredits()
         {
             PlayerInformation player = World();
