@@ -517,4 +517,251 @@ public static partial class Enemies
         root.SetActive(true);
         return lamp;
     }
+
+    /// <summary>
+    /// The final boss as its level holds it: the first phase on the rails (lanes x 4 and -4, the
+    /// track running down -z), holding the second phase, which holds the last; each hands over
+    /// what is left of the health. Its tesla gun aims at the cross it sets on the ground.
+    /// </summary>
+    public static TitancountPhase1 Titancount(GameObject inGameCamera, TrackFactory phase2Factory)
+    {
+        GameObject root = RailBody("Titancount_Phase1");
+        TitancountPhase1 p1 = root.AddComponent<TitancountPhase1>();
+        p1.SpeedOverSignedDistance = AnimationCurve.Linear(-100f, -200f, 100f, 200f);
+        p1.LookDirCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        p1.SwitchLerpCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        p1.LeftLaneX = 4f;
+        p1.RightLaneX = -4f;
+        p1.WheelSparks = new[] { Child(root, "WheelSparks", Vector3.zero).AddComponent<ParticleSystem>() };
+        p1.ShieldCollider = Child(root, "ShieldCollider", new Vector3(0f, 3f, 0f));
+        p1.ShieldCollider.AddComponent<BoxCollider>().size = new Vector3(8f, 6f, 8f);
+        p1.OverflashEffect = Child(root, "Overflash", Vector3.zero);
+        p1.OverflashEffect.SetActive(false);
+        p1.ShieldEffect = Child(root, "ShieldEffect", Vector3.zero);
+        p1.ElectricityLight = Child(root, "ElectricityLight", Vector3.zero);
+        p1.ElectricityLight.SetActive(false);
+        p1.Aim = Child(root, "Aim", Vector3.zero).transform;
+        Child(p1.Aim.gameObject, "AimCross", Vector3.zero);
+        p1.RotationPivot = Child(Child(root, "Turret", new Vector3(0f, 4f, 0f)), "RotationPivot", Vector3.zero).transform;
+        p1.RotationSpeed = 2f;
+        p1.TeslaGun = TeslaGunPart(Child(p1.RotationPivot.gameObject, "TeslaGun", Vector3.zero), p1.Aim);
+        p1.ShotDurarion = 0.3f;
+        p1.TeslaPauseTime = 0.5f;
+        p1.TeslaChargeTime = 0.5f;
+        p1.StunnedTime = 2f;
+        p1.TitancountAnimator = Child(root, "Titancount", Vector3.zero).AddComponent<Animator>();
+        p1.MaxHealth_Easy = 900f;
+        p1.MaxHealth_Medium = 900f;
+        p1.MaxHealth_Hard = 900f;
+        p1.StunnedAudioClips = new[] { Clip() };
+        p1.StunnedSounds = root.AddComponent<AudioSource>();
+        p1.SwitchLaneAudioClips = new[] { Clip() };
+        p1.SwitchLaneSounds = p1.WheelSparks[0].gameObject.AddComponent<AudioSource>();
+        p1.Phase2 = TitancountPhase2(root, inGameCamera, phase2Factory);
+        root.SetActive(true);
+        return p1;
+    }
+
+    /// <summary>
+    /// The second phase on three rails (x 6, 0, -6), built inactive under the first: it loses its
+    /// power (and shield) when its rail's power is cut and retreats to another rail, picking the
+    /// track's tiles for it; it alternates quencher shots and rock drops.
+    /// </summary>
+    static TitancountPhase2 TitancountPhase2(GameObject parent, GameObject inGameCamera, TrackFactory factory)
+    {
+        GameObject root = RailBody("Titancount_Phase2");
+        root.transform.SetParent(parent.transform, false);
+        TitancountPhase2 p2 = root.AddComponent<TitancountPhase2>();
+        p2.Phase2Factory = factory;
+        p2.SpeedOverSignedDistance = AnimationCurve.Linear(-300f, -600f, 300f, 600f);
+        p2.LookDirCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        p2.SwitchLerpCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        p2.SpeedVariation = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+        p2.QuencherGunVariation = AnimationCurve.Linear(0f, 0f, 1f, 0f);
+        p2.LeftLaneX = 6f;
+        p2.MiddleLaneX = 0f;
+        p2.RightLaneX = -6f;
+        p2.WheelSparks = new[] { Child(root, "WheelSparks", Vector3.zero).AddComponent<ParticleSystem>() };
+        p2.ShieldCollider = Child(root, "ShieldCollider", new Vector3(0f, 3f, 0f));
+        p2.ShieldCollider.AddComponent<BoxCollider>().size = new Vector3(8f, 6f, 8f);
+        p2.ShieldEffect = Child(root, "ShieldEffect", Vector3.zero);
+        p2.RedLight = Child(root, "RedLight", Vector3.zero);
+        p2.RedLight.SetActive(false);
+        p2.SpotLight = Child(root, "SpotLight", Vector3.zero);
+        p2.GlowingEyes = Child(root, "GlowingEyes", Vector3.zero);
+        p2.RockDropPrefab = Prop("RockDrop", typeof(AudioSource));
+        p2.RockDropPivot = Child(root, "RockDropPivot", Vector3.zero).transform;
+        for (int k = 0; k < 2; k++)
+        {
+            GameObject pattern = Child(p2.RockDropPivot.gameObject, "RockPattern" + k, Vector3.zero);
+            for (int r = 0; r < 3; r++)
+            {
+                Child(pattern, "Rock" + r, new Vector3(6f * r - 6f, 0f, -30f - 10f * k));
+            }
+        }
+        p2.EmpPrefab = Prop("Emp", typeof(AudioSource));
+        p2.QuencherGun = Gun(root, "QuencherGun", 0.2f);
+        p2.RotationPivot = Child(Child(root, "Turret", new Vector3(0f, 4f, 0f)), "RotationPivot", Vector3.zero).transform;
+        p2.RotationSpeed = 2f;
+        p2.LeftTileSelection = new[] { 0 };
+        p2.MiddleTileSelection = new[] { 1 };
+        p2.RightTileSelection = new[] { 2 };
+        p2.LeftTileSelection2 = new[] { 0 };
+        p2.MiddleTileSelection2 = new[] { 1 };
+        p2.RightTileSelection2 = new[] { 2 };
+        p2.TitancountAnimator = Child(root, "Titancount", Vector3.zero).AddComponent<Animator>();
+        p2.DriveSound = root.AddComponent<AudioSource>();
+        p2.RockDropAudioClips = new[] { Clip() };
+        p2.RockDropSounds = new[] { p2.RockDropPivot.gameObject.AddComponent<AudioSource>(), p2.RockDropPivot.gameObject.AddComponent<AudioSource>() };
+        p2.SwitchLaneAudioClips = new[] { Clip() };
+        p2.SwitchLaneSounds = p2.WheelSparks[0].gameObject.AddComponent<AudioSource>();
+        p2.BossPowerDownClips = new[] { Clip() };
+        p2.BossPowerDownSound = p2.RedLight.AddComponent<AudioSource>();
+        p2.BossRushClips = new[] { Clip() };
+        p2.BossRushSound = p2.SpotLight.AddComponent<AudioSource>();
+        TitancountPhase3 p3 = BuildTitancountPhase3(inGameCamera);
+        p3.transform.SetParent(root.transform, false);
+        p2.Phase3 = p3;
+        root.SetActive(false);
+        return p2;
+    }
+
+    /// <summary>
+    /// A rail phase's body: kinematic rigidbody, health for its hits and the chassis trigger the
+    /// rail switches and steam meet.
+    /// </summary>
+    static GameObject RailBody(string name)
+    {
+        GameObject root = Root(name);
+        root.layer = LayerMask.NameToLayer("Vehicle");
+        root.AddComponent<Rigidbody>().isKinematic = true;
+        BoxCollider chassis = root.AddComponent<BoxCollider>();
+        chassis.isTrigger = true;
+        chassis.center = new Vector3(0f, 0.5f, 0f);
+        chassis.size = new Vector3(6f, 1f, 10f);
+        root.AddComponent<Damageable>().InitialHealth = 100000f;
+        return root;
+    }
+
+    /// <summary>
+    /// A rail switch: the rail phase driving through it changes lanes (to the right from the middle
+    /// when rightDirection is set).
+    /// </summary>
+    public static TitancountRailSwitch RailSwitch(bool rightDirection)
+    {
+        GameObject root = Root("RailSwitch");
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(20f, 4f, 2f);
+        root.AddComponent<AudioSource>().clip = Clip();
+        TitancountRailSwitch s = root.AddComponent<TitancountRailSwitch>();
+        s.RightDirection = rightDirection;
+        root.SetActive(true);
+        return s;
+    }
+
+    /// <summary>
+    /// A steam pipe by the rails: released, its fountains burst one after another and its steam
+    /// (a trigger growing along z) stuns the first phase inside it.
+    /// </summary>
+    public static TitancountSteamPipe SteamPipe()
+    {
+        GameObject root = Root("SteamPipe");
+        TitancountSteamPipe pipe = root.AddComponent<TitancountSteamPipe>();
+        pipe.SteamTrigger = Child(root, "SteamTrigger", Vector3.zero);
+        BoxCollider box = pipe.SteamTrigger.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = new Vector3(0f, 2f, 0f);
+        box.size = new Vector3(20f, 6f, 12f);
+        pipe.SteamTrigger.AddComponent<TitancountSteamTrigger>();
+        pipe.SteamTrigger.SetActive(false);
+        pipe.PipeBurstEffect = Prop("PipeBurst", typeof(AudioSource));
+        pipe.SteamFountains = new ParticleSystem[2];
+        for (int k = 0; k < 2; k++)
+        {
+            pipe.SteamFountains[k] = Child(root, "Fountain" + k, new Vector3(8f * k - 4f, 0f, 0f)).AddComponent<ParticleSystem>();
+            pipe.SteamFountains[k].gameObject.SetActive(false);
+        }
+        pipe.PipeBreakAudio = root.AddComponent<AudioSource>();
+        root.SetActive(true);
+        return pipe;
+    }
+
+    /// <summary>
+    /// The rail power: the supply (a cut lane comes back after three seconds), the three power lines
+    /// shown along the rails and, per lane, the power box a player can shoot.
+    /// </summary>
+    public static TitancountPowerLines PowerLines()
+    {
+        GameObject supply = Root("PowerSupply");
+        TitancountPowerSupply s = supply.AddComponent<TitancountPowerSupply>();
+        s.PoweroutDuration = 3f;
+        supply.SetActive(true);
+        GameObject root = Root("PowerLines");
+        TitancountPowerLines lines = root.AddComponent<TitancountPowerLines>();
+        lines.LeftPowerLine = Child(root, "LeftPowerLine", new Vector3(6f, 0f, 0f));
+        lines.MiddlePowerLine = Child(root, "MiddlePowerLine", Vector3.zero);
+        lines.RightPowerLine = Child(root, "RightPowerLine", new Vector3(-6f, 0f, 0f));
+        lines.RailPowerOnAudio = root.AddComponent<AudioSource>();
+        lines.RailPowerOnAudio.clip = Clip();
+        root.SetActive(true);
+        return lines;
+    }
+
+    public static TitancountPowerBox PowerBox(int lane)
+    {
+        GameObject root = Root("PowerBox" + lane);
+        root.AddComponent<BoxCollider>();
+        TitancountPowerBox box = root.AddComponent<TitancountPowerBox>();
+        box.LaneIndex = lane;
+        box.RailPowerOffAudio = root.AddComponent<AudioSource>();
+        box.RailPowerOffAudio.clip = Clip();
+        root.SetActive(true);
+        return box;
+    }
+
+    /// <summary>
+    /// The trigger across the track where the second phase wakes up and the light changes.
+    /// </summary>
+    public static GameObject TitancountPhase2Trigger()
+    {
+        GameObject root = Root("TitancountPhase2_Trigger");
+        BoxCollider box = root.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(40f, 10f, 4f);
+        TitancountPhase2_Trigger trigger = root.AddComponent<TitancountPhase2_Trigger>();
+        trigger.NewAmbientColor = new Color(0.3f, 0.3f, 0.4f);
+        trigger.AmbientChangeTime = 1f;
+        trigger.NewFogDistance = 60f;
+        trigger.FogChangeTime = 1f;
+        root.SetActive(true);
+        return root;
+    }
+
+    /// <summary>
+    /// The final boss level's track factories: the first lays the opening stretch, the second (the
+    /// second phase's, its tiles picked per rail: 0 left, 1 middle, 2 right) and the third follow on.
+    /// </summary>
+    public static TrackFactory[] TitancountFactories()
+    {
+        GameObject straight = EndlessPrefabs.MakeStraightTile();
+        GameObject gate = EndlessPrefabs.MakeGateTile();
+        TrackFactory[] factories = new TrackFactory[3];
+        for (int k = 2; k >= 0; k--)
+        {
+            GameObject go = Root("TrackFactory" + (k + 1));
+            TrackFactory f = go.AddComponent<TrackFactory>();
+            f.IsInitialTrackFactory = k == 0;
+            f.IsFollowupFactory = k > 0;
+            f.AutomaticCamArrowGeneration = false;
+            f.StartTile = straight;
+            f.Tiles = new[] { straight, straight, straight };
+            f.TileSelection = new[] { 1 };
+            f.Gates = new[] { gate };
+            f.NextFactory = k < 2 ? factories[k + 1] : null;
+            factories[k] = f;
+        }
+        factories[0].gameObject.SetActive(true);
+        return factories;
+    }
 }

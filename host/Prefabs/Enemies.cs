@@ -100,6 +100,16 @@ public static partial class Enemies
     /// </summary>
     public static TitancountPhase3 TitancountPhase3(GameObject inGameCamera)
     {
+        TitancountPhase3 boss = BuildTitancountPhase3(inGameCamera);
+        boss.gameObject.SetActive(true);
+        return boss;
+    }
+
+    /// <summary>
+    /// The last phase built inactive (the second phase holds it until it hands over).
+    /// </summary>
+    static TitancountPhase3 BuildTitancountPhase3(GameObject inGameCamera)
+    {
         GameObject root = Root("Titancount_Phase3");
         root.layer = LayerMask.NameToLayer("Vehicle");
         root.AddComponent<Rigidbody>().isKinematic = true;
@@ -154,8 +164,6 @@ public static partial class Enemies
         death.BuggyB = scene.AddComponent<AudioSource>();
         death.SoundBits = new[] { Clip() };
         boss.BossDeathScene = scene;
-        root.transform.SetParent(null);
-        root.SetActive(true);
         return boss;
     }
 

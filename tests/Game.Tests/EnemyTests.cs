@@ -10,7 +10,7 @@ namespace Game.Tests
     public class EnemyTests
     {
         // A straight track along +z (x -20..20, z -100..1000: 1100 m), the level info and player one.
-        static PlayerInformation World()
+        static PlayerInformation World(bool track = true)
         {
             // A fresh engine and data folder; the Steam client as a new process finds it.
             Steamworks.SteamAPI.Shutdown();
@@ -23,8 +23,9 @@ namespace Game.Tests
             RepairEffect.RepairEffectAvailable = false;
             Time.timeScale = 1f;
 
+            // (Or none: the level's track factories lay it.)
             Sectormap map = new GameObject("Sectormap").AddComponent<Sectormap>();
-            for (int z = -100; z <= 1000; z += 10)
+            for (int z = -100; track && z <= 1000; z += 10)
             {
                 map.LeftSplineList.Add(new Vector3(-20f, 0f, z));
                 map.RightSplineList.Add(new Vector3(20f, 0f, z));
@@ -776,6 +777,98 @@ namespace Game.Tests
             Assert.True((int)ProgressData.GetLevelRank(21) > 1);
             EngineDriver.RunSeconds(4.6f);
             Assert.True(boss.EndCutscene.GetComponent<WellnesstrainEnding>().CompleteScreen.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheFinalBossFirstPhasesChaseShootSwitchRailsAreStunnedBySteamLosePowerAndHandOver()
+        {
+            PlayerInformation player = World(false);
+            TrackFactory[] factories = Enemies.TitancountFactories();
+            GameObject cam = BossLevel(32);
+            Move(player, new Vector3(0f, 0f, 100f));
+            TitancountPowerLines lines = Enemies.PowerLines();
+            TitancountPhase1 p1 = Enemies.Titancount(cam, factories[1]);
+            EnemyTeslaGun tesla = p1.TeslaGun;
+
+            // It keeps 25 m down the track from the player, sets its cross on the player, charges
+            // and fires its tesla gun.
+            EngineDriver.RunSeconds(1f);
+            Assert.True(BossBarGUI.instance.HudElement.activeSelf);
+            Assert.True(tesla.Charging);
+            Assert.True(p1.Aim.GetChild(0).gameObject.activeSelf);
+            Assert.Equal(0f, p1.Aim.position.x, 3);
+            Assert.Equal(0f, p1.Aim.position.y, 3);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.True(tesla.Shooting);
+            Assert.True(p1.TitancountAnimator.GetBool("tesla"));
+            Assert.InRange(p1.transform.position.z, 70f, 75.5f);
+            Assert.Equal(4f, p1.transform.position.x, 3);
+
+            // A rail switch it passes takes it over to the other rail.
+            Enemies.RailSwitch(false).transform.position = p1.transform.position;
+            EngineDriver.RunFrames(2);
+            Assert.True(p1.WheelSparks[0].emission.enabled);
+            Move(player, new Vector3(0f, 0f, 40f));
+            EngineDriver.RunSeconds(2f);
+            Assert.False(p1.OnLeftRail);
+            Assert.Equal(-4f, p1.transform.position.x, 3);
+            Assert.False(p1.WheelSparks[0].emission.enabled);
+
+            // Steam from a burst pipe stuns it: its shield drops and it can be hit. Down to two
+            // thirds, it escapes, the next track factory takes over and the second phase comes.
+            TitancountSteamPipe pipe = Enemies.SteamPipe();
+            pipe.transform.position = p1.transform.position;
+            Damageable body = p1.GetComponent<Damageable>();
+            body.Damage(100f, Damageable.DamageType.playerOne);
+            Assert.Equal(1f, BossBarGUI.instance.HealthBar.fillAmount);
+            pipe.ReleaseSteam();
+            EngineDriver.RunFrames(3);
+            Assert.True(p1.InsideSteam);
+            Assert.True(p1.TitancountAnimator.GetBool("stunned"));
+            Assert.False(p1.ShieldCollider.activeSelf);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.All(pipe.SteamFountains, f => Assert.True(f.gameObject.activeSelf));
+            body.Damage(310f, Damageable.DamageType.playerOne);
+            Assert.Equal(590f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            TitancountPhase2 p2 = p1.Phase2;
+            EngineDriver.RunSeconds(2f);
+            Assert.True(p1 == null);
+            Assert.True(factories[1].gameObject.activeSelf);
+            Assert.False(factories[0].gameObject.activeSelf);
+            Assert.True(p2.gameObject.activeInHierarchy);
+            Assert.Same(p2, TitancountPhase2.instance);
+
+            // It waits far off until the player passes its trigger, then closes in and opens fire.
+            Assert.True(p2.transform.position.z < -100f);
+            Enemies.TitancountPhase2Trigger().transform.position = player.transform.position;
+            EngineDriver.RunSeconds(2.5f);
+            Assert.InRange(p2.transform.position.z, 6f, 8.5f);
+            Assert.True(p2.QuencherGun.ShootingState());
+
+            // Its middle rail's power box shot: the power line flickers out, the boss loses its
+            // power and shield and stops firing, and picks another rail's tiles to retreat to.
+            Enemies.PowerBox(1).DisablePowerOnLane();
+            Assert.False(TitancountPowerSupply.instance.MiddlePower);
+            Assert.True(p2.RedLight.activeSelf);
+            Assert.False(p2.GlowingEyes.activeSelf);
+            Assert.False(p2.GetComponent<Damageable>().isInvincible());
+            Assert.False(p2.QuencherGun.ShootingState());
+            Assert.NotEqual(new[] { 1 }, factories[1].TileSelection);
+            EngineDriver.RunSeconds(0.7f);
+            Assert.False(lines.MiddlePowerLine.activeSelf);
+            Assert.True(lines.LeftPowerLine.activeSelf);
+            // Down to a third, it escapes too; the third factory takes over and the last phase comes.
+            p2.GetComponent<Damageable>().Damage(300f, Damageable.DamageType.playerOne);
+            Assert.Equal(290f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.True(factories[2].gameObject.activeSelf);
+            Assert.True(TitancountPhase3.instance.gameObject.activeInHierarchy);
+            Assert.True(p2 == null);
+            // The rail's power comes back after its outage.
+            Assert.True(TitancountPowerSupply.instance.MiddlePower);
+            Assert.True(lines.MiddlePowerLine.activeSelf);
+            Assert.True(lines.RailPowerOnAudio.isPlaying);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
