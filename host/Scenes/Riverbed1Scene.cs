@@ -60,7 +60,7 @@ public static class Riverbed1Scene
         Camera camera = cam.AddComponent<Camera>();
         cam.AddComponent<FollowTargetCamera>().Cam = camera;
         cam.AddComponent<CameraShake>();
-        cam.AddComponent<KillCamera>();
+        KillCameraRig.Add(cameraRig);
 
         // The level's music: an intro and one loop on two sources routed to the mixer's music group.
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;
@@ -142,6 +142,9 @@ public static class Riverbed1Scene
             gui.PressureFillRed = Child(panel, "PressureFillRed").AddComponent<Image>().rectTransform;
             Fill(gui);
             gui.PanelRoot_Specials.gameObject.AddComponent<Canvas>();
+            gui.audioLowPressureWarning.clip = Clip("pressure_warning", 2f);
+            gui.audioLowPressure.clip = Clip("pressure_low", 1f);
+            gui.audioPressureReplenishing.clip = Clip("pressure_replenishing", 1f);
             gui.healthTransfer = Child(panel, "HealthTransfer").AddComponent<CanvasGroup>();
         }
 
@@ -165,6 +168,9 @@ public static class Riverbed1Scene
         join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
         join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
         join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        // The join text shows at first; the others when JoinInfo switches to them.
+        join.LeaveText.gameObject.SetActive(false);
+        join.ConnectControllerText.gameObject.SetActive(false);
         return hud;
     }
 
@@ -180,11 +186,12 @@ public static class Riverbed1Scene
         menu.SetActive(false);
         GameMenu gameMenu = menu.AddComponent<GameMenu>();
         string[] points = { "0_Resume", "1_Shop", "2_ReduceDifficulty", "3_Restart_Level", "4_Settings", "5_MainMenu" };
+        StringIdentifier[] labels = { StringIdentifier.UI_MenuResume, StringIdentifier.UI_MenuShop, StringIdentifier.UI_DifficultySwitchButton,
+            StringIdentifier.UI_MenuRestart, StringIdentifier.UI_MenuSettings, StringIdentifier.UI_MenuBackToMain };
         gameMenu.MenuPoints = new RectTransform[points.Length];
         for (int i = 0; i < points.Length; i++)
         {
-            GameObject point = Child(menu, points[i]);
-            point.AddComponent<Text>().text = points[i].Substring(2).Replace('_', ' ');
+            GameObject point = LocalizedLabel(menu, points[i], labels[i]).gameObject;
             gameMenu.MenuPoints[i] = (RectTransform)point.transform;
             gameMenu.MenuPoints[i].anchoredPosition = new Vector2(0, -60 * i);
         }
@@ -193,6 +200,10 @@ public static class Riverbed1Scene
         gameMenu.difficultyButton = gameMenu.MenuPoints[2].gameObject;
         Fill(gameMenu);
         menuInput.gameMenu = gameMenu;
+        // The settings panel, spawned beside the menu and handed to GameMenuInput.
+        SettingsPanelSpawner settings = Child(menuInput.gameMenuParent, "SettingsPanelSpawner").AddComponent<SettingsPanelSpawner>();
+        settings.SettingsPanelPrefab_PC = MenuPrefabs.MakeSettingsPanel().GetComponent<RectTransform>();
+        settings.StartPanelInactive = true;
         Fill(menuInput);
         menuInput.ConfirmationDialog.SetActive(false);
         menuInput.txt_confirmationWindowContent.transform.SetParent(menuInput.ConfirmationDialog.transform, false);

@@ -15,23 +15,13 @@ namespace Game.Tests
         private static string sDir;
 
         // A new run with a fresh profile in slot 0, then the level loaded and a few frames run.
-        private static void StartLevel(int difficulty = 1, bool afterTutorial = false)
+        internal static void StartLevel(int difficulty = 1, bool afterTutorial = false)
         {
             Task.WaitForWorkers();
             Steamworks.SteamAPI.Shutdown();
-            SavesFixture.FreshEngine(typeof(SteamManager));
             sDir = InputRig.NewDataFolder();
             InputRig.Boot(sDir);
             EngineDriver.RegisterScenes(Scenes.All);
-            // The game's statics as a new run finds them.
-            ResetKey.sActiveResetKeys.Clear();
-            PlayerInformation.FinishedTrack = false;
-            PlayerInformation.LevelScore = 0;
-            PlayerInformation.TotalScore = 0;
-            PlayerInformation.ComboMeter = 1;
-            PlayerInformation.PlayerSectorCoords[0] = Vector2.zero;
-            PlayerInformation.PlayerSectorCoords[1] = Vector2.zero;
-            Time.timeScale = 1;
 
             // What the start screen and the main menu leave running: the platform, the string
             // table, the highscores and a new profile in slot 0.
@@ -70,6 +60,13 @@ namespace Game.Tests
             EngineDriver.RunFrames(2);
         }
 
+        // One step down the pause menu, as the menu stick does.
+        private static void MenuDown()
+        {
+            Assert.True(GameMenuInput.instance.gameMenu.MoveSelectorDown());
+            EngineDriver.RunSeconds(0.5f);
+        }
+
         private static Vector3 OnTrack(float z)
         {
             return new Vector3(0, 1, z);
@@ -106,14 +103,23 @@ namespace Game.Tests
             PlayerInfoGUI hud = PlayerInfoGUI.playerOne;
             Assert.True(hud.IsVisible());
             Assert.Equal(((int)Player.Gold).ToString(), hud.GoldText.text);
-            // A full health bar: the mask does not cut the fill.
-            Assert.Equal(-hud.HealthFillMask.offsetMax.y, -hud.HealthFillMask.offsetMax.y);
+            float fullHealthMask = hud.HealthFillMask.offsetMax.y;
+
+            // A rear slot item, equipped as the spawn equips a bought one, shows its cooldown.
+            GameObject boost = Weapons.Database().RearSlot[(int)RearSlotItemManager.Slots.EngineBoost].LevelPrefabs[0];
+            Player.GetComponent<VehicleControler>().EquipWeapon(boost, "RearMount", (int)RearSlotItemManager.Slots.EngineBoost, 1);
+            EngineDriver.RunFrames(2);
+            ICooldown cooldown = hud.AttachmentCooldown[1];
+            Assert.NotNull(cooldown);
+            Assert.Equal(1f - cooldown.Cooldown(), hud.AttachmentFill[1].fillAmount, 3);
             Damageable health = Player.GetComponent<Damageable>();
             float before = health.Health;
             health.Damage(30, Damageable.DamageType.enemy);
             EngineDriver.RunFrames(2);
             Assert.True(health.Health < before);
             Assert.Equal("-" + (int)(before - health.Health), hud.HitText.text);
+            // The health bar's mask cuts the lost health off the fill.
+            Assert.Equal(fullHealthMask - hud.PixelsPerHealthUnit * (before - health.Health), hud.HealthFillMask.offsetMax.y, 2);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -144,6 +150,12 @@ namespace Game.Tests
             Assert.Equal(expected, bar.PlayerIndicator.anchoredPosition.x, 0);
             // The end flag is not raised before the end is reached.
             Assert.False(bar.CheckpointFlags[4].gameObject.activeSelf);
+
+            // Passing the enemy spawn's progress sends its enemy in from behind: half a screen length
+            // (25 m) behind the spawn point (z 150).
+            AIBase enemy = UnityEngine.Object.FindObjectOfType<AIBase>();
+            Assert.NotNull(enemy);
+            Assert.Equal(125f, enemy.transform.position.z, 0);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -170,6 +182,12 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "slot0.sav")));
             Assert.True(File.Exists(Path.Combine(sDir, "steam_remote", "global.dat")));
 
+            // The level board and the campaign board get the run's score.
+            EngineDriver.RunFrames(5);
+            string boards = File.ReadAllText(Path.Combine(sDir, "steam_leaderboards.json"));
+            Assert.Contains("lvl0", boards);
+            Assert.Contains("campaign", boards);
+
             EngineDriver.RunSeconds(3.5f);
             Assert.True(CompleteScreen.instance.gameObject.activeInHierarchy);
             Assert.Empty(EngineDriver.Exceptions);
@@ -189,6 +207,24 @@ namespace Game.Tests
             Assert.True(Player.transform.position.y > -20);
             Assert.Equal(0.5f, Sectormap.instance.WorldToSectormap(Player.transform.position).x, 2);
             Assert.Equal(before - (health.InitialHealth + health.BonusHealthArmor) * 0.1f, health.Health, 2);
+
+            // A death zone puts the player at its own respawn point and raises its respawn events.
+            GameObject zone = new GameObject("DeathZone");
+            zone.SetActive(false);
+            zone.transform.position = new Vector3(0, 0, 250);
+            zone.AddComponent<BoxCollider>().isTrigger = true;
+            GameObject respawn = new GameObject("RespawnPoint");
+            respawn.transform.SetParent(zone.transform, false);
+            respawn.transform.position = new Vector3(3, 1, 220);
+            TemporaryDeath death = zone.AddComponent<TemporaryDeath>();
+            int respawned = 0;
+            ((TemporaryDeath.RespawnEvent)typeof(TemporaryDeath).GetField("mOnRespawn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(death)).AddListener(() => respawned++);
+            zone.SetActive(true);
+            PlaceAt(new Vector3(0, 0.5f, 250));
+            EngineDriver.RunSeconds(1.5f);
+            Assert.Equal(1, respawned);
+            Assert.Equal(3f, Player.transform.position.x, 1);
+            Assert.Equal(220f, Player.transform.position.z, 1);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
@@ -214,10 +250,7 @@ namespace Game.Tests
             ReInputDriver.PressAction("Start");
             EngineDriver.RunFrames(2);
             GameMenuInput menu = GameMenuInput.instance;
-            ReInputDriver.SetActionAxis("Move Vertical Menu", -1);
-            EngineDriver.RunFrames(1);
-            ReInputDriver.SetActionAxis("Move Vertical Menu", 0);
-            EngineDriver.RunSeconds(0.5f);
+            MenuDown();
             Assert.Equal("1_Shop", menu.gameMenu.CurrentMenuPoint);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunFrames(2);
@@ -243,6 +276,149 @@ namespace Game.Tests
             Assert.Contains(SceneManager.GetActiveScene().name, new[] { "preloaderScene", "preLevel" });
             Assert.Equal("preLevel", ScenePreloader.sNextSceneName);
             Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void CompleteScreenPlaysAgainOnCancelAndShowsTheHighscores()
+        {
+            StartLevel();
+            CompleteScreen screen = FinishLevel();
+
+            ReInputDriver.PressAction("Primary Menu");
+            EngineDriver.RunFrames(2);
+            Assert.True(screen.highscoreGui.gameObject.activeInHierarchy);
+            Assert.False(screen.completescreenPlate.activeSelf);
+            screen.showCompletescreen();
+            EngineDriver.RunFrames(2);
+
+            // Cancel twice in a row still leaves once, through the loading screen, into the level again.
+            int loadingScreens = 0;
+            SceneManager.sceneLoaded += (scene, mode) => loadingScreens += scene.name == "preloaderScene" ? 1 : 0;
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunFrames(3);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunSeconds(1);
+            Assert.Equal("riverbed1", ScenePreloader.sNextSceneName);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null);
+            Assert.Equal(1, loadingScreens);
+            Assert.False(LevelInfo.Instance.LevelFinished);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuReducesTheDifficultyAndRestartsTheLevel()
+        {
+            StartLevel(difficulty: 2);
+            GameMenuInput menu = GameMenuInput.instance;
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            // Resume, reduce difficulty (back to the shop is greyed out before the tutorial is done).
+            Assert.Equal(5, menu.gameMenu.MenuPoints.Length);
+            MenuDown();
+            Assert.Equal("2_ReduceDifficulty", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal((int)LevelInfo.DifficultySetting.normal, ProfileDataManager.Instance.GetProfileDifficulty());
+            Assert.Equal(LevelInfo.DifficultySetting.normal, LevelInfo.Instance.Difficulty);
+
+            // Settings: the panel replaces the menu; Cancel there brings the menu back.
+            MenuDown();
+            MenuDown();
+            Assert.Equal("4_Settings", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.True(menu.settingsPanel.activeInHierarchy);
+            Assert.False(menu.gameMenu.gameObject.activeSelf);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(menu.settingsPanel.activeInHierarchy);
+            Assert.True(menu.gameMenu.gameObject.activeSelf);
+
+            // Restart: a confirmation, then the level again through the loading screen.
+            menu.RestartConfirmFunction();
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunFrames(2);
+            Assert.False(menu.ConfirmationDialog.activeSelf);
+            Assert.Equal("riverbed1", SceneManager.GetActiveScene().name);
+            menu.RestartConfirmFunction();
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.Equal(1f, Time.timeScale);
+            // riverbed1 is scene 6 of the build list.
+            Assert.Equal(6, ScenePreloader.sNextSceneIndex);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null && PlayerInformation.playerOne != null);
+            Assert.Equal("riverbed1", SceneManager.GetActiveScene().name);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void CullingShowsTheBucketsInViewAndHidesThemBehind()
+        {
+            StartLevel();
+            // A rock 115 m along: in the view window (30 m behind to 100 m ahead of the player at 10 m).
+            GameObject rock = new GameObject("Rock");
+            rock.transform.position = new Vector3(0, 0, 115);
+            MeshRenderer renderer = rock.AddComponent<MeshRenderer>();
+            GameObject go = new GameObject("SectormapCullingSystem");
+            go.SetActive(false);
+            SectormapCullingSystem culling = go.AddComponent<SectormapCullingSystem>();
+            culling.CollectCullingObjects();
+            go.SetActive(true);
+            EngineDriver.RunFrames(2);
+            Assert.True(renderer.enabled);
+
+            // Far ahead the rock is behind the window and hidden; back at the start it shows again.
+            PlaceAt(OnTrack(300));
+            Assert.False(renderer.enabled);
+            PlaceAt(OnTrack(20));
+            Assert.True(renderer.enabled);
+            PlaceAt(OnTrack(300));
+            Assert.False(renderer.enabled);
+        }
+
+        [Fact]
+        public void HudWarnsOfLowPressureWithoutRestartingTheWarningAndSlidesPlayerTwoInFromItsSide()
+        {
+            StartLevel();
+            PlayerInfoGUI hud = PlayerInfoGUI.playerOne;
+            // Under the warning threshold (20 %) but not slowed down (under 5 %): the warning plays on.
+            Player.Pressure = Player.MaxPressure * 0.08f;
+            EngineDriver.RunFrames(12);
+            Assert.True(hud.audioLowPressureWarning.isPlaying);
+            Assert.True(hud.audioLowPressureWarning.time > 0.15f);
+
+            // Player two's panel slides in from the right edge, mirrored from player one's.
+            GameConsole.instance.ShowPlayerGameUI(true, 1);
+            RectTransform panel = PlayerInfoGUI.playerTwo.GetComponent<RectTransform>();
+            Assert.Equal(350f, panel.anchoredPosition.x, 1);
+            EngineDriver.RunSeconds(1);
+            Assert.Equal(-170f, panel.anchoredPosition.x, 1);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void PauseMenuGoesBackToTheMainMenuAfterConfirmation()
+        {
+            StartLevel();
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            GameMenuInput menu = GameMenuInput.instance;
+            // Up from Resume wraps to the last point.
+            Assert.True(menu.gameMenu.MoveSelectorUp());
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal("5_MainMenu", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.True(menu.ConfirmationDialog.activeSelf);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal("MainMenu", ScenePreloader.sNextSceneName);
+            SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
     }
 }
