@@ -272,9 +272,9 @@ public class TeslaGun : MonoBehaviour
             return nearestWater.position;
         }
 
-        //return any position if target has no children io cluster
+        //return the pipeline itself if target has no children io cluster
 
-        return transform.forward;
+        return target.position;
     }
 
     IEnumerator RandomizePositions()
@@ -379,14 +379,14 @@ public class TeslaGun : MonoBehaviour
     {
         if (CooldownDoneTime < Time.time)
         {
-            // With an owner, a primary shot still fires without enough pressure; paying makes its
-            // cooldown 1.5 times longer. A secondary shot is refused instead.
+            // With an owner, a primary shot still fires without enough pressure, with a cooldown
+            // 1.5 times longer. A secondary shot is refused instead.
             float CooldownFactor = 1;
             if (mInfo != null)
             {
                 if (isPrimary)
                 {
-                    if (mInfo.TryToConsumePressure(ConsumePressure))
+                    if (!mInfo.TryToConsumePressure(ConsumePressure))
                     {
                         CooldownFactor = 1.5f;
                     }

@@ -245,12 +245,63 @@ public static class Weapons
         g.DD_Material = Mat("LaserDD");
         g.Sticky_Material = Mat("LaserSticky");
         g.GunAnimator = go.AddComponent<Animator>();
+        // The beam: a line and a trigger along the ray, live for a moment per shot; split fire adds two at +-20 degrees.
+        LineRenderer line = go.AddComponent<LineRenderer>();
+        line.positionCount = 2;
+        line.enabled = false;
+        g.ChargeParticles = Child(go, "Charge").AddComponent<ParticleSystem>();
+        BoxCollider beam = BeamCollider(go, g.RayRange);
+        beam.enabled = false;
+        g.SplitColliders = new GameObject[2];
+        g.SplitRayLines = new LineRenderer[2];
+        g.SpitParticles = new ParticleSystem[2];
+        g.SplitAimLines = new GameObject[2];
+        g.SplitChargeParticles = new ParticleSystem[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject side = Child(go, "SplitBeam" + i);
+            side.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 20f : -20f, 0f);
+            BeamCollider(side, g.RayRange);
+            side.AddComponent<RayGunProxyCollider>();
+            side.SetActive(false);
+            g.SplitColliders[i] = side;
+            g.SplitRayLines[i] = Child(go, "SplitRay" + i).AddComponent<LineRenderer>();
+            g.SplitRayLines[i].positionCount = 2;
+            g.SplitRayLines[i].enabled = false;
+            g.SpitParticles[i] = Child(go, "SplitParticles" + i).AddComponent<ParticleSystem>();
+            g.SplitAimLines[i] = Child(go, "SplitAimLine" + i);
+            g.SplitAimLines[i].SetActive(false);
+            g.SplitChargeParticles[i] = Child(go, "SplitCharge" + i).AddComponent<ParticleSystem>();
+        }
         return EngineDriver.MakePrefab(go);
     }
 
-    static GameObject TeslaGunOn(GameObject go, int lv)
+    static BoxCollider BeamCollider(GameObject go, float range)
+    {
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = new Vector3(0f, 0f, range * 0.5f);
+        box.size = new Vector3(0.6f, 0.6f, range);
+        return box;
+    }
+
+    // The tesla gun: a trigger zone picking the enemies its arcs jump to (ahead as a primary, all around as the rear coil).
+    static GameObject TeslaGunOn(GameObject go, int lv, bool primary)
     {
         go.AddComponent<AudioSource>();
+        if (primary)
+        {
+            BoxCollider zone = go.AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.center = new Vector3(0f, 0f, 9f);
+            zone.size = new Vector3(12f, 4f, 18f);
+        }
+        else
+        {
+            SphereCollider zone = go.AddComponent<SphereCollider>();
+            zone.isTrigger = true;
+            zone.radius = 10f;
+        }
         TeslaGun t = go.AddComponent<TeslaGun>();
         t.EvironmentLayermask = LayerMask.GetMask("Track", "Walls");
         t.ArcOrigins = new Transform[] { Child(go, "ArcOrigin").transform };
@@ -259,19 +310,42 @@ public static class Weapons
         t.MaxCharges = lv + 1;
         t.MuzzleParticles = new ParticleSystem[] { Child(go, "Muzzle").AddComponent<ParticleSystem>() };
         t.ImpactPrefab = Effect("TeslaImpact");
-        t.TeslaChargePrefab = Effect("TeslaCharge");
-        t.LightningArcPrefab = Child(go, "Arc").AddComponent<LineRenderer>();
+        t.TeslaChargePrefab = TeslaChargePrefab(lv);
+        GameObject arc = Root("LightningArc");
+        arc.AddComponent<Animator>();
+        t.LightningArcPrefab = arc.AddComponent<LineRenderer>();
+        t.LightningArcPrefab.positionCount = 2;
+        EngineDriver.MakePrefab(arc);
         t.mAudio = go.GetComponent<AudioSource>();
         return go;
     }
 
+    // A charge left on what an arc hits: it hurts its carrier every tick for a while.
+    static GameObject TeslaChargePrefab(int lv)
+    {
+        GameObject go = Root("TeslaCharge");
+        go.AddComponent<AudioSource>();
+        TeslaCharge c = go.AddComponent<TeslaCharge>();
+        c.TotalLifetime = 1f;
+        c.DamagePerTick = lv;
+        c.TickDuration = 0.25f;
+        return EngineDriver.MakePrefab(go);
+    }
+
     static GameObject TeslaPrimary(int lv)
     {
-        GameObject go = TeslaGunOn(Root("Tesla"), lv);
+        GameObject go = TeslaGunOn(Root("Tesla"), lv, true);
+        TeslaGun t = go.GetComponent<TeslaGun>();
         TeslaAsPrimary p = go.AddComponent<TeslaAsPrimary>();
-        p.ImpactPrefab = go.GetComponent<TeslaGun>().ImpactPrefab;
-        p.TeslaChargePrefab = go.GetComponent<TeslaGun>().TeslaChargePrefab;
-        p.MuzzleParticles = go.GetComponent<TeslaGun>().MuzzleParticles[0];
+        p.ImpactPrefab = t.ImpactPrefab;
+        p.ImpactPrefab_DD = Effect("TeslaImpactDD");
+        p.ImpactPrefab_ST = Effect("TeslaImpactST");
+        p.TeslaChargePrefab = t.TeslaChargePrefab;
+        p.TeslaCharge_DD = t.TeslaChargePrefab;
+        p.TeslaCharge_ST = t.TeslaChargePrefab;
+        p.MuzzleParticles = t.MuzzleParticles[0];
+        p.MuzzleParticles_DD = Child(go, "MuzzleDD").AddComponent<ParticleSystem>();
+        p.MuzzleParticles_ST = Child(go, "MuzzleST").AddComponent<ParticleSystem>();
         p.DefaultMaterial = Mat("Tesla");
         p.DD_Material = Mat("TeslaDD");
         p.Sticky_Material = Mat("TeslaSticky");
@@ -280,7 +354,7 @@ public static class Weapons
 
     static GameObject TeslaSecondary(int lv)
     {
-        GameObject go = TeslaGunOn(Root("TeslaCoil"), lv);
+        GameObject go = TeslaGunOn(Root("TeslaCoil"), lv, false);
         go.AddComponent<TeslaAsSecondary>();
         return EngineDriver.MakePrefab(go);
     }

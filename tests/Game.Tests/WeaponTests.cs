@@ -403,5 +403,140 @@ namespace Game.Tests
             Assert.True(p2.Pressure > 20f + 15f);
             VehicleWorld.AssertNoExceptions();
         }
+
+        // Player one's buggy with the given gun, its turret held straight ahead.
+        static PlayerInformation ArmedAhead(WeaponId weapon, UpgradeStars stars)
+        {
+            PlayerInformation info = Armed(weapon, stars);
+            PlayerTurret turret = info.GetComponentInChildren<PlayerTurret>();
+            turret.DontTransformTurret = true;
+            turret.transform.localRotation = Quaternion.identity;
+            return info;
+        }
+
+        static int Shots() { return LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false); }
+
+        static int Hits() { return LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true); }
+
+        // Runs the given seconds with the player's pressure held at nothing.
+        static void RunWithoutPressure(PlayerInformation info, float seconds)
+        {
+            System.Action drain = () => info.Pressure = 0f;
+            EngineDriver.BeforeUpdate += drain;
+            EngineDriver.RunSeconds(seconds);
+            EngineDriver.BeforeUpdate -= drain;
+        }
+
+        [Fact]
+        public void TheRailGunFiresABeamEverySecondThatHitsEachTargetOnceAtItsLevelsDamage()
+        {
+            PlayerInformation info = ArmedAhead(WeaponId.Laser, UpgradeStars.TwoStars);
+            Damageable near = Target(info.transform.position + new Vector3(0f, 1.5f, 15f), 500f);
+            Damageable far = Target(info.transform.position + new Vector3(0f, 1.5f, 30f), 500f);
+            float pressure = info.Pressure;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(2.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            // Three shots, 60 each at level 2; the beam goes through both targets.
+            Assert.Equal(500f - 3 * 60f, near.Health);
+            Assert.Equal(500f - 3 * 60f, far.Health);
+            Assert.Equal(Shots(), Hits());
+            Assert.True(Hits() >= 2);
+
+            // Without pressure the beam waits.
+            VehicleWorld.Hold("Shoot");
+            RunWithoutPressure(info, 1.5f);
+            Assert.Equal(500f - 3 * 60f, near.Health);
+            // Aimed away, the beam misses: a shot counted, no hit.
+            PlayerTurret turret = info.GetComponentInChildren<PlayerTurret>();
+            turret.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+            int hits = Hits();
+            EngineDriver.RunSeconds(1.2f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(500f - 3 * 60f, near.Health);
+            Assert.Equal(hits, Hits());
+            Assert.True(Shots() > hits);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        // Every amount a target takes, in order.
+        static System.Collections.Generic.List<float> Blows(Damageable target)
+        {
+            var blows = new System.Collections.Generic.List<float>();
+            target.mOnDamage.AddListener(blows.Add);
+            return blows;
+        }
+
+        static int Count(System.Collections.Generic.List<float> blows, float amount)
+        {
+            return blows.FindAll(b => b == amount).Count;
+        }
+
+        [Fact]
+        public void TheTeslaGunArcsToTheNearestEnemiesInItsZoneAndLeavesChargesOnThem()
+        {
+            PlayerInformation info = ArmedAhead(WeaponId.Tesla, UpgradeStars.TwoStars);
+            Vector3 at = info.transform.position + new Vector3(0f, 1.5f, 0f);
+            // Two arcs at level 2: they take the two nearest in the zone ahead (a pipeline counts), not the third nor one beyond.
+            Damageable a = Target(at + new Vector3(0f, 0f, 6f), 500f);
+            Damageable pipe = Target(at + new Vector3(3f, 0f, 10f), 500f);
+            pipe.name = "pipeline";
+            Damageable c = Target(at + new Vector3(-3f, 0f, 15f), 500f);
+            Damageable d = Target(at + new Vector3(0f, 0f, 30f), 500f);
+            var blowsA = Blows(a);
+            var blowsPipe = Blows(pipe);
+            EngineDriver.RunFrames(2);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(1.2f);
+            // A shot every half second, 20 a hit; each hit leaves a charge that hurts 2 a tick.
+            Assert.Equal(3, Count(blowsA, 20f));
+            Assert.Equal(3, Count(blowsPipe, 20f));
+            Assert.Equal(500f, c.Health);
+            Assert.Equal(500f, d.Health);
+            Assert.InRange(a.GetComponentsInChildren<TeslaCharge>().Length, 1, 3);
+            Assert.True(Count(blowsA, 2f) > 0);
+            // The arcs end on their targets.
+            Transform gun = ((Component)info.GetComponent<VehicleControler>().Gun).transform;
+            var ends = new System.Collections.Generic.List<Vector3>();
+            foreach (LineRenderer arc in gun.GetComponentsInChildren<LineRenderer>())
+            {
+                ends.Add(arc.GetPosition(1));
+            }
+            Assert.Contains(a.transform.position, ends);
+            Assert.Contains(pipe.transform.position, ends);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(1.5f);
+            // The charges run out.
+            Assert.Empty(a.GetComponentsInChildren<TeslaCharge>());
+            float health = a.Health;
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(health, a.Health);
+            Assert.Equal(Shots(), Hits());
+
+            // Out of pressure the tesla still fires, half as slow again: 0, 0.75 and 1.5 s.
+            blowsA.Clear();
+            VehicleWorld.Hold("Shoot");
+            RunWithoutPressure(info, 1.6f);
+            VehicleWorld.Release("Shoot");
+            Assert.Equal(3, Count(blowsA, 20f));
+
+            // With nothing in its zone it arcs at random and counts misses.
+            foreach (Damageable t in new[] { a, pipe, c })
+            {
+                t.transform.position += new Vector3(0f, 0f, 100f);
+            }
+            EngineDriver.RunSeconds(1f);
+            int hits = Hits();
+            int shots = Shots();
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(1.2f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(hits, Hits());
+            Assert.True(Shots() > shots);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
