@@ -397,6 +397,8 @@ public static class Weapons
         go.AddComponent<AudioSource>();
         Mortar m = go.AddComponent<Mortar>();
         m.ImpactPrefab = ExplosionPrefab("MortarImpact", 20f + 10f * lv, 5f);
+        m.ImpactPrefab_DD = ExplosionPrefab("MortarImpactDD", 2f * (20f + 10f * lv), 5f);
+        m.ImpactPrefab_ST = Sticky();
         m.Muzzle = new ParticleSystem[] { Child(go, "Muzzle").AddComponent<ParticleSystem>() };
         m.AimSpeed = 20f;
         m.Cooldown = 1.5f;

@@ -538,5 +538,173 @@ namespace Game.Tests
             Assert.True(Shots() > shots);
             VehicleWorld.AssertNoExceptions();
         }
+
+        [Fact]
+        public void TheMortarWalksItsShellsForwardAndTheirBlastsHurtWhatTheyLandOn()
+        {
+            PlayerInformation info = ArmedAhead(WeaponId.Mortar, UpgradeStars.OneStar);
+            Vector3 at = info.transform.position + new Vector3(0f, 1.5f, 0f);
+            Damageable near = Vehicle(at + new Vector3(0f, 0f, 12f), new Vector3(3f, 3f, 3f), 500f);
+            Damageable far = Vehicle(at + new Vector3(0f, 0f, 24f), new Vector3(3f, 3f, 3f), 500f);
+            Damageable beyond = Vehicle(at + new Vector3(0f, 0f, 40f), new Vector3(3f, 3f, 3f), 500f);
+            foreach (Damageable t in new[] { near, far, beyond })
+            {
+                t.GetComponent<Rigidbody>().isKinematic = true;
+            }
+            var shells = new System.Collections.Generic.HashSet<Explosion>();
+            System.Action watch = () => shells.UnionWith(Object.FindObjectsOfType<Explosion>());
+            EngineDriver.AfterUpdate += watch;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(1.7f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            // A shell every 0.3 s while the aim walks 30 m ahead, each blast 30 at level 1, landing on the ground.
+            Assert.Equal(5, shells.Count);
+            foreach (Explosion e in shells)
+            {
+                Assert.Equal(0f, e.transform.position.y, 3);
+            }
+            Assert.Equal(470f, near.Health);
+            Assert.Equal(470f, far.Health);
+            Assert.Equal(500f, beyond.Health);
+            Assert.Equal(100f, info.Health);
+            Assert.True(Hits() > 0);
+
+            // Out of pressure the shells come every 0.45 s.
+            EngineDriver.RunSeconds(2.5f);
+            shells.Clear();
+            VehicleWorld.Hold("Shoot");
+            RunWithoutPressure(info, 1.7f);
+            VehicleWorld.Release("Shoot");
+            Assert.Equal(3, shells.Count);
+            EngineDriver.AfterUpdate -= watch;
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void SplitFireAddsTwoStreamsAndStickyBulletsSlowTheEnemiesTheyHitUntilTheyEnd()
+        {
+            PlayerInformation info = ArmedAhead(WeaponId.Mechgun, UpgradeStars.OneStar);
+            info.GetComponent<Rigidbody>().isKinematic = true;
+            Vector3 gun = ((Component)info.GetComponent<VehicleControler>().Gun).transform.position;
+            // Targets straight ahead and 20 degrees to either side.
+            Damageable[] targets = new Damageable[3];
+            for (int i = 0; i < 3; i++)
+            {
+                targets[i] = Target(gun + Quaternion.Euler(0f, 20f * (i - 1), 0f) * new Vector3(0f, 0f, 15f), 500f);
+            }
+            Collect(info, PowerUp.PowerUpType.SplitFire, 3f);
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.55f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            // Every shot sends a bullet down each stream, 8 a hit.
+            float dealt = 500f - targets[1].Health;
+            Assert.True(dealt >= 40f);
+            Assert.Equal(0f, dealt % 8f);
+            Assert.Equal(targets[1].Health, targets[0].Health);
+            Assert.Equal(targets[1].Health, targets[2].Health);
+            // Once it ends only the middle stream is left.
+            EngineDriver.RunSeconds(2f);
+            Assert.Null(info.GetComponent<PowerUp>());
+            float side = targets[0].Health;
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.55f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(side, targets[0].Health);
+            Assert.Equal(side, targets[2].Health);
+            Assert.True(targets[1].Health < side);
+
+            // Sticky bullets still hurt and leave a slowing mod on each enemy vehicle they hit.
+            foreach (Damageable t in targets)
+            {
+                t.gameObject.SetActive(false);
+            }
+            GameObject enemy = Object.Instantiate(Enemies.Vehicle("hornet", 500f), gun + new Vector3(0f, -1f, 15f), Quaternion.identity);
+            enemy.GetComponent<Rigidbody>().isKinematic = true;
+            Collect(info, PowerUp.PowerUpType.StickyBullets, 3f);
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.35f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Damageable body = enemy.GetComponent<Damageable>();
+            Assert.True(body.Health < 500f);
+            Assert.Equal(0f, (500f - body.Health) % 8f);
+            SurfaceMod[] mods = enemy.GetComponents<SurfaceMod>();
+            Assert.NotEmpty(mods);
+            Assert.All(mods, m => Assert.Equal(SurfaceMod.SurfaceType.slow, m.Type));
+            // After it ends, the bullets are plain again.
+            EngineDriver.RunSeconds(2.5f);
+            Assert.Null(info.GetComponent<PowerUp>());
+            foreach (SurfaceMod m in enemy.GetComponents<SurfaceMod>())
+            {
+                Object.Destroy(m);
+            }
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.35f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Empty(enemy.GetComponents<SurfaceMod>());
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LoveMakesTheEnemiesEitherPlayerTouchesFriendlyAndTheirBulletsSpareThemUntilItEnds()
+        {
+            VehicleWorld.Fresh();
+            VehicleWorld.Spawn(true, (one, two) =>
+            {
+                one.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Mechgun);
+                one.MutatePrimaryWeaponsBought((int)WeaponId.Mechgun, UpgradeStars.OneStar);
+            });
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+            p2.GetComponent<Rigidbody>().isKinematic = true;
+            GameObject prefab = Enemies.Vehicle("hornet", 500f);
+            GameObject loved = Object.Instantiate(prefab, p2.transform.position + new Vector3(4f, 0.3f, 10f), Quaternion.identity);
+            GameObject other = Object.Instantiate(prefab, p2.transform.position + new Vector3(4f, 0.3f, 30f), Quaternion.identity);
+            loved.GetComponent<Rigidbody>().useGravity = false;
+            other.GetComponent<Rigidbody>().useGravity = false;
+
+            // Collected by player one, it is player two's as well; player two drives into the enemy.
+            Collect(p1, PowerUp.PowerUpType.LoveRay, 3f);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(PowerUp.PowerUpType.LoveRay, p2.GetComponent<PowerUp>().Params.PUType);
+            p2.transform.position = loved.transform.position + new Vector3(0f, -0.3f, -2f);
+            EngineDriver.RunFrames(2);
+            Assert.True(loved.GetComponent<AIBase>().mFriendly);
+            Assert.True(loved.CompareTag("player"));
+            Assert.Equal(1, LevelInfo.Instance.KillCountP2);
+            Assert.Equal(Damageable.DamageType.playerTwo, ((VehicleGun)loved.GetComponent<VehicleControler>().Gun).GunOwner);
+
+            // Player one's bullets pass over the friend.
+            AimAt(p1, loved.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.Equal(500f, loved.GetComponent<Damageable>().Health);
+
+            // Once love has ended, a touched enemy stays hostile.
+            EngineDriver.RunSeconds(2f);
+            Assert.Null(p1.GetComponent<PowerUp>());
+            Assert.Null(p2.GetComponent<PowerUp>());
+            p2.transform.position = other.transform.position + new Vector3(0f, -0.3f, -2f);
+            EngineDriver.RunFrames(2);
+            Assert.False(other.GetComponent<AIBase>().mFriendly);
+            Assert.True(other.CompareTag("enemy"));
+            // and the same burst hurts it.
+            AimAt(p1, other.transform.position);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            VehicleWorld.Release("Shoot");
+            EngineDriver.RunSeconds(0.5f);
+            Assert.True(other.GetComponent<Damageable>().Health < 500f);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
