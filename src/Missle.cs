@@ -178,7 +178,7 @@ public class Missle : MonoBehaviour {
                 targetPos = MissleTarget.position + (Vector3.Cross(MissleTarget.position-this.spawnPosition, Vector3.up).normalized) * Mathf.Sin(flyingTime) * Mathf.Min(flyingTime,3);
             }
             else { // AI enemy launched this Missle
-                targetPos = transform.forward * 10 + (Vector3.Cross(transform.forward-this.spawnPosition, Vector3.up).normalized) * Mathf.Sin(flyingTime) * Mathf.Min(flyingTime, 3);
+                targetPos = transform.position + transform.forward * 10 + (Vector3.Cross(transform.forward, Vector3.up).normalized) * Mathf.Sin(flyingTime) * Mathf.Min(flyingTime, 3);
             }
             // Steering is horizontal only; height is handled below through the launcher height.
             targetPos       = new Vector3(targetPos.x, transform.position.y, targetPos.z);

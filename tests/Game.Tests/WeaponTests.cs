@@ -706,5 +706,26 @@ namespace Game.Tests
             Assert.True(other.GetComponent<Damageable>().Health < 500f);
             VehicleWorld.AssertNoExceptions();
         }
+
+        [Fact]
+        public void AnEnemysMissileWithoutATargetFliesOnAheadOfItsLauncher()
+        {
+            VehicleWorld.Fresh();
+            // An enemy's launcher far down the track, facing across it, with no target given.
+            GameObject prefab = Weapons.Database().PrimaryWeapons[(int)WeaponId.Missile].LevelPrefabs[0];
+            MissleLauncher launcher = Object.Instantiate(prefab, new Vector3(-15f, 2f, 200f), Quaternion.Euler(0f, 90f, 0f)).GetComponent<MissleLauncher>();
+            launcher.GunOwner = Damageable.DamageType.enemy;
+            launcher.Shoot(true);
+            EngineDriver.RunFrames(2);
+            launcher.Shoot(false);
+            EngineDriver.RunSeconds(1f);
+            Missle missile = Object.FindObjectOfType<Missle>();
+            Assert.NotNull(missile);
+            // 40 a second on across the track, weaving as it goes.
+            Assert.True(missile.transform.position.x > 0f);
+            Assert.InRange(missile.transform.position.z, 195f, 225f);
+            Assert.True(missile.transform.forward.x > 0.6f);
+            VehicleWorld.AssertNoExceptions();
+        }
     }
 }
