@@ -20,15 +20,18 @@ public class StartAsleep : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs from Awake, OnEnable and Start; the rb check registers with TouchTrigger.sleepers only
-    /// when rb is first found.
+    /// Runs from Awake, OnEnable and Start; registers with TouchTrigger.sleepers only when rb is
+    /// first found (an object without a Rigidbody registers nothing).
     /// </summary>
     void SetAsleep()
     {
         if (rb == null)
         {
             rb = GetComponent<Rigidbody>();
-            TouchTrigger.sleepers.Add(rb);
+            if (rb != null)
+            {
+                TouchTrigger.sleepers.Add(rb);
+            }
         }
 
 
