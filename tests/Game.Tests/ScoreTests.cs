@@ -151,6 +151,95 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        // The vehicle test level with Steam up and the achievements read; the buggies spawned from the inventories.
+        static string VehicleRun(bool coop, Action<PlayerShopData, PlayerShopData> equip)
+        {
+            SteamAPI.Shutdown();
+            VehicleWorld.Fresh();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            AchievementManager manager = AchievementManager.Instance;
+            EngineDriver.RunFrames(5);
+            VehicleWorld.Spawn(coop, equip);
+            return Application.persistentDataPath;
+        }
+
+        static Damageable Enemy(string name, Vector3 position, float health)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.tag = "enemy";
+            go.layer = LayerMask.NameToLayer("Vehicle");
+            go.transform.position = position;
+            go.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
+            Damageable d = go.AddComponent<Damageable>();
+            d.InitialHealth = health;
+            go.SetActive(true);
+            return d;
+        }
+
+        static void PowerUpFor(PlayerInformation by, PowerUp.PowerUpType type, float lifetime)
+        {
+            Collectable pickup = UnityEngine.Object.Instantiate(Weapons.Pickup(0f, 0f, 0f).GetComponent<Collectable>());
+            pickup.ActivatedPowerUp = new PowerUp.PowerUpParameters { PUType = type, Lifetime = lifetime };
+            pickup.transform.position = by.transform.position + new Vector3(0f, 2f, 3f);
+            pickup.Init(Vector3.zero, by.transform);
+        }
+
+        [Fact]
+        public void PowerUpKillsAndRailgunHornetHitsInARowUnlockTheirAchievements()
+        {
+            string dir = VehicleRun(false, (one, two) =>
+            {
+                one.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Laser);
+                one.MutatePrimaryWeaponsBought((int)WeaponId.Laser, UpgradeStars.OneStar);
+            });
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+
+            // 19 kills under a power-up, and it ends: the count starts again; kills without one count nothing.
+            PowerUpFor(p1, PowerUp.PowerUpType.DoubleDamage, 2f);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.NotNull(p1.GetComponent<PowerUp>());
+            for (int i = 0; i < 19; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            EngineDriver.RunSeconds(2f);
+            Assert.Null(p1.GetComponent<PowerUp>());
+            for (int i = 0; i < 5; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            PowerUpFor(p1, PowerUp.PowerUpType.DoubleDamage, 5f);
+            EngineDriver.RunSeconds(0.5f);
+            for (int i = 0; i < 19; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            Assert.False(Unlocked(dir, "MakeItCount"));
+            Enemy("racingtub", new Vector3(-20f, 0f, 0f), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            Assert.True(Unlocked(dir, "MakeItCount"));
+            EngineDriver.RunSeconds(5f);
+
+            // The railgun's beam on a hornet, once a second: a missed shot starts the row again.
+            PlayerTurret turret = p1.GetComponentInChildren<PlayerTurret>();
+            turret.DontTransformTurret = true;
+            turret.transform.localRotation = Quaternion.identity;
+            Enemy("hornet_lvl1", p1.transform.position + new Vector3(0f, 1.5f, 15f), 100000f);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(5.5f);
+            turret.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+            SavesFixture.RunUntil(() => LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false) > LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true));
+            turret.transform.localRotation = Quaternion.identity;
+            // Nine hits since the miss.
+            EngineDriver.RunSeconds(8.5f);
+            Assert.False(Unlocked(dir, "Hitman"));
+            EngineDriver.RunSeconds(2.5f);
+            VehicleWorld.Release("Shoot");
+            Assert.True(Unlocked(dir, "Hitman"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void FinishedRunsSendTheirScoresToTheirBoardsAndTheNewRankComesBack()
         {
