@@ -240,6 +240,71 @@ namespace Game.Tests
             VehicleWorld.AssertNoExceptions();
         }
 
+        // The level's last checkpoint saving its completion, as it does when the players cross it.
+        static void FinishLevel()
+        {
+            new GameObject("LastCheckpoint").AddComponent<Checkpoint>().SaveLevelCompletionData();
+        }
+
+        [Fact]
+        public void EquipmentSetsUnlockAtTheLevelsEndForAPlayerWhoCarriesThemFullyUpgraded()
+        {
+            // Pressure tanks on three slots and the heaviest armor; the tesla gun and coil one star short.
+            string dir = VehicleRun(true, (one, two) =>
+            {
+                one.MutateBottomSlotEquipped((sbyte)BottomSlotItemManager.Slots.PressureTanks);
+                one.MutateBottomUpgradesBought((int)BottomSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.PressureTanks);
+                one.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateTopSlotEquipped((sbyte)TopSlotItemManager.Slots.PressureTanks);
+                one.MutateTopUpgradesBought((int)TopSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateArmorEquipped(4);
+                two.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Tesla);
+                two.MutatePrimaryWeaponsBought((int)WeaponId.Tesla, UpgradeStars.TwoStars);
+                two.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.TeslaCoil);
+                two.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.TeslaCoil, UpgradeStars.ThreeStars);
+            });
+            FinishLevel();
+            Assert.True(Unlocked(dir, "FullPressure"));
+            Assert.False(Unlocked(dir, "TeslasMemorial") || Unlocked(dir, "MuffledUp") || Unlocked(dir, "SplosionBuggy"));
+            VehicleWorld.AssertNoExceptions();
+
+            // Armor all round; underbody and rear explosives blown 19 times, then a 20th.
+            dir = VehicleRun(true, (one, two) =>
+            {
+                one.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.Armor);
+                one.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.Armor, UpgradeStars.ThreeStars);
+                one.MutateTopSlotEquipped((sbyte)TopSlotItemManager.Slots.Armor);
+                one.MutateTopUpgradesBought((int)TopSlotItemManager.Slots.Armor, UpgradeStars.ThreeStars);
+                one.MutateArmorEquipped(4);
+                two.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.RearMines);
+                two.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.RearMines, UpgradeStars.ThreeStars);
+                two.MutateBottomSlotEquipped((sbyte)BottomSlotItemManager.Slots.Mines);
+                two.MutateBottomUpgradesBought((int)BottomSlotItemManager.Slots.Mines, UpgradeStars.ThreeStars);
+            });
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            PlayerInformation.playerOne.GetComponent<Rigidbody>().isKinematic = true;
+            p2.GetComponent<Rigidbody>().isKinematic = true;
+            Action fill = () => p2.Pressure = 100f;
+            EngineDriver.BeforeUpdate += fill;
+            for (int i = 0; i < 19; i++)
+            {
+                ReInputDriver.PressAction(i % 2 == 0 ? "Bottom Slot" : "Rear Slot", 1);
+                EngineDriver.RunFrame();
+                EngineDriver.RunSeconds(i % 2 == 0 ? 0.5f : 5.6f);
+            }
+            FinishLevel();
+            Assert.True(Unlocked(dir, "MuffledUp"));
+            Assert.False(Unlocked(dir, "SplosionBuggy"));
+            ReInputDriver.PressAction("Rear Slot", 1);
+            EngineDriver.RunFrame();
+            EngineDriver.BeforeUpdate -= fill;
+            FinishLevel();
+            Assert.True(Unlocked(dir, "SplosionBuggy"));
+            Assert.False(Unlocked(dir, "FullPressure") || Unlocked(dir, "TeslasMemorial"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void FinishedRunsSendTheirScoresToTheirBoardsAndTheNewRankComesBack()
         {
