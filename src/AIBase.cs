@@ -394,10 +394,11 @@ public class AIBase : MonoBehaviour
     /// </summary>
     public void MakeFriendly(Damageable.DamageType GunOwner=Damageable.DamageType.unknown)
     {
-        // The achievement is counted on every call, even if the vehicle is already friendly.
-        GenericSingletonBehaviour<AchievementManager>.Instance.OnEnemyLovetouched();
-
         mFriendly = true;
+
+        // The achievement is counted on every call, even if the vehicle is already friendly; counted
+        // once it is friendly, so its recount of the friendly vehicles includes this one.
+        GenericSingletonBehaviour<AchievementManager>.Instance.OnEnemyLovetouched();
 
         // when NPC friendly, update its turret
         VehicleControler vc = GetComponent<VehicleControler>();

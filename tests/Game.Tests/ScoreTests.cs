@@ -306,6 +306,56 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TenLovedEnemiesAliveMakeAWallOfLoveAndFiveReachingTheEndMakeFriends()
+        {
+            string dir = VehicleRun(false, null);
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+            GameObject prefab = Enemies.Vehicle("racingtub", 500f);
+            GameObject[] enemies = new GameObject[11];
+            for (int i = 0; i < enemies.Length; i++)
+            {
+                enemies[i] = UnityEngine.Object.Instantiate(prefab, new Vector3(8f, 0.5f, 20f + 12f * i), Quaternion.identity);
+                enemies[i].GetComponent<Rigidbody>().useGravity = false;
+                // Kept on the road however far from the players they are.
+                enemies[i].GetComponent<AIBase>().RemoveThresholdFront = 1000f;
+                enemies[i].GetComponent<AIBase>().RemoveThresholdBack = -1000f;
+            }
+            PowerUpFor(p1, PowerUp.PowerUpType.LoveRay, 30f);
+            EngineDriver.RunSeconds(0.5f);
+
+            // Nine loved; one of them is shot down before the tenth: the recount finds nine.
+            for (int i = 0; i < 10; i++)
+            {
+                if (i == 9)
+                {
+                    enemies[0].GetComponent<Damageable>().Die(Damageable.DamageType.enemy, false, false);
+                }
+                p1.transform.position = enemies[i].transform.position + new Vector3(0f, -0.3f, -2f);
+                EngineDriver.RunFrames(2);
+                Assert.True(enemies[i].GetComponent<AIBase>().mFriendly);
+            }
+            Assert.False(Unlocked(dir, "WallOfLove"));
+            p1.transform.position = enemies[10].transform.position + new Vector3(0f, -0.3f, -2f);
+            EngineDriver.RunFrames(2);
+            Assert.True(Unlocked(dir, "WallOfLove"));
+
+            // At the end of the level the enemies left blow up: ten friends made it there.
+            GameObject end = new GameObject("KillEnemies");
+            end.transform.position = new Vector3(-8f, 1f, 0f);
+            end.AddComponent<BoxCollider>().isTrigger = true;
+            end.AddComponent<KillEnemies>();
+            EngineDriver.RunSeconds(1f);
+            Assert.False(Unlocked(dir, "BFFs"));
+            p1.transform.position = end.transform.position;
+            EngineDriver.RunSeconds(2f);
+            Assert.All(enemies, e => Assert.True(e == null || e.GetComponent<Damageable>().Health <= 0f));
+            FinishLevel();
+            Assert.True(Unlocked(dir, "BFFs"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
         public void FinishedRunsSendTheirScoresToTheirBoardsAndTheNewRankComesBack()
         {
             string dir = FreshRun();
