@@ -151,6 +151,210 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        // The vehicle test level with Steam up and the achievements read; the buggies spawned from the inventories.
+        static string VehicleRun(bool coop, Action<PlayerShopData, PlayerShopData> equip)
+        {
+            SteamAPI.Shutdown();
+            VehicleWorld.Fresh();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            AchievementManager manager = AchievementManager.Instance;
+            EngineDriver.RunFrames(5);
+            VehicleWorld.Spawn(coop, equip);
+            return Application.persistentDataPath;
+        }
+
+        static Damageable Enemy(string name, Vector3 position, float health)
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.tag = "enemy";
+            go.layer = LayerMask.NameToLayer("Vehicle");
+            go.transform.position = position;
+            go.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
+            Damageable d = go.AddComponent<Damageable>();
+            d.InitialHealth = health;
+            go.SetActive(true);
+            return d;
+        }
+
+        static void PowerUpFor(PlayerInformation by, PowerUp.PowerUpType type, float lifetime)
+        {
+            Collectable pickup = UnityEngine.Object.Instantiate(Weapons.Pickup(0f, 0f, 0f).GetComponent<Collectable>());
+            pickup.ActivatedPowerUp = new PowerUp.PowerUpParameters { PUType = type, Lifetime = lifetime };
+            pickup.transform.position = by.transform.position + new Vector3(0f, 2f, 3f);
+            pickup.Init(Vector3.zero, by.transform);
+        }
+
+        [Fact]
+        public void PowerUpKillsAndRailgunHornetHitsInARowUnlockTheirAchievements()
+        {
+            string dir = VehicleRun(false, (one, two) =>
+            {
+                one.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Laser);
+                one.MutatePrimaryWeaponsBought((int)WeaponId.Laser, UpgradeStars.OneStar);
+            });
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+
+            // 19 kills under a power-up, and it ends: the count starts again; kills without one count nothing.
+            PowerUpFor(p1, PowerUp.PowerUpType.DoubleDamage, 2f);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.NotNull(p1.GetComponent<PowerUp>());
+            for (int i = 0; i < 19; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            EngineDriver.RunSeconds(2f);
+            Assert.Null(p1.GetComponent<PowerUp>());
+            for (int i = 0; i < 5; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            PowerUpFor(p1, PowerUp.PowerUpType.DoubleDamage, 5f);
+            EngineDriver.RunSeconds(0.5f);
+            for (int i = 0; i < 19; i++)
+            {
+                Enemy("racingtub", new Vector3(-20f, 0f, 10f * i), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            }
+            Assert.False(Unlocked(dir, "MakeItCount"));
+            Enemy("racingtub", new Vector3(-20f, 0f, 0f), 10f).Die(Damageable.DamageType.playerOne, false, false);
+            Assert.True(Unlocked(dir, "MakeItCount"));
+            EngineDriver.RunSeconds(5f);
+
+            // The railgun's beam on a hornet, once a second: a missed shot starts the row again.
+            PlayerTurret turret = p1.GetComponentInChildren<PlayerTurret>();
+            turret.DontTransformTurret = true;
+            turret.transform.localRotation = Quaternion.identity;
+            Enemy("hornet_lvl1", p1.transform.position + new Vector3(0f, 1.5f, 15f), 100000f);
+            VehicleWorld.Hold("Shoot");
+            EngineDriver.RunSeconds(5.5f);
+            turret.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+            SavesFixture.RunUntil(() => LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false) > LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true));
+            turret.transform.localRotation = Quaternion.identity;
+            // Nine hits since the miss.
+            EngineDriver.RunSeconds(8.5f);
+            Assert.False(Unlocked(dir, "Hitman"));
+            EngineDriver.RunSeconds(2.5f);
+            VehicleWorld.Release("Shoot");
+            Assert.True(Unlocked(dir, "Hitman"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        // The level's last checkpoint saving its completion, as it does when the players cross it.
+        static void FinishLevel()
+        {
+            new GameObject("LastCheckpoint").AddComponent<Checkpoint>().SaveLevelCompletionData();
+        }
+
+        [Fact]
+        public void EquipmentSetsUnlockAtTheLevelsEndForAPlayerWhoCarriesThemFullyUpgraded()
+        {
+            // Pressure tanks on three slots and the heaviest armor; the tesla gun and coil one star short.
+            string dir = VehicleRun(true, (one, two) =>
+            {
+                one.MutateBottomSlotEquipped((sbyte)BottomSlotItemManager.Slots.PressureTanks);
+                one.MutateBottomUpgradesBought((int)BottomSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.PressureTanks);
+                one.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateTopSlotEquipped((sbyte)TopSlotItemManager.Slots.PressureTanks);
+                one.MutateTopUpgradesBought((int)TopSlotItemManager.Slots.PressureTanks, UpgradeStars.ThreeStars);
+                one.MutateArmorEquipped(4);
+                two.MutatePrimaryWeaponEquipped((sbyte)WeaponId.Tesla);
+                two.MutatePrimaryWeaponsBought((int)WeaponId.Tesla, UpgradeStars.TwoStars);
+                two.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.TeslaCoil);
+                two.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.TeslaCoil, UpgradeStars.ThreeStars);
+            });
+            FinishLevel();
+            Assert.True(Unlocked(dir, "FullPressure"));
+            Assert.False(Unlocked(dir, "TeslasMemorial") || Unlocked(dir, "MuffledUp") || Unlocked(dir, "SplosionBuggy"));
+            VehicleWorld.AssertNoExceptions();
+
+            // Armor all round; underbody and rear explosives blown 19 times, then a 20th.
+            dir = VehicleRun(true, (one, two) =>
+            {
+                one.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.Armor);
+                one.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.Armor, UpgradeStars.ThreeStars);
+                one.MutateTopSlotEquipped((sbyte)TopSlotItemManager.Slots.Armor);
+                one.MutateTopUpgradesBought((int)TopSlotItemManager.Slots.Armor, UpgradeStars.ThreeStars);
+                one.MutateArmorEquipped(4);
+                two.MutateRearSlotEquipped((sbyte)RearSlotItemManager.Slots.RearMines);
+                two.MutateRearUpgradesBought((int)RearSlotItemManager.Slots.RearMines, UpgradeStars.ThreeStars);
+                two.MutateBottomSlotEquipped((sbyte)BottomSlotItemManager.Slots.Mines);
+                two.MutateBottomUpgradesBought((int)BottomSlotItemManager.Slots.Mines, UpgradeStars.ThreeStars);
+            });
+            PlayerInformation p2 = PlayerInformation.playerTwo;
+            PlayerInformation.playerOne.GetComponent<Rigidbody>().isKinematic = true;
+            p2.GetComponent<Rigidbody>().isKinematic = true;
+            Action fill = () => p2.Pressure = 100f;
+            EngineDriver.BeforeUpdate += fill;
+            for (int i = 0; i < 19; i++)
+            {
+                ReInputDriver.PressAction(i % 2 == 0 ? "Bottom Slot" : "Rear Slot", 1);
+                EngineDriver.RunFrame();
+                EngineDriver.RunSeconds(i % 2 == 0 ? 0.5f : 5.6f);
+            }
+            FinishLevel();
+            Assert.True(Unlocked(dir, "MuffledUp"));
+            Assert.False(Unlocked(dir, "SplosionBuggy"));
+            ReInputDriver.PressAction("Rear Slot", 1);
+            EngineDriver.RunFrame();
+            EngineDriver.BeforeUpdate -= fill;
+            FinishLevel();
+            Assert.True(Unlocked(dir, "SplosionBuggy"));
+            Assert.False(Unlocked(dir, "FullPressure") || Unlocked(dir, "TeslasMemorial"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TenLovedEnemiesAliveMakeAWallOfLoveAndFiveReachingTheEndMakeFriends()
+        {
+            string dir = VehicleRun(false, null);
+            PlayerInformation p1 = PlayerInformation.playerOne;
+            p1.GetComponent<Rigidbody>().isKinematic = true;
+            GameObject prefab = Enemies.Vehicle("racingtub", 500f);
+            GameObject[] enemies = new GameObject[11];
+            for (int i = 0; i < enemies.Length; i++)
+            {
+                enemies[i] = UnityEngine.Object.Instantiate(prefab, new Vector3(8f, 0.5f, 20f + 12f * i), Quaternion.identity);
+                enemies[i].GetComponent<Rigidbody>().useGravity = false;
+                // Kept on the road however far from the players they are.
+                enemies[i].GetComponent<AIBase>().RemoveThresholdFront = 1000f;
+                enemies[i].GetComponent<AIBase>().RemoveThresholdBack = -1000f;
+            }
+            PowerUpFor(p1, PowerUp.PowerUpType.LoveRay, 30f);
+            EngineDriver.RunSeconds(0.5f);
+
+            // Nine loved; one of them is shot down before the tenth: the recount finds nine.
+            for (int i = 0; i < 10; i++)
+            {
+                if (i == 9)
+                {
+                    enemies[0].GetComponent<Damageable>().Die(Damageable.DamageType.enemy, false, false);
+                }
+                p1.transform.position = enemies[i].transform.position + new Vector3(0f, -0.3f, -2f);
+                EngineDriver.RunFrames(2);
+                Assert.True(enemies[i].GetComponent<AIBase>().mFriendly);
+            }
+            Assert.False(Unlocked(dir, "WallOfLove"));
+            p1.transform.position = enemies[10].transform.position + new Vector3(0f, -0.3f, -2f);
+            EngineDriver.RunFrames(2);
+            Assert.True(Unlocked(dir, "WallOfLove"));
+
+            // At the end of the level the enemies left blow up: ten friends made it there.
+            GameObject end = new GameObject("KillEnemies");
+            end.transform.position = new Vector3(-8f, 1f, 0f);
+            end.AddComponent<BoxCollider>().isTrigger = true;
+            end.AddComponent<KillEnemies>();
+            EngineDriver.RunSeconds(1f);
+            Assert.False(Unlocked(dir, "BFFs"));
+            p1.transform.position = end.transform.position;
+            EngineDriver.RunSeconds(2f);
+            Assert.All(enemies, e => Assert.True(e == null || e.GetComponent<Damageable>().Health <= 0f));
+            FinishLevel();
+            Assert.True(Unlocked(dir, "BFFs"));
+            VehicleWorld.AssertNoExceptions();
+        }
+
         [Fact]
         public void FinishedRunsSendTheirScoresToTheirBoardsAndTheNewRankComesBack()
         {
