@@ -25,19 +25,7 @@ namespace Game.Tests
         // An enemy body: a tagged box with a rigidbody and health, floating where it is put.
         static Damageable Enemy(Vector3 position, Vector3 size, float health)
         {
-            GameObject go = new GameObject("Enemy");
-            go.SetActive(false);
-            go.tag = "enemy";
-            go.layer = LayerMask.NameToLayer("Vehicle");
-            go.transform.position = position;
-            go.AddComponent<BoxCollider>().size = size;
-            Rigidbody rb = go.AddComponent<Rigidbody>();
-            rb.useGravity = false;
-            rb.mass = 100f;
-            Damageable d = go.AddComponent<Damageable>();
-            d.InitialHealth = health;
-            go.SetActive(true);
-            return d;
+            return VehicleWorld.Enemy("Enemy", position, size, health, 100f);
         }
 
         static float HudCooldown(int player, int slot)

@@ -165,16 +165,7 @@ namespace Game.Tests
 
         static Damageable Enemy(string name, Vector3 position, float health)
         {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            go.tag = "enemy";
-            go.layer = LayerMask.NameToLayer("Vehicle");
-            go.transform.position = position;
-            go.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
-            Damageable d = go.AddComponent<Damageable>();
-            d.InitialHealth = health;
-            go.SetActive(true);
-            return d;
+            return VehicleWorld.Enemy(name, position, new Vector3(3f, 3f, 3f), health);
         }
 
         static void PowerUpFor(PlayerInformation by, PowerUp.PowerUpType type, float lifetime)

@@ -191,4 +191,25 @@ static class VehicleWorld
     {
         Xunit.Assert.True(EngineDriver.Exceptions.Count == 0, string.Join("\n", EngineDriver.Exceptions));
     }
+
+    // An enemy body: a tagged box with health where it is put; with a rigidbody (no gravity) when given a mass.
+    public static Damageable Enemy(string name, Vector3 position, Vector3 size, float health, float mass = 0f)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        go.tag = "enemy";
+        go.layer = LayerMask.NameToLayer("Vehicle");
+        go.transform.position = position;
+        go.AddComponent<BoxCollider>().size = size;
+        if (mass > 0f)
+        {
+            Rigidbody rb = go.AddComponent<Rigidbody>();
+            rb.useGravity = false;
+            rb.mass = mass;
+        }
+        Damageable d = go.AddComponent<Damageable>();
+        d.InitialHealth = health;
+        go.SetActive(true);
+        return d;
+    }
 }

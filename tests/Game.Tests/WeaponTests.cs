@@ -7,16 +7,7 @@ namespace Game.Tests
     {
         static Damageable Target(Vector3 position, float health)
         {
-            GameObject go = new GameObject("Target");
-            go.SetActive(false);
-            go.tag = "enemy";
-            go.layer = LayerMask.NameToLayer("Vehicle");
-            go.transform.position = position;
-            go.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
-            Damageable d = go.AddComponent<Damageable>();
-            d.InitialHealth = health;
-            go.SetActive(true);
-            return d;
+            return VehicleWorld.Enemy("Target", position, new Vector3(3f, 3f, 3f), health);
         }
 
         // An enemy vehicle's body: a box with a rigidbody, floating where it is put.
