@@ -26,6 +26,7 @@ namespace Game.Tests
             PlayerInformation.playerOne = null;
             PlayerInformation.playerTwo = null;
             PressureInputManager.PlayerOne = ReInput.players.GetPlayer(0);
+            PressureInputManager.PlayerTwo = ReInput.players.GetPlayer(1);
             PressureInputManager.PlayerTwoActive = false;
             EngineDriver.RegisterScenes(Scenes.All);
             SceneManager.LoadScene("endlessTrack");
@@ -205,6 +206,85 @@ namespace Game.Tests
             Assert.Equal("02", machine.EndlessModeWaveCountdown.WaveCounter.text);
             Assert.False(buggy.GetComponent<Rigidbody>().isKinematic);
             Assert.False(BarnBehaviour.BuggyInsideAndDeactivateInput);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        // Two buggies with armor and gold before the barn, the second player joined, the HUDs up.
+        private static PlayerInformation[] CoopInBarn(out SlotMachineManager machine)
+        {
+            LoadEndlessTrack();
+            MakeHud(PlayerInformation.PlayerNumber.one);
+            MakeHud(PlayerInformation.PlayerNumber.two);
+            machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
+            BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
+            PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
+            PressureInputManager.PlayerTwoActive = true;
+            PlayerInformation[] buggies = new PlayerInformation[2];
+            for (int i = 0; i < 2; i++)
+            {
+                buggies[i] = MakeBuggy(barn.transform.position + new Vector3(i * 3 - 1.5f, 0.5f, -2));
+                BuggyArmorControl armor = buggies[i].gameObject.AddComponent<BuggyArmorControl>();
+                armor.ArmorParts = Enumerable.Range(0, 6).Select(n => new GameObject("ArmorPart")).ToArray();
+                armor.ArmorBuffs = new[] { 0f, 10f, 20f };
+                buggies[i].Gold = 1000;
+            }
+            PlayerInformation.playerOne = buggies[0];
+            PlayerInformation.playerTwo = buggies[1];
+            EngineDriver.RunSeconds(4.5f);
+            Assert.True(SlotMachineManager.SlotMachinUIInProgress);
+            return buggies;
+        }
+
+        private static int Armor(PlayerInformation buggy) { return buggy.GetComponent<BuggyArmorControl>().CurrentLevel; }
+
+        [Fact]
+        public void InCoopThePartnerRerollsForBothAndEachPickGoesToItsPicker()
+        {
+            PlayerInformation[] buggies = CoopInBarn(out SlotMachineManager machine);
+
+            // Player two stops the reels and rerolls: the price comes from both players' gold.
+            ReInputDriver.PressAction("Submit", 1);
+            EngineDriver.RunSeconds(12f);
+            ReInputDriver.PressAction("Primary Menu", 1);
+            EngineDriver.RunFrame();
+            Assert.Equal(850f, buggies[0].Gold);
+            Assert.Equal(850f, buggies[1].Gold);
+
+            // Player one stops them again and picks; the machine stays open for player two.
+            ReInputDriver.PressAction("Submit", 0);
+            EngineDriver.RunSeconds(12f);
+            ReInputDriver.PressAction("Submit", 0);
+            EngineDriver.RunSeconds(12f);
+            Assert.Equal(1, Armor(buggies[0]));
+            Assert.Equal(0, Armor(buggies[1]));
+            Assert.True(SlotMachineManager.SlotMachinUIInProgress);
+
+            ReInputDriver.PressAction("Submit", 1);
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(1, Armor(buggies[1]));
+            Assert.False(SlotMachineManager.SlotMachinUIInProgress);
+            Assert.True(machine.EndlessModeWaveCountdown.countdownActive());
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void InCoopOnePlayerSkipsAndThePartnersPickClosesTheMachine()
+        {
+            PlayerInformation[] buggies = CoopInBarn(out SlotMachineManager machine);
+
+            ReInputDriver.PressAction("Submit", 0);
+            EngineDriver.RunSeconds(12f);
+            ReInputDriver.PressAction("Cancel", 0);
+            EngineDriver.RunSeconds(2f);
+            // A skip alone leaves the machine open for the partner.
+            Assert.True(SlotMachineManager.SlotMachinUIInProgress);
+
+            ReInputDriver.PressAction("Submit", 1);
+            EngineDriver.RunSeconds(2f);
+            Assert.Equal(0, Armor(buggies[0]));
+            Assert.Equal(1, Armor(buggies[1]));
+            Assert.False(SlotMachineManager.SlotMachinUIInProgress);
+            Assert.False(machine.SlotMachineUI.gameObject.activeSelf);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
