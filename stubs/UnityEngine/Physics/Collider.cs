@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider (Unity engine): world bounds from the shape and transform, ray tests, material.
+// Stand-in for UnityEngine.Collider (Unity engine): world bounds from the shape and transform, material.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
-        public float contactOffset { get; set; } = 0.01f;
-
         public Rigidbody attachedRigidbody { get { return gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null; } }
 
         public Bounds bounds
@@ -26,16 +24,6 @@ namespace UnityEngine
             {
                 if (!mEnabled || gameObject == null || !gameObject.activeInHierarchy) return new Bounds(Vector3.zero, Vector3.zero);
                 return ComputeBounds();
-            }
-        }
-
-        public PhysicMaterial sharedMaterial
-        {
-            get { return mSharedMaterial; }
-            set
-            {
-                mSharedMaterial = value;
-                mMaterial = null;
             }
         }
 
@@ -80,15 +68,6 @@ namespace UnityEngine
         internal static float MaxAbs(Vector3 v) { return Mathf.Max(Mathf.Abs(v.x), Mathf.Max(Mathf.Abs(v.y), Mathf.Abs(v.z))); }
 
         public virtual Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default(RaycastHit);
-            if (!IsLive) return false;
-            return PhysicsWorld.CastOne(this, ray.origin, ray.direction, 0f, maxDistance, false, out hitInfo);
-        }
     }
 
     public class BoxCollider : Collider

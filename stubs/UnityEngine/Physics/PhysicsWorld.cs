@@ -25,8 +25,6 @@ namespace UnityEngine
         private static readonly List<Collider> sColliders = new List<Collider>();
         private static readonly List<Rigidbody> sBodies = new List<Rigidbody>();
         private static readonly List<ConstantForce> sForces = new List<ConstantForce>();
-        private static readonly HashSet<long> sIgnoredPairs = new HashSet<long>();
-        private static readonly int[] sIgnoredLayers = new int[32];
         private static Dictionary<long, Contact> sContacts = new Dictionary<long, Contact>();
         private static Dictionary<long, Contact> sNext = new Dictionary<long, Contact>();
         private static readonly List<Entry> sEntries = new List<Entry>();
@@ -49,8 +47,6 @@ namespace UnityEngine
             sColliders.Clear();
             sBodies.Clear();
             sForces.Clear();
-            sIgnoredPairs.Clear();
-            Array.Clear(sIgnoredLayers, 0, 32);
             sContacts.Clear();
             sNext.Clear();
             sGravity = new Vector3(0f, -9.81f, 0f);
@@ -68,30 +64,6 @@ namespace UnityEngine
             }
             return ((long)x << 32) | (uint)y;
         }
-
-        internal static void IgnorePair(Collider a, Collider b, bool ignore)
-        {
-            if (a == null || b == null) return;
-            if (ignore) sIgnoredPairs.Add(PairKey(a, b));
-            else sIgnoredPairs.Remove(PairKey(a, b));
-        }
-
-        internal static void IgnoreLayers(int a, int b, bool ignore)
-        {
-            if (a < 0 || a > 31 || b < 0 || b > 31) throw new ArgumentException("layer numbers must be between 0 and 31");
-            if (ignore)
-            {
-                sIgnoredLayers[a] |= 1 << b;
-                sIgnoredLayers[b] |= 1 << a;
-            }
-            else
-            {
-                sIgnoredLayers[a] &= ~(1 << b);
-                sIgnoredLayers[b] &= ~(1 << a);
-            }
-        }
-
-        internal static bool LayersIgnored(int a, int b) { return (sIgnoredLayers[a & 31] & (1 << (b & 31))) != 0; }
 
         // One physics step, run after the FixedUpdate pass: forces, integration, wheels, then contacts.
         internal static void Step()
@@ -141,9 +113,7 @@ namespace UnityEngine
                     if ((object)a.Body == (object)b.Body) continue;
                     bool trigger = a.Collider.isTrigger || b.Collider.isTrigger;
                     if (!trigger && !Dynamic(a.Body) && !Dynamic(b.Body)) continue;
-                    if (LayersIgnored(a.Collider.gameObject.layer, b.Collider.gameObject.layer)) continue;
                     long key = PairKey(a.Collider, b.Collider);
-                    if (sIgnoredPairs.Contains(key)) continue;
                     sNext[key] = new Contact { A = a, B = b, Trigger = trigger };
                 }
             }
@@ -238,21 +208,14 @@ namespace UnityEngine
             Vector3 vSelf = self.Body != null ? self.Body.GetPointVelocity(point) : Vector3.zero;
             Vector3 vOther = other.Body != null ? other.Body.GetPointVelocity(point) : Vector3.zero;
             Vector3 relative = vOther - vSelf;
-
-            // The impulse that would stop the closing motion along the normal.
-            float inverseMass = InverseMass(self.Body) + InverseMass(other.Body);
-            float closing = Mathf.Max(0f, Vector3.Dot(relative, normal));
             Collision col = new Collision();
             col.mCollider = other.Collider;
             col.mRelativeVelocity = relative;
-            col.mImpulse = inverseMass > 0f ? normal * (closing / inverseMass) : Vector3.zero;
             col.mContacts = touching
-                ? new[] { new ContactPoint { mPoint = point, mNormal = normal, mThisCollider = self.Collider, mOtherCollider = other.Collider, mSeparation = -depth[axis] } }
+                ? new[] { new ContactPoint { mPoint = point, mNormal = normal, mOtherCollider = other.Collider } }
                 : new ContactPoint[0];
             return col;
         }
-
-        private static float InverseMass(Rigidbody body) { return Dynamic(body) ? 1f / body.mass : 0f; }
 
         // Queries
 
@@ -312,13 +275,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool CastOne(Collider c, Vector3 origin, Vector3 direction, float radius, float maxDistance, bool keepOverlaps, out RaycastHit hit)
-        {
-            hit = default(RaycastHit);
-            if (direction.sqrMagnitude < 1e-12f) return false;
-            return Sweep(c, origin, direction.normalized, radius, maxDistance, keepOverlaps, out hit);
-        }
-
         private static bool Queryable(Collider c) { return c.IsLive && !(c is WheelCollider); }
 
         internal static List<RaycastHit> CastAll(Vector3 origin, Vector3 direction, float radius, float maxDistance, int mask, QueryTriggerInteraction q, bool keepOverlaps)
@@ -342,28 +298,15 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        internal static List<Collider> Overlap(Vector3 position, float radius, int mask, QueryTriggerInteraction q, bool firstOnly)
-        {
-            var found = new List<Collider>();
-            foreach (Collider c in sColliders)
-            {
-                if (!Queryable(c) || !Passes(c, mask, q) || c.ComputeBounds().SqrDistance(position) > radius * radius) continue;
-                found.Add(c);
-                if (firstOnly) break;
-            }
-            return found;
-        }
-
-        // The wheel's ground: the nearest solid collider below it that is not of its own body and whose layer meets the wheel's.
+        // The wheel's ground: the nearest solid collider below it that is not of its own body.
         internal static bool WheelRay(WheelCollider wheel, Vector3 origin, Vector3 down, float length, out RaycastHit ground)
         {
             ground = default(RaycastHit);
             Rigidbody own = wheel.attachedRigidbody;
-            int layer = wheel.gameObject.layer;
             bool found = false;
             foreach (Collider c in sColliders)
             {
-                if (!Queryable(c) || c.isTrigger || LayersIgnored(layer, c.gameObject.layer)) continue;
+                if (!Queryable(c) || c.isTrigger) continue;
                 if (own != null && c.attachedRigidbody == own) continue;
                 RaycastHit hit;
                 if (!Sweep(c, origin, down, 0f, length, true, out hit)) continue;

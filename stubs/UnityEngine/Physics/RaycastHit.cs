@@ -13,14 +13,5 @@ namespace UnityEngine
         public float distance { get { return mDistance; } set { mDistance = value; } }
         public Collider collider { get { return mCollider; } }
         public Rigidbody rigidbody { get { return mCollider != null ? mCollider.attachedRigidbody : null; } }
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = rigidbody;
-                if (body != null) return body.transform;
-                return mCollider != null ? mCollider.transform : null;
-            }
-        }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
         private Vector3 mAngAccel;
         private Vector3 mAngImpulse;
         private Vector3 mAngDeltaV;
-        private Vector3? mMovePosition;
-        private Quaternion? mMoveRotation;
 
         public Rigidbody()
         {
@@ -58,7 +56,6 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
-        public float sleepThreshold { get; set; } = 0.005f;
         public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
 
         // Unless set, the centre of mass is the volume-weighted centre of the body's colliders.
@@ -88,10 +85,6 @@ namespace UnityEngine
         public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * centerOfMass; } }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-        public void MovePosition(Vector3 position) { mMovePosition = position; }
-        public void MoveRotation(Quaternion rot) { mMoveRotation = rot; }
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
@@ -106,9 +99,6 @@ namespace UnityEngine
             }
             mSleeping = false;
         }
-
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-        public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 
         public void AddRelativeForce(Vector3 force) { AddForce(transform.rotation * force, ForceMode.Force); }
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
@@ -127,28 +117,12 @@ namespace UnityEngine
             mSleeping = false;
         }
 
-        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
-        public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
-
         public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.rotation * torque, ForceMode.Force); }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.rotation * torque, mode); }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
         {
             AddForce(force, mode);
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
         }
 
         // Pushes away from the blast (moved down by upwardsModifier), falling off linearly to the radius; radius 0 reaches everywhere.
@@ -168,8 +142,6 @@ namespace UnityEngine
             return mVelocity + Vector3.Cross(mAngularVelocity, worldPoint - worldCenterOfMass);
         }
 
-        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) { return GetPointVelocity(transform.TransformPoint(relativePoint)); }
-
         public void Sleep()
         {
             mSleeping = true;
@@ -178,8 +150,6 @@ namespace UnityEngine
         }
 
         public void WakeUp() { mSleeping = false; }
-
-        public bool IsSleeping() { return mSleeping; }
 
         private void LearnShape()
         {
@@ -239,24 +209,19 @@ namespace UnityEngine
             }
             mAccel = mDeltaV = mTorque = mAngAccel = mAngImpulse = mAngDeltaV = Vector3.zero;
 
-            Vector3 pos = mMovePosition ?? t.position;
-            Quaternion rot = mMoveRotation ?? t.rotation;
-            bool moved = mMovePosition.HasValue || mMoveRotation.HasValue;
-            mMovePosition = null;
-            mMoveRotation = null;
             if (!isKinematic && !mSleeping && (mVelocity != Vector3.zero || mAngularVelocity != Vector3.zero))
             {
+                Vector3 pos = t.position;
+                Quaternion rot = t.rotation;
                 // Turn about the centre of mass, not the pivot.
                 Vector3 local = centerOfMass;
                 Vector3 com = pos + rot * local + mVelocity * dt;
                 float speed = mAngularVelocity.magnitude;
                 if (speed > 0f) rot = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, mAngularVelocity / speed) * rot;
                 pos = com - rot * local;
-                moved = true;
+                t.position = pos;
+                t.rotation = rot;
             }
-            if (!moved) return;
-            t.position = pos;
-            t.rotation = rot;
         }
     }
 

@@ -1,15 +1,6 @@
-// Stand-in for UnityEngine.WheelCollider, WheelHit and WheelFrictionCurve (Unity engine): inputs kept, ground found by a ray below the wheel; no tyre model.
+// Stand-in for UnityEngine.WheelCollider and WheelHit (Unity engine): inputs kept, ground found by a ray below the wheel; no tyre model.
 namespace UnityEngine
 {
-    public struct WheelFrictionCurve
-    {
-        public float extremumSlip { get; set; }
-        public float extremumValue { get; set; }
-        public float asymptoteSlip { get; set; }
-        public float asymptoteValue { get; set; }
-        public float stiffness { get; set; }
-    }
-
     public struct WheelHit
     {
         public Collider collider { get; set; }
@@ -32,14 +23,10 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float suspensionDistance { get; set; } = 0.3f;
-        public float forceAppPointDistance { get; set; }
         public float mass { get; set; } = 20f;
-        public float wheelDampingRate { get; set; } = 0.25f;
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
-        public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-        public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
 
         public bool isGrounded { get { return mGrounded; } }
         public float rpm { get { return mRpm; } }
@@ -59,8 +46,6 @@ namespace UnityEngine
                 return body.mass / Mathf.Max(wheels, 1);
             }
         }
-
-        public void ConfigureVehicleSubsteps(float speedThreshold, int stepsBelowThreshold, int stepsAboveThreshold) { }
 
         internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
 
@@ -104,13 +89,6 @@ namespace UnityEngine
             hit.forwardSlip = 0f;
             hit.sidewaysSlip = Vector3.Dot(v, sideways) / Mathf.Max(Mathf.Abs(along), 1f);
             return true;
-        }
-
-        public void GetWorldPose(out Vector3 pos, out Quaternion quat)
-        {
-            float drop = mGrounded ? Mathf.Clamp(mGround.distance - radius, 0f, suspensionDistance) : suspensionDistance;
-            pos = WorldCenter - transform.up * drop;
-            quat = transform.rotation * Quaternion.Euler(0f, steerAngle, 0f) * Quaternion.Euler(mSpin, 0f, 0f);
         }
     }
 }
