@@ -68,48 +68,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return mKeys.Count; } }
-        public Keyframe this[int index] { get { return mKeys[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-        // Returns the new key's index, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < mKeys.Count && mKeys[i].time < key.time) i++;
-            if (i < mKeys.Count && mKeys[i].time == key.time) return -1;
-            mKeys.Insert(i, key);
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            mKeys.RemoveAt(index);
-            int i = AddKey(key);
-            return i;
-        }
-
-        public void RemoveKey(int index) { mKeys.RemoveAt(index); }
-
-        // Tangents so the curve passes smoothly through the key (Catmull-Rom style, weighted by time).
-        public void SmoothTangents(int index, float weight)
-        {
-            Keyframe k = mKeys[index];
-            float slope = 0f;
-            if (index > 0 && index < mKeys.Count - 1)
-            {
-                Keyframe p = mKeys[index - 1], n = mKeys[index + 1];
-                float dp = k.time - p.time, dn = n.time - k.time;
-                float sp = dp > 0f ? (k.value - p.value) / dp : 0f;
-                float sn = dn > 0f ? (n.value - k.value) / dn : 0f;
-                slope = (sp + sn) * 0.5f;
-            }
-            k.inTangent = slope;
-            k.outTangent = slope;
-            mKeys[index] = k;
-        }
-
         private static float WrapTime(float t, float start, float end, WrapMode mode)
         {
             float length = end - start;
@@ -148,17 +106,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect, Bounds, Ray, Ray2D and Plane (Unity engine): real geometry.
+// Stand-in for UnityEngine.Rect, Bounds, Ray and Plane (Unity engine): real geometry.
 using System;
 
 namespace UnityEngine
@@ -13,30 +13,11 @@ namespace UnityEngine
 
         public Rect(float x, float y, float width, float height) { mXMin = x; mYMin = y; mWidth = width; mHeight = height; }
         public Rect(Vector2 position, Vector2 size) { mXMin = position.x; mYMin = position.y; mWidth = size.x; mHeight = size.y; }
-        public Rect(Rect source) { mXMin = source.mXMin; mYMin = source.mYMin; mWidth = source.mWidth; mHeight = source.mHeight; }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
-        public void Set(float x, float y, float width, float height) { mXMin = x; mYMin = y; mWidth = width; mHeight = height; }
 
         public float x { get { return mXMin; } set { mXMin = value; } }
         public float y { get { return mYMin; } set { mYMin = value; } }
         public float width { get { return mWidth; } set { mWidth = value; } }
         public float height { get { return mHeight; } set { mHeight = value; } }
-
-        public Vector2 position { get { return new Vector2(mXMin, mYMin); } set { mXMin = value.x; mYMin = value.y; } }
-        public Vector2 size { get { return new Vector2(mWidth, mHeight); } set { mWidth = value.x; mHeight = value.y; } }
-
-        public Vector2 center
-        {
-            get { return new Vector2(mXMin + mWidth / 2f, mYMin + mHeight / 2f); }
-            set { mXMin = value.x - mWidth / 2f; mYMin = value.y - mHeight / 2f; }
-        }
-
-        public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
 
         public float xMin { get { return mXMin; } set { float old = xMax; mXMin = value; mWidth = old - mXMin; } }
         public float yMin { get { return mYMin; } set { float old = yMax; mYMin = value; mHeight = old - mYMin; } }
@@ -46,52 +27,6 @@ namespace UnityEngine
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point) { return Contains((Vector2)point); }
-
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse) return Contains(point);
-            return OrderMinMax(this).Contains(point);
-        }
-
-        private static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax)
-            {
-                float t = rect.xMin;
-                rect.xMin = rect.xMax;
-                rect.xMax = t;
-            }
-            if (rect.yMin > rect.yMax)
-            {
-                float t = rect.yMin;
-                rect.yMin = rect.yMax;
-                rect.yMax = t;
-            }
-            return rect;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            if (!allowInverse) return Overlaps(other);
-            return OrderMinMax(this).Overlaps(OrderMinMax(other));
-        }
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-        {
-            return new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-        }
-
-        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
-        {
-            return new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
         }
 
         public static bool operator ==(Rect lhs, Rect rhs) { return lhs.Equals(rhs); }
@@ -140,8 +75,6 @@ namespace UnityEngine
             mExtents += new Vector3(amount, amount, amount);
         }
 
-        public void Expand(Vector3 amount) { mExtents += amount * 0.5f; }
-
         public bool Intersects(Bounds bounds)
         {
             Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
@@ -158,49 +91,6 @@ namespace UnityEngine
         {
             Vector3 lo = min, hi = max;
             return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
-        }
-
-        // Slab test; distance is negative when the ray starts inside.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1e-8f)
-                {
-                    if (o[i] < lo[i] || o[i] > hi[i])
-                    {
-                        distance = 0f;
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (t1 > t2)
-                {
-                    float t = t1;
-                    t1 = t2;
-                    t2 = t;
-                }
-                tMin = Math.Max(tMin, t1);
-                tMax = Math.Min(tMax, t2);
-            }
-            if (tMax < 0f || tMin > tMax)
-            {
-                distance = 0f;
-                return false;
-            }
-            distance = tMin;
-            return true;
         }
 
         public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
@@ -222,20 +112,6 @@ namespace UnityEngine
         public Vector3 origin { get { return mOrigin; } set { mOrigin = value; } }
         public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
         public Vector3 GetPoint(float distance) { return mOrigin + mDirection * distance; }
-        public override string ToString() { return "Origin: " + mOrigin + ", Dir: " + mDirection; }
-    }
-
-    [Serializable]
-    public struct Ray2D
-    {
-        private Vector2 mOrigin;
-        private Vector2 mDirection;
-
-        public Ray2D(Vector2 origin, Vector2 direction) { mOrigin = origin; mDirection = direction.normalized; }
-
-        public Vector2 origin { get { return mOrigin; } set { mOrigin = value; } }
-        public Vector2 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-        public Vector2 GetPoint(float distance) { return mOrigin + mDirection * distance; }
         public override string ToString() { return "Origin: " + mOrigin + ", Dir: " + mDirection; }
     }
 
@@ -265,23 +141,6 @@ namespace UnityEngine
 
         public Vector3 normal { get { return mNormal; } set { mNormal = value; } }
         public float distance { get { return mDistance; } set { mDistance = value; } }
-        public Plane flipped { get { return new Plane(-mNormal, -mDistance); } }
-
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
-
-        public void Flip()
-        {
-            mNormal = -mNormal;
-            mDistance = -mDistance;
-        }
-
-        public void Translate(Vector3 translation) { mDistance += Vector3.Dot(mNormal, translation); }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point) { return point - mNormal * GetDistanceToPoint(point); }
-        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(mNormal, point) + mDistance; }
-        public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1) { return GetSide(inPt0) == GetSide(inPt1); }
 
         public bool Raycast(Ray ray, out float enter)
         {

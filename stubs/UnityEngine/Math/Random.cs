@@ -1,44 +1,14 @@
-// Stand-in for UnityEngine.Random (Unity engine): seedable random numbers over one System.Random.
+// Stand-in for UnityEngine.Random (Unity engine): random numbers over one System.Random.
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        [Serializable]
-        public struct State
-        {
-            internal int mSeed;
-            internal int mDraws;
-        }
-
-        private static int sSeed = Environment.TickCount;
-        private static int sDraws;
-        private static System.Random sRng = new System.Random(sSeed);
-
-        public static void InitState(int seed)
-        {
-            sSeed = seed;
-            sDraws = 0;
-            sRng = new System.Random(seed);
-        }
-
-        public static int seed { get { return sSeed; } set { InitState(value); } }
-
-        // The state is the seed and the number of draws since; restoring replays them.
-        public static State state
-        {
-            get { return new State { mSeed = sSeed, mDraws = sDraws }; }
-            set
-            {
-                InitState(value.mSeed);
-                for (int i = 0; i < value.mDraws; i++) Next();
-            }
-        }
+        private static System.Random sRng = new System.Random(Environment.TickCount);
 
         private static double Next()
         {
-            sDraws++;
             return sRng.NextDouble();
         }
 
@@ -47,7 +17,6 @@ namespace UnityEngine
         {
             get
             {
-                sDraws++;
                 return sRng.Next(0, 16777217) / 16777216f;
             }
         }
@@ -85,34 +54,6 @@ namespace UnityEngine
                 float r = Mathf.Sqrt(value);
                 return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
             }
-        }
-
-        public static Quaternion rotation { get { return rotationUniform; } }
-
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                float u1 = value, u2 = value * Mathf.PI * 2f, u3 = value * Mathf.PI * 2f;
-                float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
-
-        public static Color ColorHSV() { return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax) { return ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f); }
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax) { return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f); }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            Color c = Color.HSVToRGB(Mathf.Lerp(hueMin, hueMax, value), Mathf.Lerp(saturationMin, saturationMax, value), Mathf.Lerp(valueMin, valueMax, value), true);
-            c.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return c;
         }
     }
 }
