@@ -10,20 +10,10 @@ namespace UnityEngine
         UnscaledTime = 2
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
     public struct AnimatorStateInfo
     {
         internal int mHash;
         internal float mNormalizedTime;
-
-        public int shortNameHash { get { return mHash; } }
-        public int fullPathHash { get { return mHash; } }
-        public float normalizedTime { get { return mNormalizedTime; } }
-        // No clips here: every state lasts one second.
-        public float length { get { return 1f; } }
 
         public bool IsName(string name) { return mHash != 0 && Animator.StringToHash(name) == mHash; }
     }
@@ -43,9 +33,7 @@ namespace UnityEngine
         bool mStopped;
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         // CRC-32 of the name, as Unity hashes state and parameter names.
         public static int StringToHash(string name)
@@ -70,17 +58,8 @@ namespace UnityEngine
         public void ResetTrigger(string name) { mParams[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { mParams[id] = false; }
         public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { mParams[id] = value; }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return Get<bool>(id); }
-        public void SetFloat(string name, float value) { mParams[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { mParams[id] = value; }
-        public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
-        public float GetFloat(int id) { return Get<float>(id); }
         public void SetInteger(string name, int value) { mParams[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { mParams[id] = value; }
-        public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
-        public int GetInteger(int id) { return Get<int>(id); }
 
         float Clock() { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; }
 
@@ -112,9 +91,6 @@ namespace UnityEngine
             l.time = normalizedTime;
         }
 
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, 0f); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, 0f); }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Advance();
@@ -128,12 +104,6 @@ namespace UnityEngine
         {
             Advance();
             mStopped = true;
-        }
-
-        public void Rebind()
-        {
-            mParams.Clear();
-            mLayers.Clear();
         }
 
         // Steps the animator by the given time, as a manual update does.

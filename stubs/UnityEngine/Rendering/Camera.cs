@@ -3,15 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     [System.Flags]
     public enum DepthTextureMode
     {
@@ -34,12 +25,8 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public DepthTextureMode depthTextureMode { get; set; }
-        public int targetDisplay { get; set; }
 
         // The camera now drawing; with no drawing here it is the main camera.
         public static Camera current { get { return main; } }
@@ -65,8 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public Rect pixelRect
         {
             get
@@ -86,8 +71,6 @@ namespace UnityEngine
             get { return mAspect > 0f ? mAspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
             set { mAspect = value; }
         }
-
-        public void ResetAspect() { mAspect = -1f; }
 
         public Matrix4x4 projectionMatrix
         {
@@ -152,8 +135,6 @@ namespace UnityEngine
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {

@@ -3,21 +3,10 @@ namespace UnityEngine
 {
     public class GUIStyle
     {
-        public int fontSize { get; set; }
-        public bool wordWrap { get; set; }
-    }
-
-    public class GUIContent
-    {
-        public GUIContent() { text = ""; }
-        public GUIContent(string text) { this.text = text; }
-
-        public string text { get; set; }
     }
 
     public class GUISkin : ScriptableObject
     {
-        public GUIStyle label { get; set; } = new GUIStyle();
         public GUIStyle box { get; set; } = new GUIStyle();
         public GUIStyle button { get; set; } = new GUIStyle();
     }
@@ -33,13 +22,10 @@ namespace UnityEngine
     {
         public static GUISkin skin { get; set; }
         public static int depth { get; set; }
-        public static Color color { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
 
         public static void DrawTexture(Rect position, Texture image) { }
         public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) { return false; }
     }
 
     public static class GUILayout
@@ -49,10 +35,8 @@ namespace UnityEngine
 
         public static void BeginArea(Rect screenRect) { }
         public static void EndArea() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void BeginHorizontal(string style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(string style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
@@ -60,9 +44,7 @@ namespace UnityEngine
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, string style, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
     }
 
     public enum EventType
@@ -105,16 +87,12 @@ namespace UnityEngine
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 }

@@ -9,13 +9,6 @@ namespace UnityEngine
         Area = 3
     }
 
-    public enum LightShadows
-    {
-        None = 0,
-        Hard = 1,
-        Soft = 2
-    }
-
     public enum FogMode
     {
         Linear = 1,
@@ -26,35 +19,24 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
     }
 
     public class Projector : Behaviour
     {
         public Material material { get; set; }
-        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 10f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.1f;
-        public float farClipPlane { get; set; } = 100f;
     }
 
     public class LensFlare : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float brightness { get; set; } = 1f;
     }
 
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
     }
 
     public static class RenderSettings

@@ -24,20 +24,7 @@ namespace UnityEngine
                 mMin = mMax = constant;
                 mMode = ParticleSystemCurveMode.Constant;
             }
-
-            public MinMaxCurve(float min, float max)
-            {
-                mMin = min;
-                mMax = max;
-                mMode = ParticleSystemCurveMode.TwoConstants;
-            }
-
-            public ParticleSystemCurveMode mode { get { return mMode; } set { mMode = value; } }
-            public float constant { get { return mMax; } set { mMin = mMax = value; } }
-            public float constantMin { get { return mMin; } set { mMin = value; } }
             public float constantMax { get { return mMax; } set { mMax = value; } }
-
-            public float Evaluate(float time) { return mMode == ParticleSystemCurveMode.Constant ? mMax : Mathf.Lerp(mMin, mMax, 0.5f); }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
@@ -49,7 +36,6 @@ namespace UnityEngine
 
             public bool enabled { get { return mSystem.mEmissionEnabled; } set { mSystem.mEmissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return mSystem.mRate; } set { mSystem.mRate = value; } }
-            public float rateOverTimeMultiplier { get { return mSystem.mRate.constantMax; } set { mSystem.mRate.constantMax = value; } }
 
             [Obsolete("rate property is deprecated. Use rateOverTime or rateOverDistance instead.")]
             public MinMaxCurve rate { get { return rateOverTime; } set { rateOverTime = value; } }
@@ -105,21 +91,6 @@ namespace UnityEngine
             return mPlaying;
         }
 
-        public int particleCount
-        {
-            get
-            {
-                float now = Now();
-                mParticleEnds.RemoveAll(end => end <= now);
-                return mParticleEnds.Count;
-            }
-        }
-
-        public bool isPlaying { get { return Running() && !mPaused; } }
-        public bool isEmitting { get { return isPlaying; } }
-        public bool isPaused { get { return mPaused; } }
-        public bool isStopped { get { return !Running() && !mPaused && particleCount == 0; } }
-
         IEnumerable<ParticleSystem> Family(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
@@ -146,20 +117,6 @@ namespace UnityEngine
                 ps.mPlaying = false;
                 ps.mPaused = false;
             }
-        }
-
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Family(withChildren)) if (ps.Running()) ps.mPaused = true;
-        }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Family(withChildren)) ps.mParticleEnds.Clear();
         }
 
         // Each emitted particle lives its start lifetime.

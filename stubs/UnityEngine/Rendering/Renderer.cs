@@ -11,10 +11,6 @@ namespace UnityEngine
         bool[] mOwned = new bool[1];
 
         public bool enabled { get; set; } = true;
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {
@@ -112,34 +108,21 @@ namespace UnityEngine
     {
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
-
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-
-        public void Clear() { }
     }
 
     public class LineRenderer : Renderer
     {
         readonly List<Vector3> mPositions = new List<Vector3>();
-
-        public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
@@ -155,26 +138,10 @@ namespace UnityEngine
             }
         }
 
-        public int numPositions { get { return positionCount; } set { positionCount = value; } }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= mPositions.Count) throw new ArgumentOutOfRangeException(nameof(index));
             mPositions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index) { return mPositions[index]; }
-
-        public void SetPositions(Vector3[] positions)
-        {
-            for (int i = 0; i < positions.Length && i < mPositions.Count; i++) mPositions[i] = positions[i];
-        }
-
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, mPositions.Count);
-            mPositions.CopyTo(0, positions, 0, n);
-            return n;
         }
 
         [Obsolete("Use positionCount instead.")]
@@ -198,12 +165,4 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    // Stand-in for UnityEngine.Rendering.ShadowCastingMode (Unity engine).
-    public enum ShadowCastingMode
-    {
-        Off = 0,
-        On = 1,
-        TwoSided = 2,
-        ShadowsOnly = 3
-    }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
 
         public static Resolution[] resolutions { get { return (Resolution[])sModes.Clone(); } }
 
@@ -49,15 +48,6 @@ namespace UnityEngine
     public class Display
     {
         public static Display[] displays { get; } = { new Display() };
-        public static Display main { get { return displays[0]; } }
-
-        public bool active { get; private set; } = true;
-        public int systemWidth { get { return Screen.currentResolution.width; } }
-        public int systemHeight { get { return Screen.currentResolution.height; } }
-        public int renderingWidth { get { return Screen.width; } }
-        public int renderingHeight { get { return Screen.height; } }
-
-        public void Activate() { active = true; }
     }
 
     public enum CursorLockMode

@@ -22,34 +22,15 @@ namespace UnityEngine
         MirrorOnce = 3
     }
 
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
-
-        public int depth { get; set; }
-
-        // The target of drawing and of ReadPixels; null means the screen.
-        public static RenderTexture active { get; set; }
     }
 
     public class Texture2D : Texture
@@ -75,43 +56,6 @@ namespace UnityEngine
             mPixels = new Color32[w * h];
         }
 
-        public bool Resize(int w, int h, TextureFormat textureFormat, bool mipChain)
-        {
-            format = textureFormat;
-            Resize(w, h);
-            return true;
-        }
-
-        int Index(int x, int y)
-        {
-            // Out-of-range coordinates clamp or repeat as the wrap mode says.
-            if (wrapMode == TextureWrapMode.Repeat)
-            {
-                x = ((x % width) + width) % width;
-                y = ((y % height) + height) % height;
-            }
-            else
-            {
-                x = Mathf.Clamp(x, 0, width - 1);
-                y = Mathf.Clamp(y, 0, height - 1);
-            }
-            return y * width + x;
-        }
-
-        public Color GetPixel(int x, int y) { return mPixels[Index(x, y)]; }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height) mPixels[y * width + x] = color;
-        }
-
-        public Color[] GetPixels()
-        {
-            Color[] r = new Color[mPixels.Length];
-            for (int i = 0; i < r.Length; i++) r[i] = mPixels[i];
-            return r;
-        }
-
         public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
 
         public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
@@ -122,8 +66,6 @@ namespace UnityEngine
             for (int i = 0; i < c.Length; i++) c[i] = colors[i];
             SetPixels32(x, y, blockWidth, blockHeight, c);
         }
-
-        public void SetPixels32(Color32[] colors) { SetPixels32(0, 0, width, height, colors); }
 
         public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
         {
@@ -138,16 +80,6 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
 
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        // The screen is not drawn here, so reading it gives black pixels.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++)
-                    SetPixel(destX + x, destY + y, Color.black);
-        }
-
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
 
         // An 8-bit RGBA PNG, rows top first as the file format wants (Unity's row 0 is the bottom).
         public byte[] EncodeToPNG()
