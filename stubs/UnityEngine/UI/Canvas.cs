@@ -15,14 +15,10 @@ namespace UnityEngine
         [SerializeField] Camera m_Camera;
         [SerializeField] int m_SortingOrder;
         [SerializeField] bool m_OverrideSorting;
-        float mScaleFactor = 1f;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
-        public float scaleFactor { get { return mScaleFactor; } set { mScaleFactor = value > 0f ? value : mScaleFactor; } }
-
 
         public Canvas rootCanvas
         {

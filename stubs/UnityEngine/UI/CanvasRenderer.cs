@@ -8,6 +8,5 @@ namespace UnityEngine
         public void SetColor(Color color) { mColor = color; }
         public Color GetColor() { return mColor; }
         public void SetAlpha(float alpha) { mColor.a = alpha; }
-        public float GetAlpha() { return mColor.a; }
     }
 }

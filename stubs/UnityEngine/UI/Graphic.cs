@@ -36,9 +36,6 @@ namespace UnityEngine.UI
             }
         }
 
-        // Nothing is drawn, so there is nothing to rebuild.
-        public virtual void SetAllDirty() { }
-
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
             CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
@@ -65,11 +62,6 @@ namespace UnityEngine.UI
                 return;
             }
             mCrossFade = StartCoroutine(Fade(from, targetColor, duration, ignoreTimeScale));
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
         }
 
         IEnumerator Fade(Color from, Color to, float duration, bool ignoreTimeScale)
@@ -106,7 +98,5 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField] bool m_Maskable = true;
-
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
     }
 }

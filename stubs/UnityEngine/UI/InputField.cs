@@ -21,18 +21,8 @@ namespace UnityEngine.UI
         bool mFocused;
         int mCaret;
         int mSelectionAnchor;
-
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public bool isFocused { get { return mFocused; } }
-
-        public int caretPosition
-        {
-            get { return mCaret; }
-            set { mCaret = mSelectionAnchor = Mathf.Clamp(value, 0, m_Text.Length); }
-        }
 
         public string text
         {
@@ -90,15 +80,6 @@ namespace UnityEngine.UI
             if (!shift)
             {
                 mSelectionAnchor = mCaret;
-            }
-        }
-
-        public void MoveTextStart(bool shift)
-        {
-            mCaret = 0;
-            if (!shift)
-            {
-                mSelectionAnchor = 0;
             }
         }
 

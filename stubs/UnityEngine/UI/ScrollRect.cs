@@ -21,46 +21,16 @@ namespace UnityEngine.UI
         Vector2 mNormalizedPosition = new Vector2(0f, 1f);
         Vector2 mVelocity;
 
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get { return mVelocity; } set { mVelocity = value; } }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set { Hook(false); m_HorizontalScrollbar = value; Hook(true); }
-        }
-
         public Scrollbar verticalScrollbar
         {
             get { return m_VerticalScrollbar; }
             set { Hook(false); m_VerticalScrollbar = value; Hook(true); }
         }
 
-        public Vector2 normalizedPosition
-        {
-            get { return mNormalizedPosition; }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return mNormalizedPosition.x; }
-            set { SetNormalizedPosition(value, 0); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return mNormalizedPosition.y; }
             set { SetNormalizedPosition(value, 1); }
-        }
-
-        public virtual void StopMovement()
-        {
-            mVelocity = Vector2.zero;
         }
 
         protected override void OnEnable()

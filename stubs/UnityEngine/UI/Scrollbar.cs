@@ -16,7 +16,6 @@ namespace UnityEngine.UI
 
         public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-        public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value, true); } }
 
         public float value
         {
@@ -30,11 +29,6 @@ namespace UnityEngine.UI
                 return v;
             }
             set { Set(value, true); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         void Set(float input, bool sendCallback)

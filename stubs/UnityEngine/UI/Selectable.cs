@@ -15,10 +15,6 @@ namespace UnityEngine.UI
         }
 
         public Mode mode { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
 
         public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
     }
@@ -66,12 +62,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         bool mHasSelection;
-
-        public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; UpdateState(true); } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; UpdateState(true); } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; UpdateState(true); } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 
         public bool interactable
         {

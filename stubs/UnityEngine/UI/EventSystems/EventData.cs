@@ -17,7 +17,6 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public Vector2 position { get; set; }
         public InputButton button { get; set; }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
-        public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
 
         protected override void OnEnable()
