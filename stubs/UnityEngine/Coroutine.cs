@@ -64,24 +64,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < mUntil; } }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> mPredicate;
-
-        public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
-
-        public override bool keepWaiting { get { return !mPredicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> mPredicate;
-
-        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-
-        public override bool keepWaiting { get { return mPredicate(); } }
-    }
-
     // The scheduler behind StartCoroutine.
     internal static class Coroutines
     {
@@ -230,11 +212,6 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour owner, string method)
         {
             sAll.RemoveAll(e => e.Owner == (object)owner && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return sAll.Exists(e => e.Owner == (object)owner && (method == null || e.Method == method));
         }
 
         internal static void Run()

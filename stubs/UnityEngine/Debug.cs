@@ -79,8 +79,6 @@ namespace UnityEngine
         [Obsolete("Debug.logger is obsolete. Please use Debug.unityLogger instead")]
         public static ILogger logger { get { return sLogger; } }
 
-        public static ILogger unityLogger { get { return sLogger; } }
-
         internal static void Reset()
         {
             sLogger.logEnabled = true;
@@ -95,8 +93,6 @@ namespace UnityEngine
 
         public static void LogWarning(object message) { sLogger.Write(LogType.Warning, Text(message)); }
 
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-
         public static void LogError(object message) { sLogger.Write(LogType.Error, Text(message)); }
 
         public static void LogError(object message, Object context) { LogError(message); }
@@ -105,30 +101,6 @@ namespace UnityEngine
 
         public static void LogException(Exception exception, Object context) { sLogger.LogException(exception, context); }
 
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-
-        public static void Assert(bool condition) { if (!condition) sLogger.Write(LogType.Assert, "Assertion failed"); }
-
-        public static void Assert(bool condition, object message) { if (!condition) sLogger.Write(LogType.Assert, Text(message)); }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
     }
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";
@@ -59,17 +57,6 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             return JsonSerializer.Deserialize(json, type, sOptions);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            object fresh = FromJson(json, objectToOverwrite.GetType());
-            JsonDocument doc = JsonDocument.Parse(json);
-            foreach (JsonProperty prop in doc.RootElement.EnumerateObject())
-            {
-                FieldInfo f = objectToOverwrite.GetType().GetField(prop.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) f.SetValue(objectToOverwrite, f.GetValue(fresh));
-            }
         }
     }
 

@@ -10,8 +10,6 @@ namespace UnityEngine
         [NonSerialized] internal bool mStarted;
         [NonSerialized] internal bool mStartQueued;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return StartCoroutineNamed(routine, null);
@@ -62,11 +60,6 @@ namespace UnityEngine
             if (routine != null) Coroutines.StopWhere(c => c.mOwner == this && c.mRoot == routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.StopWhere(c => c.mOwner == this && c.mMethodName == methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopWhere(c => c.mOwner == this);
@@ -85,9 +78,5 @@ namespace UnityEngine
         public void CancelInvoke() { Invokes.Cancel(this, null); }
 
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-
-        public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
     }
 }

@@ -50,16 +50,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Write(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v = Read(key, "float");
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-        }
-
-        public static void SetFloat(string key, float value) { Write(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
-
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static string GetString(string key, string defaultValue)
@@ -70,17 +60,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Write(key, "string", value ?? ""); }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
 
         public static void Save()
         {

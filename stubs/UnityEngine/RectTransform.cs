@@ -10,12 +10,6 @@ namespace UnityEngine
         internal Vector2 mPivot = new Vector2(0.5f, 0.5f);
         internal Vector2 mSizeDelta = new Vector2(100f, 100f);
 
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
         public enum Edge
         {
             Left = 0,
@@ -23,12 +17,6 @@ namespace UnityEngine
             Top = 2,
             Bottom = 3
         }
-
-        public Vector2 anchorMin { get { return mAnchorMin; } set { Vector2 a = anchoredPosition; mAnchorMin = value; anchoredPosition = a; } }
-
-        public Vector2 anchorMax { get { return mAnchorMax; } set { Vector2 a = anchoredPosition; mAnchorMax = value; anchoredPosition = a; } }
-
-        public Vector2 pivot { get { return mPivot; } set { Vector2 a = anchoredPosition; mPivot = value; anchoredPosition = a; } }
 
         public Vector2 sizeDelta { get { return mSizeDelta; } set { Vector2 a = anchoredPosition; mSizeDelta = value; anchoredPosition = a; } }
 
@@ -66,12 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, mLocalPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); mLocalPosition = new Vector3(mLocalPosition.x, mLocalPosition.y, value.z); }
-        }
-
         public Rect rect
         {
             get
@@ -105,31 +87,6 @@ namespace UnityEngine
                 mSizeDelta += offset;
                 anchoredPosition = a + Vector2.Scale(offset, mPivot);
             }
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            Vector2 s = mSizeDelta;
-            int i = (int)axis;
-            float parentSize = i == 0 ? pr.width : pr.height;
-            s[i] = size - parentSize * (mAnchorMax[i] - mAnchorMin[i]);
-            sizeDelta = s;
         }
 
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)

@@ -33,43 +33,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            Object[] all = LoadAll(path, typeof(T));
-            T[] r = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
-            return r;
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            string prefix = path.TrimEnd('/');
-            List<string> names = new List<string>();
-            foreach (string key in sBuilders.Keys)
-            {
-                if (prefix.Length == 0 || key == prefix || key.StartsWith(prefix + "/")) names.Add(key);
-            }
-            foreach (string root in Roots())
-            {
-                string dir = Path.Combine(root, prefix);
-                if (!Directory.Exists(dir)) continue;
-                foreach (string file in Directory.GetFiles(dir))
-                {
-                    string rel = Path.Combine(prefix, Path.GetFileNameWithoutExtension(file)).Replace('\\', '/');
-                    if (!names.Contains(rel)) names.Add(rel);
-                }
-            }
-            List<Object> list = new List<Object>();
-            foreach (string n in names)
-            {
-                Object o = Load(n, systemTypeInstance);
-                if (o != null) list.Add(o);
-            }
-            return list.ToArray();
-        }
-
         static IEnumerable<string> Roots()
         {
             yield return Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -129,15 +92,6 @@ namespace UnityEngine
                 }
                 return EngineDriver.MakePrefab(go);
             }
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Finish();
-            return op;
         }
     }
 }

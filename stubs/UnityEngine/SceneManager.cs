@@ -20,10 +20,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex { get { SceneManager.Data d = SceneManager.Get(mHandle); return d == null ? -1 : d.BuildIndex; } }
 
-        public bool isLoaded { get { SceneManager.Data d = SceneManager.Get(mHandle); return d != null && d.Loaded; } }
-
-        public bool IsValid() { return SceneManager.Get(mHandle) != null; }
-
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> list = new List<GameObject>();
@@ -95,15 +91,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return new Scene(sActive); }
 
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (KeyValuePair<int, Data> e in sScenes)
-            {
-                if (e.Value.Loaded && e.Value.Name == name) return new Scene(e.Key);
-            }
-            return new Scene(0);
-        }
-
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, -1, mode); }
@@ -119,16 +106,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(null, sceneBuildIndex, mode, new AsyncOperation()); }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Unload(scene.mHandle);
-            op.Finish();
-            return op;
-        }
 
         static AsyncOperation Queue(string name, int index, LoadSceneMode mode, AsyncOperation op = null)
         {

@@ -13,10 +13,6 @@ namespace UnityEngine
         public static string graphicsDeviceVersion { get { return "OpenGL 4.5"; } }
 
         public static int graphicsShaderLevel { get { return 50; } }
-
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-
-        public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
     }
 }
 

@@ -22,8 +22,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return mBytes; } }
-
         public override string ToString() { return text; }
     }
 }

@@ -21,15 +21,11 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get { return sUnscaledDelta; } }
 
-        public static float smoothDeltaTime { get { return deltaTime; } }
-
         public static float time { get { return (float)(sInFixed ? sFixedTime : sTime); } }
 
         public static float unscaledTime { get { return (float)sUnscaledTime; } }
 
         public static float realtimeSinceStartup { get { return (float)sUnscaledTime; } }
-
-        public static float fixedTime { get { return (float)sFixedTime; } }
 
         public static float fixedDeltaTime { get; set; } = FrameStep;
 

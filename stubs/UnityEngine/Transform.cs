@@ -108,8 +108,6 @@ namespace UnityEngine
         [Obsolete("FindChild has been deprecated. Use Find instead (UnityUpgradable) -> Find([mscorlib] System.String)", false)]
         public Transform FindChild(string n) { return Find(n); }
 
-        public int GetSiblingIndex() { return mParent == null ? SiblingRoots().IndexOf(this) : mParent.mChildren.IndexOf(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (mParent == null) return;
@@ -118,33 +116,7 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        List<Transform> SiblingRoots()
-        {
-            List<Transform> list = new List<Transform>();
-            foreach (GameObject go in PlayerLoop.AllGameObjects())
-            {
-                if (go.mTransform.mParent == null) list.Add(go.mTransform);
-            }
-            return list;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in mChildren.ToArray()) c.SetParent(null, true);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.mParent)
-            {
-                if (t == p) return true;
-            }
-            return false;
-        }
 
         public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
@@ -214,17 +186,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get
-            {
-                Vector3 s = mLocalScale;
-                Matrix4x4 inv = Matrix4x4.Scale(new Vector3(Div(1f, s.x), Div(1f, s.y), Div(1f, s.z)))
-                    * Matrix4x4.Rotate(Quaternion.Inverse(mLocalRotation)) * Matrix4x4.Translate(-mLocalPosition);
-                return mParent == null ? inv : inv * mParent.worldToLocalMatrix;
-            }
-        }
-
         // Conversions
 
         public Vector3 TransformPoint(Vector3 p)
@@ -233,8 +194,6 @@ namespace UnityEngine
             return mParent == null ? q : mParent.TransformPoint(q);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (mParent != null) p = mParent.InverseTransformPoint(p);
@@ -242,15 +201,11 @@ namespace UnityEngine
             return new Vector3(Div(q.x, mLocalScale.x), Div(q.y, mLocalScale.y), Div(q.z, mLocalScale.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 
         public Vector3 TransformVector(Vector3 v)
         {
@@ -258,18 +213,9 @@ namespace UnityEngine
             return mParent == null ? q : mParent.TransformVector(q);
         }
 
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            if (mParent != null) v = mParent.InverseTransformVector(v);
-            Vector3 q = Quaternion.Inverse(mLocalRotation) * v;
-            return new Vector3(Div(q.x, mLocalScale.x), Div(q.y, mLocalScale.y), Div(q.z, mLocalScale.z));
-        }
-
         // Movement
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -279,8 +225,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
@@ -289,8 +233,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
 
         public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 
@@ -308,23 +250,13 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             if (relativeTo == Space.World) position += translation;
             else position += TransformDirection(translation);
         }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
         public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-            else position += translation;
-        }
 
         // Takes the place of another transform on the same object (AddComponent<RectTransform>).
         internal void TakeOver(Transform old)

@@ -20,11 +20,6 @@ namespace UnityEngine.Analytics
         // What the scripts reported, oldest first, for the tests to read.
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> sentEvents = new List<KeyValuePair<string, IDictionary<string, object>>>();
 
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            return CustomEvent(customEventName, new Dictionary<string, object>());
-        }
-
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;

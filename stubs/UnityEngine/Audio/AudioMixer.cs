@@ -44,8 +44,6 @@ namespace UnityEngine.Audio
             return mixer;
         }
 
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-
         // True only for an exposed parameter.
         public bool SetFloat(string name, float value)
         {
@@ -59,14 +57,6 @@ namespace UnityEngine.Audio
             value = 0f;
             if (name == null || !mDefaults.ContainsKey(name)) return false;
             if (!mValues.TryGetValue(name, out value)) value = mDefaults[name];
-            return true;
-        }
-
-        // Back to the value the mixer's data gives.
-        public bool ClearFloat(string name)
-        {
-            if (name == null || !mDefaults.ContainsKey(name)) return false;
-            mValues.Remove(name);
             return true;
         }
 

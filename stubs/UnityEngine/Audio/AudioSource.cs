@@ -45,9 +45,7 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
         public float panStereo { get; set; }
         public float minDistance { get; set; } = 1f;
@@ -142,14 +140,6 @@ namespace UnityEngine
         public void PlayDelayed(float delay) { StartAt(AudioSettings.dspTime + delay); }
 
         public void PlayScheduled(double time) { StartAt(time); }
-
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            Advance();
-            if (clip != null && clip.length > 0f) mOneShotsLeft.Add(clip.length);
-        }
 
         public void Stop()
         {

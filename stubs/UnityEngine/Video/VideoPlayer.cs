@@ -28,8 +28,6 @@ namespace UnityEngine.Video
     public class VideoClip : Object
     {
         public double length { get; internal set; }
-        public double frameRate { get; internal set; } = 30.0;
-        public ulong frameCount { get { return (ulong)(length * frameRate); } }
     }
 
     public class VideoPlayer : Behaviour
@@ -43,9 +41,6 @@ namespace UnityEngine.Video
 
         bool mPrepared, mPreparing, mPlaying, mPaused, mPlayWhenPrepared;
         double mTime, mLastClock;
-        readonly Dictionary<ushort, AudioSource> mTargets = new Dictionary<ushort, AudioSource>();
-        readonly Dictionary<ushort, float> mDirectVolumes = new Dictionary<ushort, float>();
-        readonly HashSet<ushort> mTracksOff = new HashSet<ushort>();
         string mUrl = "";
         VideoClip mClip;
 
@@ -59,10 +54,7 @@ namespace UnityEngine.Video
         public float playbackSpeed { get; set; } = 1f;
         public VideoRenderMode renderMode { get; set; }
         public Camera targetCamera { get; set; }
-        public RenderTexture targetTexture { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
-        public bool skipOnDrop { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
 
         // Giving a url or a clip switches the source to it, as in Unity.
         public string url { get { return mUrl; } set { mUrl = value ?? ""; source = VideoSource.Url; Unprepare(); } }
@@ -70,39 +62,8 @@ namespace UnityEngine.Video
 
         public bool isPrepared { get { return mPrepared; } }
         public bool isPlaying { get { return mPlaying && !mPaused; } }
-        public bool isPaused { get { return mPaused; } }
         public double length { get { return !mPrepared ? 0.0 : source == VideoSource.VideoClip ? (mClip != null ? mClip.length : 0.0) : sPlaceholderLength; } }
-        public float frameRate { get { return source == VideoSource.VideoClip && mClip != null ? (float)mClip.frameRate : 30f; } }
-        public ulong frameCount { get { return (ulong)(length * frameRate); } }
         public double time { get { return mTime; } set { mTime = System.Math.Max(0.0, value); } }
-        public long frame { get { return mPrepared ? (long)(mTime * frameRate) : -1; } set { mTime = value / (double)frameRate; } }
-
-        public ushort controlledAudioTrackCount { get; set; } = 1;
-        public ushort audioTrackCount { get { return 1; } }
-
-        public void EnableAudioTrack(ushort trackIndex, bool enabled)
-        {
-            if (enabled) mTracksOff.Remove(trackIndex);
-            else mTracksOff.Add(trackIndex);
-        }
-
-        public bool IsAudioTrackEnabled(ushort trackIndex) { return !mTracksOff.Contains(trackIndex); }
-
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { mTargets[trackIndex] = source; }
-
-        public AudioSource GetTargetAudioSource(ushort trackIndex)
-        {
-            AudioSource s;
-            return mTargets.TryGetValue(trackIndex, out s) ? s : null;
-        }
-
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) { mDirectVolumes[trackIndex] = Mathf.Clamp01(volume); }
-
-        public float GetDirectAudioVolume(ushort trackIndex)
-        {
-            float v;
-            return mDirectVolumes.TryGetValue(trackIndex, out v) ? v : 1f;
-        }
 
         void Unprepare()
         {
@@ -141,16 +102,6 @@ namespace UnityEngine.Video
             mLastClock = Time.unscaledTime;
             Track();
             started?.Invoke(this);
-        }
-
-        public void Pause()
-        {
-            if (mPlaying) mPaused = true;
-            else if (HasContent)
-            {
-                Play();
-                mPaused = true;
-            }
         }
 
         public void Stop()
