@@ -77,16 +77,6 @@ namespace DG.Tweening
             return Kill(targetOrId, complete, false);
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int count = sTweens.Count;
-            foreach (Tween tween in sTweens.ToArray())
-            {
-                tween.Kill(complete);
-            }
-            return count;
-        }
-
         public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
         {
             foreach (Tween tween in Matching(targetOrId))
@@ -107,31 +97,6 @@ namespace DG.Tweening
                 tween.active = false;
             }
             sTweens.Clear();
-        }
-
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            return Add(new ValueTweener<float>(getter, setter, endValue, duration, Mathf.LerpUnclamped));
-        }
-
-        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
-        {
-            return Add(new ValueTweener<int>(getter, setter, endValue, duration, (a, b, t) => (int)System.Math.Round(a + (b - a) * t)));
-        }
-
-        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Add(new ValueTweener<Vector2>(getter, setter, endValue, duration, Vector2.LerpUnclamped));
-        }
-
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-        {
-            return Add(new ValueTweener<Vector3>(getter, setter, endValue, duration, Vector3.LerpUnclamped));
-        }
-
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-        {
-            return Add(new ValueTweener<Color>(getter, setter, endValue, duration, Color.LerpUnclamped));
         }
 
         // A virtual tween: only a setter, from startValue to endValue.

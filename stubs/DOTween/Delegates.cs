@@ -3,8 +3,6 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public delegate void TweenCallback<in T>(T value);
-
     public delegate T DOGetter<out T>();
 
     public delegate void DOSetter<in T>(T pNewValue);

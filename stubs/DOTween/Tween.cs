@@ -183,11 +183,6 @@ namespace DG.Tweening
             active = false;
             DOTween.Remove(this);
         }
-
-        internal float Elapsed()
-        {
-            return mCompletedLoops * duration + mPosition;
-        }
     }
 
     public abstract class Tweener : Tween

@@ -21,14 +21,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween
-        {
-            t.SetEase(ease);
-            t.easeOvershootOrAmplitude = amplitude;
-            t.easePeriod = t.duration > 0f ? period / t.duration : 0f;
-            return t;
-        }
-
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
         {
             t.easeCurve = animCurve;
@@ -89,51 +81,6 @@ namespace DG.Tweening
         {
             t.onKill = action;
             return t;
-        }
-    }
-
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            t.Kill(complete);
-        }
-
-        public static void Complete(this Tween t)
-        {
-            t.Complete();
-        }
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t.isPlaying = false;
-            return t;
-        }
-
-        public static T Play<T>(this T t) where T : Tween
-        {
-            if (t.active && !t.isComplete) t.isPlaying = true;
-            return t;
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t.active && t.isPlaying;
-        }
-
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            return includeLoops ? (t.loops == -1 ? float.PositiveInfinity : t.duration * t.loops) : t.duration;
-        }
-
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-        {
-            return includeLoops ? t.Elapsed() : t.Elapsed() % (t.duration > 0f ? t.duration : 1f);
         }
     }
 }
