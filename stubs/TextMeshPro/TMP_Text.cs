@@ -24,28 +24,13 @@ namespace TMPro
 
         public virtual string text { get { return m_text; } set { m_text = value ?? string.Empty; } }
         public TMP_FontAsset font { get { return m_fontAsset; } set { m_fontAsset = value; } }
-        public TMP_SpriteAsset spriteAsset { get { return m_spriteAsset; } set { m_spriteAsset = value; } }
         public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
-        public float fontSizeMin { get { return m_fontSizeMin; } set { m_fontSizeMin = value; } }
-        public float fontSizeMax { get { return m_fontSizeMax; } set { m_fontSizeMax = value; } }
-        public bool enableAutoSizing { get { return m_enableAutoSizing; } set { m_enableAutoSizing = value; } }
-        public bool richText { get { return m_isRichText; } set { m_isRichText = value; } }
         public virtual bool isOverlay { get { return m_isOverlay; } set { m_isOverlay = value; } }
-        public int maxVisibleCharacters { get { return m_maxVisibleCharacters; } set { m_maxVisibleCharacters = value; } }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set { Color c = color; c.a = value; color = c; }
-        }
 
         public void SetText(string text)
         {
             this.text = text;
         }
-
-        // Nothing is drawn; the mesh is always up to date.
-        public virtual void ForceMeshUpdate() { }
 
         public Vector2 GetRenderedValues()
         {
