@@ -65,24 +65,6 @@ namespace Rewired
         public KeyCode keyCode { get { return mElement.key; } }
         public KeyboardKeyCode keyboardKeyCode { get { return controllerMap.controllerType == ControllerType.Keyboard ? (KeyboardKeyCode)mElement.key : KeyboardKeyCode.None; } }
 
-        public AxisType axisType
-        {
-            get
-            {
-                if (mElement.type != ControllerElementType.Axis) return AxisType.None;
-                return axisRange == AxisRange.Full ? AxisType.Normal : AxisType.Split;
-            }
-        }
-
-        public string actionDescriptiveName
-        {
-            get
-            {
-                InputAction a = ReInput.mapping.GetAction(actionId);
-                return a != null ? a.descriptiveName : string.Empty;
-            }
-        }
-
         // This binding's share of its action's value: +-1 for a pressed button, the axis value for a full axis.
         internal float Contribution(Controller c)
         {
@@ -126,9 +108,6 @@ namespace Rewired
         public string name { get { return ReInput.sData.MapCategoryName(categoryId); } }
 
         public IEnumerable<ActionElementMap> AllMaps { get { return mMaps; } }
-        public IEnumerable<ActionElementMap> ButtonMaps { get { return mMaps.Where(m => m.elementType == ControllerElementType.Button); } }
-        public IEnumerable<ActionElementMap> AxisMaps { get { return mMaps.Where(m => m.elementType == ControllerElementType.Axis); } }
-        public int elementMapCount { get { return mMaps.Count; } }
 
         public ActionElementMap[] GetElementMaps() { return mMaps.ToArray(); }
 
@@ -138,17 +117,9 @@ namespace Rewired
 
         public IEnumerable<ActionElementMap> ElementMapsWithAction(string actionName) { return ElementMapsWithAction(ReInput.mapping.GetActionId(actionName)); }
 
-        public ActionElementMap[] GetElementMapsWithAction(int actionId) { return ElementMapsWithAction(actionId).ToArray(); }
-
         public ActionElementMap[] GetElementMapsWithAction(string actionName) { return ElementMapsWithAction(actionName).ToArray(); }
 
-        public ActionElementMap GetFirstElementMapWithAction(int actionId) { return ElementMapsWithAction(actionId).FirstOrDefault(); }
-
         public ActionElementMap GetFirstElementMapWithAction(string actionName) { return ElementMapsWithAction(actionName).FirstOrDefault(); }
-
-        public bool ContainsAction(int actionId) { return mMaps.Exists(m => m.actionId == actionId); }
-
-        public bool ContainsAction(string actionName) { return ContainsAction(ReInput.mapping.GetActionId(actionName)); }
 
         // Changes the binding with the assignment's elementMapId, or adds a new one when there is none.
         public bool ReplaceOrCreateElementMap(ElementAssignment assignment)
@@ -171,23 +142,7 @@ namespace Rewired
             return true;
         }
 
-        public bool CreateElementMap(int actionId, Pole axisContribution, KeyCode keyboardKey, ModifierKeyFlags modifierKeyFlags)
-        {
-            return CreateElementMap(new ElementAssignment(ControllerType.Keyboard, ControllerElementType.Button, (int)keyboardKey, AxisRange.Positive,
-                keyboardKey, modifierKeyFlags, actionId, axisContribution, false, -1));
-        }
-
-        public bool CreateElementMap(int actionId, Pole axisContribution, int elementIdentifierId, ControllerElementType elementType, AxisRange axisRange, bool invert)
-        {
-            return CreateElementMap(new ElementAssignment(controllerType, elementType, elementIdentifierId, axisRange, KeyCode.None,
-                ModifierKeyFlags.None, actionId, axisContribution, invert, -1));
-        }
-
         public bool DeleteElementMap(int elementMapId) { return mMaps.RemoveAll(m => m.id == elementMapId) > 0; }
-
-        public bool DeleteElementMapsWithAction(int actionId) { return mMaps.RemoveAll(m => m.actionId == actionId) > 0; }
-
-        public bool DeleteElementMapsWithAction(string actionName) { return DeleteElementMapsWithAction(ReInput.mapping.GetActionId(actionName)); }
 
         public void ClearElementMaps() { mMaps.Clear(); }
 

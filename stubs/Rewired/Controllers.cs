@@ -34,7 +34,6 @@ namespace Rewired
         public ControllerType type { get; }
         public bool isConnected { get; internal set; }
         public bool enabled { get; set; } = true;
-        public int buttonCount { get { return mButtons.Count; } }
 
         internal Controller(ControllerType type, int id, string name)
         {
@@ -102,13 +101,6 @@ namespace Rewired
             if (active) mLastActive = Time.unscaledTime;
         }
 
-        internal void ClearState()
-        {
-            mEvents.Clear();
-            Array.Clear(mCur, 0, mCur.Length);
-            Array.Clear(mPrev, 0, mPrev.Length);
-        }
-
         // The element's value this frame (or last): buttons 0 or 1, axes with the dead zone applied.
         internal float Value(ElementDef e, bool prev = false)
         {
@@ -124,14 +116,6 @@ namespace Rewired
         public bool GetButton(int index) { return index >= 0 && index < mButtons.Count && Pressed(mButtons[index]); }
 
         public bool GetButtonDown(int index) { return GetButton(index) && !Pressed(mButtons[index], true); }
-
-        public bool GetButtonUp(int index) { return index >= 0 && index < mButtons.Count && !Pressed(mButtons[index]) && Pressed(mButtons[index], true); }
-
-        public bool GetButtonById(int elementId)
-        {
-            ElementDef e = GetElement(elementId);
-            return e != null && e.type == ControllerElementType.Button && Pressed(e);
-        }
 
         public bool GetAnyButton()
         {
@@ -155,16 +139,6 @@ namespace Rewired
         public int axisCount { get { return mAxes.Count; } }
 
         public float GetAxis(int index) { return index >= 0 && index < mAxes.Count ? Value(mAxes[index]) : 0f; }
-
-        public float GetAxisPrev(int index) { return index >= 0 && index < mAxes.Count ? Value(mAxes[index], true) : 0f; }
-
-        public float GetAxisRaw(int index) { return index >= 0 && index < mAxes.Count ? mCur[mElements.IndexOf(mAxes[index])] : 0f; }
-
-        public float GetAxisById(int elementId)
-        {
-            ElementDef e = GetElement(elementId);
-            return e != null && e.type == ControllerElementType.Axis ? Value(e) : 0f;
-        }
     }
 
     // The keyboard: one button per key, element id = the key's KeyCode number; read from UnityEngine.Input.
@@ -180,12 +154,6 @@ namespace Rewired
         }
 
         internal override float Read(ElementDef e) { return Input.GetKey(e.key) ? 1f : 0f; }
-
-        public bool GetKey(KeyCode key) { ElementDef e = GetElement((int)key); return e != null && Pressed(e); }
-
-        public bool GetKeyDown(KeyCode key) { ElementDef e = GetElement((int)key); return e != null && Pressed(e) && !Pressed(e, true); }
-
-        public bool GetKeyUp(KeyCode key) { ElementDef e = GetElement((int)key); return e != null && !Pressed(e) && Pressed(e, true); }
 
         static readonly Dictionary<KeyCode, string> sNames = new Dictionary<KeyCode, string>
         {
@@ -241,8 +209,6 @@ namespace Rewired
         {
             return e.type == ControllerElementType.Axis ? Input.GetAxis(AxisInputs[e.index]) : (Input.GetKey(e.key) ? 1f : 0f);
         }
-
-        public Vector2 screenPosition { get { return new Vector2(Input.mousePosition.x, Input.mousePosition.y); } }
     }
 
     // A gamepad with a generic layout: sticks and triggers as axes, face, shoulder, stick, menu and d-pad buttons.
@@ -265,7 +231,6 @@ namespace Rewired
 
         public Guid hardwareTypeGuid { get; internal set; }
         public bool supportsVibration { get { return true; } }
-        public int vibrationMotorCount { get { return mMotors.Length; } }
 
         public void SetVibration(int motorIndex, float motorLevel) { SetVibration(motorIndex, motorLevel, 0f); }
 
@@ -275,12 +240,6 @@ namespace Rewired
             if (motorIndex < 0 || motorIndex >= mMotors.Length) return;
             mMotors[motorIndex] = Mathf.Clamp01(motorLevel);
             mMotorTime[motorIndex] = duration;
-        }
-
-        public void SetVibration(float leftMotorLevel, float rightMotorLevel)
-        {
-            SetVibration(0, leftMotorLevel);
-            SetVibration(1, rightMotorLevel);
         }
 
         public void StopVibration()

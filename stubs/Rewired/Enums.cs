@@ -31,13 +31,6 @@ namespace Rewired
         Negative = 2
     }
 
-    public enum AxisType
-    {
-        None = 0,
-        Normal = 1,
-        Split = 2
-    }
-
     public enum InputActionType
     {
         Axis = 0,

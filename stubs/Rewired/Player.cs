@@ -65,40 +65,16 @@ namespace Rewired
 
         public float GetAxis(int actionId) { return Now(actionId); }
         public float GetAxis(string actionName) { return GetAxis(Id(actionName)); }
-        public float GetAxisRaw(int actionId) { return Now(actionId); }
-        public float GetAxisRaw(string actionName) { return GetAxisRaw(Id(actionName)); }
-        public float GetAxisPrev(int actionId) { return Prev(actionId); }
-        public float GetAxisPrev(string actionName) { return GetAxisPrev(Id(actionName)); }
 
         public bool GetButton(int actionId) { return Now(actionId) > 0f; }
         public bool GetButton(string actionName) { return GetButton(Id(actionName)); }
         public bool GetButtonDown(int actionId) { return Now(actionId) > 0f && Prev(actionId) <= 0f; }
         public bool GetButtonDown(string actionName) { return GetButtonDown(Id(actionName)); }
         public bool GetButtonUp(int actionId) { return Now(actionId) <= 0f && Prev(actionId) > 0f; }
-        public bool GetButtonUp(string actionName) { return GetButtonUp(Id(actionName)); }
-
-        public bool GetNegativeButton(int actionId) { return Now(actionId) < 0f; }
-        public bool GetNegativeButton(string actionName) { return GetNegativeButton(Id(actionName)); }
-        public bool GetNegativeButtonDown(int actionId) { return Now(actionId) < 0f && Prev(actionId) >= 0f; }
-        public bool GetNegativeButtonDown(string actionName) { return GetNegativeButtonDown(Id(actionName)); }
-        public bool GetNegativeButtonUp(int actionId) { return Now(actionId) >= 0f && Prev(actionId) < 0f; }
-        public bool GetNegativeButtonUp(string actionName) { return GetNegativeButtonUp(Id(actionName)); }
-
-        public bool GetAnyButton()
-        {
-            for (int i = 0; i < mValue.Length; i++) if (mValue[i] > 0f) return true;
-            return false;
-        }
 
         public bool GetAnyButtonDown()
         {
             for (int i = 0; i < mValue.Length; i++) if (mValue[i] > 0f && mPrev[i] <= 0f) return true;
-            return false;
-        }
-
-        public bool GetAnyButtonUp()
-        {
-            for (int i = 0; i < mValue.Length; i++) if (mValue[i] <= 0f && mPrev[i] > 0f) return true;
             return false;
         }
 
@@ -143,8 +119,6 @@ namespace Rewired
                 }
             }
 
-            public int controllerCount { get { return Controllers.Count(); } }
-
             // Assigning a controller loads its default maps for this player; a joystick can be taken away from the other players.
             public void AddController(Controller controller, bool removeFromOtherPlayers)
             {
@@ -160,11 +134,6 @@ namespace Rewired
                 if (!mMaps.Exists(m => m.mController == controller)) mMaps.AddRange(ReInput.sData.DefaultMaps(controller));
             }
 
-            public void AddController(ControllerType controllerType, int controllerId, bool removeFromOtherPlayers)
-            {
-                AddController(ReInput.controllers.GetController(controllerType, controllerId), removeFromOtherPlayers);
-            }
-
             // Unassigning a controller drops this player's maps for it.
             public bool RemoveController(Controller controller)
             {
@@ -177,27 +146,12 @@ namespace Rewired
                 return true;
             }
 
-            public bool RemoveController(ControllerType controllerType, int controllerId)
-            {
-                return RemoveController(GetController(controllerType, controllerId));
-            }
-
-            public void ClearAllControllers()
-            {
-                foreach (Controller c in Controllers) RemoveController(c);
-            }
-
             public bool ContainsController(Controller controller)
             {
                 if (controller is Keyboard) return mKeyboard;
                 if (controller is Mouse) return mMouse;
                 if (controller is Joystick) return mJoysticks.Contains((Joystick)controller);
                 return controller is CustomController && mCustom.Contains((CustomController)controller);
-            }
-
-            public bool ContainsController(ControllerType controllerType, int controllerId)
-            {
-                return GetController(controllerType, controllerId) != null;
             }
 
             public Controller GetController(ControllerType controllerType, int controllerId)
@@ -217,16 +171,9 @@ namespace Rewired
 
             List<ControllerMap> Maps { get { return mHelper.mMaps; } }
 
-            public ControllerMap GetMap(int mapId) { return Maps.Find(m => m.id == mapId); }
-
             public ControllerMap GetMap(ControllerType controllerType, int controllerId, int categoryId, int layoutId)
             {
                 return Maps.Find(m => m.controllerType == controllerType && m.controllerId == controllerId && m.categoryId == categoryId && m.layoutId == layoutId);
-            }
-
-            public IList<ControllerMap> GetMaps(ControllerType controllerType, int controllerId)
-            {
-                return Maps.FindAll(m => m.controllerType == controllerType && m.controllerId == controllerId).AsReadOnly();
             }
 
             public IEnumerable<ControllerMap> GetAllMaps() { return Maps.ToArray(); }
@@ -236,11 +183,6 @@ namespace Rewired
             public ControllerMap GetFirstMapInCategory(ControllerType controllerType, int controllerId, int categoryId = 0)
             {
                 return Maps.Find(m => m.controllerType == controllerType && m.controllerId == controllerId && m.categoryId == categoryId);
-            }
-
-            public ControllerMap GetFirstMapInCategory(ControllerType controllerType, int controllerId, string categoryName)
-            {
-                return GetFirstMapInCategory(controllerType, controllerId, ReInput.sData.MapCategoryId(categoryName));
             }
 
             IEnumerable<ActionElementMap> With(Controller controller, int actionId, bool skipDisabledMaps)
@@ -258,25 +200,13 @@ namespace Rewired
             public IEnumerable<ActionElementMap> ElementMapsWithAction(string actionName, bool skipDisabledMaps) { return ElementMapsWithAction(Id(actionName), skipDisabledMaps); }
             public IEnumerable<ActionElementMap> ButtonMapsWithAction(int actionId, bool skipDisabledMaps) { return With(null, actionId, skipDisabledMaps).Where(m => m.elementType == ControllerElementType.Button).ToArray(); }
             public IEnumerable<ActionElementMap> ButtonMapsWithAction(string actionName, bool skipDisabledMaps) { return ButtonMapsWithAction(Id(actionName), skipDisabledMaps); }
-            public IEnumerable<ActionElementMap> AxisMapsWithAction(int actionId, bool skipDisabledMaps) { return With(null, actionId, skipDisabledMaps).Where(m => m.elementType == ControllerElementType.Axis).ToArray(); }
-            public IEnumerable<ActionElementMap> AxisMapsWithAction(string actionName, bool skipDisabledMaps) { return AxisMapsWithAction(Id(actionName), skipDisabledMaps); }
 
             public ActionElementMap GetFirstAxisMapWithAction(int actionId, bool skipDisabledMaps = false) { return GetFirstAxisMapWithAction(null, actionId, skipDisabledMaps); }
-            public ActionElementMap GetFirstAxisMapWithAction(string actionName, bool skipDisabledMaps = false) { return GetFirstAxisMapWithAction(null, Id(actionName), skipDisabledMaps); }
             public ActionElementMap GetFirstAxisMapWithAction(Controller controller, string actionName, bool skipDisabledMaps = false) { return GetFirstAxisMapWithAction(controller, Id(actionName), skipDisabledMaps); }
 
             public ActionElementMap GetFirstAxisMapWithAction(Controller controller, int actionId, bool skipDisabledMaps = false)
             {
                 return With(controller, actionId, skipDisabledMaps).FirstOrDefault(m => m.elementType == ControllerElementType.Axis);
-            }
-
-            public ActionElementMap GetFirstButtonMapWithAction(int actionId, bool skipDisabledMaps = false) { return GetFirstButtonMapWithAction(null, actionId, skipDisabledMaps); }
-            public ActionElementMap GetFirstButtonMapWithAction(string actionName, bool skipDisabledMaps = false) { return GetFirstButtonMapWithAction(null, Id(actionName), skipDisabledMaps); }
-            public ActionElementMap GetFirstButtonMapWithAction(Controller controller, string actionName, bool skipDisabledMaps = false) { return GetFirstButtonMapWithAction(controller, Id(actionName), skipDisabledMaps); }
-
-            public ActionElementMap GetFirstButtonMapWithAction(Controller controller, int actionId, bool skipDisabledMaps = false)
-            {
-                return With(controller, actionId, skipDisabledMaps).FirstOrDefault(m => m.elementType == ControllerElementType.Button);
             }
 
             public void SetMapsEnabled(bool state, int categoryId)
@@ -285,25 +215,6 @@ namespace Rewired
             }
 
             public void SetMapsEnabled(bool state, string categoryName) { SetMapsEnabled(state, ReInput.sData.MapCategoryId(categoryName)); }
-
-            public void SetMapsEnabled(bool state, ControllerType controllerType, int categoryId)
-            {
-                foreach (ControllerMap m in Maps) if (m.controllerType == controllerType && m.categoryId == categoryId) m.enabled = state;
-            }
-
-            public void SetMapsEnabled(bool state, ControllerType controllerType, string categoryName) { SetMapsEnabled(state, controllerType, ReInput.sData.MapCategoryId(categoryName)); }
-
-            // Puts back the data's default map of that category and layout for an assigned controller.
-            public void LoadMap(ControllerType controllerType, int controllerId, int categoryId, int layoutId)
-            {
-                Controller c = mHelper.GetController(controllerType, controllerId);
-                if (c == null) return;
-                ControllerMap fresh = ReInput.sData.DefaultMaps(c).Find(m => m.categoryId == categoryId && m.layoutId == layoutId);
-                if (fresh == null) return;
-                int i = Maps.FindIndex(m => m.mController == c && m.categoryId == categoryId && m.layoutId == layoutId);
-                if (i >= 0) Maps[i] = fresh;
-                else Maps.Add(fresh);
-            }
 
             // Replaces the maps of every assigned controller of that type with the data's defaults.
             public void LoadDefaultMaps(ControllerType controllerType)
@@ -315,11 +226,6 @@ namespace Rewired
                     Maps.RemoveAll(m => m.mController == c);
                     Maps.InsertRange(at >= 0 ? at : Maps.Count, ReInput.sData.DefaultMaps(c));
                 }
-            }
-
-            public void ClearMaps(ControllerType controllerType, bool userAssignableOnly)
-            {
-                Maps.RemoveAll(m => m.controllerType == controllerType);
             }
         }
 
@@ -357,16 +263,6 @@ namespace Rewired
                 return new ControllerPollingInfo(PlayerId, null, null, Pole.Positive);
             }
 
-            ControllerPollingInfo PollAll(bool buttonsOnly)
-            {
-                foreach (Controller c in mHelper.Controllers)
-                {
-                    ControllerPollingInfo info = Poll(c, buttonsOnly);
-                    if (info.success) return info;
-                }
-                return Poll(null, buttonsOnly);
-            }
-
             public ControllerPollingInfo PollControllerForFirstElementDown(ControllerType controllerType, int controllerId)
             {
                 return Poll(mHelper.GetController(controllerType, controllerId), false);
@@ -376,10 +272,6 @@ namespace Rewired
             {
                 return Poll(mHelper.GetController(controllerType, controllerId), true);
             }
-
-            public ControllerPollingInfo PollAllControllersForFirstElementDown() { return PollAll(false); }
-
-            public ControllerPollingInfo PollAllControllersForFirstButtonDown() { return PollAll(true); }
         }
     }
 }

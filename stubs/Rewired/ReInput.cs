@@ -31,8 +31,6 @@ namespace Rewired
             EngineDriver.BeforeUpdate += Update;
         }
 
-        public static bool isReady { get { Initialize(); return sReady; } }
-
         public static PlayerHelper players { get { Initialize(); return sPlayerHelper; } }
 
         public static ControllerHelper controllers { get { Initialize(); return sControllerHelper; } }
@@ -119,10 +117,6 @@ namespace Rewired
         {
             internal PlayerHelper() { }
 
-            public int playerCount { get { return sPlayers.Count; } }
-
-            public int allPlayerCount { get { return sPlayers.Count + 1; } }
-
             public Player SystemPlayer { get { return sSystemPlayer; } }
 
             public IList<Player> Players { get { return sPlayers.AsReadOnly(); } }
@@ -141,11 +135,6 @@ namespace Rewired
             {
                 return playerId == SystemPlayerId ? sSystemPlayer : sPlayers.Find(p => p.id == playerId);
             }
-
-            public Player GetPlayer(string name)
-            {
-                return sSystemPlayer.name == name ? sSystemPlayer : sPlayers.Find(p => p.name == name);
-            }
         }
 
         public sealed class ControllerHelper
@@ -157,10 +146,6 @@ namespace Rewired
             public Mouse Mouse { get { return sMouse; } }
 
             public IList<Joystick> Joysticks { get { return sJoysticks.AsReadOnly(); } }
-
-            public int joystickCount { get { return sJoysticks.Count; } }
-
-            public int controllerCount { get { return sJoysticks.Count + 2; } }
 
             public IEnumerable<Controller> Controllers
             {
@@ -202,8 +187,6 @@ namespace Rewired
         {
             internal MappingHelper() { }
 
-            public IEnumerable<InputAction> Actions { get { return sData.Actions.AsReadOnly(); } }
-
             public int GetActionId(string actionName)
             {
                 InputAction a = sData.Action(actionName);
@@ -211,10 +194,6 @@ namespace Rewired
             }
 
             public InputAction GetAction(int actionId) { return sData.Action(actionId); }
-
-            public InputAction GetAction(string actionName) { return sData.Action(actionName); }
-
-            public int GetMapCategoryId(string name) { return sData.MapCategoryId(name); }
         }
     }
 }

@@ -31,14 +31,6 @@ namespace Rewired.Data
             foreach (Player p in ReInput.players.AllPlayers) LoadMaps(p, null);
         }
 
-        public void SaveControllerData(int playerId, ControllerType controllerType, int controllerId)
-        {
-            Player p = ReInput.players.GetPlayer(playerId);
-            if (p == null) return;
-            foreach (ControllerMap map in p.controllers.maps.GetMaps(controllerType, controllerId)) PlayerPrefs.SetString(Key(p, map), map.ToJsonString());
-            PlayerPrefs.Save();
-        }
-
         public void LoadControllerData(int playerId, ControllerType controllerType, int controllerId)
         {
             Player p = ReInput.players.GetPlayer(playerId);
