@@ -3,7 +3,6 @@ namespace Steamworks
 {
     public struct GameOverlayActivated_t
     {
-        public byte m_bActive;
     }
 
     public struct UserStatsReceived_t
@@ -22,7 +21,6 @@ namespace Steamworks
     public struct UserAchievementStored_t
     {
         public ulong m_nGameID;
-        public bool m_bGroupAchievement;
         public string m_rgchAchievementName;
         public uint m_nCurProgress;
         public uint m_nMaxProgress;

@@ -5,8 +5,6 @@ namespace Steamworks
 {
     public struct ControllerHandle_t
     {
-        public ulong m_ControllerHandle;
-        public ControllerHandle_t(ulong value) { m_ControllerHandle = value; }
     }
 
     public struct ControllerActionSetHandle_t
