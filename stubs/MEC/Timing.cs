@@ -13,11 +13,6 @@ namespace MovementEffects
         {
             Id = id;
         }
-
-        public bool IsValid
-        {
-            get { return Id != 0; }
-        }
     }
 
     /// <summary>
@@ -45,11 +40,6 @@ namespace MovementEffects
         public static float LocalTime
         {
             get { return Time.time; }
-        }
-
-        public static float DeltaTime
-        {
-            get { return Time.deltaTime; }
         }
 
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
@@ -80,18 +70,6 @@ namespace MovementEffects
         public static bool IsRunning(CoroutineHandle handle)
         {
             return sRoutines.Exists(r => r.Id == handle.Id);
-        }
-
-        public static int KillCoroutines(CoroutineHandle handle)
-        {
-            return sRoutines.RemoveAll(r => r.Id == handle.Id);
-        }
-
-        public static int KillAllCoroutines()
-        {
-            int count = sRoutines.Count;
-            sRoutines.Clear();
-            return count;
         }
 
         private static void Hook()

@@ -19,24 +19,6 @@ namespace U3D.Threading.Tasks
             mTask = task;
         }
 
-        public bool IsCompleted
-        {
-            get { return mTask == null || mTask.IsCompleted; }
-        }
-
-        public bool IsFaulted
-        {
-            get { return mTask != null && mTask.IsFaulted; }
-        }
-
-        public void Wait()
-        {
-            if (mTask != null)
-            {
-                mTask.Wait();
-            }
-        }
-
         public static Task Run(Action action)
         {
             Hook();

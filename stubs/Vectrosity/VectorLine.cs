@@ -52,17 +52,12 @@ namespace Vectrosity
         public LineType lineType { get; private set; }
         public Joins joins { get; private set; }
         public bool continuousTexture { get; set; }
-        public Color color { get; set; } = Color.white;
         public bool active { get; set; } = true;
         public float GetWidth(int index) { return lineWidth; }
 
         public void SetWidth(float width) { lineWidth = width; }
 
         public void Draw3D() { }
-
-        public void Draw() { }
-
-        public void MakeSpline(Vector3[] splinePoints) { MakeSpline(splinePoints, points3.Count - 1, false); }
 
         public void MakeSpline(Vector3[] splinePoints, bool loop) { MakeSpline(splinePoints, points3.Count - 1, loop); }
 
