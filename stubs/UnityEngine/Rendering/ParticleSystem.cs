@@ -4,25 +4,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
-    }
-
     public class ParticleSystem : Component
     {
         public struct MinMaxCurve
         {
             float mMin, mMax;
-            ParticleSystemCurveMode mMode;
 
             public MinMaxCurve(float constant)
             {
                 mMin = mMax = constant;
-                mMode = ParticleSystemCurveMode.Constant;
             }
             public float constantMax { get { return mMax; } set { mMax = value; } }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] Camera m_Camera;
         [SerializeField] int m_SortingOrder;
-        [SerializeField] bool m_OverrideSorting;
 
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
         public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }

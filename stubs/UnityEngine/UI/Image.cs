@@ -11,22 +11,9 @@ namespace UnityEngine.UI
             Filled = 3
         }
 
-        public enum FillMethod
-        {
-            Horizontal = 0,
-            Vertical = 1,
-            Radial90 = 2,
-            Radial180 = 3,
-            Radial360 = 4
-        }
-
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type = Type.Simple;
-        [SerializeField] bool m_PreserveAspect;
-        [SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_FillClockwise = true;
-        [SerializeField] int m_FillOrigin;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }

@@ -11,10 +11,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
-        [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
         [SerializeField] Scrollbar m_HorizontalScrollbar;
         [SerializeField] Scrollbar m_VerticalScrollbar;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();

@@ -9,11 +9,6 @@ namespace UnityEngine.UI
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
         [SerializeField] FontStyle m_FontStyle = FontStyle.Normal;
-        [SerializeField] bool m_RichText = true;
-        [SerializeField] bool m_BestFit;
-        [SerializeField] int m_MinSize = 10;
-        [SerializeField] int m_MaxSize = 40;
-        [SerializeField] float m_LineSpacing = 1f;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }

@@ -9,7 +9,6 @@ namespace UnityEngine.EventSystems
         static readonly List<EventSystem> sEventSystems = new List<EventSystem>();
 
         [SerializeField] GameObject m_FirstSelected;
-        [SerializeField] bool m_sendNavigationEvents = true;
         GameObject m_CurrentSelected;
         bool m_SelectionGuard;
 
