@@ -16,16 +16,8 @@ public static partial class Enemies
         AIBase ai = root.AddComponent<AIBase>();
         ai.FriendlyBehaviour = Behaviour(name + "_friendly", -0.3f, 0.5f, 1f);
 
-        GameObject turret = Child(root, "Turret", new Vector3(0f, 1.4f, 0f));
-        EnemyTurret t = turret.AddComponent<EnemyTurret>();
-        t.ReferenceBody = root.transform;
-        t.ReferenceVectorForward = Vector3.forward;
-        t.ReferenceVectorUp = Vector3.up;
-        t.ReferenceVectorLeft = Vector3.left;
-        t.RotationSpeed = 180f;
-        t.MaxRotation = 120f;
-        t.AimWhileShooting = true;
-        VehicleGun gun = Gun(turret, "EnemyGun", 0.5f);
+        EnemyTurret t = Turret(root, 180f, 120f);
+        VehicleGun gun = Gun(t.gameObject, "EnemyGun", 0.5f);
         t.Gun = gun;
         root.GetComponent<VehicleControler>().Gun = gun;
         return EngineDriver.MakePrefab(root);
@@ -182,6 +174,20 @@ public static partial class Enemies
         return EngineDriver.MakePrefab(root);
     }
 
+    // The turret child that aims a gun within maxRotation degrees of the root's forward.
+    static EnemyTurret Turret(GameObject root, float rotationSpeed, float maxRotation)
+    {
+        EnemyTurret t = Child(root, "Turret", new Vector3(0f, 1.4f, 0f)).AddComponent<EnemyTurret>();
+        t.ReferenceBody = root.transform;
+        t.ReferenceVectorForward = Vector3.forward;
+        t.ReferenceVectorUp = Vector3.up;
+        t.ReferenceVectorLeft = Vector3.left;
+        t.RotationSpeed = rotationSpeed;
+        t.MaxRotation = maxRotation;
+        t.AimWhileShooting = true;
+        return t;
+    }
+
     /// <summary>
     /// A gun turret on a fixed post: EnemyTurret turns its VehicleGun toward the nearest player
     /// within maxRotation degrees of the post's forward and opens fire when one comes within 50 m.
@@ -193,18 +199,10 @@ public static partial class Enemies
         root.AddComponent<Rigidbody>().isKinematic = true;
         root.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
         root.AddComponent<Damageable>().InitialHealth = 30f;
-        GameObject turret = Child(root, "Turret", new Vector3(0f, 1.4f, 0f));
-        EnemyTurret t = turret.AddComponent<EnemyTurret>();
-        t.ReferenceBody = root.transform;
-        t.ReferenceVectorForward = Vector3.forward;
-        t.ReferenceVectorUp = Vector3.up;
-        t.ReferenceVectorLeft = Vector3.left;
-        t.RotationSpeed = 360f;
-        t.MaxRotation = maxRotation;
-        t.AimWhileShooting = true;
+        EnemyTurret t = Turret(root, 360f, maxRotation);
         t.ShootWhenTargetNearby_AiOverride = true;
         t.ShootWhenTargetNearbyRange = 50f;
-        t.Gun = Gun(turret, "TurretGun", 0.4f);
+        t.Gun = Gun(t.gameObject, "TurretGun", 0.4f);
         return EngineDriver.MakePrefab(root);
     }
 
