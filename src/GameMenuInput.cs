@@ -238,7 +238,9 @@ public class GameMenuInput : MonoBehaviour
 
         if (!menuToggleHandled && (PressureInputManager.PlayerOne.GetButtonDown(mSubmitActionID) || (PressureInputManager.PlayerTwo != null && PressureInputManager.PlayerTwo.GetButtonDown(mSubmitActionID))))
         {
-            if (GameMenu.Open)
+            // Mended: the Submit that answers a confirmation dialog activated the selected menu
+            // point again; the dialog guard of the Start/Cancel branch above was missing here.
+            if (GameMenu.Open && !ConfirmationDialog.activeSelf)
             {
                 ActivateMenuPoint();
                 gameMenu.setFocus(false);

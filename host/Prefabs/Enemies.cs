@@ -20,8 +20,22 @@ public static partial class Enemies
         VehicleGun gun = Gun(t.gameObject, "EnemyGun", 0.5f);
         t.Gun = gun;
         root.GetComponent<VehicleControler>().Gun = gun;
+        // Its gold, dropped when it is destroyed (NPCSpawn adds the world's extra coins).
+        CollectableDropper dropper = root.AddComponent<CollectableDropper>();
+        GameObject coin = Weapons.Pickup(VehicleGold / VehicleCoins, 0f, 0f);
+        coin.name = "coin";
+        dropper.collectables = new[]
+        {
+            new CollectableDropper.SpawnProperty { count = VehicleCoins, prefab = coin.GetComponent<Collectable>(), posOffset = Vector3.up, factor = 1f }
+        };
         return EngineDriver.MakePrefab(root);
     }
+
+    /// <summary>
+    /// The gold a gun-turret vehicle drops, in VehicleCoins coins.
+    /// </summary>
+    public const float VehicleGold = 20f;
+    const int VehicleCoins = 4;
 
     /// <summary>
     /// A behaviour prefab: the AIMovementKeys curves NPCSpawn copies onto the vehicle it spawns,

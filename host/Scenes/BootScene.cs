@@ -21,5 +21,8 @@ public static class BootScene
         canvas.SetActive(true);
         boot.SetActive(true);
         new GameObject("LoadMainMenuOnStart").AddComponent<LoadMainMenuOnStart>();
+        // Reports each level's start from here on: it keeps itself across scenes, and a level's own
+        // LevelLoaded signal (sent on its awake) comes before a helper in that level would listen.
+        new GameObject("AnalyticsHelper").AddComponent<AnalyticsHelper>();
     }
 }

@@ -209,13 +209,16 @@ public static class MainMenuScene
         PlayerProfileGUI gui = root.AddComponent<PlayerProfileGUI>();
         gui.gamemodeSelectionMenu = modes;
         gui.Selection = UiKit.Picture("Selection", root.transform).rectTransform;
+        // Input waits for the selector's move, so one push on the stick moves one slot.
+        gui.LockDelay = gui.SelectionAnimationTime;
 
         gui.ProfilePanel = UiKit.Rect("ProfilePanel", root.transform);
         gui.Profiles = new RectTransform[5];
         gui.DeleteButtons = new RectTransform[5];
         for (int i = 0; i < 5; i++)
         {
-            GameObject slot = UiKit.Rect("Profile" + i, gui.ProfilePanel.transform);
+            // The slots stay beside ProfilePanel, which the delete prompt and the player panel hide before they read a slot's label.
+            GameObject slot = UiKit.Rect("Profile" + i, root.transform);
             slot.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -80 * i);
             UiKit.Label("Label", slot.transform, "");
             gui.Profiles[i] = slot.GetComponent<RectTransform>();

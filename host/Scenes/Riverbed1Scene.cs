@@ -30,9 +30,14 @@ public static class Riverbed1Scene
         info.BestTimeNoBoost = 60;
         info.BestScoreAverageCombo = 1000;
         info.LevelGoldTotal = 40;
+        // The level's gold: half from the hornet's drop, half from the two checkpoints between start and end.
+        info.CollectableGoldFromEnemies = Enemies.VehicleGold;
+        info.TotalCheckpointGold = info.LevelGoldTotal - info.CollectableGoldFromEnemies;
         info.TotalCheckpointPressure = 40;
         info.TotalCheckpointHealth = 40;
-        level.AddComponent<SignalGameManager>().SignalOnAwake = GameManagerSignalsEnum.LevelLoaded;
+        SignalGameManager signal = level.AddComponent<SignalGameManager>();
+        signal.SignalOnAwake = GameManagerSignalsEnum.LevelLoaded;
+        signal.SignalOnDestroy = GameManagerSignalsEnum.LevelExit;
         level.AddComponent<ProgressTriggerManager>();
 
         // The track runs along +z; the left edge is at -x. Nine points: the nearest-point search needs seven.
@@ -47,6 +52,14 @@ public static class Riverbed1Scene
         ground.layer = LayerMask.NameToLayer("Track");
         ground.AddComponent<BoxCollider>().size = new Vector3(TrackWidth, 1, TrackLength);
         ground.transform.position = new Vector3(0, -0.5f, TrackLength / 2);
+        // The track's art, in 50 m pieces (blank placeholders) that the culling shows and hides.
+        for (float z = 25f; z < TrackLength; z += 50f)
+        {
+            GameObject piece = Child(track, "TrackPiece" + (int)(z / 50f));
+            piece.AddComponent<MeshRenderer>();
+            piece.transform.position = new Vector3(0, -0.05f, z);
+            piece.transform.localScale = new Vector3(TrackWidth - 2f, 0.1f, 48f);
+        }
         GameObject resetKey = Child(track, "ResetKey");
         ResetKey key = resetKey.AddComponent<ResetKey>();
         key.DeathPlaneYCoordinate = -20f;
@@ -93,6 +106,12 @@ public static class Riverbed1Scene
         end.IsEnd = true;
         end.CompleteScreen = complete;
         end.CompleteTitle = Child(hud, "CompleteTitle").AddComponent<Animator>();
+        // The checkpoints between, one for each of LevelInfo.CheckpointCount: each drops its share of the level's gold, pressure and health.
+        for (int i = 1; i <= info.CheckpointCount; i++)
+        {
+            Checkpoint between = MakeCheckpoint("Checkpoint" + i, StartZ + (EndZ - StartZ) * i / (info.CheckpointCount + 1), roots);
+            CheckpointDropper(between.gameObject);
+        }
 
         GameObject enemySpawn = Root("NPCSpawn", roots);
         enemySpawn.transform.position = new Vector3(0, 1, 150);
@@ -105,6 +124,32 @@ public static class Riverbed1Scene
         foreach (GameObject root in roots)
         {
             root.SetActive(true);
+        }
+
+        // The culling's buckets hold the level's renderers as the scene was saved, before any vehicle spawns.
+        GameObject cullingRoot = new GameObject("SectormapCullingSystem");
+        cullingRoot.SetActive(false);
+        cullingRoot.AddComponent<SectormapCullingSystem>().CollectCullingObjects();
+        cullingRoot.SetActive(true);
+    }
+
+    /// <summary>
+    /// A checkpoint's CollectableDropper: coins, pressure and health, which AdjustFactors scales to
+    /// the checkpoint's share of LevelInfo's totals by their names.
+    /// </summary>
+    private static void CheckpointDropper(GameObject checkpoint)
+    {
+        CollectableDropper dropper = checkpoint.AddComponent<CollectableDropper>();
+        // AdjustFactors gives a health entry a 150th of the share, so a health pickup holds 150.
+        GameObject[] pickups = { Weapons.Pickup(1f, 0f, 0f), Weapons.Pickup(0f, 0f, 1f), Weapons.Pickup(0f, 150f, 0f) };
+        string[] names = { "coin", "pressure", "health" };
+        dropper.collectables = new CollectableDropper.SpawnProperty[pickups.Length];
+        for (int i = 0; i < pickups.Length; i++)
+        {
+            pickups[i].name = names[i];
+            dropper.collectables[i].count = i == 0 ? 5 : 2;
+            dropper.collectables[i].prefab = pickups[i].GetComponent<Collectable>();
+            dropper.collectables[i].posOffset = Vector3.up;
         }
     }
 
@@ -203,11 +248,23 @@ public static class Riverbed1Scene
         SettingsPanelSpawner settings = Child(menuInput.gameMenuParent, "SettingsPanelSpawner").AddComponent<SettingsPanelSpawner>();
         settings.SettingsPanelPrefab_PC = MenuPrefabs.MakeSettingsPanel().GetComponent<RectTransform>();
         settings.StartPanelInactive = true;
+        menuInput.ScoreNumbersPrefab = ScoreNumbersPrefab();
         Fill(menuInput);
         menuInput.ConfirmationDialog.SetActive(false);
         menuInput.txt_confirmationWindowContent.transform.SetParent(menuInput.ConfirmationDialog.transform, false);
         menuInput.DeathPanel.SetActive(false);
         return menuInput;
+    }
+
+    /// <summary>The score popup a kill spawns at the enemy ("score X combo", rising, then merged).</summary>
+    private static GameObject ScoreNumbersPrefab()
+    {
+        GameObject go = new GameObject("ScoreNumbers");
+        go.SetActive(false);
+        go.AddComponent<TextMeshPro>();
+        go.AddComponent<Animator>();
+        go.AddComponent<ScoreNumbers>();
+        return EngineDriver.MakePrefab(go);
     }
 
     /// <summary>The complete screen (inactive until the end checkpoint shows it), its stat rows, stars and buttons.</summary>

@@ -279,6 +279,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACheckpointAndAKillGiveGoldThatTheCompleteScreenCounts()
+        {
+            StartLevel();
+            PlaceAt(OnTrack(Riverbed1Scene.StartZ));
+            float gold = Player.Gold;
+
+            // The first checkpoint between start and end drops half of the checkpoints' 20 gold.
+            PlaceAt(GameObject.Find("Checkpoint1").transform.position);
+            EngineDriver.RunSeconds(1.5f);
+            Assert.Equal(10f, LevelInfo.Instance.GoldCollectedCount, 2);
+            Assert.Equal(((int)(gold + 10f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
+
+            // The hornet, spawned as the player passes its spawn (150 m), drops its 20 gold when killed.
+            PlaceAt(OnTrack(160));
+            AIBase hornet = UnityEngine.Object.FindObjectOfType<AIBase>();
+            hornet.transform.position = OnTrack(170);
+            hornet.GetComponent<Damageable>().Damage(1000f, Damageable.DamageType.playerOne);
+            EngineDriver.RunSeconds(1.5f);
+            Assert.Equal(((int)(gold + 30f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
+
+            FinishLevel();
+            Assert.Contains("30/40", Program.Screen());
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void CompleteScreenPlaysAgainOnCancelAndShowsTheHighscores()
         {
             StartLevel();
@@ -323,8 +349,18 @@ namespace Game.Tests
             Assert.Equal((int)LevelInfo.DifficultySetting.normal, ProfileDataManager.Instance.GetProfileDifficulty());
             Assert.Equal(LevelInfo.DifficultySetting.normal, LevelInfo.Instance.Difficulty);
 
-            // Settings: the panel replaces the menu; Cancel there brings the menu back.
+            // The Submit that answered the question activates no menu point: the next one asks to restart, Cancel says no.
             MenuDown();
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal("UI_ConfirmRestart", menu.txt_confirmationWindowContent.text);
+            ReInputDriver.PressAction("Cancel");
+            EngineDriver.RunFrames(2);
+            Assert.False(menu.ConfirmationDialog.activeSelf);
+            Assert.True(GameMenu.Open);
+            Assert.Equal(LevelInfo.DifficultySetting.normal, LevelInfo.Instance.Difficulty);
+
+            // Settings: the panel replaces the menu; Cancel there brings the menu back.
             MenuDown();
             Assert.Equal("4_Settings", menu.gameMenu.CurrentMenuPoint);
             ReInputDriver.PressAction("Submit");
@@ -359,25 +395,22 @@ namespace Game.Tests
         public void CullingShowsTheBucketsInViewAndHidesThemBehind()
         {
             StartLevel();
-            // A rock 115 m along: in the view window (30 m behind to 100 m ahead of the player at 10 m).
-            GameObject rock = new GameObject("Rock");
-            rock.transform.position = new Vector3(0, 0, 115);
-            MeshRenderer renderer = rock.AddComponent<MeshRenderer>();
-            GameObject go = new GameObject("SectormapCullingSystem");
-            go.SetActive(false);
-            SectormapCullingSystem culling = go.AddComponent<SectormapCullingSystem>();
-            culling.CollectCullingObjects();
-            go.SetActive(true);
-            EngineDriver.RunFrames(2);
-            Assert.True(renderer.enabled);
+            // The level's culling shows what lies 30 m behind to 100 m ahead of the player (at 10 m):
+            // the track piece from 101 m to 149 m shows, the one from 201 m to 249 m does not.
+            MeshRenderer near = GameObject.Find("TrackPiece2").GetComponent<MeshRenderer>();
+            MeshRenderer far = GameObject.Find("TrackPiece4").GetComponent<MeshRenderer>();
+            Assert.True(near.enabled);
+            Assert.False(far.enabled);
 
-            // Far ahead the rock is behind the window and hidden; back at the start it shows again.
-            PlaceAt(OnTrack(300));
-            Assert.False(renderer.enabled);
-            PlaceAt(OnTrack(20));
-            Assert.True(renderer.enabled);
-            PlaceAt(OnTrack(300));
-            Assert.False(renderer.enabled);
+            // Driving on, the near piece falls behind the window and hides as the far one shows.
+            for (float z = 50; z <= 200; z += 50)
+            {
+                PlaceAt(OnTrack(z));
+            }
+            Assert.False(near.enabled);
+            Assert.True(far.enabled);
+            PlaceAt(OnTrack(150));
+            Assert.True(near.enabled);
         }
 
         [Fact]
@@ -419,6 +452,10 @@ namespace Game.Tests
             Assert.Equal("MainMenu", ScenePreloader.sNextSceneName);
             SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            // The level said it was left, so the main menu's highscores open out of a game.
+            EngineDriver.RunSeconds(1);
+            Assert.False(GameManager.Instance.IsInGame);
+            Assert.Empty(EngineDriver.Exceptions);
         }
     }
 }

@@ -254,8 +254,10 @@ namespace Game.Tests
             Assert.True(Shown("ProfilePanel"));
             Assert.True(RunUntil(() => GameObject.Find("Profile0").GetComponentInChildren<Text>().text == "MainMenu_NewProfile", 2f));
 
-            // The second slot: a new profile, whose difficulty the stick sets; Submit saves it and starts the tutorial.
-            Stick("Move Vertical Menu", -1f);
+            // The second slot (one 0.1 s push moves one slot): a new profile, whose difficulty the stick sets; Submit saves it and starts the tutorial.
+            ReInputDriver.SetActionAxis("Move Vertical Menu", -1f);
+            Wait(0.1f);
+            Stick("Move Vertical Menu", 0f);
             Press("Submit");
             Assert.True(Shown("PlayerPanel"));
             Assert.True(Shown("DifficultySetting"));
@@ -278,9 +280,10 @@ namespace Game.Tests
             Stick("Move Vertical Menu", -1f);
             Assert.Equal((difficulty + 1) % 3, ProfileDataManager.Instance.GetProfileDifficulty());
 
-            // Deleting asks first; Cancel keeps it, Submit removes the file.
+            // Deleting asks first, naming the profile; Cancel keeps it, Submit removes the file.
             Press("Secondary Menu");
             Assert.True(Shown("DeletePanel"));
+            Assert.Equal(ProfileDataManager.Instance.GetProfileName(1), GameObject.Find("ProfileLabel").GetComponent<Text>().text);
             Press("Cancel");
             Assert.False(Shown("DeletePanel"));
             Wait(0.2f);

@@ -24,7 +24,6 @@ namespace UnityEngine
 
         static void Reset()
         {
-            Screen.Reset();
             Cursor.Reset();
             QualitySettings.Reset();
             RenderSettings.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen, Resolution, Display, Cursor and QualitySettings (Unity engine): one stand-in monitor, kept state.
+// Stand-in for UnityEngine.Screen, Resolution, Display, Cursor and QualitySettings (Unity engine): one stand-in monitor, kept state (the screen mode in PlayerPrefs, as the player keeps it).
 namespace UnityEngine
 {
     public struct Resolution
@@ -20,9 +20,19 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080, refreshRate = 60 }
         };
 
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
+        // The player keeps the last screen mode in its preferences and starts in it: here in PlayerPrefs, in the data folder.
+        const string WidthKey = "Screenmanager Resolution Width";
+        const string HeightKey = "Screenmanager Resolution Height";
+        const string FullScreenKey = "Screenmanager Is Fullscreen mode";
+
+        public static int width { get { return PlayerPrefs.GetInt(WidthKey, 1920); } }
+        public static int height { get { return PlayerPrefs.GetInt(HeightKey, 1080); } }
+
+        public static bool fullScreen
+        {
+            get { return PlayerPrefs.GetInt(FullScreenKey, 1) != 0; }
+            set { PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0); }
+        }
 
         public static Resolution[] resolutions { get { return (Resolution[])sModes.Clone(); } }
 
@@ -32,16 +42,9 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
-            Screen.width = width;
-            Screen.height = height;
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
             fullScreen = fullscreen;
-        }
-
-        internal static void Reset()
-        {
-            width = 1920;
-            height = 1080;
-            fullScreen = true;
         }
     }
 
