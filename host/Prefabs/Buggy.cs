@@ -136,6 +136,13 @@ public static class Buggy
         PlayerInputAbsWithReverse input = root.AddComponent<PlayerInputAbsWithReverse>();
         input.SteeringCharacteristic = new AnimationCurve(new Keyframe(-1f, -1f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 
+        SoundSystem(root);
+        vc.DrivingTrailParticlesystemPrefab = TrailParticles();
+        Slipstream(root, vc);
+        // The driver thrown out of the wreck when the buggy explodes.
+        destroy.SpawnOnExplosion = new GameObject[] { destroy.SpawnOnExplosion[0], DyingDriver() };
+        destroy.ExplosionPositions = new Vector3[] { Vector3.up, new Vector3(0f, 1.2f, -0.3f) };
+
         return sPrefab = EngineDriver.MakePrefab(root);
     }
 
@@ -155,6 +162,7 @@ public static class Buggy
         collider.radius = 0.5f;
         collider.suspensionDistance = 0.3f;
         collider.mass = 30f;
+        wheel.AddComponent<VehicleWheelCollisionDetector>();
 
         GameObject pivot = Child(root, name + "_Pivot", localPosition);
         GameObject visual = Child(pivot, name + "_Visual", Vector3.zero);
@@ -163,6 +171,94 @@ public static class Buggy
         vw.WheelCollider = wheel;
         vw.AnimateSteering = steers;
         return collider;
+    }
+
+    // The engine loop (pitch and volume by speed), the boost, water, lava, repair and ignition
+    // sounds. It pauses with the pause menu, whose focus waits for a listener to that opening.
+    static void SoundSystem(GameObject root)
+    {
+        GameObject go = Child(root, "SoundSystem", Vector3.zero);
+        VehiclePlayerSoundSystem sound = go.AddComponent<VehiclePlayerSoundSystem>();
+        sound.MixerGroup = UiKit.Group("InGameFX");
+        sound.BoostAudioSource = Child(go, "BoostAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.BoostUnload = Riverbed1Scene.Clip("boost_unload", 1f);
+        sound.BoostUnloadVolume = 1f;
+        sound.BoostCharge = Riverbed1Scene.Clip("boost_charge", 1f);
+        sound.BoostChargeVolume = 0.6f;
+        var engine = new VehiclePlayerSoundSystem.AudioSnippet
+        {
+            audioClip = Riverbed1Scene.Clip("engine_loop", 2f),
+            pitch = AnimationCurve.Linear(0f, 0.8f, 150f, 2f),
+            volume = AnimationCurve.Linear(0f, 0.4f, 150f, 1f)
+        };
+        typeof(VehiclePlayerSoundSystem).GetField("Snippets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(sound, new[] { engine });
+        sound.WaterAudio = Child(go, "WaterAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.WaterAudioEnter = Child(go, "WaterAudioEnter", Vector3.zero).AddComponent<AudioSource>();
+        sound.LavapoolAudio = Child(go, "LavapoolAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.RepairSendAudio = Child(go, "RepairSendAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.RepairReceivedAudio = Child(go, "RepairReceivedAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.IgniteEngineAudio = Child(go, "IgniteEngineAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.IgniteEngineAudio.clip = Riverbed1Scene.Clip("ignite_engine", 1.5f);
+    }
+
+    /// <summary>
+    /// The trail group VehicleControler spawns under the buggy at start: dust behind each rear
+    /// wheel (children ending in L and R go to the left and right rear wheel), tile, rock and
+    /// metal trails for the other surfaces, the exhaust puff and the boost trails.
+    /// </summary>
+    static GameObject TrailParticles()
+    {
+        GameObject root = new GameObject("DrivingTrails");
+        root.SetActive(false);
+        VehicleParticles particles = root.AddComponent<VehicleParticles>();
+        particles.DustTrails = new[] { Particles(root, "DustTrailL"), Particles(root, "DustTrailR") };
+        particles.CastleTrails = new[] { Particles(root, "TilesTrailL"), Particles(root, "TilesTrailR") };
+        particles.UndergroundTrails = new[] { Particles(root, "RockTrailL"), Particles(root, "RockTrailR") };
+        particles.MetalTrails = new[] { Particles(root, "MetalSparksL"), Particles(root, "MetalSparksR") };
+        particles.WaterSplashes = new[] { Particles(root, "WaterSplash") };
+        particles.SandSplashes = new[] { Particles(root, "SandSplash") };
+        particles.SmokePuffs = new[] { Particles(root, "SmokePuff") };
+        particles.BoostTrails = new[] { Child(root, "BoostTrail", new Vector3(0f, 0.8f, -1.9f)).AddComponent<TrailRenderer>() };
+        particles.BoostTrails[0].time = 0f;
+        return EngineDriver.MakePrefab(root);
+    }
+
+    static ParticleSystem Particles(GameObject parent, string name)
+    {
+        return Child(parent, name, Vector3.zero).AddComponent<ParticleSystem>();
+    }
+
+    /// <summary>
+    /// The slipstream: rays ahead of the buggy; while one hits an enemy vehicle the stream builds
+    /// (in a second) and adds drive torque, otherwise it fades (in half a second).
+    /// </summary>
+    static void Slipstream(GameObject root, VehicleControler vc)
+    {
+        GameObject go = Child(root, "Slipstream", new Vector3(0f, 0.8f, 2.2f));
+        VehicleSlipstream slipstream = go.AddComponent<VehicleSlipstream>();
+        slipstream.ParentVehicle = vc;
+        slipstream.StreamParticles = Particles(go, "StreamParticles");
+        slipstream.RayTestMask = LayerMask.GetMask("Vehicle");
+        slipstream.Distance = 25f;
+        slipstream.IntensityIncreaseFactor = 1f;
+        slipstream.IntensityDecreaseFactor = 2f;
+        slipstream.IncreasedTorque = AnimationCurve.Linear(0f, 0f, 1f, 800f);
+        slipstream.RayOriginOffsets = new Vector3[] { new Vector3(-0.6f, 0f, 0f), new Vector3(0.6f, 0f, 0f) };
+    }
+
+    // Spawned from its pool when the buggy explodes: dies at once, rising and spinning, then goes back.
+    static GameObject DyingDriver()
+    {
+        GameObject go = new GameObject("DyingDriver");
+        go.SetActive(false);
+        VehicleCharacter character = go.AddComponent<VehicleCharacter>();
+        character.PooledCharacter = true;
+        character.DieOnSpawn = true;
+        character.InitialTrigger = "spawn";
+        character.CharacterAnimator = go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>();
+        return EngineDriver.MakePrefab(go);
     }
 
     static GameObject Driver(GameObject root, string name, bool active)

@@ -443,6 +443,11 @@ public static partial class Enemies
         vc.Wheel_BR = Wheel(root, "Wheel_BR", new Vector3(0.9f, 0.5f, -1.3f));
 
         root.AddComponent<Damageable>().InitialHealth = health;
+        // The engine's loop, pitched down at random so that no two enemies sound alike.
+        GameObject engine = Child(root, "EngineSound", Vector3.zero);
+        engine.AddComponent<AudioSource>().clip = Clip();
+        engine.GetComponent<AudioSource>().loop = true;
+        engine.AddComponent<VehicleEnemySoundControl>();
         return root;
     }
 

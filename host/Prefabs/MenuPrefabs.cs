@@ -1,6 +1,7 @@
 // Prefabs the menus instantiate: the loading screen and the PC settings panel.
 // Built once per engine reset.
 using System.Collections.Generic;
+using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -118,23 +119,108 @@ public static class MenuPrefabs
             Page(menu.MenuPanels[1].gameObject, rows);
 
             // Controller page.
-            GameObject controls = menu.MenuPanels[2].gameObject;
-            rows = new List<AbstractSetting>();
-            SettingsPanel controlsPanel = Page(controls, rows);
-            ControllerSettingFunctions functions = controls.AddComponent<ControllerSettingFunctions>();
-            functions.NotEnoughDevicesInfo = UiKit.Label("NotEnoughDevicesInfo", controls.transform, "").gameObject;
-            functions.NotEnoughDevicesInfo.SetActive(false);
-            AbstractSetting steering = Choice(controls.transform, "SteeringMode", rows, functions.SetSteeringMode, "Simple", "Advanced");
-            AbstractSetting reverse = Choice(controls.transform, "SteeringExtra", rows, null, "Off", "On");
-            functions.SteeringSettingsActivator = steering.gameObject.AddComponent<SettingsActivator>();
-            functions.SteeringSettingsActivator.ActivatedSettings = new[] { reverse.gameObject };
-            steering.OnSwitch.AddListener(functions.SteeringSettingsActivator.ActivateSettings);
-            Choice(controls.transform, "Vibration", rows, functions.SetControllerVibration, "On", "Off");
-            TriggerSetting restore = Row<TriggerSetting>(controls.transform, "RestoreDefaults", rows);
-            restore.OnActivate.AddListener(functions.RestoreKeyboardDefaults);
-            controlsPanel.SettingGroups[0].settings = rows.ToArray();
+            ControlsPage(menu.MenuPanels[2].gameObject);
             return root;
         });
+    }
+
+    // The actions a player may rebind (Rewired's user-assignable ones), each direction of an axis
+    // its own row; a gamepad's sticks are set by the stick layout row instead.
+    private static readonly (string row, string action, Pole pole, bool gamepad)[] sRebindRows =
+    {
+        ("Accelerate", "Accelerate", Pole.Positive, true),
+        ("Brake", "Brake", Pole.Positive, true),
+        ("SteerLeft", "Move Horizontal", Pole.Negative, false),
+        ("SteerRight", "Move Horizontal", Pole.Positive, false),
+        ("MoveUp", "Move Vertical", Pole.Positive, false),
+        ("MoveDown", "Move Vertical", Pole.Negative, false),
+        ("AimLeft", "Aim Horizontal", Pole.Negative, false),
+        ("AimRight", "Aim Horizontal", Pole.Positive, false),
+        ("AimUp", "Aim Vertical", Pole.Positive, false),
+        ("AimDown", "Aim Vertical", Pole.Negative, false),
+        ("Shoot", "Shoot", Pole.Positive, true),
+        ("FrontSlot", "Front Slot", Pole.Positive, true),
+        ("RearSlot", "Rear Slot", Pole.Positive, true),
+        ("TopSlot", "Top Slot", Pole.Positive, true),
+        ("BottomSlot", "Bottom Slot", Pole.Positive, true),
+        ("PressureTransfer", "Pressure Transfer", Pole.Positive, true),
+    };
+
+    /// <summary>
+    /// The controller page: the device picker and the steering rows on top, then the rows of the
+    /// device it picked (group 0 a gamepad's, group 1 the keyboard and mouse): a rebinding row per
+    /// action a player may rebind and a row restoring the device's defaults.
+    /// </summary>
+    private static void ControlsPage(GameObject controls)
+    {
+        Transform t = controls.transform;
+        SettingsPanel panel = controls.AddComponent<SettingsPanel>();
+        ControllerSettingFunctions functions = controls.AddComponent<ControllerSettingFunctions>();
+        functions.NotEnoughDevicesInfo = UiKit.Label("NotEnoughDevicesInfo", t, "").gameObject;
+        functions.NotEnoughDevicesInfo.SetActive(false);
+
+        var shared = new List<AbstractSetting>();
+        InputDeviceSetting device = Row<InputDeviceSetting>(t, "InputDevice", shared);
+        device.OnSwitchInput.AddListener(functions.SwitchInputDevice);
+        functions.InputTypeSetting = device;
+        AbstractSetting steering = Choice(t, "SteeringMode", shared, functions.SetSteeringMode, "Simple", "Advanced");
+        AbstractSetting reverse = Choice(t, "SteeringExtra", shared, null, "Off", "On");
+        functions.SteeringSettingsActivator = steering.gameObject.AddComponent<SettingsActivator>();
+        functions.SteeringSettingsActivator.ActivatedSettings = new[] { reverse.gameObject };
+        steering.OnSwitch.AddListener(functions.SteeringSettingsActivator.ActivateSettings);
+
+        var gamepad = new List<AbstractSetting>();
+        ScrollRect gamepadArea = ScrollArea(t, "GamepadRows", shared.Count);
+        Transform pad = gamepadArea.transform;
+        Choice(pad, "Vibration", gamepad, functions.SetControllerVibration, "On", "Off");
+        functions.ControllerStickSetting = Choice(pad, "StickLayout", gamepad, functions.SetControllerStickConfiguration, "Move left, aim right", "Move right, aim left");
+        var keyboard = new List<AbstractSetting>();
+        ScrollRect keyboardArea = ScrollArea(t, "KeyboardRows", shared.Count);
+        foreach (var r in sRebindRows)
+        {
+            if (r.gamepad)
+            {
+                RebindRow(pad, r.row, r.action, r.pole, ControllerType.Joystick, panel, gamepad);
+            }
+            RebindRow(keyboardArea.transform, r.row, r.action, r.pole, ControllerType.Keyboard, panel, keyboard);
+        }
+        Row<TriggerSetting>(pad, "RestoreDefaults", gamepad).OnActivate.AddListener(functions.RestoreGamepadDefaults);
+        Row<TriggerSetting>(keyboardArea.transform, "RestoreDefaults", keyboard).OnActivate.AddListener(functions.RestoreKeyboardDefaults);
+        keyboardArea.gameObject.SetActive(false);
+        keyboardArea.verticalScrollbar.gameObject.SetActive(false);
+
+        RectTransform selection = UiKit.Picture("Selection", t).rectTransform;
+        gamepad.InsertRange(0, shared);
+        keyboard.InsertRange(0, shared);
+        panel.SettingGroups = new[]
+        {
+            new SettingsPanel.SettingGroup { settings = gamepad.ToArray(), ScrollArea = gamepadArea, ScrollBar = gamepadArea.verticalScrollbar, Selection = selection },
+            new SettingsPanel.SettingGroup { settings = keyboard.ToArray(), ScrollArea = keyboardArea, ScrollBar = keyboardArea.verticalScrollbar, Selection = selection }
+        };
+    }
+
+    // A scrolled list of rows below the page's first rows, with its scrollbar.
+    private static ScrollRect ScrollArea(Transform page, string name, int rowsAbove)
+    {
+        ScrollRect area = UiKit.Rect(name, page).AddComponent<ScrollRect>();
+        RectTransform rect = area.GetComponent<RectTransform>();
+        rect.anchoredPosition = new Vector2(0, -60 * rowsAbove);
+        rect.sizeDelta = new Vector2(800, 600);
+        area.verticalScrollbar = UiKit.Rect(name + "Scrollbar", page).AddComponent<Scrollbar>();
+        return area;
+    }
+
+    // A key-rebinding row: Submit waits for the next key or button, which then drives the action.
+    private static void RebindRow(Transform area, string name, string action, Pole pole, ControllerType type, SettingsPanel panel, List<AbstractSetting> rows)
+    {
+        ControllerSetting setting = Row<ControllerSetting>(area, name, rows);
+        setting.ActionName = action;
+        setting.AxisContribution = pole;
+        setting.ControllerType = type;
+        setting.ButtonDescription = setting.Display;
+        setting.ParentPanel = panel;
+        setting.RebindingIndication = UiKit.Label("PressAKey", setting.transform, "...").gameObject;
+        setting.RebindingIndication.SetActive(false);
     }
 
     // A setting row of type T with a value label, placed under the page's earlier rows.

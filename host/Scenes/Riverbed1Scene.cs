@@ -170,7 +170,74 @@ public static class Riverbed1Scene
         // The join text shows at first; the others when JoinInfo switches to them.
         join.LeaveText.gameObject.SetActive(false);
         join.ConnectControllerText.gameObject.SetActive(false);
+        BuildPowerupGui(hud);
+        BuildInputIndicationPanel(hud);
         return hud;
+    }
+
+    /// <summary>
+    /// The power-up indicator: one panel per power-up (its timer ring, icon and rays), shown while
+    /// one runs, with its music on the mixer's power-up group. It pauses that music with the pause menu.
+    /// </summary>
+    private static void BuildPowerupGui(GameObject hud)
+    {
+        GameObject go = Child(hud, "PowerupGUI");
+        go.AddComponent<AudioSource>().outputAudioMixerGroup = UiKit.Group("Powerup");
+        PowerupGUI gui = go.AddComponent<PowerupGUI>();
+        Set(gui, "audioMixer", UiKit.Mixer);
+        gui.Powerup_DoubleDamage = PowerupPanel(go, "Powerup_DoubleDamage");
+        gui.Powerup_LoveTouch = PowerupPanel(go, "Powerup_LoveTouch");
+        gui.Powerup_RapidFire = PowerupPanel(go, "Powerup_RapidFire");
+        gui.Powerup_Unstoppable = PowerupPanel(go, "Powerup_Unstoppable");
+        gui.Powerup_SplitFire = PowerupPanel(go, "Powerup_SplitFire");
+        gui.Audio_DoubleDamage = Clip("powerup_doubledamage", 20f);
+        gui.Audio_LoveTouch = Clip("powerup_lovetouch", 20f);
+        gui.Audio_RapidFire = Clip("powerup_rapidfire", 20f);
+        gui.Audio_Unstoppable = Clip("powerup_unstoppable", 20f);
+        gui.Audio_SplitFire = Clip("powerup_splitfire", 20f);
+    }
+
+    private static RectTransform PowerupPanel(GameObject parent, string name)
+    {
+        GameObject panel = Child(parent, name);
+        panel.AddComponent<Image>();
+        foreach (string part in new[] { "TimerBG", "Timer", "Icon", "Rays" })
+        {
+            Child(panel, part).AddComponent<Image>();
+        }
+        panel.SetActive(false);
+        return (RectTransform)panel.transform;
+    }
+
+    /// <summary>The device icons of both players; its animator shows a gamepad or a keyboard for each.</summary>
+    private static void BuildInputIndicationPanel(GameObject hud)
+    {
+        GameObject go = Child(hud, "InputIndicationPanel");
+        go.AddComponent<Animator>();
+        go.AddComponent<InputIndicationPanel>();
+        foreach (string icon in new[] { "gamepad0", "keyboard0", "gamepad1", "keyboard1" })
+        {
+            Child(go, icon).AddComponent<Image>();
+        }
+    }
+
+    /// <summary>
+    /// The floating score a kill spawns (GameMenuInput.SpawnScoreNumbers): a 3D text that rises
+    /// before the camera, cycling its colour, and goes back to its pool.
+    /// </summary>
+    private static GameObject ScoreNumbersPrefab()
+    {
+        GameObject go = new GameObject("ScoreNumbers");
+        go.SetActive(false);
+        ScoreNumbers numbers = go.AddComponent<ScoreNumbers>();
+        numbers.textMeshPro = go.AddComponent<TextMeshPro>();
+        numbers.textMeshPro.fontSize = 10f;
+        numbers.Anim_flipMerge = go.AddComponent<Animator>();
+        numbers.ColorCylce = new Gradient();
+        numbers.ColorCylce.SetKeys(
+            new GradientColorKey[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.yellow, 1f) },
+            new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) });
+        return EngineDriver.MakePrefab(go);
     }
 
     /// <summary>The pause menu: the menu points GameMenuInput's names stand for, and its confirmation dialog.</summary>
@@ -203,6 +270,7 @@ public static class Riverbed1Scene
         SettingsPanelSpawner settings = Child(menuInput.gameMenuParent, "SettingsPanelSpawner").AddComponent<SettingsPanelSpawner>();
         settings.SettingsPanelPrefab_PC = MenuPrefabs.MakeSettingsPanel().GetComponent<RectTransform>();
         settings.StartPanelInactive = true;
+        menuInput.ScoreNumbersPrefab = ScoreNumbersPrefab();
         Fill(menuInput);
         menuInput.ConfirmationDialog.SetActive(false);
         menuInput.txt_confirmationWindowContent.transform.SetParent(menuInput.ConfirmationDialog.transform, false);

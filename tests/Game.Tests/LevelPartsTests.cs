@@ -1,0 +1,75 @@
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The parts the host's buggy and HUD carry in riverbed1: the floating score of a kill, the
+    // device icons and the pause menu's focus.
+    public class LevelPartsTests
+    {
+        private static PlayerInformation Player { get { return PlayerInformation.playerOne; } }
+
+        // A hornet standing on the track at the given distance ahead of the player's buggy.
+        private static GameObject HornetAhead(float distance)
+        {
+            Transform buggy = Player.transform;
+            GameObject hornet = Object.Instantiate(Enemies.Vehicle(), buggy.position + buggy.forward * distance, buggy.rotation);
+            hornet.GetComponent<AIBase>().enabled = false;
+            hornet.GetComponent<Rigidbody>().isKinematic = true;
+            return hornet;
+        }
+
+        [Fact]
+        public void AKillShowsItsFloatingScoreBeforeTheCamera()
+        {
+            LevelTests.StartLevel();
+            GameObject hornet = HornetAhead(12f);
+            hornet.GetComponent<Damageable>().Damage(100f, Damageable.DamageType.playerOne);
+            EngineDriver.RunFrames(3);
+            ScoreNumbers numbers = Object.FindObjectOfType<ScoreNumbers>();
+            Assert.Same(FollowTargetCamera.instance.transform, numbers.transform.parent);
+            Assert.StartsWith("40 X ", numbers.textMeshPro.text);
+            Assert.Contains("ScoreNumbers(Clone): \"40 X ", Program.Screen());
+
+            EngineDriver.RunSeconds(2f);
+            Assert.False(numbers.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheHudsDeviceIconsFollowTheDeviceLastUsed()
+        {
+            LevelTests.StartLevel();
+            Animator icons = Object.FindObjectOfType<InputIndicationPanel>().GetComponent<Animator>();
+            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            ReInputDriver.PressButton(pad, 6);
+            EngineDriver.RunFrame();
+            ReInputDriver.ReleaseButton(pad, 6);
+            Assert.True(icons.GetBool("gamepad0"));
+            Assert.False(icons.GetBool("keyboard0"));
+
+            EngineDriver.PressKey(KeyCode.Return);
+            EngineDriver.RunFrame();
+            EngineDriver.ReleaseKey(KeyCode.Return);
+            Assert.True(icons.GetBool("keyboard0"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void ThePauseMenuAnswersAgainAfterResumeWasChosenWithSubmit()
+        {
+            LevelTests.StartLevel();
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.False(GameMenu.Open);
+
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            Assert.True(GameMenuInput.instance.gameMenu.isInFoucs());
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+    }
+}
