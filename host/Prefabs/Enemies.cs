@@ -20,6 +20,7 @@ public static partial class Enemies
         VehicleGun gun = Gun(t.gameObject, "EnemyGun", 0.5f);
         t.Gun = gun;
         root.GetComponent<VehicleControler>().Gun = gun;
+        Destroyer(root, Prop(name + "Explosion", typeof(AudioSource)));
         return EngineDriver.MakePrefab(root);
     }
 

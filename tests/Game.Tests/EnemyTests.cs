@@ -737,7 +737,7 @@ namespace Game.Tests
             Assert.False(boss.GetComponent<Collider>().enabled);
             Assert.True(boss.Phase3Collider.activeSelf);
             Assert.Equal(0f, boss.transform.position.x, 3);
-            Assert.All(hornets, h => Assert.True(h.GetComponent<Damageable>().isDead()));
+            Assert.All(hornets, h => Assert.True(h == null));
             Assert.False(WellnesstrainBarrelHolderSwitch.SpawnBarrelHolders);
             Assert.All(Enemies.BarrelHolderSwitch().BarrelholderObjects, h => Assert.False(h.activeSelf));
             EngineDriver.RunSeconds(3.5f);

@@ -124,6 +124,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HoldingAccelerateDrivesTheBuggyOnItsWheelsToTheEndCheckpoint()
+        {
+            StartLevel();
+            Rigidbody body = Player.GetComponent<Rigidbody>();
+            EngineDriver.RunSeconds(2);
+            // At rest the wheels carry the buggy above the ground.
+            float restY = Player.transform.position.y;
+            Assert.InRange(restY, 0f, 1f);
+            Assert.InRange(body.velocity.magnitude, 0f, 0.1f);
+
+            ReInputDriver.HoldAction("Accelerate");
+            EngineDriver.RunSeconds(4);
+            Assert.True(Player.transform.forward.z > 0.99f);
+            Assert.True(body.velocity.z > 10f);
+            Assert.InRange(Player.transform.position.y, restY - 0.2f, restY + 0.2f);
+
+            // Braking slows it down.
+            float fast = body.velocity.z;
+            ReInputDriver.ReleaseAction("Accelerate");
+            ReInputDriver.HoldAction("Brake");
+            EngineDriver.RunSeconds(1);
+            Assert.True(body.velocity.z < fast - 5f);
+            ReInputDriver.ReleaseAction("Brake");
+
+            // On to the end without falling off.
+            ReInputDriver.HoldAction("Accelerate");
+            float lowest = restY;
+            for (int i = 0; i < 60 * 40 && !PlayerInformation.FinishedTrack; i++)
+            {
+                EngineDriver.RunFrame();
+                lowest = Mathf.Min(lowest, Player.transform.position.y);
+            }
+            Assert.True(PlayerInformation.FinishedTrack);
+            Assert.True(lowest > restY - 0.3f);
+            EngineDriver.RunSeconds(4);
+            Assert.True(CompleteScreen.instance.gameObject.activeInHierarchy);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void SectorMapMapsTrackCoordinatesAndTheProgressFollowsThePlayer()
         {
             StartLevel();

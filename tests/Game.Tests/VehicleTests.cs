@@ -53,15 +53,17 @@ namespace Game.Tests
             VehicleWorld.Spawn(false);
             VehicleControler vc = PlayerInformation.playerOne.GetComponent<VehicleControler>();
             Rigidbody rb = vc.GetComponent<Rigidbody>();
-            rb.useGravity = false;
 
             VehicleWorld.Hold("Accelerate");
             Rewired.ReInputDriver.SetActionAxis("Move Horizontal", 1f);
             EngineDriver.RunFrames(30);
-            // Motor torque from the torque curve at standstill, split 40:60 front to back; steering ramps to full lock.
-            Assert.Equal(1600f * 0.4f, vc.Wheel_FL.motorTorque, 1);
-            Assert.Equal(1600f * 0.6f, vc.Wheel_BR.motorTorque, 1);
+            // Motor torque from the torque curve (1600 at standstill), split 40:60 front to back; steering ramps to full lock.
+            Assert.InRange(vc.Wheel_FL.motorTorque, 1550f * 0.4f, 1600f * 0.4f);
+            Assert.Equal(vc.Wheel_FL.motorTorque * 1.5f, vc.Wheel_BR.motorTorque, 1);
             Assert.Equal(30f, vc.Wheel_FR.steerAngle, 1);
+            // The wheels drive the buggy forward and the front wheels turn it to the right.
+            Assert.True(Vector3.Dot(rb.velocity, vc.transform.forward) > 1f);
+            Assert.True(vc.transform.eulerAngles.y > 1f && vc.transform.eulerAngles.y < 90f);
 
             // Brake below the reverse speed: the wheels turn backwards instead.
             VehicleWorld.Release("Accelerate");

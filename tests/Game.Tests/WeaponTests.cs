@@ -32,7 +32,6 @@ namespace Game.Tests
                 one.MutatePrimaryWeaponsBought((int)weapon, stars);
             });
             PlayerInformation info = PlayerInformation.playerOne;
-            info.GetComponent<Rigidbody>().useGravity = false;
             return info;
         }
 
@@ -71,10 +70,10 @@ namespace Game.Tests
             Assert.Equal(LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, false), LevelInfo.Instance.GetBulletCount(Damageable.DamageType.playerOne, true));
             Assert.Empty(Object.FindObjectsOfType<DamagingBullet>());
             Assert.InRange(seen.Count, 1, 4);
-            // The impact shows where the bullet struck, just inside the target's near face.
+            // The impact shows where the bullet struck, at the target's near face (the bullet's centre within its radius of it).
             GameObject impact = GameObject.Find("MechgunBulletImpact(Clone)");
             Assert.NotNull(impact);
-            Assert.InRange(impact.transform.position.z, target.transform.position.z - 1.5f, target.transform.position.z);
+            Assert.InRange(impact.transform.position.z, target.transform.position.z - 1.5f - 0.3f, target.transform.position.z);
             VehicleWorld.AssertNoExceptions();
         }
 

@@ -312,6 +312,8 @@ namespace UnityEngine
                 if (!Sweep(c, origin, down, 0f, length, true, out hit)) continue;
                 if (hit.mDistance == 0f)
                 {
+                    // A ray that starts inside a collider doesn't see it; only a sunk wheel is held by the static ground.
+                    if (c.attachedRigidbody != null) continue;
                     hit.mPoint = origin;
                     hit.mNormal = -down;
                 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WheelCollider and WheelHit (Unity engine): inputs kept, ground found by a ray below the wheel; no tyre model.
+// Stand-in for UnityEngine.WheelCollider and WheelHit (Unity engine): ground found by a ray below the wheel, and a plain wheel
+// model on it: a damped suspension spring, motor and brake force and sideways grip, capped by the wheel's load; no tyre curves.
 namespace UnityEngine
 {
     public struct WheelHit
@@ -19,6 +20,7 @@ namespace UnityEngine
         private RaycastHit mGround;
         private float mRpm;
         private float mSpin;
+        private float mLoad;
 
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
@@ -67,8 +69,37 @@ namespace UnityEngine
                 Rigidbody body = attachedRigidbody;
                 float speed = body != null ? Vector3.Dot(body.GetPointVelocity(mGround.point), Forward) : 0f;
                 mRpm = speed / (2f * Mathf.PI * Mathf.Max(radius, 1e-4f)) * 60f;
+                if (body != null && !body.isKinematic) Push(body, dt);
+            }
+            else
+            {
+                mLoad = 0f;
             }
             mSpin = Mathf.Repeat(mSpin + mRpm * 6f * dt, 360f);
+        }
+
+        // The wheel's forces on its body at the ground hit: the suspension along the ground normal (a damped
+        // spring resting the body at half the travel), motor torque along the wheel's forward, brake torque
+        // against the rolling speed (it stops the wheel, never reverses it) and sideways grip against half the
+        // side slip; motor, brake and grip are each capped by the wheel's load.
+        private void Push(Rigidbody body, float dt)
+        {
+            float share = sprungMass;
+            Vector3 normal = mGround.normal;
+            float stiffness = share * Physics.gravity.magnitude / Mathf.Max(suspensionDistance * 0.5f, 1e-3f);
+            float damping = 2f * Mathf.Sqrt(stiffness * share);
+            float compression = radius + suspensionDistance - mGround.distance;
+            Vector3 v = body.GetPointVelocity(mGround.point);
+            mLoad = Mathf.Max(stiffness * compression - damping * Vector3.Dot(v, normal), 0f);
+
+            Vector3 forward = Vector3.ProjectOnPlane(Forward, normal).normalized;
+            Vector3 sideways = Vector3.Cross(normal, forward);
+            float along = Vector3.Dot(v, forward);
+            float drive = Mathf.Clamp(motorTorque / Mathf.Max(radius, 1e-4f), -mLoad, mLoad);
+            float stop = Mathf.Abs(along) * share / dt;
+            float brake = Mathf.Min(brakeTorque / Mathf.Max(radius, 1e-4f), stop, mLoad) * -Mathf.Sign(along);
+            float grip = Mathf.Clamp(-Vector3.Dot(v, sideways) * 0.5f * share / dt, -mLoad, mLoad);
+            body.AddForceAtPosition(normal * mLoad + forward * (drive + brake) + sideways * grip, mGround.point);
         }
 
         public bool GetGroundHit(out WheelHit hit)
@@ -85,7 +116,7 @@ namespace UnityEngine
             hit.normal = mGround.normal;
             hit.forwardDir = forward;
             hit.sidewaysDir = sideways;
-            hit.force = sprungMass * Physics.gravity.magnitude;
+            hit.force = mLoad;
             hit.forwardSlip = 0f;
             hit.sidewaysSlip = Vector3.Dot(v, sideways) / Mathf.Max(Mathf.Abs(along), 1f);
             return true;
