@@ -4,20 +4,58 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The parts the host's buggy and HUD carry in riverbed1: the floating score of a kill, the
-    // device icons and the pause menu's focus.
+    // The parts the host's buggy and HUD carry in riverbed1: slipstream, ground particles, the
+    // floating score of a kill, the device icons and the pause menu's focus.
     public class LevelPartsTests
     {
         private static PlayerInformation Player { get { return PlayerInformation.playerOne; } }
 
-        // A hornet standing on the track at the given distance ahead of the player's buggy.
+        // A hornet standing on the track at the given distance ahead of the player's buggy, its driver off.
         private static GameObject HornetAhead(float distance)
         {
             Transform buggy = Player.transform;
             GameObject hornet = Object.Instantiate(Enemies.Vehicle(), buggy.position + buggy.forward * distance, buggy.rotation);
             hornet.GetComponent<AIBase>().enabled = false;
-            hornet.GetComponent<Rigidbody>().isKinematic = true;
             return hornet;
+        }
+
+        [Fact]
+        public void SlipstreamBuildsBehindAnEnemyAndFadesWithoutOne()
+        {
+            LevelTests.StartLevel();
+            VehicleControler vc = Player.GetComponent<VehicleControler>();
+            ParticleSystem stream = Player.GetComponentInChildren<VehicleSlipstream>().StreamParticles;
+            GameObject hornet = HornetAhead(12f);
+            EngineDriver.RunSeconds(1.5f);
+            Assert.Equal(800f, vc.IncreasedTorque, 1);
+            Assert.Equal(50f, stream.emission.rateOverTime.constantMax, 1);
+
+            Object.Destroy(hornet);
+            EngineDriver.RunSeconds(0.6f);
+            Assert.Equal(0f, vc.IncreasedTorque);
+            Assert.Equal(0f, stream.emission.rateOverTime.constantMax);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheTrailParticlesFollowTheGroundsSurfaceAndStopInTheAir()
+        {
+            LevelTests.StartLevel();
+            VehicleParticles particles = Player.GetComponentInChildren<VehicleParticles>();
+            Assert.Same(Player.GetComponent<VehicleControler>(), particles.VehicleObject);
+            EngineDriver.RunSeconds(0.5f);
+            Assert.True(particles.DustTrails[0].emission.enabled);
+            Assert.False(particles.MetalTrails[0].emission.enabled);
+
+            GameObject.Find("Sectormap/Ground").tag = "matMetal";
+            EngineDriver.RunSeconds(0.5f);
+            Assert.False(particles.DustTrails[0].emission.enabled);
+            Assert.True(particles.MetalTrails[1].emission.enabled);
+
+            Player.transform.position += Vector3.up * 10f;
+            EngineDriver.RunFrames(2);
+            Assert.False(particles.MetalTrails[1].emission.enabled);
+            Assert.Empty(EngineDriver.Exceptions);
         }
 
         [Fact]
