@@ -28,6 +28,7 @@ public static partial class Enemies
         {
             new CollectableDropper.SpawnProperty { count = VehicleCoins, prefab = coin.GetComponent<Collectable>(), posOffset = Vector3.up, factor = 1f }
         };
+        Destroyer(root, Prop(name + "Explosion", typeof(AudioSource)));
         return EngineDriver.MakePrefab(root);
     }
 
@@ -457,6 +458,11 @@ public static partial class Enemies
         vc.Wheel_BR = Wheel(root, "Wheel_BR", new Vector3(0.9f, 0.5f, -1.3f));
 
         root.AddComponent<Damageable>().InitialHealth = health;
+        // The engine's loop, pitched down at random so that no two enemies sound alike.
+        GameObject engine = Child(root, "EngineSound", Vector3.zero);
+        engine.AddComponent<AudioSource>().clip = Clip();
+        engine.GetComponent<AudioSource>().loop = true;
+        engine.AddComponent<VehicleEnemySoundControl>();
         return root;
     }
 
