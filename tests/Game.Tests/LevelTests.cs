@@ -29,12 +29,7 @@ namespace Game.Tests
             new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
             InputRig.Localization(Languages.en);
             Highscore highscore = Highscore.Instance;
-            ProfileDataManager manager = ProfileDataManager.Instance;
-            int slots = 0;
-            manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
-            SavesFixture.RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
-            manager.SelectProfile(0);
-            manager.CreateProfileIfEmpty(0);
+            ProfileDataManager manager = SavesFixture.NewProfile();
             manager.SetProfileDifficulty(difficulty);
             if (afterTutorial)
             {

@@ -29,6 +29,18 @@ static class SavesFixture
         return dir;
     }
 
+    // A new profile in slot 0, once the profile manager has read every slot.
+    public static ProfileDataManager NewProfile()
+    {
+        ProfileDataManager manager = ProfileDataManager.Instance;
+        int slots = 0;
+        manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
+        RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
+        manager.SelectProfile(0);
+        manager.CreateProfileIfEmpty(0);
+        return manager;
+    }
+
     // Runs frames until the condition holds, at most a few seconds of game time.
     public static void RunUntil(Func<bool> done)
     {

@@ -23,10 +23,12 @@ namespace Game.Tests
         [Fact]
         public void GameManagerSurvivesSceneLoadsAndMapsSignalsToFlagsAndEvents()
         {
-            EngineDriver.Reset();
+            SavesFixture.FreshEngine();
             EngineDriver.RegisterScenes(Scenes.All);
             EngineDriver.LoadFirstScene();
             GameManager manager = GameManager.Instance;
+            // The boot scene's analytics helper reports a level's start with the profile's gear: a new profile in slot 0.
+            SavesFixture.NewProfile();
             int started = 0;
             manager.OnLevelStarted += () => started++;
 
@@ -37,6 +39,7 @@ namespace Game.Tests
             manager.TriggerSignal(GameManagerSignalsEnum.LevelLoaded);
             Assert.True(manager.IsInGame);
             Assert.Equal(1, started);
+            Assert.Single(UnityEngine.Analytics.Analytics.sentEvents, e => e.Key.StartsWith("levelstarted-"));
             manager.TriggerSignal(GameManagerSignalsEnum.LevelExit);
             Assert.False(manager.IsInGame);
             manager.TriggerSignal(GameManagerSignalsEnum.BistroSceneOpened);
