@@ -1,5 +1,5 @@
 // Prefabs of the endless track as the inspector would hold them: a plain straight tile, its gate
-// tile with the barn spot and chunk triggers, the barn, a camera arrow and an enemy spawn point.
+// tile with the barn spot and chunk triggers, the barn and a camera arrow.
 using UnityEngine;
 
 public static class EndlessPrefabs
@@ -8,8 +8,8 @@ public static class EndlessPrefabs
     public const float TileWidth = 12f;
 
     /// <summary>
-    /// A straight tile along local z: begin and end snap points and a left and a right navmesh
-    /// spline with a node every 25 m.
+    /// A straight tile along local z: begin and end snap points, the ground with its reset key, and a
+    /// left and a right navmesh spline with a node every 25 m.
     /// </summary>
     public static GameObject MakeStraightTile()
     {
@@ -76,19 +76,6 @@ public static class EndlessPrefabs
     }
 
     /// <summary>
-    /// An enemy spawn point that stays a marker: its enemy is another prefab family.
-    /// </summary>
-    public static NPCSpawn MakeEnemySpawn()
-    {
-        GameObject root = new GameObject("NPCSpawn");
-        root.SetActive(false);
-        NPCSpawn spawn = root.AddComponent<NPCSpawn>();
-        spawn.TriggerWithSectormap = false;
-        EngineDriver.MakePrefab(root);
-        return spawn;
-    }
-
-    /// <summary>
     /// The tile entries: the straight tile follows itself and every chunk ends in the gate tile.
     /// </summary>
     public static TrackTileEntry MakeTileEntry()
@@ -110,6 +97,12 @@ public static class EndlessPrefabs
         root.SetActive(false);
         Child(root, "SnapPointBegin", Vector3.zero).tag = "SnapPointBegin";
         Child(root, "SnapPoint", new Vector3(0, 0, TileLength)).tag = "SnapPoint";
+        GameObject ground = Child(root, "Ground", new Vector3(0, -0.5f, TileLength / 2));
+        ground.layer = LayerMask.NameToLayer("Track");
+        ground.AddComponent<BoxCollider>().size = new Vector3(TileWidth, 1, TileLength);
+        ResetKey key = Child(root, "ResetKey", Vector3.zero).AddComponent<ResetKey>();
+        key.DeathPlaneYCoordinate = -20f;
+        key.ResetYOffset = 22f;
         for (int side = 0; side < 2; side++)
         {
             GameObject spline = Child(root, side == 0 ? "NavLeft" : "NavRight", Vector3.zero);

@@ -1,26 +1,42 @@
 // Scene "endlessTrack": the track built from one plain straight tile, its camera arrows, the wave
-// countdown, the enemy spawner, the barn's slot machine and the endless run's manager.
+// countdown, the enemy spawner, the barn's slot machine and the endless run's manager, with the
+// level's parts as riverbed1 builds them: level info, player spawns, camera rig, music, HUD, pause
+// menu and complete screen.
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 public static class EndlessTrackScene
 {
     public static void Build()
     {
-        new GameObject("Sectormap").AddComponent<Sectormap>();
-        new GameObject("CameraArrowManager").AddComponent<CameraArrowManager>();
+        // Roots are built inactive and woken together at the end, as loading a scene does.
+        var roots = new List<GameObject>();
 
-        EnemyDistributionSystem enemies = new GameObject("EnemyDistributionSystem").AddComponent<EnemyDistributionSystem>();
+        GameObject level = Riverbed1Scene.Root("LevelInfo", roots);
+        // No checkpoints on the endless track, so no progress bar.
+        level.AddComponent<LevelInfo>().UseProgressBar = false;
+        SignalGameManager signal = level.AddComponent<SignalGameManager>();
+        signal.SignalOnAwake = GameManagerSignalsEnum.LevelLoaded;
+        signal.SignalOnDestroy = GameManagerSignalsEnum.LevelExit;
+        level.AddComponent<ProgressTriggerManager>();
+
+        Riverbed1Scene.Root("Sectormap", roots).AddComponent<Sectormap>();
+        // The track factory finds the rig's arrow manager on waking.
+        GameObject cameraRig = Riverbed1Scene.Root("CameraTarget", roots);
+        CameraRig.Build(cameraRig, null);
+        KillCameraRig.Add(cameraRig);
+
+        EnemyDistributionSystem enemies = Riverbed1Scene.Root("EnemyDistributionSystem", roots).AddComponent<EnemyDistributionSystem>();
         enemies.TESTLevel = -1;
-        NPCSpawn spawn = EndlessPrefabs.MakeEnemySpawn();
+        NPCSpawn spawn = Enemies.SpawnPoint(Enemies.Vehicle(), Enemies.Behaviour("hornet_default", 0.3f, 0.5f, 0f)).GetComponent<NPCSpawn>();
         enemies.SpawnableNormalEnemies = new[] { new SpawnableEnemy { SpawnPrefab = spawn, RelativeSpawnProbability = 1, MinLevel = 0, MaxLevel = 100 } };
         enemies.SpawnableLargeEnemies = new SpawnableEnemy[0];
         enemies.HealthEnemySpwanPercentages = new[] { 0.5f, 1f };
 
-        GameObject factoryObject = new GameObject("TrackFactory");
-        factoryObject.SetActive(false);
-        TrackFactory factory = factoryObject.AddComponent<TrackFactory>();
+        TrackFactory factory = Riverbed1Scene.Root("TrackFactory", roots).AddComponent<TrackFactory>();
         factory.IsInitialTrackFactory = true;
         factory.CurrentTileEntry = EndlessPrefabs.MakeTileEntry();
         factory.BarnGatePrefab = EndlessPrefabs.MakeBarn();
@@ -31,19 +47,41 @@ public static class EndlessTrackScene
         factory.ArrowSteepness = 0.6f;
         factory.ArrowLength = 30f;
         factory.EnemySpawner = enemies;
-        factoryObject.SetActive(true);
 
-        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        AudioMixer mixer = Resources.Load("Main") as AudioMixer;
+        Riverbed1Scene.BuildMusic(roots, mixer, "endless");
+
+        // One spawner for a single player, two for a pair; each spawns only in its mode.
+        WeaponDatabase weapons = Weapons.Database();
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject spawner = Riverbed1Scene.Root("PlayerSpawn", roots);
+            spawner.transform.position = new Vector3(i == 0 ? 0 : i == 1 ? -2.5f : 2.5f, 1, 10);
+            spawner.transform.rotation = Quaternion.Euler(0, 180, 0);
+            PlayerSpawn player = spawner.AddComponent<PlayerSpawn>();
+            player.weaponDatabase = weapons;
+            player.Multiplayer = i > 0;
+            player.PlayerNumber = i == 2 ? 1 : 0;
+        }
+
+        GameObject hud = Riverbed1Scene.BuildHud(roots);
+        GameObject complete = Riverbed1Scene.BuildCompleteScreen(hud);
+        complete.GetComponent<CompleteScreen>().levelSoundMixer = mixer;
+        complete.GetComponent<CompleteScreen>().MusicLoop = new[] { Riverbed1Scene.Clip("complete_loop", 20f) };
+        Riverbed1Scene.BuildPauseMenu(hud).AudioMixer = mixer;
+
+        GameObject canvas = Riverbed1Scene.Root("Canvas", roots, true);
         canvas.AddComponent<Canvas>();
 
-        GameObject completeScreen = new GameObject("CompleteScreen", typeof(RectTransform));
-        completeScreen.transform.SetParent(canvas.transform, false);
-        completeScreen.SetActive(false);
-
-        EndlessModeManager manager = new GameObject("EndlessModeManager").AddComponent<EndlessModeManager>();
+        EndlessModeManager manager = Riverbed1Scene.Root("EndlessModeManager", roots).AddComponent<EndlessModeManager>();
         manager.WaveCountdown = MakeCountdown(canvas.transform);
-        manager.CompleteScreen = completeScreen;
+        manager.CompleteScreen = complete;
         SlotMachinePrefabs.MakeSlotMachine(canvas.transform, manager.WaveCountdown);
+
+        foreach (GameObject root in roots)
+        {
+            root.SetActive(true);
+        }
     }
 
     /// <summary>

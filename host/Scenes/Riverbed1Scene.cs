@@ -61,20 +61,8 @@ public static class Riverbed1Scene
             CameraRig.Arrow(track, new Vector3(0, 0, z), new Vector3(0, 18, -14), 4f, 60f);
         }
 
-        // The level's music: an intro and one loop on two sources routed to the mixer's music group.
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;
-        GameObject music = Root("MusicManager", roots);
-        for (int i = 0; i < 2; i++)
-        {
-            music.AddComponent<AudioSource>().outputAudioMixerGroup = mixer.FindMatchingGroups("Master/Music")[0];
-        }
-        MusicManager musicManager = music.AddComponent<MusicManager>();
-        musicManager.Intro = Clip("riverbed_intro", 8f);
-        musicManager.Loops = new[] { Clip("riverbed_loop", 30f) };
-        // The pause menu's music.
-        musicManager.AlternativeMusic = Child(music, "AlternativeMusic").AddComponent<AudioSource>();
-        musicManager.AlternativeMusic.clip = Clip("riverbed_pause", 30f);
-        musicManager.AlternativeMusic.loop = true;
+        BuildMusic(roots, mixer, "riverbed");
 
         GameObject spawn = Root("PlayerSpawn", roots);
         spawn.transform.position = new Vector3(0, 1, 10);
@@ -108,6 +96,24 @@ public static class Riverbed1Scene
         }
     }
 
+    /// <summary>The level's music: an intro and one loop on two sources routed to the mixer's music group.</summary>
+    public static MusicManager BuildMusic(List<GameObject> roots, AudioMixer mixer, string name)
+    {
+        GameObject music = Root("MusicManager", roots);
+        for (int i = 0; i < 2; i++)
+        {
+            music.AddComponent<AudioSource>().outputAudioMixerGroup = mixer.FindMatchingGroups("Master/Music")[0];
+        }
+        MusicManager musicManager = music.AddComponent<MusicManager>();
+        musicManager.Intro = Clip(name + "_intro", 8f);
+        musicManager.Loops = new[] { Clip(name + "_loop", 30f) };
+        // The pause menu's music.
+        musicManager.AlternativeMusic = Child(music, "AlternativeMusic").AddComponent<AudioSource>();
+        musicManager.AlternativeMusic.clip = Clip(name + "_pause", 30f);
+        musicManager.AlternativeMusic.loop = true;
+        return musicManager;
+    }
+
     private static Checkpoint MakeCheckpoint(string name, float z, List<GameObject> roots)
     {
         GameObject go = Root(name, roots);
@@ -122,7 +128,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The HUD canvas: the console's player panels, score, combo meter, progress bar, join info.</summary>
-    private static GameObject BuildHud(List<GameObject> roots)
+    public static GameObject BuildHud(List<GameObject> roots)
     {
         GameObject hud = Root("HUD", roots, true);
         hud.AddComponent<Canvas>();
@@ -174,7 +180,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The pause menu: the menu points GameMenuInput's names stand for, and its confirmation dialog.</summary>
-    private static GameMenuInput BuildPauseMenu(GameObject hud)
+    public static GameMenuInput BuildPauseMenu(GameObject hud)
     {
         GameObject input = Child(hud, "GameMenuInput");
         GameMenuInput menuInput = input.AddComponent<GameMenuInput>();
@@ -211,7 +217,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The complete screen (inactive until the end checkpoint shows it), its stat rows, stars and buttons.</summary>
-    private static GameObject BuildCompleteScreen(GameObject hud)
+    public static GameObject BuildCompleteScreen(GameObject hud)
     {
         GameObject go = Child(hud, "CompleteScreen");
         go.SetActive(false);
@@ -229,6 +235,9 @@ public static class Riverbed1Scene
         var stars = new CompleteStarArray[stats.Length];
         Type statType = typeof(CompleteScreen).GetNestedType("DisplayStat", BindingFlags.NonPublic);
         Array slots = Array.CreateInstance(statType, stats.Length);
+        // The rows as endless mode fills them.
+        string[] endlessStats = { "Time", "RankScore", "Enemies", "BarnsDistance" };
+        Array endlessSlots = Array.CreateInstance(statType, stats.Length);
         for (int i = 0; i < stats.Length; i++)
         {
             GameObject row = Child(screen.completescreenPlate, "Row" + stats[i]);
@@ -238,12 +247,13 @@ public static class Riverbed1Scene
             stars[i] = starRow.AddComponent<CompleteStarArray>();
             Fill(stars[i]);
             slots.SetValue(Enum.Parse(statType, stats[i]), i);
+            endlessSlots.SetValue(Enum.Parse(statType, endlessStats[i]), i);
         }
         Set(screen, "PrimaryDescriptions", descriptions);
         Set(screen, "PrimaryValues", values);
         Set(screen, "StarArrays", stars);
         Set(screen, "StatSlot", slots);
-        Set(screen, "StatSlotEndlessMode", slots.Clone());
+        Set(screen, "StatSlotEndlessMode", endlessSlots);
 
         // Each two-player stat sits in a row with its label.
         foreach (string stat in new[] { "Accuracy", "DamageDealt", "DamageTaken", "PressureUsed", "FlyingTime" })

@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Rewired;
 using Steamworks;
 using UnityEngine;
@@ -15,20 +12,16 @@ namespace Game.Tests
 {
     public class EndlessTests
     {
-        // Loads the scene; unless asked not to, runs past the first wave's countdown.
-        private static void LoadEndlessTrack(bool passFirstCountdown = true)
+        // Loads the scene as the mode selection starts it, with one player or two; unless asked not
+        // to, runs past the first wave's countdown.
+        private static void LoadEndlessTrack(bool passFirstCountdown = true, bool coop = false)
         {
-            EngineDriver.Reset();
-            EngineDriver.SetDataFolder(Path.Combine(Path.GetTempPath(), "endless_" + Guid.NewGuid().ToString("N")));
-            // The string table is another issue's; without it every lookup would throw.
-            if (LocalizationDB.LocalizedStrings == null)
-                LocalizationDB.LocalizedStrings = Enumerable.Range(0, LocalizationDB.NumberOfLanguages).Select(i => new Dictionary<int, string>()).ToArray();
-            PlayerInformation.playerOne = null;
-            PlayerInformation.playerTwo = null;
-            PressureInputManager.PlayerOne = ReInput.players.GetPlayer(0);
-            PressureInputManager.PlayerTwo = ReInput.players.GetPlayer(1);
-            PressureInputManager.PlayerTwoActive = false;
-            EngineDriver.RegisterScenes(Scenes.All);
+            Highscore highscore = LevelTests.StartGame();
+            PressureInputManager.PlayerTwoActive = coop;
+            GameManager.Instance.CurrentMode = GameMode.EndlessMode;
+            // Endless mode equips from the empty free-play profile.
+            ProfileDataManager.Instance.StartFreeplayMode();
+            SavesFixture.RunUntil(() => highscore.AllChecksDone);
             SceneManager.LoadScene("endlessTrack");
             EngineDriver.RunFrames(10);
             if (passFirstCountdown)
@@ -37,27 +30,12 @@ namespace Game.Tests
 
         private static float Z(Component c) { return c.transform.position.z; }
 
-        // A buggy as far as the track's triggers look at it: tagged, with a body and a collider.
-        private static PlayerInformation MakeBuggy(Vector3 position)
+        // Puts a spawned buggy at a point of the track, at rest.
+        private static PlayerInformation PlaceAt(PlayerInformation buggy, Vector3 position)
         {
-            GameObject go = new GameObject("Buggy");
-            go.SetActive(false);
-            go.tag = "player";
-            go.transform.position = position;
-            Rigidbody body = go.AddComponent<Rigidbody>();
-            body.useGravity = false;
-            go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 3);
-            go.AddComponent<Damageable>();
-            PlayerInformation info = go.AddComponent<PlayerInformation>();
-            info.enabled = false;
-            VehicleControler vehicle = go.AddComponent<VehicleControler>();
-            vehicle.enabled = false;
-            vehicle.Wheel_FL = go.AddComponent<WheelCollider>();
-            vehicle.Wheel_FR = go.AddComponent<WheelCollider>();
-            vehicle.Wheel_BL = go.AddComponent<WheelCollider>();
-            vehicle.Wheel_BR = go.AddComponent<WheelCollider>();
-            go.SetActive(true);
-            return info;
+            buggy.transform.position = position;
+            buggy.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            return buggy;
         }
 
         [Fact]
@@ -81,7 +59,7 @@ namespace Game.Tests
             int rebuilt = 0;
             EndlessModeManager.OnSectormapRebuilt += () => rebuilt++;
             NextChunkTrigger trigger = UnityEngine.Object.FindObjectOfType<NextChunkTrigger>();
-            MakeBuggy(trigger.transform.position);
+            PlaceAt(PlayerInformation.playerOne, trigger.transform.position);
             EngineDriver.RunSeconds(2f);
             EndlessModeManager.OnSectormapRebuilt = null;
 
@@ -111,8 +89,7 @@ namespace Game.Tests
             BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
             Assert.True(barn.BackBarndoorAnimators[0].GetBool("open"));
 
-            PlayerInformation buggy = MakeBuggy(barn.transform.position + new Vector3(1, 0.5f, -2));
-            PlayerInformation.playerOne = buggy;
+            PlayerInformation buggy = PlaceAt(PlayerInformation.playerOne, barn.transform.position + new Vector3(1, 0.5f, -2));
             Rigidbody body = buggy.GetComponent<Rigidbody>();
             EngineDriver.RunSeconds(1f);
 
@@ -128,7 +105,8 @@ namespace Game.Tests
             EngineDriver.RunSeconds(3.5f);
             Assert.True(barn.FrontBarndoorAnimators[0].GetBool("open"));
             Assert.False(body.isKinematic);
-            Assert.Equal(25f, Vector3.Dot(body.velocity, body.transform.forward), 2);
+            // Pushed at 25 m/s, then slowed by the buggy's own drag.
+            Assert.InRange(Vector3.Dot(body.velocity, body.transform.forward), 20f, 25f);
             Assert.True(barn.PushForceArea.activeSelf);
             Assert.False(BarnBehaviour.BuggyInsideAndDeactivateInput);
             Assert.False(BarnBehaviour.HasCapturedBuggie());
@@ -137,39 +115,14 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
-        // A player's HUD panel as far as the slot machine marks and hides its slots.
-        private static void MakeHud(PlayerInformation.PlayerNumber number)
-        {
-            GameObject go = new GameObject("PlayerInfoGUI" + number, typeof(RectTransform));
-            go.SetActive(false);
-            PlayerInfoGUI gui = go.AddComponent<PlayerInfoGUI>();
-            gui.enabled = false;
-            gui.PlayerNumber = number;
-            foreach (FieldInfo f in typeof(PlayerInfoGUI).GetFields().Where(f => f.FieldType == typeof(Image[]) || f.FieldType == typeof(TMPro.TextMeshProUGUI[])))
-            {
-                Type element = f.FieldType.GetElementType();
-                Array parts = Array.CreateInstance(element, 5);
-                for (int i = 0; i < 5; i++)
-                    parts.SetValue(new GameObject(f.Name, typeof(RectTransform)).AddComponent(element), i);
-                f.SetValue(gui, parts);
-            }
-            gui.PanelRoot_Specials = (RectTransform)new GameObject("Specials", typeof(RectTransform), typeof(Canvas)).transform;
-            go.SetActive(true);
-        }
-
         [Fact]
         public void SlotMachineStopsRerollsForGoldAndEquipsThePickAndItsBonus()
         {
             LoadEndlessTrack();
-            MakeHud(PlayerInformation.PlayerNumber.one);
-            MakeHud(PlayerInformation.PlayerNumber.two);
             SlotMachineManager machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
             BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
-            PlayerInformation buggy = MakeBuggy(barn.transform.position + new Vector3(0, 0.5f, -2));
-            BuggyArmorControl armor = buggy.gameObject.AddComponent<BuggyArmorControl>();
-            armor.ArmorParts = Enumerable.Range(0, 6).Select(i => new GameObject("ArmorPart")).ToArray();
-            armor.ArmorBuffs = new[] { 0f, 10f, 20f };
-            PlayerInformation.playerOne = buggy;
+            PlayerInformation buggy = PlaceAt(PlayerInformation.playerOne, barn.transform.position + new Vector3(0, 0.5f, -2));
+            BuggyArmorControl armor = buggy.GetComponent<BuggyArmorControl>();
             buggy.Gold = 1000;
             buggy.MaxHealth = 100;
             buggy.Health = 50;
@@ -209,27 +162,19 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
-        // Two buggies with armor and gold before the barn, the second player joined, the HUDs up.
+        // The two spawned buggies before the barn with gold, player two on a pad.
         private static PlayerInformation[] CoopInBarn(out SlotMachineManager machine)
         {
-            LoadEndlessTrack();
-            MakeHud(PlayerInformation.PlayerNumber.one);
-            MakeHud(PlayerInformation.PlayerNumber.two);
+            LoadEndlessTrack(coop: true);
             machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
             BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
             PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
-            PressureInputManager.PlayerTwoActive = true;
-            PlayerInformation[] buggies = new PlayerInformation[2];
+            PlayerInformation[] buggies = { PlayerInformation.playerOne, PlayerInformation.playerTwo };
             for (int i = 0; i < 2; i++)
             {
-                buggies[i] = MakeBuggy(barn.transform.position + new Vector3(i * 3 - 1.5f, 0.5f, -2));
-                BuggyArmorControl armor = buggies[i].gameObject.AddComponent<BuggyArmorControl>();
-                armor.ArmorParts = Enumerable.Range(0, 6).Select(n => new GameObject("ArmorPart")).ToArray();
-                armor.ArmorBuffs = new[] { 0f, 10f, 20f };
+                PlaceAt(buggies[i], barn.transform.position + new Vector3(i * 3 - 1.5f, 0.5f, -2));
                 buggies[i].Gold = 1000;
             }
-            PlayerInformation.playerOne = buggies[0];
-            PlayerInformation.playerTwo = buggies[1];
             EngineDriver.RunSeconds(4.5f);
             Assert.True(SlotMachineManager.SlotMachinUIInProgress);
             return buggies;
@@ -321,16 +266,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSpawnedPlayerStartsWaveOneAndItsDeathEndsTheRunInTheCompleteScreen()
+        {
+            LoadEndlessTrack(false);
+            PlayerInformation player = PlayerInformation.playerOne;
+            Assert.NotNull(player);
+            Assert.True(EndlessModeManager.Instance.WaveCountdown.countdownActive());
+            EngineDriver.RunSeconds(3.5f);
+            Assert.False(EndlessModeManager.Instance.WaveCountdown.countdownActive());
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<NPCSpawn>());
+
+            // The death in slow motion, then the kill cam, then the complete screen.
+            player.GetComponent<Damageable>().Die(Damageable.DamageType.enemy, false, false);
+            EngineDriver.RunSeconds(12f);
+            CompleteScreen screen = CompleteScreen.instance;
+            Assert.True(screen.gameObject.activeInHierarchy);
+            // The endless rows: the barns passed, with the distance driven.
+            Assert.Contains(screen.GetComponentsInChildren<Text>(), t => t.text.StartsWith("0 ("));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheRunEndsOnceWithTheEndlessHighscoreAndTheCompleteScreen()
         {
-            // Steam as a new run finds it.
-            SteamAPI.Shutdown();
-            SavesFixture.FreshEngine(typeof(SteamManager));
             LoadEndlessTrack();
-            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
             GameManager.Instance.Multiplayer = false;
             Highscore highscore = Highscore.Instance;
-            EngineDriver.RunFrames(2);
             GameObject completeScreen = EndlessModeManager.Instance.CompleteScreen;
             Assert.False(completeScreen.activeSelf);
 

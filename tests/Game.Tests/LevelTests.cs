@@ -17,22 +17,8 @@ namespace Game.Tests
         // A new run with a fresh profile in slot 0, then the level loaded and a few frames run.
         internal static void StartLevel(int difficulty = 1, bool afterTutorial = false)
         {
-            Task.WaitForWorkers();
-            Steamworks.SteamAPI.Shutdown();
-            sDir = InputRig.NewDataFolder();
-            InputRig.Boot(sDir);
-            EngineDriver.RegisterScenes(Scenes.All);
-
-            // What the start screen and the main menu leave running: the platform, the string
-            // table, the highscores and a new profile in slot 0.
-            SettingsData.LoadSettings();
-            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
-            InputRig.Localization(Languages.en);
-            Highscore highscore = Highscore.Instance;
+            Highscore highscore = StartGame();
             ProfileDataManager manager = ProfileDataManager.Instance;
-            int slots = 0;
-            manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
-            SavesFixture.RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
             manager.SelectProfile(0);
             manager.CreateProfileIfEmpty(0);
             manager.SetProfileDifficulty(difficulty);
@@ -47,6 +33,26 @@ namespace Game.Tests
 
             SceneManager.LoadScene("riverbed1");
             EngineDriver.RunFrames(5);
+        }
+
+        // What the start screen and the main menu leave running: the platform, the string
+        // table, the highscores (returned) and the profile slots loaded.
+        internal static Highscore StartGame()
+        {
+            Task.WaitForWorkers();
+            Steamworks.SteamAPI.Shutdown();
+            sDir = InputRig.NewDataFolder();
+            InputRig.Boot(sDir);
+            EngineDriver.RegisterScenes(Scenes.All);
+            SettingsData.LoadSettings();
+            new GameObject("SteamManager").AddComponent<SteamManager>().InitializeSteam();
+            InputRig.Localization(Languages.en);
+            Highscore highscore = Highscore.Instance;
+            ProfileDataManager manager = ProfileDataManager.Instance;
+            int slots = 0;
+            manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
+            SavesFixture.RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
+            return highscore;
         }
 
         private static PlayerInformation Player { get { return PlayerInformation.playerOne; } }
