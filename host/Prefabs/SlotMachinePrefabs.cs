@@ -32,7 +32,9 @@ public static class SlotMachinePrefabs
 
         GameObject doubleDamage = new GameObject("PowerUpDoubleDamage");
         doubleDamage.SetActive(false);
-        doubleDamage.AddComponent<Collectable>().ActivatedPowerUp.PUType = PowerUp.PowerUpType.DoubleDamage;
+        Collectable powerUp = doubleDamage.AddComponent<Collectable>();
+        powerUp.ActivatedPowerUp.PUType = PowerUp.PowerUpType.DoubleDamage;
+        powerUp.ActivatedPowerUp.Lifetime = 10f;
         manager.AllIcentives = new[]
         {
             new SlotMachineManager.Incentive { RandomnesWeight = 1, IncentiveType = SlotMachineManager.IncentiveType.Coins, IncentiveValue = 100 },
