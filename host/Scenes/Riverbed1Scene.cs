@@ -45,6 +45,8 @@ public static class Riverbed1Scene
         }
         GameObject ground = Child(track, "Ground");
         ground.layer = LayerMask.NameToLayer("Track");
+        // The surface's tag picks the buggy's ground particles and collision effects.
+        ground.tag = "riverbed";
         ground.AddComponent<BoxCollider>().size = new Vector3(TrackWidth, 1, TrackLength);
         ground.transform.position = new Vector3(0, -0.5f, TrackLength / 2);
         GameObject resetKey = Child(track, "ResetKey");
@@ -209,16 +211,12 @@ public static class Riverbed1Scene
         return (RectTransform)panel.transform;
     }
 
-    /// <summary>The device icons of both players; its animator shows a gamepad or a keyboard for each.</summary>
+    /// <summary>The device icons of both players: its animator's triggers show a gamepad or a keyboard for each.</summary>
     private static void BuildInputIndicationPanel(GameObject hud)
     {
         GameObject go = Child(hud, "InputIndicationPanel");
         go.AddComponent<Animator>();
         go.AddComponent<InputIndicationPanel>();
-        foreach (string icon in new[] { "gamepad0", "keyboard0", "gamepad1", "keyboard1" })
-        {
-            Child(go, icon).AddComponent<Image>();
-        }
     }
 
     /// <summary>

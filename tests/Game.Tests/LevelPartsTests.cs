@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // The parts the host's buggy and HUD carry in riverbed1: slipstream, ground particles, the
-    // floating score of a kill, the device icons and the pause menu's focus.
+    // dying driver, the floating score of a kill, the device icons and the pause menu's focus.
     public class LevelPartsTests
     {
         private static PlayerInformation Player { get { return PlayerInformation.playerOne; } }
@@ -72,6 +72,27 @@ namespace Game.Tests
 
             EngineDriver.RunSeconds(2f);
             Assert.False(numbers.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void TheDriverIsThrownOutDyingWhenTheBuggyExplodes()
+        {
+            LevelTests.StartLevel();
+            Player.GetComponent<Damageable>().Damage(1000f, Damageable.DamageType.enemy);
+            VehicleCharacter driver = null;
+            for (int i = 0; i < 600 && driver == null; i++)
+            {
+                EngineDriver.RunFrame();
+                driver = Object.FindObjectOfType<VehicleCharacter>();
+            }
+            Assert.NotNull(driver);
+            Assert.True(driver.CharacterAnimator.GetBool("die"));
+            float y = driver.transform.position.y;
+            EngineDriver.RunSeconds(1f);
+            Assert.True(driver.transform.position.y > y + 10f);
+            EngineDriver.RunSeconds(2.5f);
+            Assert.False(driver.gameObject.activeSelf);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
