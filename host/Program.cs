@@ -112,6 +112,34 @@ public static class Program
                     ReInputDriver.SetActionAxis(string.Join(" ", words, 1, words.Length - 2), value, player);
                     break;
                 }
+                case "plug":
+                    Console.WriteLine("gamepad " + ReInputDriver.ConnectJoystick("XInput Gamepad").id + " plugged in");
+                    break;
+                case "unplug":
+                    ReInputDriver.DisconnectJoystick(Pad(words[1]));
+                    break;
+                case "padpress":
+                case "padhold":
+                case "padrelease":
+                {
+                    // padpress ACTION PAD: through the gamepad's default binding, whoever holds it.
+                    Joystick pad = Pad(words[words.Length - 1]);
+                    string action = string.Join(" ", words, 1, words.Length - 2);
+                    if (verb == "padpress") ReInputDriver.PressAction(action, pad);
+                    else if (verb == "padhold") ReInputDriver.HoldAction(action, pad);
+                    else ReInputDriver.ReleaseAction(action, pad);
+                    break;
+                }
+                case "padaxis":
+                {
+                    Joystick pad = Pad(words[words.Length - 1]);
+                    float value = float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture);
+                    ReInputDriver.SetActionAxis(string.Join(" ", words, 1, words.Length - 3), value, pad);
+                    break;
+                }
+                case "mouse":
+                    EngineDriver.SetMousePosition(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f));
+                    break;
                 case "screen":
                     Console.Write(Screen());
                     break;
@@ -136,6 +164,17 @@ public static class Program
             return player;
         }
         return 0;
+    }
+
+    // A plugged-in gamepad by its number.
+    private static Joystick Pad(string number)
+    {
+        Joystick pad = ReInput.controllers.GetJoystick(int.Parse(number));
+        if (pad == null)
+        {
+            throw new ArgumentException("no gamepad " + number + " is plugged in");
+        }
+        return pad;
     }
 
     private static bool IsNumber(string word)

@@ -23,38 +23,49 @@ namespace Rewired
         public static void SetAxis(Controller controller, int elementId, float value) { Set(controller, Element(controller, elementId), value); }
 
         // The action's element on the player's keyboard/mouse (when it has them and they bind it), else on its first joystick, pressed for one frame.
-        public static void PressAction(string action, int playerId = 0)
+        public static void PressAction(string action, int playerId = 0) { Press(Find(action, playerId, true)); }
+
+        // The action's element in the joystick's default map (Resources/RewiredData.json), whichever player holds it, pressed for one frame.
+        public static void PressAction(string action, Joystick joystick) { Press(FindDefault(action, joystick, true)); }
+
+        public static void HoldAction(string action, int playerId = 0) { Hold(Find(action, playerId, true)); }
+
+        public static void HoldAction(string action, Joystick joystick) { Hold(FindDefault(action, joystick, true)); }
+
+        public static void ReleaseAction(string action, int playerId = 0) { Release(Find(action, playerId, true)); }
+
+        public static void ReleaseAction(string action, Joystick joystick) { Release(FindDefault(action, joystick, true)); }
+
+        public static void SetActionAxis(string action, float value, int playerId = 0) { SetActionAxis(value, positive => Find(action, playerId, positive)); }
+
+        public static void SetActionAxis(string action, float value, Joystick joystick) { SetActionAxis(value, positive => FindDefault(action, joystick, positive)); }
+
+        static void Press(ActionElementMap aem)
         {
-            ActionElementMap aem = Find(action, playerId, true);
             Controller c = aem.controllerMap.controller;
             Set(c, aem.mElement, ElementValue(aem, 1f));
             if (c is Mouse && aem.elementType == ControllerElementType.Axis) sMouseAxesToClear.Add(Mouse.AxisInputs[aem.elementIndex]);
             else Set(c, aem.mElement, 0f);
         }
 
-        public static void HoldAction(string action, int playerId = 0)
-        {
-            ActionElementMap aem = Find(action, playerId, true);
-            Set(aem.controllerMap.controller, aem.mElement, ElementValue(aem, 1f));
-        }
+        static void Hold(ActionElementMap aem) { Set(aem.controllerMap.controller, aem.mElement, ElementValue(aem, 1f)); }
 
         // Releases every element of that controller bound to the action.
-        public static void ReleaseAction(string action, int playerId = 0)
+        static void Release(ActionElementMap aem)
         {
-            ActionElementMap aem = Find(action, playerId, true);
             foreach (ActionElementMap m in aem.controllerMap.ElementMapsWithAction(aem.actionId)) Set(m.controllerMap.controller, m.mElement, 0f);
         }
 
         // Holds the action at the value: a button of that sign or an axis set to it; 0 lets go.
-        public static void SetActionAxis(string action, float value, int playerId = 0)
+        static void SetActionAxis(float value, Func<bool, ActionElementMap> find)
         {
             if (value == 0f)
             {
-                ReleaseAction(action, playerId);
+                Release(find(true));
                 return;
             }
-            ActionElementMap aem = Find(action, playerId, value > 0f);
-            ActionElementMap other = Bindings(aem.controllerMap.controller, playerId, aem.actionId).FirstOrDefault(m => m != aem && m.mElement != aem.mElement && Sign(m, value < 0f));
+            ActionElementMap aem = find(value > 0f);
+            ActionElementMap other = aem.controllerMap.ElementMapsWithAction(aem.actionId).FirstOrDefault(m => m != aem && m.mElement != aem.mElement && Sign(m, value < 0f));
             if (other != null) Set(other.controllerMap.controller, other.mElement, 0f);
             Set(aem.controllerMap.controller, aem.mElement, ElementValue(aem, value));
         }
@@ -121,6 +132,18 @@ namespace Rewired
                 if (m != null) return m;
             }
             throw new InvalidOperationException("Player " + playerId + " has no controller that binds " + action);
+        }
+
+        static ActionElementMap FindDefault(string action, Joystick joystick, bool positive)
+        {
+            int actionId = ReInput.mapping.GetActionId(action);
+            if (actionId < 0) throw new ArgumentException("No Rewired action " + action);
+            foreach (ControllerMap map in ReInput.sData.DefaultMaps(joystick))
+            {
+                ActionElementMap m = map.ElementMapsWithAction(actionId).FirstOrDefault(b => Sign(b, positive));
+                if (m != null) return m;
+            }
+            throw new InvalidOperationException("The gamepad's default map does not bind " + action);
         }
 
         // The element value that gives the action the wanted value through this binding.
