@@ -1,5 +1,6 @@
 // Scene 0, the boot scene: the Rewired bootstrapper (input manager with its data store and the game's input
-// hub, build date) and the object that loads the intro video scene on start.
+// hub, build date), the lost-controller dialogs (LostControllerCanvas, kept across loads) and the object that
+// loads the intro video scene on start.
 using TMPro;
 using UnityEngine;
 
@@ -18,8 +19,10 @@ public static class BootScene
         // The preloader scene is loaded when a scene change needs it.
         bootstrapper.PreloadPreloaderScene = false;
 
+        GameObject lostController = LostControllerDialogs.Build();
         canvas.SetActive(true);
         boot.SetActive(true);
+        lostController.SetActive(true);
         new GameObject("LoadMainMenuOnStart").AddComponent<LoadMainMenuOnStart>();
     }
 }
