@@ -164,9 +164,10 @@ public static class Riverbed1Scene
         Fill(combo.AddComponent<ComboMeterGUI>());
         Fill(Child(hud, "ScorePanel").AddComponent<ScorePanelGUI>());
         JoinInfo join = Child(hud, "JoinInfo").AddComponent<JoinInfo>();
-        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
-        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
-        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        // TextMeshPro texts: they show the joining device's key icons.
+        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin, true);
+        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame, true);
+        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad, true);
         // The join text shows at first; the others when JoinInfo switches to them.
         join.LeaveText.gameObject.SetActive(false);
         join.ConnectControllerText.gameObject.SetActive(false);
@@ -372,10 +373,17 @@ public static class Riverbed1Scene
         return go;
     }
 
-    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id)
+    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id, bool tmp = false)
     {
         GameObject go = Child(parent, name);
-        go.AddComponent<Text>();
+        if (tmp)
+        {
+            go.AddComponent<TextMeshProUGUI>();
+        }
+        else
+        {
+            go.AddComponent<Text>();
+        }
         LocalizedText text = go.AddComponent<LocalizedText>();
         text.stringIDEnum = id;
         return text;

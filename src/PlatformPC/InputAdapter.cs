@@ -15,10 +15,12 @@ namespace PlatformPC
     {
         /// <summary>
         /// Pressed on a free joystick while a join prompt shows, it drops player two in; player
-        /// two's press while the leave prompt shows drops it out.
+        /// two's press while the leave prompt shows drops it out. In a level player two's leave
+        /// button opens the leave prompt, which Submit confirms and Cancel closes.
         /// </summary>
         const string cJoinAction = "Submit";
         const string cLeaveAction = "Cancel";
+        const string cIngameLeaveAction = "Select";
 
         static readonly Controller[] mCurrentController = new Controller[2];
         static readonly bool[] mMissingJoystick = new bool[2];
@@ -54,7 +56,11 @@ namespace PlatformPC
                 mLastMousePosition = Input.mousePosition;
                 PressureInputManager.PlayerTwo.isPlaying = PressureInputManager.PlayerTwoActive;
 
-                if (!PressureInputManager.PlayerTwoActive && PromptShown(true))
+                if (InLevel())
+                {
+                    UpdateLevel(GameMenuInput.instance);
+                }
+                else if (!PressureInputManager.PlayerTwoActive && PromptShown(true))
                 {
                     foreach (Joystick joystick in ReInput.controllers.Joysticks)
                     {
@@ -76,6 +82,43 @@ namespace PlatformPC
                 if (PressureInputManager.PlayerTwoActive)
                 {
                     TrackDevice(1);
+                }
+            }
+
+            // In a level player two comes and goes with its buggy (GameConsole), leaving through
+            // the leave prompt.
+            static void UpdateLevel(GameMenuInput menu)
+            {
+                Player two = PressureInputManager.PlayerTwo;
+                if (menu.LeavePromptOpen)
+                {
+                    if (!PressureInputManager.PlayerTwoActive || two.GetButtonDown(cLeaveAction))
+                    {
+                        menu.ShowLeavePrompt(false);
+                    }
+                    else if (two.GetButtonDown(cJoinAction))
+                    {
+                        menu.ShowLeavePrompt(false);
+                        GameConsole.instance.DropOutPlayer();
+                    }
+                }
+                else if (PressureInputManager.PlayerTwoActive)
+                {
+                    if (!GameMenu.Open && two.GetButtonDown(cIngameLeaveAction))
+                    {
+                        menu.ShowLeavePrompt(true);
+                    }
+                }
+                else if (PromptShown(true))
+                {
+                    foreach (Joystick joystick in ReInput.controllers.Joysticks)
+                    {
+                        if (!PressureInputManager.PlayerOne.controllers.ContainsController(joystick) && PressedOn(joystick, cJoinAction))
+                        {
+                            GameConsole.instance.DropInPlayer(joystick);
+                            break;
+                        }
+                    }
                 }
             }
         }
@@ -248,8 +291,8 @@ namespace PlatformPC
         }
 
         /// <summary>
-        /// Player two's joystick goes back to player one when it has none; the keyboard and mouse
-        /// always go back.
+        /// Player two's joystick goes back to player one when it has none and may hold one; the
+        /// keyboard and mouse always go back.
         /// </summary>
         public static void PlayerTwoDropOut()
         {
@@ -268,7 +311,7 @@ namespace PlatformPC
                 one.controllers.hasMouse = true;
             }
             Joystick device = mCurrentController[1] as Joystick;
-            if (device != null && one.controllers.joystickCount == 0)
+            if (device != null && one.controllers.joystickCount == 0 && !KeepsJoysticksFree())
             {
                 one.controllers.AddController(device, true);
             }
@@ -494,7 +537,25 @@ namespace PlatformPC
             if (current == null || TypeOf(current) != TypeOf(last))
             {
                 InputIndicationPanel.PlayerChangedDevice(player, TypeOf(last));
+                // Player one taking up another kind of device in a level shows the switch prompt.
+                if (player == 0 && current != null && InLevel() && !GameMenu.Open)
+                {
+                    GameMenuInput.instance.ShowSwitchPrompt(true);
+                }
             }
+        }
+
+        static bool InLevel()
+        {
+            return GameMenuInput.instance != null && GameConsole.instance != null;
+        }
+
+        // Where player two can join (a join prompt is in the scene), player one playing on the
+        // keyboard holds no joystick: they are free for player two.
+        static bool KeepsJoysticksFree()
+        {
+            Controller current = mCurrentController[0];
+            return (JoinInfo.Instance != null || MenueJoinInfo.instance != null) && current != null && TypeOf(current) == ControllerType.Keyboard;
         }
 
         static void OnControllerConnected(ControllerStatusChangedEventArgs args)
@@ -511,7 +572,12 @@ namespace PlatformPC
                 store.LoadControllerData(system.id, ControllerType.Joystick, args.controllerId);
             }
             TryToResolveMissingControllerAssignments();
-            UpdateJoinInfo();
+            // Rewired gives a new joystick to player one when it has none.
+            if (KeepsJoysticksFree())
+            {
+                PressureInputManager.PlayerOne.controllers.RemoveController(args.controller);
+            }
+            UpdateJoinPrompt();
         }
 
         // A player that was using the joystick now misses one.
@@ -540,7 +606,21 @@ namespace PlatformPC
                     LostControllerCanvas.Instance.ShowLostControllerMessage(i + 1);
                 }
             }
+            UpdateJoinPrompt();
+        }
+
+        // A join prompt on screen turns to "press to join" when a joystick is free to join with,
+        // else to "connect a controller".
+        static void UpdateJoinPrompt()
+        {
+            JoinInfo join = JoinInfo.Instance;
+            bool shown = join != null && !PressureInputManager.PlayerTwoActive && (join.JoinText.gameObject.activeSelf
+                || (join.ConnectControllerText != null && join.ConnectControllerText.gameObject.activeSelf));
             UpdateJoinInfo();
+            if (shown)
+            {
+                JoinInfo.ShowJoinText();
+            }
         }
     }
 }

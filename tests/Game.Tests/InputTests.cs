@@ -190,7 +190,8 @@ namespace Game.Tests
             ReInputDriver.ReleaseButton(second, ButtonB);
             EngineDriver.RunFrames(2);
             Assert.False(PressureInputManager.PlayerTwoActive);
-            Assert.True(PressureInputManager.PlayerOne.controllers.ContainsController(second));
+            // Player one plays on the keyboard: the pad stays free to join with.
+            Assert.False(PressureInputManager.PlayerOne.controllers.ContainsController(second));
             Assert.True(join.JoinText.gameObject.activeSelf);
             Assert.False(join.LeaveText.gameObject.activeSelf);
             Assert.Empty(EngineDriver.Exceptions);
@@ -392,6 +393,40 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.True(PressureInputManager.PlayerOne.controllers.ContainsController(pad));
             Assert.Equal(ControllerType.Joystick, PressureInputManager.GetPlayerInputType(0));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void InRiverbed1APadsJoinPressSpawnsPlayerTwosBuggyAndItsLeaveRemovesIt()
+        {
+            LevelTests.StartLevel();
+            InputRig.Icons();
+            // Player one plays on the keyboard, so the pad plugged in is free to join with.
+            ReInputDriver.PressAction("Front Slot");
+            EngineDriver.RunFrame();
+            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            EngineDriver.RunFrame();
+            Assert.True(JoinInfo.Instance.JoinText.gameObject.activeInHierarchy);
+
+            ReInputDriver.PressAction("Submit", pad);
+            EngineDriver.RunFrames(2);
+            PlayerInformation two = PlayerInformation.playerTwo;
+            Assert.NotNull(two);
+            Assert.NotSame(PlayerInformation.playerOne, two);
+            Assert.True(PressureInputManager.PlayerTwo.controllers.ContainsController(pad));
+            Assert.True(PlayerInfoGUI.playerTwo.IsVisible());
+
+            // Leave opens the prompt; Submit confirms it.
+            ReInputDriver.PressAction("Select", pad);
+            EngineDriver.RunFrames(2);
+            Assert.True(GameMenuInput.instance.LeavePromptOpen);
+            Assert.NotNull(PlayerInformation.playerTwo);
+            ReInputDriver.PressAction("Submit", pad);
+            EngineDriver.RunFrames(2);
+            Assert.False(GameMenuInput.instance.LeavePromptOpen);
+            Assert.True(two == null);
+            Assert.False(PressureInputManager.PlayerTwoActive);
+            Assert.False(PlayerInfoGUI.playerTwo.IsVisible());
             Assert.Empty(EngineDriver.Exceptions);
         }
 
