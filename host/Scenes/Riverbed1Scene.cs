@@ -45,6 +45,8 @@ public static class Riverbed1Scene
         }
         GameObject ground = Child(track, "Ground");
         ground.layer = LayerMask.NameToLayer("Track");
+        // The surface's tag picks the buggy's ground particles and collision effects.
+        ground.tag = "riverbed";
         ground.AddComponent<BoxCollider>().size = new Vector3(TrackWidth, 1, TrackLength);
         ground.transform.position = new Vector3(0, -0.5f, TrackLength / 2);
         GameObject resetKey = Child(track, "ResetKey");
@@ -170,9 +172,10 @@ public static class Riverbed1Scene
         Fill(combo.AddComponent<ComboMeterGUI>());
         Fill(Child(hud, "ScorePanel").AddComponent<ScorePanelGUI>());
         JoinInfo join = Child(hud, "JoinInfo").AddComponent<JoinInfo>();
-        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
-        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
-        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        // TextMeshPro texts: they show the joining device's key icons.
+        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin, true);
+        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame, true);
+        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad, true);
         // The join text shows at first; the others when JoinInfo switches to them.
         join.LeaveText.gameObject.SetActive(false);
         join.ConnectControllerText.gameObject.SetActive(false);
@@ -215,16 +218,12 @@ public static class Riverbed1Scene
         return (RectTransform)panel.transform;
     }
 
-    /// <summary>The device icons of both players; its animator shows a gamepad or a keyboard for each.</summary>
+    /// <summary>The device icons of both players: its animator's triggers show a gamepad or a keyboard for each.</summary>
     private static void BuildInputIndicationPanel(GameObject hud)
     {
         GameObject go = Child(hud, "InputIndicationPanel");
         go.AddComponent<Animator>();
         go.AddComponent<InputIndicationPanel>();
-        foreach (string icon in new[] { "gamepad0", "keyboard0", "gamepad1", "keyboard1" })
-        {
-            Child(go, icon).AddComponent<Image>();
-        }
     }
 
     /// <summary>
@@ -382,10 +381,17 @@ public static class Riverbed1Scene
         return go;
     }
 
-    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id)
+    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id, bool tmp = false)
     {
         GameObject go = Child(parent, name);
-        go.AddComponent<Text>();
+        if (tmp)
+        {
+            go.AddComponent<TextMeshProUGUI>();
+        }
+        else
+        {
+            go.AddComponent<Text>();
+        }
         LocalizedText text = go.AddComponent<LocalizedText>();
         text.stringIDEnum = id;
         return text;
