@@ -50,6 +50,8 @@ public static class Riverbed1Scene
         }
         GameObject ground = Child(track, "Ground");
         ground.layer = LayerMask.NameToLayer("Track");
+        // The surface's tag picks the buggy's ground particles and collision effects.
+        ground.tag = "riverbed";
         ground.AddComponent<BoxCollider>().size = new Vector3(TrackWidth, 1, TrackLength);
         ground.transform.position = new Vector3(0, -0.5f, TrackLength / 2);
         // The track's art, in 50 m pieces (blank placeholders) that the culling shows and hides.
@@ -74,20 +76,8 @@ public static class Riverbed1Scene
             CameraRig.Arrow(track, new Vector3(0, 0, z), new Vector3(0, 18, -14), 4f, 60f);
         }
 
-        // The level's music: an intro and one loop on two sources routed to the mixer's music group.
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;
-        GameObject music = Root("MusicManager", roots);
-        for (int i = 0; i < 2; i++)
-        {
-            music.AddComponent<AudioSource>().outputAudioMixerGroup = mixer.FindMatchingGroups("Master/Music")[0];
-        }
-        MusicManager musicManager = music.AddComponent<MusicManager>();
-        musicManager.Intro = Clip("riverbed_intro", 8f);
-        musicManager.Loops = new[] { Clip("riverbed_loop", 30f) };
-        // The pause menu's music.
-        musicManager.AlternativeMusic = Child(music, "AlternativeMusic").AddComponent<AudioSource>();
-        musicManager.AlternativeMusic.clip = Clip("riverbed_pause", 30f);
-        musicManager.AlternativeMusic.loop = true;
+        BuildMusic(roots, mixer, "riverbed");
 
         GameObject spawn = Root("PlayerSpawn", roots);
         spawn.transform.position = new Vector3(0, 1, 10);
@@ -153,6 +143,24 @@ public static class Riverbed1Scene
         }
     }
 
+    /// <summary>The level's music: an intro and one loop on two sources routed to the mixer's music group.</summary>
+    public static MusicManager BuildMusic(List<GameObject> roots, AudioMixer mixer, string name)
+    {
+        GameObject music = Root("MusicManager", roots);
+        for (int i = 0; i < 2; i++)
+        {
+            music.AddComponent<AudioSource>().outputAudioMixerGroup = mixer.FindMatchingGroups("Master/Music")[0];
+        }
+        MusicManager musicManager = music.AddComponent<MusicManager>();
+        musicManager.Intro = Clip(name + "_intro", 8f);
+        musicManager.Loops = new[] { Clip(name + "_loop", 30f) };
+        // The pause menu's music.
+        musicManager.AlternativeMusic = Child(music, "AlternativeMusic").AddComponent<AudioSource>();
+        musicManager.AlternativeMusic.clip = Clip(name + "_pause", 30f);
+        musicManager.AlternativeMusic.loop = true;
+        return musicManager;
+    }
+
     private static Checkpoint MakeCheckpoint(string name, float z, List<GameObject> roots)
     {
         GameObject go = Root(name, roots);
@@ -167,7 +175,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The HUD canvas: the console's player panels, score, combo meter, progress bar, join info.</summary>
-    private static GameObject BuildHud(List<GameObject> roots)
+    public static GameObject BuildHud(List<GameObject> roots)
     {
         GameObject hud = Root("HUD", roots, true);
         hud.AddComponent<Canvas>();
@@ -209,9 +217,10 @@ public static class Riverbed1Scene
         Fill(combo.AddComponent<ComboMeterGUI>());
         Fill(Child(hud, "ScorePanel").AddComponent<ScorePanelGUI>());
         JoinInfo join = Child(hud, "JoinInfo").AddComponent<JoinInfo>();
-        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin);
-        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame);
-        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad);
+        // TextMeshPro texts: they show the joining device's key icons.
+        join.JoinText = LocalizedLabel(join.gameObject, "JoinText", StringIdentifier.UI_PressToJoin, true);
+        join.LeaveText = LocalizedLabel(join.gameObject, "LeaveText", StringIdentifier.UI_LeaveGame, true);
+        join.ConnectControllerText = LocalizedLabel(join.gameObject, "ConnectControllerText", StringIdentifier.UI_PressToJoinKeyboardOrGamepad, true);
         // The join text shows at first; the others when JoinInfo switches to them.
         join.LeaveText.gameObject.SetActive(false);
         join.ConnectControllerText.gameObject.SetActive(false);
@@ -254,16 +263,12 @@ public static class Riverbed1Scene
         return (RectTransform)panel.transform;
     }
 
-    /// <summary>The device icons of both players; its animator shows a gamepad or a keyboard for each.</summary>
+    /// <summary>The device icons of both players: its animator's triggers show a gamepad or a keyboard for each.</summary>
     private static void BuildInputIndicationPanel(GameObject hud)
     {
         GameObject go = Child(hud, "InputIndicationPanel");
         go.AddComponent<Animator>();
         go.AddComponent<InputIndicationPanel>();
-        foreach (string icon in new[] { "gamepad0", "keyboard0", "gamepad1", "keyboard1" })
-        {
-            Child(go, icon).AddComponent<Image>();
-        }
     }
 
     /// <summary>
@@ -286,7 +291,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The pause menu: the menu points GameMenuInput's names stand for, and its confirmation dialog.</summary>
-    private static GameMenuInput BuildPauseMenu(GameObject hud)
+    public static GameMenuInput BuildPauseMenu(GameObject hud)
     {
         GameObject input = Child(hud, "GameMenuInput");
         GameMenuInput menuInput = input.AddComponent<GameMenuInput>();
@@ -324,7 +329,7 @@ public static class Riverbed1Scene
     }
 
     /// <summary>The complete screen (inactive until the end checkpoint shows it), its stat rows, stars and buttons.</summary>
-    private static GameObject BuildCompleteScreen(GameObject hud)
+    public static GameObject BuildCompleteScreen(GameObject hud)
     {
         GameObject go = Child(hud, "CompleteScreen");
         go.SetActive(false);
@@ -342,6 +347,9 @@ public static class Riverbed1Scene
         var stars = new CompleteStarArray[stats.Length];
         Type statType = typeof(CompleteScreen).GetNestedType("DisplayStat", BindingFlags.NonPublic);
         Array slots = Array.CreateInstance(statType, stats.Length);
+        // The rows as endless mode fills them.
+        string[] endlessStats = { "Time", "RankScore", "Enemies", "BarnsDistance" };
+        Array endlessSlots = Array.CreateInstance(statType, stats.Length);
         for (int i = 0; i < stats.Length; i++)
         {
             GameObject row = Child(screen.completescreenPlate, "Row" + stats[i]);
@@ -351,12 +359,13 @@ public static class Riverbed1Scene
             stars[i] = starRow.AddComponent<CompleteStarArray>();
             Fill(stars[i]);
             slots.SetValue(Enum.Parse(statType, stats[i]), i);
+            endlessSlots.SetValue(Enum.Parse(statType, endlessStats[i]), i);
         }
         Set(screen, "PrimaryDescriptions", descriptions);
         Set(screen, "PrimaryValues", values);
         Set(screen, "StarArrays", stars);
         Set(screen, "StatSlot", slots);
-        Set(screen, "StatSlotEndlessMode", slots.Clone());
+        Set(screen, "StatSlotEndlessMode", endlessSlots);
 
         // Each two-player stat sits in a row with its label.
         foreach (string stat in new[] { "Accuracy", "DamageDealt", "DamageTaken", "PressureUsed", "FlyingTime" })
@@ -417,10 +426,17 @@ public static class Riverbed1Scene
         return go;
     }
 
-    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id)
+    private static LocalizedText LocalizedLabel(GameObject parent, string name, StringIdentifier id, bool tmp = false)
     {
         GameObject go = Child(parent, name);
-        go.AddComponent<Text>();
+        if (tmp)
+        {
+            go.AddComponent<TextMeshProUGUI>();
+        }
+        else
+        {
+            go.AddComponent<Text>();
+        }
         LocalizedText text = go.AddComponent<LocalizedText>();
         text.stringIDEnum = id;
         return text;

@@ -29,15 +29,13 @@ static class SavesFixture
         return dir;
     }
 
-    // A new profile in slot 0, once the profile manager has read every slot.
-    public static ProfileDataManager NewProfile()
+    // The profile manager, once it has read every slot.
+    public static ProfileDataManager LoadSlots()
     {
         ProfileDataManager manager = ProfileDataManager.Instance;
         int slots = 0;
         manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
         RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
-        manager.SelectProfile(0);
-        manager.CreateProfileIfEmpty(0);
         return manager;
     }
 

@@ -28,7 +28,9 @@ namespace Game.Tests
             EngineDriver.LoadFirstScene();
             GameManager manager = GameManager.Instance;
             // The boot scene's analytics helper reports a level's start with the profile's gear: a new profile in slot 0.
-            SavesFixture.NewProfile();
+            ProfileDataManager profiles = SavesFixture.LoadSlots();
+            profiles.SelectProfile(0);
+            profiles.CreateProfileIfEmpty(0);
             int started = 0;
             manager.OnLevelStarted += () => started++;
 
