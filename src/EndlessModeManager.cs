@@ -79,7 +79,8 @@ public class EndlessModeManager : GenericSingletonBehaviour<EndlessModeManager>
     }
 
     /// <summary>
-    /// Ends the run once: submits the endless highscore and shows the complete screen.
+    /// Ends the run once: submits the endless highscore, runs the achievement checks and shows the
+    /// complete screen.
     /// </summary>
     public void GameFinished()
     {
@@ -88,6 +89,9 @@ public class EndlessModeManager : GenericSingletonBehaviour<EndlessModeManager>
         mFinished = true;
 
         GenericSingletonBehaviour<Highscore>.Instance.OnEndlessFinished(PlayerInformation.LevelScore, GenericSingletonBehaviour<GameManager>.Instance.Multiplayer);
+        // The end-of-run achievement checks, which OnLevelCompleted runs in endless mode; no world
+        // map level, so no progress checks.
+        GenericSingletonBehaviour<AchievementManager>.Instance.OnLevelCompleted(-1);
 
         if (CompleteScreen != null)
             CompleteScreen.SetActive(true);

@@ -99,6 +99,8 @@ public static class EndlessPrefabs
         Child(root, "SnapPoint", new Vector3(0, 0, TileLength)).tag = "SnapPoint";
         GameObject ground = Child(root, "Ground", new Vector3(0, -0.5f, TileLength / 2));
         ground.layer = LayerMask.NameToLayer("Track");
+        // The surface's tag picks the buggy's ground particles.
+        ground.tag = "matDirt";
         ground.AddComponent<BoxCollider>().size = new Vector3(TileWidth, 1, TileLength);
         ResetKey key = Child(root, "ResetKey", Vector3.zero).AddComponent<ResetKey>();
         key.DeathPlaneYCoordinate = -20f;

@@ -7,8 +7,9 @@ using UnityEngine.UI;
 public static class SlotMachinePrefabs
 {
     /// <summary>
-    /// The slot machine with its screen under the canvas. Armor levels come by wave (0, 2, 4); the
-    /// bonuses are coins, points, health and double damage.
+    /// The slot machine with its screen under the canvas, left inactive for the scene to wake after
+    /// the player spawns. Armor levels come by wave (0, 2, 4); the bonuses are coins, points, health
+    /// and double damage.
     /// </summary>
     public static SlotMachineManager MakeSlotMachine(Transform canvas, EndlessModeWaveCountdown countdown)
     {
@@ -47,8 +48,8 @@ public static class SlotMachinePrefabs
         for (int i = 0; i < armors.Length; i++)
             armors[i] = new SlotMachineManager.Equipment { RandomnesWeight = 1, Upgrades = new[] { new SlotMachineManager.EquipmentUpgrade { LevelAvalible = i * 2 } } };
         manager.AllEquipmentSlots = new[] { new SlotMachineManager.EquipmentSlots { EquipInSlot = VehicleSlot.Armor, RandomnesWeight = 1, equipments = armors } };
-
-        root.SetActive(true);
+        // The gun every endless run starts with, equipped on the spawned buggies when the machine starts.
+        manager.StartEquipment = new[] { new SlotMachineManager.RandomSlot { EquipInSlot = VehicleSlot.Primary, EquipPrefab = Weapons.Database().PrimaryWeapons[0].LevelPrefabs[0], ItemLevel = 1 } };
         return manager;
     }
 

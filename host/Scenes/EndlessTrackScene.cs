@@ -76,7 +76,7 @@ public static class EndlessTrackScene
         EndlessModeManager manager = Riverbed1Scene.Root("EndlessModeManager", roots).AddComponent<EndlessModeManager>();
         manager.WaveCountdown = MakeCountdown(canvas.transform);
         manager.CompleteScreen = complete;
-        SlotMachinePrefabs.MakeSlotMachine(canvas.transform, manager.WaveCountdown);
+        roots.Add(SlotMachinePrefabs.MakeSlotMachine(canvas.transform, manager.WaveCountdown).gameObject);
 
         foreach (GameObject root in roots)
         {

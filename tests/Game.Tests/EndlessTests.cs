@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Rewired;
 using Steamworks;
@@ -307,6 +308,8 @@ namespace Game.Tests
             highscore.GetHighscoreEndlessMode(HighscoreRetrievalMode.Global, false, 0, 10, d => board = d);
             EngineDriver.RunFrames(10);
             Assert.Equal("4321", Assert.Single(board.Entries).Score);
+            // The end-of-run achievement checks store the stats.
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "steam_stats.json")));
             Assert.Empty(EngineDriver.Exceptions);
         }
     }
