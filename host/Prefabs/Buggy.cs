@@ -180,7 +180,7 @@ public static class Buggy
         GameObject go = Child(root, "SoundSystem", Vector3.zero);
         VehiclePlayerSoundSystem sound = go.AddComponent<VehiclePlayerSoundSystem>();
         sound.MixerGroup = UiKit.Group("InGameFX");
-        sound.BoostAudioSource = Child(go, "BoostAudio", Vector3.zero).AddComponent<AudioSource>();
+        sound.BoostAudioSource = Source(go, "BoostAudio", null, false);
         sound.BoostUnload = Riverbed1Scene.Clip("boost_unload", 1f);
         sound.BoostUnloadVolume = 1f;
         sound.BoostCharge = Riverbed1Scene.Clip("boost_charge", 1f);
@@ -193,13 +193,22 @@ public static class Buggy
         };
         typeof(VehiclePlayerSoundSystem).GetField("Snippets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(sound, new[] { engine });
-        sound.WaterAudio = Child(go, "WaterAudio", Vector3.zero).AddComponent<AudioSource>();
-        sound.WaterAudioEnter = Child(go, "WaterAudioEnter", Vector3.zero).AddComponent<AudioSource>();
-        sound.LavapoolAudio = Child(go, "LavapoolAudio", Vector3.zero).AddComponent<AudioSource>();
-        sound.RepairSendAudio = Child(go, "RepairSendAudio", Vector3.zero).AddComponent<AudioSource>();
-        sound.RepairReceivedAudio = Child(go, "RepairReceivedAudio", Vector3.zero).AddComponent<AudioSource>();
-        sound.IgniteEngineAudio = Child(go, "IgniteEngineAudio", Vector3.zero).AddComponent<AudioSource>();
-        sound.IgniteEngineAudio.clip = Riverbed1Scene.Clip("ignite_engine", 1.5f);
+        sound.WaterAudio = Source(go, "WaterAudio", Riverbed1Scene.Clip("water_loop", 4f), true);
+        sound.WaterAudioEnter = Source(go, "WaterAudioEnter", Riverbed1Scene.Clip("water_enter", 1f), false);
+        sound.LavapoolAudio = Source(go, "LavapoolAudio", Riverbed1Scene.Clip("lavapool_loop", 4f), true);
+        sound.RepairSendAudio = Source(go, "RepairSendAudio", Riverbed1Scene.Clip("repair_send", 1f), false);
+        sound.RepairReceivedAudio = Source(go, "RepairReceivedAudio", Riverbed1Scene.Clip("repair_received", 1f), false);
+        sound.IgniteEngineAudio = Source(go, "IgniteEngineAudio", Riverbed1Scene.Clip("ignite_engine", 1.5f), false);
+    }
+
+    // A source the sound system plays when its moment comes (not on awake).
+    static AudioSource Source(GameObject parent, string name, AudioClip clip, bool loop)
+    {
+        AudioSource source = Child(parent, name, Vector3.zero).AddComponent<AudioSource>();
+        source.clip = clip;
+        source.loop = loop;
+        source.playOnAwake = false;
+        return source;
     }
 
     /// <summary>
