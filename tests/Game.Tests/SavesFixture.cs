@@ -29,6 +29,16 @@ static class SavesFixture
         return dir;
     }
 
+    // The profile manager, once it has read every slot.
+    public static ProfileDataManager LoadSlots()
+    {
+        ProfileDataManager manager = ProfileDataManager.Instance;
+        int slots = 0;
+        manager.NotifyMeOfSlotLoading((slot, exists) => slots++);
+        RunUntil(() => slots >= ProfileDataManager.NumberOfProfiles);
+        return manager;
+    }
+
     // Runs frames until the condition holds, at most a few seconds of game time.
     public static void RunUntil(Func<bool> done)
     {
