@@ -118,8 +118,9 @@ public static class Buggy
         death.VehicleDamageLvl1StartTime = 0.2f;
 
         VehicleDestroyAnimation destroy = root.AddComponent<VehicleDestroyAnimation>();
-        destroy.SpawnOnExplosion = new GameObject[] { Prefab("BuggyExplosion", typeof(AudioSource)) };
-        destroy.ExplosionPositions = new Vector3[] { Vector3.up };
+        // The explosion, and the driver thrown out of the wreck.
+        destroy.SpawnOnExplosion = new GameObject[] { Prefab("BuggyExplosion", typeof(AudioSource)), DyingDriver() };
+        destroy.ExplosionPositions = new Vector3[] { Vector3.up, new Vector3(0f, 1.2f, -0.3f) };
         destroy.DontDestroyOnDeath = true;
 
         root.AddComponent<TorqueControl>();
@@ -139,9 +140,6 @@ public static class Buggy
         SoundSystem(root);
         vc.DrivingTrailParticlesystemPrefab = TrailParticles();
         Slipstream(root, vc);
-        // The driver thrown out of the wreck when the buggy explodes.
-        destroy.SpawnOnExplosion = new GameObject[] { destroy.SpawnOnExplosion[0], DyingDriver() };
-        destroy.ExplosionPositions = new Vector3[] { Vector3.up, new Vector3(0f, 1.2f, -0.3f) };
 
         return sPrefab = EngineDriver.MakePrefab(root);
     }
