@@ -35,8 +35,8 @@ public static partial class Enemies
     /// <summary>
     /// The gold a gun-turret vehicle drops, in VehicleCoins coins.
     /// </summary>
-    public const float VehicleGold = 20f;
-    const int VehicleCoins = 4;
+    public const float VehicleGold = 10f;
+    const int VehicleCoins = 2;
 
     /// <summary>
     /// A behaviour prefab: the AIMovementKeys curves NPCSpawn copies onto the vehicle it spawns,

@@ -25,12 +25,13 @@ public static class Riverbed1Scene
         LevelInfo info = level.AddComponent<LevelInfo>();
         // The first level of the world map: a new game starts here (level index 0).
         info.WorldMapLevelIndex = 0;
-        info.CheckpointCount = 2;
+        // The checkpoints between start and end: the progress bar has a flag for each of three.
+        info.CheckpointCount = 3;
         info.EnemyCountFromSpawns = 1;
         info.BestTimeNoBoost = 60;
         info.BestScoreAverageCombo = 1000;
         info.LevelGoldTotal = 40;
-        // The level's gold: half from the hornet's drop, half from the two checkpoints between start and end.
+        // The level's gold: the hornet's drop, and the rest from the checkpoints between start and end.
         info.CollectableGoldFromEnemies = Enemies.VehicleGold;
         info.TotalCheckpointGold = info.LevelGoldTotal - info.CollectableGoldFromEnemies;
         info.TotalCheckpointPressure = 40;

@@ -328,22 +328,22 @@ namespace Game.Tests
             PlaceAt(OnTrack(Riverbed1Scene.StartZ));
             float gold = Player.Gold;
 
-            // The first checkpoint between start and end drops half of the checkpoints' 20 gold.
+            // The first checkpoint between start and end drops a third of the checkpoints' 30 gold.
             PlaceAt(GameObject.Find("Checkpoint1").transform.position);
             EngineDriver.RunSeconds(1.5f);
             Assert.Equal(10f, LevelInfo.Instance.GoldCollectedCount, 2);
             Assert.Equal(((int)(gold + 10f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
 
-            // The hornet, spawned as the player passes its spawn (150 m), drops its 20 gold when killed.
+            // The hornet, spawned as the player passes its spawn (150 m), drops its 10 gold when killed.
             PlaceAt(OnTrack(160));
             AIBase hornet = UnityEngine.Object.FindObjectOfType<AIBase>();
             hornet.transform.position = OnTrack(170);
             hornet.GetComponent<Damageable>().Damage(1000f, Damageable.DamageType.playerOne);
             EngineDriver.RunSeconds(1.5f);
-            Assert.Equal(((int)(gold + 30f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
+            Assert.Equal(((int)(gold + 20f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
 
             FinishLevel();
-            Assert.Contains("30/40", Program.Screen());
+            Assert.Contains("20/40", Program.Screen());
             Assert.Empty(EngineDriver.Exceptions);
         }
 
