@@ -1,6 +1,6 @@
-// The first level, "riverbed1": a straight track of a few spline points with its sector map, the
-// player spawn, a start and an end checkpoint, one enemy spawn, the HUD, the pause menu and the
-// complete screen, each with the references its scripts look up.
+// The first level, "riverbed1": a straight track of a few spline points with its sector map and
+// culling, the player spawn, a start, three dropping and an end checkpoint, one enemy spawn, the HUD,
+// the pause menu and the complete screen, each with the references its scripts look up.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
