@@ -51,18 +51,7 @@ public static class EndlessTrackScene
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;
         Riverbed1Scene.BuildMusic(roots, mixer, "endless");
 
-        // One spawner for a single player, two for a pair; each spawns only in its mode.
-        WeaponDatabase weapons = Weapons.Database();
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject spawner = Riverbed1Scene.Root("PlayerSpawn", roots);
-            spawner.transform.position = new Vector3(i == 0 ? 0 : i == 1 ? -2.5f : 2.5f, 1, 10);
-            spawner.transform.rotation = Quaternion.Euler(0, 180, 0);
-            PlayerSpawn player = spawner.AddComponent<PlayerSpawn>();
-            player.weaponDatabase = weapons;
-            player.Multiplayer = i > 0;
-            player.PlayerNumber = i == 2 ? 1 : 0;
-        }
+        Riverbed1Scene.BuildPlayerSpawns(roots, new Vector3(0, 1, 10));
 
         GameObject hud = Riverbed1Scene.BuildHud(roots);
         GameObject complete = Riverbed1Scene.BuildCompleteScreen(hud);
@@ -76,6 +65,7 @@ public static class EndlessTrackScene
         EndlessModeManager manager = Riverbed1Scene.Root("EndlessModeManager", roots).AddComponent<EndlessModeManager>();
         manager.WaveCountdown = MakeCountdown(canvas.transform);
         manager.CompleteScreen = complete;
+        // Woken last, so that its start gun finds the spawned buggies.
         roots.Add(SlotMachinePrefabs.MakeSlotMachine(canvas.transform, manager.WaveCountdown).gameObject);
 
         foreach (GameObject root in roots)

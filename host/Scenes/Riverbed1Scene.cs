@@ -80,10 +80,7 @@ public static class Riverbed1Scene
         AudioMixer mixer = Resources.Load("Main") as AudioMixer;
         BuildMusic(roots, mixer, "riverbed");
 
-        GameObject spawn = Root("PlayerSpawn", roots);
-        spawn.transform.position = new Vector3(0, 1, 10);
-        spawn.transform.rotation = Quaternion.Euler(0, 180, 0);
-        spawn.AddComponent<PlayerSpawn>().weaponDatabase = Weapons.Database();
+        BuildPlayerSpawns(roots, new Vector3(0, 1, 10));
 
         GameObject hud = BuildHud(roots);
         GameObject complete = BuildCompleteScreen(hud);
@@ -160,6 +157,24 @@ public static class Riverbed1Scene
         musicManager.AlternativeMusic.clip = Clip(name + "_pause", 30f);
         musicManager.AlternativeMusic.loop = true;
         return musicManager;
+    }
+
+    /// <summary>
+    /// The player spawns: one for a single player at the position, two beside it for a pair; each
+    /// spawns only in its mode. The buggies face +z.
+    /// </summary>
+    public static void BuildPlayerSpawns(List<GameObject> roots, Vector3 position)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject spawn = Root("PlayerSpawn", roots);
+            spawn.transform.position = position + new Vector3(i == 0 ? 0 : i == 1 ? -2.5f : 2.5f, 0, 0);
+            spawn.transform.rotation = Quaternion.Euler(0, 180, 0);
+            PlayerSpawn player = spawn.AddComponent<PlayerSpawn>();
+            player.weaponDatabase = Weapons.Database();
+            player.Multiplayer = i > 0;
+            player.PlayerNumber = i == 2 ? 1 : 0;
+        }
     }
 
     private static Checkpoint MakeCheckpoint(string name, float z, List<GameObject> roots)
