@@ -298,7 +298,7 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        // The wheel's ground: the nearest solid collider below it that is not of its own body.
+        // The wheel's ground: the nearest solid collider below it that is static or kinematic; a sunk wheel is held by it too.
         internal static bool WheelRay(WheelCollider wheel, Vector3 origin, Vector3 down, float length, out RaycastHit ground)
         {
             ground = default(RaycastHit);
@@ -307,13 +307,13 @@ namespace UnityEngine
             foreach (Collider c in sColliders)
             {
                 if (!Queryable(c) || c.isTrigger) continue;
-                if (own != null && c.attachedRigidbody == own) continue;
+                // Vehicles pass through each other here (no collision response), so a wheel stands on no other moving body.
+                Rigidbody other = c.attachedRigidbody;
+                if (other != null && (other == own || !other.isKinematic)) continue;
                 RaycastHit hit;
                 if (!Sweep(c, origin, down, 0f, length, true, out hit)) continue;
                 if (hit.mDistance == 0f)
                 {
-                    // A ray that starts inside a collider doesn't see it; only a sunk wheel is held by the static ground.
-                    if (c.attachedRigidbody != null) continue;
                     hit.mPoint = origin;
                     hit.mNormal = -down;
                 }

@@ -99,7 +99,9 @@ namespace UnityEngine
             float stop = Mathf.Abs(along) * share / dt;
             float brake = Mathf.Min(brakeTorque / Mathf.Max(radius, 1e-4f), stop, mLoad) * -Mathf.Sign(along);
             float grip = Mathf.Clamp(-Vector3.Dot(v, sideways) * 0.5f * share / dt, -mLoad, mLoad);
-            body.AddForceAtPosition(normal * mLoad + forward * (drive + brake) + sideways * grip, mGround.point);
+            body.AddForceAtPosition(normal * mLoad, mGround.point);
+            // The tyre's forces act at the height of the centre of mass, so they turn the body but don't tip it over.
+            body.AddForceAtPosition(forward * (drive + brake) + sideways * grip, mGround.point + normal * Vector3.Dot(body.worldCenterOfMass - mGround.point, normal));
         }
 
         public bool GetGroundHit(out WheelHit hit)
