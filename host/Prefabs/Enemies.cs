@@ -425,7 +425,7 @@ public static partial class Enemies
 
     /// <summary>
     /// The vehicle body every driving enemy shares: rigidbody, box collider, four wheels, the
-    /// vehicle controller and its health, tagged "enemy" on the Vehicle layer.
+    /// vehicle controller, its health and crash damage, tagged "enemy" on the Vehicle layer.
     /// </summary>
     static GameObject Body(string name, float health)
     {
@@ -458,6 +458,10 @@ public static partial class Enemies
         vc.Wheel_BR = Wheel(root, "Wheel_BR", new Vector3(0.9f, 0.5f, -1.3f));
 
         root.AddComponent<Damageable>().InitialHealth = health;
+        // A crash hurts it by the impact speed; a buggy's ram sets its own threshold and factor.
+        DamageOnImpact impact = root.AddComponent<DamageOnImpact>();
+        impact.ImpactVelocityThreshold = 10f;
+        impact.DamageFactor = 1f;
         // The engine's loop, pitched down at random so that no two enemies sound alike.
         GameObject engine = Child(root, "EngineSound", Vector3.zero);
         engine.AddComponent<AudioSource>().clip = Clip();
@@ -484,7 +488,9 @@ public static partial class Enemies
     {
         GameObject go = Root(name);
         go.layer = LayerMask.NameToLayer("Bullets");
-        go.AddComponent<SphereCollider>().radius = 0.2f;
+        SphereCollider shell = go.AddComponent<SphereCollider>();
+        shell.radius = 0.2f;
+        shell.isTrigger = true;
         go.AddComponent<Rigidbody>().useGravity = false;
         // A pooled shot: it returns to its pool after its flight.
         go.AddComponent<AudioVisualEffect>().DecayTime = 1.5f;
