@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WheelCollider and WheelHit (Unity engine): ground found by a ray below the wheel, and a plain wheel
-// model on it: a damped suspension spring, motor and brake force and sideways grip, capped by the wheel's load; no tyre curves.
+// model on it: a damped suspension spring, sideways grip and motor and brake force, within the wheel's load; no tyre curves.
 namespace UnityEngine
 {
     public struct WheelHit
@@ -81,7 +81,7 @@ namespace UnityEngine
         // The wheel's forces on its body at the ground hit: the suspension along the ground normal (a damped
         // spring resting the body at half the travel), motor torque along the wheel's forward, brake torque
         // against the rolling speed (it stops the wheel, never reverses it) and sideways grip against half the
-        // side slip; motor, brake and grip are each capped by the wheel's load.
+        // side slip; grip and then motor or brake share the wheel's load, so a spinning wheel keeps its grip.
         private void Push(Rigidbody body, float dt)
         {
             float share = sprungMass;
@@ -95,10 +95,11 @@ namespace UnityEngine
             Vector3 forward = Vector3.ProjectOnPlane(Forward, normal).normalized;
             Vector3 sideways = Vector3.Cross(normal, forward);
             float along = Vector3.Dot(v, forward);
-            float drive = Mathf.Clamp(motorTorque / Mathf.Max(radius, 1e-4f), -mLoad, mLoad);
-            float stop = Mathf.Abs(along) * share / dt;
-            float brake = Mathf.Min(brakeTorque / Mathf.Max(radius, 1e-4f), stop, mLoad) * -Mathf.Sign(along);
             float grip = Mathf.Clamp(-Vector3.Dot(v, sideways) * 0.5f * share / dt, -mLoad, mLoad);
+            float rest = Mathf.Sqrt(Mathf.Max(mLoad * mLoad - grip * grip, 0f));
+            float drive = Mathf.Clamp(motorTorque / Mathf.Max(radius, 1e-4f), -rest, rest);
+            float stop = Mathf.Abs(along) * share / dt;
+            float brake = Mathf.Min(brakeTorque / Mathf.Max(radius, 1e-4f), stop, rest) * -Mathf.Sign(along);
             body.AddForceAtPosition(normal * mLoad, mGround.point);
             // The tyre's forces act at the height of the centre of mass, so they turn the body but don't tip it over.
             body.AddForceAtPosition(forward * (drive + brake) + sideways * grip, mGround.point + normal * Vector3.Dot(body.worldCenterOfMass - mGround.point, normal));
