@@ -46,7 +46,7 @@ public static class PreLevelScene
         },
         new[]
         {
-            ("Armor Lv1", Hull), ("Armor Lv2", Hull), ("Armor Lv3", Hull), ("Armor Lv4", Hull), ("Armor Lv5", Hull)
+            ("Armor Lv2", Hull), ("Armor Lv3", Hull), ("Armor Lv4", Hull), ("Armor Lv5", Hull), ("Armor Lv6", Hull)
         }
     };
 
@@ -274,7 +274,7 @@ public static class PreLevelScene
         item.EquipmentType = slot;
         item.BuyIndex = index;
         item.BannerID = (int)slot;
-        item.Price1 = 100 * (index + 1);
+        item.Price1 = 20 * (index + 1);
         item.Price2 = 150 * (index + 1);
         item.Price3 = 200 * (index + 1);
         item.StatNames = stats;
@@ -426,7 +426,8 @@ public static class PreLevelScene
         for (int i = 0; i < map.LevelPoints.Length; i++)
         {
             string scene = sAreas[i / 11] + (i % 11 + 1);
-            infos.LevelInfos[i] = new LevelInfoData { SceneName = scene, MaxGold = 500 + 50 * i, MaxEnemies = 20 + i, TruckGold = 50, CheckpointGold = 20, EnemyGold = 5 };
+            // riverbed1 states what its scene holds; the levels not built here keep placeholder totals.
+            infos.LevelInfos[i] = new LevelInfoData { SceneName = scene, MaxGold = i == 0 ? Riverbed1Scene.GoldTotal : 500 + 50 * i, MaxEnemies = i == 0 ? Riverbed1Scene.EnemyCount : 20 + i, TruckGold = 50, CheckpointGold = 20, EnemyGold = 5 };
             GameObject pointObject = Ui("LevelPoint_" + scene, mapObject);
             ((RectTransform)pointObject.transform).anchoredPosition = new Vector2(120f * i, 0f);
             LevelPoint point = pointObject.AddComponent<LevelPoint>();

@@ -15,6 +15,9 @@ public static class Riverbed1Scene
     public const float TrackWidth = 20f;
     public const float StartZ = 30f;
     public const float EndZ = 370f;
+    // The level's gold and enemies, as the world map states them too.
+    public const int GoldTotal = 40;
+    public const int EnemyCount = 1;
 
     public static void Build()
     {
@@ -27,10 +30,10 @@ public static class Riverbed1Scene
         info.WorldMapLevelIndex = 0;
         // The checkpoints between start and end: the progress bar has a flag for each of three.
         info.CheckpointCount = 3;
-        info.EnemyCountFromSpawns = 1;
+        info.EnemyCountFromSpawns = EnemyCount;
         info.BestTimeNoBoost = 60;
         info.BestScoreAverageCombo = 1000;
-        info.LevelGoldTotal = 40;
+        info.LevelGoldTotal = GoldTotal;
         // The level's gold: the hornet's drop, and the rest from the checkpoints between start and end.
         info.CollectableGoldFromEnemies = Enemies.VehicleGold;
         info.TotalCheckpointGold = info.LevelGoldTotal - info.CollectableGoldFromEnemies;

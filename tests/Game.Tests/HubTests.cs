@@ -214,37 +214,38 @@ namespace Game.Tests
         public void TheGarageBuysEquipsSellsAndSwitchesPlayersAndLeavingSavesTheProfile()
         {
             HubRig.Enter(GameMode.Campaign, 1, playerTwo: true);
-            HubRig.SetMoney(0, 250);
+            // What riverbed1 pays without the hornet's drop.
+            HubRig.SetMoney(0, 30);
             HubRig.SetMoney(1, 50);
             ShopGarage garage = HubRig.OpenGarage();
-            Assert.Equal("250", garage.MoneyLabel.text);
+            Assert.Equal("30", garage.MoneyLabel.text);
 
-            // The first primary weapon: price 100, its stats shown.
-            Assert.Equal("100", garage.BuyPrice.text);
+            // The first primary weapon: price 20, its stats shown.
+            Assert.Equal("20", garage.BuyPrice.text);
             Assert.True(garage.BuyLabel.activeSelf);
             Assert.True(garage.ItemStatsText[0].enabled);
             HubRig.Press("Submit");
-            Assert.Equal(150, HubRig.Money(0));
+            Assert.Equal(10, HubRig.Money(0));
             Assert.Equal(1, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 0));
             Assert.True(ShopData.GetEquipStatus(P.one, VehicleSlot.Primary, 0));
-            Assert.Equal("150", garage.MoneyLabel.text);
+            Assert.Equal("10", garage.MoneyLabel.text);
             // The buggy shows the equipped weapon with one star.
             Assert.True(garage.BuggyConfig.PlayerSlots[0].PrimSlot[0].star[0].activeSelf);
 
-            // The second weapon costs 200: refused.
+            // The second weapon costs 40: refused.
             ReInputDriver.SetActionAxis("Move Horizontal Menu", 1f);
             EngineDriver.RunFrames(2);
             ReInputDriver.SetActionAxis("Move Horizontal Menu", 0f);
             Assert.Equal(1, garage.CurrentPanel.CurrentItemIndex);
             Assert.True(garage.NotEnoughGoldLabel.activeSelf);
             HubRig.Press("Submit");
-            Assert.Equal(150, HubRig.Money(0));
+            Assert.Equal(10, HubRig.Money(0));
             Assert.Equal(0, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 1));
 
             // Sell the first one back (75% on normal difficulty): money back, the slot empty.
             garage.CurrentPanel.SelectItem(0);
             HubRig.Press("Secondary Menu");
-            Assert.Equal(225, HubRig.Money(0));
+            Assert.Equal(25, HubRig.Money(0));
             Assert.Equal(0, ShopData.GetUpgradeStatus(P.one, VehicleSlot.Primary, 0));
             Assert.False(ShopData.SlotEquipped(VehicleSlot.Primary, P.one));
             Assert.False(garage.BuggyConfig.PlayerSlots[0].PrimSlot[0].star[0].activeSelf);
@@ -281,7 +282,7 @@ namespace Game.Tests
             Assert.True(garage.inputLocked());
             HubRig.Press("Submit", 1);
             Assert.False(garage.DropInDialog.activeSelf);
-            Assert.Equal(100, HubRig.Money(1));
+            Assert.Equal(20, HubRig.Money(1));
             Assert.Equal(0, ShopData.GetUpgradeStatus(P.two, VehicleSlot.Primary, 0));
             Assert.False(ProfileDataManager.Instance.GetProfileDropIn());
 
