@@ -179,6 +179,10 @@ public static class PreLevelScene
         GameObject shelf = Child(root, "Shelf", Vector3.zero);
         garage.ShelfAnim = shelf.AddComponent<Animator>();
         shelf.AddComponent<ShelfAnimKeyForwarder>().Garage = garage;
+        // The page turns' clip events: the two pages placed, the sign's new name, then the new page in front
+        // (ShopGarage tells placing from finishing by the spin's direction).
+        EngineDriver.SetAnimationEvents(garage.ShelfAnim, "next_page", ("ShelfPageBackward", 0f), ("SetCategoryText", 0.25f), ("ShelfPageForward", 0.5f));
+        EngineDriver.SetAnimationEvents(garage.ShelfAnim, "prev_page", ("ShelfPageForward", 0f), ("SetCategoryText", 0.25f), ("ShelfPageBackward", 0.5f));
         garage.CurrentPanelPosition = Child(root, "CurrentPanelPosition", new Vector3(0f, 1f, 2f)).transform;
         garage.NextPanelPosition = Child(root, "NextPanelPosition", new Vector3(0f, 1f, 4f)).transform;
         garage.CurrentCategoryText = Child(root, "CurrentCategoryText", Vector3.up * 3f).AddComponent<TextMeshPro>();

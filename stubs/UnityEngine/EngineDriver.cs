@@ -86,6 +86,9 @@ namespace UnityEngine
             return root;
         }
 
+        // What an animator controller asset holds for a trigger: the animation events of the clip it plays, in time order.
+        public static void SetAnimationEvents(Animator animator, string trigger, params (string method, float time)[] events) { animator.mEvents[Animator.StringToHash(trigger)] = events; }
+
         public static void RegisterResource(string path, Func<Object> build) { Resources.sBuilders[path] = build; }
 
         // Loads build scene 0 at once, as the player does at start.

@@ -250,12 +250,19 @@ namespace Game.Tests
             Assert.False(ShopData.SlotEquipped(VehicleSlot.Primary, P.one));
             Assert.False(garage.BuggyConfig.PlayerSlots[0].PrimSlot[0].star[0].activeSelf);
 
-            // The next category; then player two's money and buggy.
-            // The shelf's page animation calls ShelfPageForward when the new page faces the player.
+            // The next category and back: the shelf's page-turn events show the new page and free the input.
             EngineDriver.RunSeconds(0.3f);
             HubRig.Press("Right Trigger");
-            garage.ShelfAnim.GetComponent<ShelfAnimKeyForwarder>().ShelfPageForward();
+            Assert.True(garage.inputLocked());
+            EngineDriver.RunSeconds(0.6f);
             Assert.Equal(VehicleSlot.Front, garage.CurrentPanel.CurrentItem.EquipmentType);
+            Assert.Equal("Shop_CategoryFront", garage.CurrentCategoryText.text);
+            HubRig.Press("Left Trigger");
+            EngineDriver.RunSeconds(0.6f);
+            Assert.Equal(VehicleSlot.Primary, garage.CurrentPanel.CurrentItem.EquipmentType);
+            Assert.False(garage.inputLocked());
+
+            // Player two's money and buggy.
             HubRig.Press("Primary Menu");
             Assert.Equal(P.two, garage.CurrentPlayer);
             Assert.Equal("50", garage.MoneyLabel.text);

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Animator (Unity engine): parameters kept by name hash, the state it was told to play per layer.
+// A trigger given a clip's animation events (by the driver) calls each by name on its object at the event's time.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,6 +30,10 @@ namespace UnityEngine
 
         readonly Dictionary<int, object> mParams = new Dictionary<int, object>();
         readonly Dictionary<int, Layer> mLayers = new Dictionary<int, Layer>();
+        // Set by the driver: the events of the clip each trigger plays, in time order.
+        internal readonly Dictionary<int, (string method, float time)[]> mEvents = new Dictionary<int, (string method, float time)[]>();
+        readonly List<(string method, float time)> mPending = new List<(string method, float time)>();
+        float mEventTime;
         float mLastClock = -1f;
         bool mStopped;
 
@@ -53,8 +58,36 @@ namespace UnityEngine
             return mParams.TryGetValue(id, out v) && v is T ? (T)v : default(T);
         }
 
-        public void SetTrigger(string name) { mParams[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { mParams[id] = true; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id)
+        {
+            mParams[id] = true;
+            (string method, float time)[] events;
+            if (!mEvents.TryGetValue(id, out events)) return;
+            Advance();
+            if (mPending.Count == 0) EngineDriver.AfterUpdate += PlayEvents;
+            mPending.Clear();
+            mPending.AddRange(events);
+            mEventTime = 0f;
+        }
+
+        // Each frame, as the animation update does: calls the events whose time has come.
+        void PlayEvents()
+        {
+            if (this != null) Advance();
+            while (this != null && mPending.Count > 0 && mPending[0].time <= mEventTime)
+            {
+                string method = mPending[0].method;
+                mPending.RemoveAt(0);
+                gameObject.SendMessage(method);
+            }
+            if (this == null || mPending.Count == 0)
+            {
+                mPending.Clear();
+                EngineDriver.AfterUpdate -= PlayEvents;
+            }
+        }
+
         public void ResetTrigger(string name) { mParams[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { mParams[id] = false; }
         public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
@@ -67,7 +100,10 @@ namespace UnityEngine
         {
             float now = Clock();
             if (mLastClock >= 0f && isActiveAndEnabled && !mStopped)
+            {
                 foreach (Layer l in mLayers.Values) l.time += (now - mLastClock) * speed;
+                mEventTime += (now - mLastClock) * speed;
+            }
             mLastClock = now;
         }
 
@@ -111,6 +147,7 @@ namespace UnityEngine
         {
             Advance();
             foreach (Layer l in mLayers.Values) l.time += deltaTime * speed;
+            mEventTime += deltaTime * speed;
         }
     }
 }
