@@ -265,7 +265,7 @@ public static class PreLevelScene
         }
         garage.BuggyConfig = config;
 
-        MakeShopUi(canvas, garage);
+        MakeShopUi(canvas, garage, bistro);
         return garage;
     }
 
@@ -313,7 +313,7 @@ public static class PreLevelScene
     /// <summary>
     /// The shop's screen panels: item stats, buggy stats, the buy and sell rows, money, players and prompts.
     /// </summary>
-    static void MakeShopUi(GameObject canvas, ShopGarage garage)
+    static void MakeShopUi(GameObject canvas, ShopGarage garage, Bistro bistro)
     {
         GameObject shop = Ui("ShopUI", canvas);
         garage.ItemPanel = (RectTransform)Ui("ItemPanel", shop).transform;
@@ -388,8 +388,20 @@ public static class PreLevelScene
         garage.StartGameButton = ButtonWithLabel(garage.BottomLeftPanel.gameObject, "StartGame");
         garage.StartGameButton.onClick.AddListener(garage.StartSelectedLevel);
 
+        // Free play's Back question: Submit answers yes (back to the world map), Cancel no (the garage again).
         garage.QuitPrompt = Ui("QuitPrompt", shop);
-        Label(garage.QuitPrompt, "Question", "Back to the main menu?");
+        Label(garage.QuitPrompt, "Question", "Back to the world map?");
+        Button quitYes = ButtonWithLabel(garage.QuitPrompt, "Yes");
+        Button quitNo = ButtonWithLabel(garage.QuitPrompt, "No");
+        quitYes.onClick.AddListener(bistro.BackFromGarage);
+        quitNo.onClick.AddListener(() => garage.QuitPrompt.SetActive(false));
+        quitNo.onClick.AddListener(() => garage.LockInput(false));
+        foreach (Button answer in new[] { quitYes, quitNo })
+        {
+            ButtonAddInput key = answer.gameObject.AddComponent<ButtonAddInput>();
+            key.rewiredButton = answer == quitYes ? "Submit" : "Cancel";
+            key.IncludePlayerTwoInput = true;
+        }
         garage.QuitPrompt.SetActive(false);
 
         // Player two's refund question after a drop-in: Submit sells player two's items, Cancel keeps them.

@@ -171,6 +171,20 @@ namespace Game.Tests
             Assert.False(bistro.WorldMap.activeSelf);
             ShopGarage garage = HubRig.Find<ShopGarage>();
             Assert.False(garage.inputLocked());
+
+            // Back asks first: Cancel answers no (the garage takes input again), Submit yes (the map).
+            HubRig.Press("Cancel");
+            Assert.True(garage.QuitPrompt.activeSelf);
+            HubRig.Press("Cancel");
+            Assert.False(garage.QuitPrompt.activeSelf);
+            Assert.False(garage.inputLocked());
+            HubRig.Press("Cancel");
+            HubRig.Press("Submit");
+            Assert.False(garage.QuitPrompt.activeSelf);
+            Assert.True(bistro.WorldMap.activeSelf);
+
+            HubRig.Press("Submit");
+            EngineDriver.RunSeconds(1f);
             HubRig.Press("StartLevel");
             Assert.Equal("preloaderScene", SceneManager.GetActiveScene().name);
             Assert.Equal("riverbed3", ScenePreloader.sNextSceneName);
