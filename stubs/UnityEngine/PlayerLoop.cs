@@ -252,12 +252,13 @@ namespace UnityEngine
 
         // The frame
 
+        // Objects enabled by a Start start in the same frame, before their first FixedUpdate.
         static void RunStarts()
         {
-            MonoBehaviour[] batch = sStartQueue.ToArray();
-            sStartQueue.Clear();
-            foreach (MonoBehaviour mb in batch)
+            while (sStartQueue.Count > 0)
             {
+                MonoBehaviour mb = sStartQueue[0];
+                sStartQueue.RemoveAt(0);
                 mb.mStartQueued = false;
                 if (mb.mDestroyed || mb.mStarted || !mb.mLive) continue;
                 mb.mStarted = true;
