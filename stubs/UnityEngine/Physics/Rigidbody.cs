@@ -179,6 +179,9 @@ namespace UnityEngine
 
         public void WakeUp() { mSleeping = false; }
 
+        // A body whose object was inactive comes back at rest, whatever it was given meanwhile.
+        void OnEnable() { mVelocity = mAngularVelocity = Vector3.zero; }
+
         public bool IsSleeping() { return mSleeping; }
 
         private void LearnShape()
