@@ -30,6 +30,7 @@ public class JoinInfo : MonoBehaviour
         if (JoinInfoAvalible())
         {
             instance = this;
+            PlatformPC.InputAdapter.UpdateJoinPrompt();
         }
         else
         {

@@ -408,12 +408,17 @@ namespace PlatformPC
             UpdateInputKeyMaps();
             UpdateJoinInfo();
 
+            ShowLeaveText();
+            MenueJoinInfo.ShowLeaveText();
+        }
+
+        static void ShowLeaveText()
+        {
             JoinInfo.Hide();
             if (JoinInfo.Instance != null && JoinInfo.Instance.LeaveText != null)
             {
                 JoinInfo.Instance.LeaveText.gameObject.SetActive(true);
             }
-            MenueJoinInfo.ShowLeaveText();
         }
 
         /// <summary>
@@ -610,14 +615,19 @@ namespace PlatformPC
         }
 
         // A join prompt on screen turns to "press to join" when a joystick is free to join with,
-        // else to "connect a controller".
-        static void UpdateJoinPrompt()
+        // else to "connect a controller", or to the leave text while player two plays (a level's
+        // JoinInfo asks when it registers).
+        public static void UpdateJoinPrompt()
         {
             JoinInfo join = JoinInfo.Instance;
-            bool shown = join != null && !PressureInputManager.PlayerTwoActive && (join.JoinText.gameObject.activeSelf
+            bool shown = join != null && (join.JoinText.gameObject.activeSelf
                 || (join.ConnectControllerText != null && join.ConnectControllerText.gameObject.activeSelf));
             UpdateJoinInfo();
-            if (shown)
+            if (shown && PressureInputManager.PlayerTwoActive)
+            {
+                ShowLeaveText();
+            }
+            else if (shown)
             {
                 JoinInfo.ShowJoinText();
             }
