@@ -431,6 +431,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Riverbed1StartedWithPlayerTwoShowsItsLeaveText()
+        {
+            LevelTests.StartLevel();
+            PressureInputManager.PlayerTwoDropIn(ReInputDriver.ConnectJoystick("XInput Gamepad"));
+            UnityEngine.SceneManagement.SceneManager.LoadScene("riverbed1");
+            EngineDriver.RunFrames(5);
+            Assert.NotNull(PlayerInformation.playerTwo);
+            Assert.True(JoinInfo.Instance.LeaveText.gameObject.activeInHierarchy);
+            Assert.False(JoinInfo.Instance.JoinText.gameObject.activeInHierarchy);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void AShakeReachesTheJoysticksMotorsEndsAfterItsDurationAndIsSkippedWhenVibrationIsOff()
         {
             InputRig.Boot();

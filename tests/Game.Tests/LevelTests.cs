@@ -244,10 +244,13 @@ namespace Game.Tests
             float before = health.Health;
             PlaceAt(OnTrack(150));
             Player.transform.position = new Vector3(0, -30, 150);
+            Player.GetComponent<Rigidbody>().angularVelocity = new Vector3(0, 0, 2);
             EngineDriver.RunSeconds(1.5f);
 
             Assert.True(Player.gameObject.activeSelf);
             Assert.True(Player.transform.position.y > -20);
+            // It comes back at rest, not spinning as it fell.
+            Assert.True(Player.GetComponent<Rigidbody>().angularVelocity.magnitude < 0.01f);
             Assert.Equal(0.5f, Sectormap.instance.WorldToSectormap(Player.transform.position).x, 2);
             Assert.Equal(before - (health.InitialHealth + health.BonusHealthArmor) * 0.1f, health.Health, 2);
 
@@ -348,7 +351,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CompleteScreenPlaysAgainOnCancelAndShowsTheHighscores()
+        public void CompleteScreenPlaysAgainOnCancelWithTheHornetAndShowsTheHighscores()
         {
             StartLevel();
             CompleteScreen screen = FinishLevel();
@@ -371,6 +374,11 @@ namespace Game.Tests
             SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null);
             Assert.Equal(1, loadingScreens);
             Assert.False(LevelInfo.Instance.LevelFinished);
+
+            // The level played again spawns its hornet as the player passes it, as the first time.
+            EngineDriver.RunFrames(5);
+            PlaceAt(OnTrack(160));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<AIBase>());
             Assert.Empty(EngineDriver.Exceptions);
         }
 
