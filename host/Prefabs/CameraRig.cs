@@ -1,18 +1,19 @@
-// The level's game camera rig as the inspector holds it: the camera target, the following camera under it (its shaker and camera one level down), the camera arrow manager, and the track's camera arrows.
+// The level's game camera rig as the inspector holds it: the camera target, the following camera under it (its shaker and camera one level down), the camera arrow manager beside it, and the track's camera arrows.
 using UnityEngine;
 
 public static class CameraRig
 {
     /// <summary>
-    /// Adds the rig to the target object (built inactive by the caller): CameraTarget and the arrow
-    /// manager on it, the FollowTargetCamera under it, and below that the camera with its CameraShake,
-    /// so the shake's offset and the follow position do not overwrite each other. A null camera makes
-    /// one tagged MainCamera.
+    /// Adds the rig to the target object (built inactive by the caller): CameraTarget on it, the
+    /// FollowTargetCamera under it, and below that the camera with its CameraShake, so the shake's
+    /// offset and the follow position do not overwrite each other. The arrow manager stands on its
+    /// own object, since the track factory parents the arrows it generates under it and the target
+    /// moves every frame. A null camera makes one tagged MainCamera.
     /// </summary>
     public static FollowTargetCamera Build(GameObject target, Camera cam)
     {
         target.AddComponent<CameraTarget>();
-        target.AddComponent<CameraArrowManager>();
+        new GameObject("CameraArrowManager").AddComponent<CameraArrowManager>();
         GameObject holder = new GameObject("FollowTargetCamera");
         holder.transform.SetParent(target.transform, false);
         if (cam == null)

@@ -288,6 +288,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCameraFollowsTheDrivingBuggyAtItsHeight()
+        {
+            LoadEndlessTrack();
+            PlayerInformation buggy = PlayerInformation.playerOne;
+            Camera cam = FollowTargetCamera.GameCamera;
+            float height = cam.transform.position.y;
+
+            ReInputDriver.HoldAction("Accelerate");
+            EngineDriver.RunSeconds(6f);
+            Assert.True(Z(buggy) > 60f);
+            Assert.Equal(height, cam.transform.position.y, 1);
+            Vector3 view = cam.WorldToViewportPoint(buggy.transform.position);
+            Assert.InRange(view.x, 0.4f, 0.6f);
+            Assert.InRange(view.y, 0.2f, 0.6f);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheRunEndsOnceWithTheEndlessHighscoreAndTheCompleteScreen()
         {
             LoadEndlessTrack();
