@@ -50,6 +50,19 @@ public static partial class Enemies
     }
 
     /// <summary>
+    /// A behaviour prefab that holds its front/back and lane and fires in bursts: from 1.5 s to
+    /// 3.5 s of every four seconds.
+    /// </summary>
+    public static GameObject ShootingBehaviour(string name, float frontBack, float leftRight)
+    {
+        GameObject prefab = Behaviour(name, frontBack, leftRight, 0f);
+        AnimationCurve shoot = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1.5f, 0f), new Keyframe(2f, 1f), new Keyframe(3f, 1f), new Keyframe(3.5f, 0f), new Keyframe(4f, 0f));
+        shoot.postWrapMode = WrapMode.Loop;
+        prefab.GetComponent<AIMovementKeys>().ShootingOverTime = shoot;
+        return prefab;
+    }
+
+    /// <summary>
     /// An NPCSpawn prefab (as EnemyDistributionSystem instantiates it): spawns its enemy from the
     /// pool in front of the screen when the players pass it on the sector map.
     /// </summary>
@@ -471,20 +484,26 @@ public static partial class Enemies
     }
 
     /// <summary>
-    /// A VehicleGun firing a plain shell (rigidbody projectile) every period seconds.
+    /// An enemy's VehicleGun firing a shell every period seconds; once loved it fires shells that
+    /// spare the players.
     /// </summary>
     static VehicleGun Gun(GameObject parent, string name, float period)
     {
         GameObject go = Child(parent, name, Vector3.zero);
         VehicleGun gun = go.AddComponent<VehicleGun>();
         gun.ShootPeriod = period;
+        gun.GunOwner = Damageable.DamageType.enemy;
+        // The muzzle at the turret's front, level with a buggy's body.
+        gun.BulletSpawnOffset = new Vector3(0f, -0.5f, 1f);
         gun.NoBulletProjectileVelocity = new Vector3(0f, 0f, 40f);
-        gun.BulletPrefab = Shell(name + "Shell");
-        gun.BulletsFriendly = Shell(name + "ShellFriendly");
+        gun.BulletPrefab = Shell(name + "Shell", "enemy");
+        gun.BulletsFriendly = Shell(name + "ShellFriendly", "player");
         return gun;
     }
 
-    static GameObject Shell(string name)
+    // A pooled shot that hurts what it hits, passing through its own side and the triggers; it
+    // returns to its pool on a hit or after its flight.
+    static GameObject Shell(string name, string side)
     {
         GameObject go = Root(name);
         go.layer = LayerMask.NameToLayer("Bullets");
@@ -492,8 +511,12 @@ public static partial class Enemies
         shell.radius = 0.2f;
         shell.isTrigger = true;
         go.AddComponent<Rigidbody>().useGravity = false;
-        // A pooled shot: it returns to its pool after its flight.
-        go.AddComponent<AudioVisualEffect>().DecayTime = 1.5f;
+        DamagingBullet b = go.AddComponent<DamagingBullet>();
+        b.Speed = 40f;
+        b.DamageOnHit = 5f;
+        b.Lifetime = 1.5f;
+        b.IgnoreTags = new[] { side, "Trigger" };
+        b.DontDamageTags = new string[0];
         return EngineDriver.MakePrefab(go);
     }
 

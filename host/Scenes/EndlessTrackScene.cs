@@ -1,7 +1,7 @@
 // Scene "endlessTrack": the track built from one plain straight tile, its camera arrows, the wave
-// countdown, the enemy spawner, the barn's slot machine and the endless run's manager, with the
-// level's parts as riverbed1 builds them: level info, player spawns, camera rig, music, HUD, pause
-// menu and complete screen.
+// countdown, the enemy spawner with its hornets' behaviours, the barn's slot machine and the
+// endless run's manager, with the level's parts as riverbed1 builds them: level info, player
+// spawns, camera rig, music, HUD, pause menu and complete screen.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -31,8 +31,21 @@ public static class EndlessTrackScene
 
         EnemyDistributionSystem enemies = Riverbed1Scene.Root("EnemyDistributionSystem", roots).AddComponent<EnemyDistributionSystem>();
         enemies.TESTLevel = -1;
-        NPCSpawn spawn = Enemies.SpawnPoint(Enemies.Vehicle(), Enemies.Behaviour("hornet_default", 0.3f, 0.5f, 0f)).GetComponent<NPCSpawn>();
-        enemies.SpawnableNormalEnemies = new[] { new SpawnableEnemy { SpawnPrefab = spawn, RelativeSpawnProbability = 1, MinLevel = 0, MaxLevel = 100 } };
+        // Hornets that hold the left or right lane alongside the players, a lane behind or one ahead, and shoot in bursts.
+        GameObject hornet = Enemies.Vehicle();
+        GameObject[] behaviours =
+        {
+            Enemies.ShootingBehaviour("hornet_left", 0f, 0.2f),
+            Enemies.ShootingBehaviour("hornet_right", 0f, 0.8f),
+            Enemies.ShootingBehaviour("hornet_behind", -0.15f, 0.4f),
+            Enemies.ShootingBehaviour("hornet_ahead", 0.3f, 0.6f)
+        };
+        enemies.SpawnableNormalEnemies = new SpawnableEnemy[behaviours.Length];
+        for (int i = 0; i < behaviours.Length; i++)
+        {
+            NPCSpawn spawn = Enemies.SpawnPoint(hornet, behaviours[i]).GetComponent<NPCSpawn>();
+            enemies.SpawnableNormalEnemies[i] = new SpawnableEnemy { SpawnPrefab = spawn, RelativeSpawnProbability = 1, MinLevel = 0, MaxLevel = 100 };
+        }
         enemies.SpawnableLargeEnemies = new SpawnableEnemy[0];
         enemies.HealthEnemySpwanPercentages = new[] { 0.5f, 1f };
 

@@ -306,6 +306,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHornetSpawnedWithAShootingBehaviourShootsThePlayer()
+        {
+            LoadEndlessTrack();
+            // Only the hornet spawned here: the wave's spawn points go.
+            EnemyDistributionSystem enemies = UnityEngine.Object.FindObjectOfType<EnemyDistributionSystem>();
+            enemies.DestroyAllSpawnPoints();
+            PlayerInformation buggy = PlayerInformation.playerOne;
+            ReInputDriver.HoldAction("Accelerate");
+            EngineDriver.RunSeconds(2f);
+            float health = buggy.Health;
+
+            // A spawn point of the hornet that keeps a lane behind the players, reached as they pass
+            // it: the hornet comes from behind, catches up and shoots in bursts.
+            NPCSpawn spawn = UnityEngine.Object.Instantiate(enemies.SpawnableNormalEnemies[2].SpawnPrefab, buggy.transform.position + new Vector3(0, 0, 20), Quaternion.identity);
+            spawn.FrontBack = NPCSpawn.FrontBackEnum.behind;
+            EngineDriver.RunSeconds(8f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<AIBase>());
+            Assert.True(buggy.Health < health);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheRunEndsOnceWithTheEndlessHighscoreAndTheCompleteScreen()
         {
             LoadEndlessTrack();
