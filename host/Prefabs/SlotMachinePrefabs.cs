@@ -8,8 +8,8 @@ public static class SlotMachinePrefabs
 {
     /// <summary>
     /// The slot machine with its screen under the canvas, left inactive for the scene to wake after
-    /// the player spawns. Armor levels come by wave (0, 2, 4); the bonuses are coins, points, health
-    /// and double damage.
+    /// the player spawns. It offers armor and the garage's weapons and add-ons, their levels coming
+    /// by wave (0, 2, 4); the bonuses are coins, points, health and double damage.
     /// </summary>
     public static SlotMachineManager MakeSlotMachine(Transform canvas, EndlessModeWaveCountdown countdown)
     {
@@ -47,10 +47,35 @@ public static class SlotMachinePrefabs
         SlotMachineManager.Equipment[] armors = new SlotMachineManager.Equipment[3];
         for (int i = 0; i < armors.Length; i++)
             armors[i] = new SlotMachineManager.Equipment { RandomnesWeight = 1, Upgrades = new[] { new SlotMachineManager.EquipmentUpgrade { LevelAvalible = i * 2 } } };
-        manager.AllEquipmentSlots = new[] { new SlotMachineManager.EquipmentSlots { EquipInSlot = VehicleSlot.Armor, RandomnesWeight = 1, equipments = armors } };
+        WeaponDatabase db = Weapons.Database();
+        manager.AllEquipmentSlots = new[]
+        {
+            new SlotMachineManager.EquipmentSlots { EquipInSlot = VehicleSlot.Armor, RandomnesWeight = 1, equipments = armors },
+            Slot(VehicleSlot.Primary, db.PrimaryWeapons),
+            Slot(VehicleSlot.Front, db.FrontSlot),
+            Slot(VehicleSlot.Top, db.TopSlot),
+            Slot(VehicleSlot.Rear, db.RearSlot),
+            Slot(VehicleSlot.Bottom, db.BottomSlot)
+        };
         // The gun every endless run starts with, equipped on the spawned buggies when the machine starts.
         manager.StartEquipment = new[] { new SlotMachineManager.RandomSlot { EquipInSlot = VehicleSlot.Primary, EquipPrefab = Weapons.Database().PrimaryWeapons[0].LevelPrefabs[0], ItemLevel = 1 } };
         return manager;
+    }
+
+    /// <summary>
+    /// A slot of the weapon database's items, each upgrade level coming by wave as the armor's do.
+    /// </summary>
+    private static SlotMachineManager.EquipmentSlots Slot(VehicleSlot slot, WeaponPrefab[] items)
+    {
+        SlotMachineManager.Equipment[] equipments = new SlotMachineManager.Equipment[items.Length];
+        for (int i = 0; i < items.Length; i++)
+        {
+            SlotMachineManager.EquipmentUpgrade[] upgrades = new SlotMachineManager.EquipmentUpgrade[items[i].LevelPrefabs.Length];
+            for (int k = 0; k < upgrades.Length; k++)
+                upgrades[k] = new SlotMachineManager.EquipmentUpgrade { LevelAvalible = k * 2, EquipPrefab = items[i].LevelPrefabs[k] };
+            equipments[i] = new SlotMachineManager.Equipment { RandomnesWeight = 1, EquipmentIcon = items[i].SidegradeIcon, BannerIcon = items[i].BannerSprite, Upgrades = upgrades };
+        }
+        return new SlotMachineManager.EquipmentSlots { EquipInSlot = slot, RandomnesWeight = 1, equipments = equipments };
     }
 
     private static SlotMachineUI MakeScreen(Transform canvas)

@@ -117,41 +117,45 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SlotMachineStopsRerollsForGoldAndEquipsThePickAndItsBonus()
+        public void SlotMachineOffersKindsStopsRerollsForGoldAndEquipsThePickAndItsBonus()
         {
             LoadEndlessTrack();
             SlotMachineManager machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
             BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
             PlayerInformation buggy = PlaceAt(PlayerInformation.playerOne, barn.transform.position + new Vector3(0, 0.5f, -2));
-            BuggyArmorControl armor = buggy.GetComponent<BuggyArmorControl>();
             buggy.Gold = 1000;
             buggy.MaxHealth = 100;
             buggy.Health = 50;
             int score = PlayerInformation.LevelScore;
             float health = buggy.Health;
 
-            // The barn closes and opens the machine with the first wave's equipment: armor 1.
+            // The barn closes and opens the machine with the first wave's equipment.
             EngineDriver.RunSeconds(4.5f);
             Assert.True(SlotMachineManager.SlotMachinUIInProgress);
             Assert.True(machine.SlotMachineUI.gameObject.activeSelf);
             Assert.Equal(1, machine.CurrentLevel);
 
             // Stop the reels; once they stand, a reroll costs 150 gold and spins them again.
+            // The windows name the kinds they offer: armor, guns and the add-on mounts.
+            SlotMachineDescription[] windows = machine.SlotMachineUI.GetComponentsInChildren<SlotMachineDescription>();
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunSeconds(12f);
+            var kinds = windows.Select(w => w.GetSlotType()).ToList();
             ReInputDriver.PressAction("Primary Menu");
             EngineDriver.RunFrame();
             Assert.Equal(850f, buggy.Gold);
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunSeconds(12f);
+            kinds.AddRange(windows.Select(w => w.GetSlotType()));
+            Assert.True(kinds.Distinct().Count() > 1);
+            Assert.DoesNotContain(null, kinds);
 
             ReInputDriver.PressAction("Submit");
             EngineDriver.RunSeconds(2f);
             Assert.False(SlotMachineManager.SlotMachinUIInProgress);
             Assert.False(machine.SlotMachineUI.gameObject.activeSelf);
-            Assert.Equal(1, armor.CurrentLevel);
             var sent = Analytics.sentEvents.Last(e => e.Key == "slotmachineselected");
-            Assert.Equal("armor1", sent.Value["equipselected"]);
+            Assert.Contains((string)sent.Value["equipselected"], Equipped(buggy));
             // The window's bonus: coins, points, health or double damage on leaving.
             Assert.True(buggy.Gold > 850f || PlayerInformation.LevelScore > score || buggy.Health > health || buggy.GetComponent<PowerUp>() != null);
 
@@ -163,11 +167,25 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
-        // The two spawned buggies before the barn with gold, player two on a pad.
+        // What the buggy carries: its armor, as the machine names it, and the weapon or add-on on each mount.
+        private static string[] Equipped(PlayerInformation buggy)
+        {
+            var names = new System.Collections.Generic.List<string> { "armor" + Armor(buggy) };
+            foreach (string mount in new[] { "GunMount", "FrontMount", "TopMount", "RearMount", "BottomMount" })
+            {
+                foreach (Transform item in buggy.transform.Find(mount))
+                    names.Add(item.name.Replace("(Clone)", ""));
+            }
+            return names.ToArray();
+        }
+
+        // The two spawned buggies before the barn with gold, player two on a pad; the machine offers
+        // armor alone, so that each pick shows in the picker's armor.
         private static PlayerInformation[] CoopInBarn(out SlotMachineManager machine)
         {
             LoadEndlessTrack(coop: true);
             machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
+            machine.AllEquipmentSlots = new[] { machine.AllEquipmentSlots[0] };
             BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
             PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
             PlayerInformation[] buggies = { PlayerInformation.playerOne, PlayerInformation.playerTwo };
