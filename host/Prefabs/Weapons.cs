@@ -483,6 +483,7 @@ public static class Weapons
         ScrapCollector s = go.AddComponent<ScrapCollector>();
         s.RefillFactorPressure = 0.5f * lv;
         s.Audio = go.AddComponent<AudioSource>();
+        s.AudioClips = new[] { Riverbed1Scene.Clip("grind", 0.5f) };
         s.CollectorAnimator = go.AddComponent<Animator>();
         s.IgnoreTags = new string[] { "player" };
         return EngineDriver.MakePrefab(go);
