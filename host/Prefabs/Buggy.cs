@@ -72,9 +72,9 @@ public static class Buggy
         Damageable damageable = root.AddComponent<Damageable>();
         damageable.InitialHealth = 100f;
 
-        // The turret turns the gun mount; the mounts are found by name under the root.
+        // The turret turns the gun mount all the way round (no limit); the mounts are found by name under the root.
         GameObject gunMount = Child(root, "GunMount", new Vector3(0f, 1.3f, 0.2f));
-        gunMount.AddComponent<PlayerTurret>();
+        gunMount.AddComponent<PlayerTurret>().MaxRotation = 0f;
         Child(gunMount, "PlayerTurretAngleCorrect", Vector3.zero);
         Child(root, "FrontMount", new Vector3(0f, 0.6f, 1.9f));
         Child(root, "TopMount", new Vector3(0f, 1.6f, -0.4f));

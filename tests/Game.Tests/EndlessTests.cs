@@ -306,7 +306,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCameraFollowsTheDrivingBuggyAtItsHeight()
+        public void TheCameraFollowsTheDrivingBuggyAtItsHeightAndTheMouseBehindAimsBack()
         {
             LoadEndlessTrack();
             PlayerInformation buggy = PlayerInformation.playerOne;
@@ -320,6 +320,10 @@ namespace Game.Tests
             Vector3 view = cam.WorldToViewportPoint(buggy.transform.position);
             Assert.InRange(view.x, 0.4f, 0.6f);
             Assert.InRange(view.y, 0.2f, 0.6f);
+            // The mouse below the buggy on the screen turns the turret back.
+            EngineDriver.SetMousePosition(new Vector3(960f, 60f, 0f));
+            EngineDriver.RunSeconds(0.5f);
+            Assert.True(buggy.GetComponentInChildren<PlayerTurret>().transform.forward.z < -0.9f);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
