@@ -58,7 +58,7 @@ public static class SlotMachinePrefabs
             Slot(VehicleSlot.Bottom, db.BottomSlot)
         };
         // The gun every endless run starts with, equipped on the spawned buggies when the machine starts.
-        manager.StartEquipment = new[] { new SlotMachineManager.RandomSlot { EquipInSlot = VehicleSlot.Primary, EquipPrefab = Weapons.Database().PrimaryWeapons[0].LevelPrefabs[0], ItemLevel = 1 } };
+        manager.StartEquipment = new[] { new SlotMachineManager.RandomSlot { EquipInSlot = VehicleSlot.Primary, EquipPrefab = db.PrimaryWeapons[0].LevelPrefabs[0], ItemLevel = 1 } };
         return manager;
     }
 
