@@ -84,7 +84,7 @@ public class AbstractSetting : MonoBehaviour
 	{
 		get
 		{
-			// Reversed order is applied to reads only; the setter stores the value unreversed.
+			// Reversed order is applied to both reads and writes.
 			if (ReverseSelectionOrder)
 				return Settings.Length - mCurrentSetting - 1;
 			else
@@ -96,7 +96,7 @@ public class AbstractSetting : MonoBehaviour
 			// Neither raises OnSwitch.
 			if (value >= 0 && value < Settings.Length)
 			{
-				mCurrentSetting = value;
+				mCurrentSetting = ReverseSelectionOrder ? Settings.Length - value - 1 : value;
 				SetTextWrapper(Settings[mCurrentSetting]);
 				UpdateSettingData();
 			}
