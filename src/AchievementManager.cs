@@ -288,21 +288,22 @@ public class AchievementManager : GenericSingletonBehaviour<AchievementManager>
             if (!Achievements[PlanBalked_index].Triggered)
                 TriggerAchievement(AchievementTypes.PlanBalked);
 
-            // LevelInfo.Instance is read here without a null check.
+            // The difficulty is read from the profile, as LevelInfo.Difficulty does, so no LevelInfo is needed.
             if (GenericSingletonBehaviour<GameManager>.hasInstance && GenericSingletonBehaviour<GameManager>.Instance.CurrentMode == GameMode.Campaign)
             {
+                LevelInfo.DifficultySetting difficulty = (LevelInfo.DifficultySetting)GenericSingletonBehaviour<ProfileDataManager>.Instance.GetProfileDifficulty();
                 int EasyNow_index = (int)AchievementTypes.EasyNow;
                 if (!Achievements[EasyNow_index].Triggered)
                     TriggerAchievement(AchievementTypes.EasyNow);
 
-                if (LevelInfo.Instance.Difficulty == LevelInfo.DifficultySetting.normal || LevelInfo.Instance.Difficulty == LevelInfo.DifficultySetting.hard)
+                if (difficulty == LevelInfo.DifficultySetting.normal || difficulty == LevelInfo.DifficultySetting.hard)
                 {
                     int Respectable_index = (int)AchievementTypes.Respectable;
                     if (!Achievements[Respectable_index].Triggered)
                         TriggerAchievement(AchievementTypes.Respectable);
                 }
 
-                if (LevelInfo.Instance.Difficulty == LevelInfo.DifficultySetting.hard)
+                if (difficulty == LevelInfo.DifficultySetting.hard)
                 {
                     int TheHardWay_index = (int)AchievementTypes.TheHardWay;
                     if (!Achievements[TheHardWay_index].Triggered)

@@ -97,6 +97,27 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        [Fact]
+        public void TheFinalCutsceneUnlocksTheLastLevelsAchievementsWithoutALevelInfo()
+        {
+            string dir = FreshRun();
+            GameManager.Instance.CurrentMode = GameMode.Campaign;
+            ProfileDataManager.Instance.StartFreeplayMode();
+            ProfileDataManager.Instance.SetProfileDifficulty((int)LevelInfo.DifficultySetting.hard);
+            AchievementManager manager = AchievementManager.Instance;
+            EngineDriver.RunFrames(5);
+
+            // The credits cutscene after the last boss reports level 32; no LevelInfo is in its scene.
+            manager.OnLevelCompleted(Achievement.Type.TitancountCutscene);
+            EngineDriver.RunFrame();
+
+            foreach (string unlocked in new[] { "PlanBalked", "EasyNow", "Respectable", "TheHardWay" })
+            {
+                Assert.True(Unlocked(dir, unlocked), unlocked);
+            }
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
         static bool Unlocked(string dir, string name)
         {
             string path = Path.Combine(dir, "steam_stats.json");
