@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -310,8 +311,8 @@ public class AnalyticsLogger : GenericSingletonBehaviour<AnalyticsLogger> {
 
         // DPS uses the time of the latest time-based sample as the divisor. On the progress path
         // _loggedTime is never set, so it stays 0.
-        _dps1 = (LevelInfo.Instance.DamageDealtP1 / _loggedTime).ToString();
-        _dps2 = (LevelInfo.Instance.DamageDealtP2 / _loggedTime).ToString();
+        _dps1 = (LevelInfo.Instance.DamageDealtP1 / _loggedTime).ToString(CultureInfo.InvariantCulture);
+        _dps2 = (LevelInfo.Instance.DamageDealtP2 / _loggedTime).ToString(CultureInfo.InvariantCulture);
     }
 
     void OnDisable() {
@@ -337,11 +338,11 @@ public class AnalyticsLogger : GenericSingletonBehaviour<AnalyticsLogger> {
         fileContents += "\"P2 DPS\"," + _dps2 + "\n";
         fileContents += "\"Time\",\"FrontBack\",\"Health P1\",\"Health P2\",\"Pressure P1\",\"Pressure P2\",\"V1\",\"V2\",\"Gold\",\"Enemies\",\"Max Enemy Health\",\"Bullets\"\n";
         for (int i = 0; i < _data.Count; i++) {
-            // Numbers use the current culture's ToString, so a comma decimal separator would add
-            // extra columns.
-            fileContents += _data[i].TimeSinceLevelLoad + "," + _data[i].FrontBack + "," + _data[i].Health_P1 + "," + _data[i].Health_P2 + 
-                "," + _data[i].Pressure_P1 + "," + _data[i].Pressure_P2 + "," + _data[i].V1 + "," + _data[i].V2 + "," + _data[i].Gold +"," + _data[i].EnemyCount +
-                "," + _data[i].MaxEnemyHealth + "," + _data[i].ProjectilesOnScreen + "\n";
+            // Floats use the invariant culture, so the decimal separator is always a period and
+            // adds no extra columns.
+            fileContents += _data[i].TimeSinceLevelLoad.ToString(CultureInfo.InvariantCulture) + "," + _data[i].FrontBack.ToString(CultureInfo.InvariantCulture) + "," + _data[i].Health_P1.ToString(CultureInfo.InvariantCulture) + "," + _data[i].Health_P2.ToString(CultureInfo.InvariantCulture) + 
+                "," + _data[i].Pressure_P1.ToString(CultureInfo.InvariantCulture) + "," + _data[i].Pressure_P2.ToString(CultureInfo.InvariantCulture) + "," + _data[i].V1.ToString(CultureInfo.InvariantCulture) + "," + _data[i].V2.ToString(CultureInfo.InvariantCulture) + "," + _data[i].Gold.ToString(CultureInfo.InvariantCulture) +"," + _data[i].EnemyCount +
+                "," + _data[i].MaxEnemyHealth.ToString(CultureInfo.InvariantCulture) + "," + _data[i].ProjectilesOnScreen + "\n";
         }
 
         File.WriteAllText(path, fileContents);
