@@ -34,14 +34,16 @@ public class Bistro3DButton: MonoBehaviour {
 
 		mMouseOver = Physics.Raycast(ray, out hit, 100.0f) && hit.collider.gameObject == gameObject;
 		
-		// The previous state is overwritten before the comparison, so the enter branch below never
-		// runs; only clicks fire.
-		mMouseOverPrevious = mMouseOver;
-
+		// The previous state is compared with the current one to detect enter and exit.
 		if(mMouseOver != mMouseOverPrevious && mMouseOver)
 		{
 			OnMouseEnter();
 		}
+		else if(mMouseOver != mMouseOverPrevious && IsCurrentPlayerMouseUser())
+		{
+			OnMouseExitEvent.Invoke();
+		}
+		mMouseOverPrevious = mMouseOver;
 
 		if(Input.GetMouseButtonDown(0) && mMouseOver)
 		{
