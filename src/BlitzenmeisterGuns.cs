@@ -58,9 +58,9 @@ public class BlitzenmeisterGuns : IAbstractGun {
                 left = true;
         }
 
-        // If players are on both sides a coin flip picks the bank. Note that a player only on the
-        // right sets mShootLeft, so the flag's name does not match the side the check found.
-        if ((right && !left) || (left && right && Random.Range(0f, 1f) < 0.5f)) mShootLeft = true;
+        // If players are on both sides a coin flip picks the bank. A player only on the left sets
+        // mShootLeft, so the bank on the player's side is used.
+        if ((left && !right) || (left && right && Random.Range(0f, 1f) < 0.5f)) mShootLeft = true;
         else mShootLeft = false;
 
         if (mShootLeft)
