@@ -175,7 +175,6 @@ public class CameraTarget: MonoBehaviour
     // Hysteresis keeps the flag set once raised until the directions realign (dot at or above
     // 0.999).
     unexpectedBehaviour = dotProductNoramlized < unexpectedBehaviourDotThreshold || (unexpectedBehaviour && dotProductNoramlized < 0.999F);
-    unexpectedBehaviour = false;
     
     if (unexpectedBehaviour)
     {
