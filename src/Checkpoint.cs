@@ -124,7 +124,7 @@ public class Checkpoint : MonoBehaviour
             return;
         }
 
-        // This may be null. The push below uses it without a check, while the collectable drop
+        // This may be null. The push below is skipped without it, while the collectable drop
         // falls back to zero velocity.
         Rigidbody rigidbody = CarrotHelper.TryToGetRigidbody(other);
         if (IsStart)
@@ -139,7 +139,7 @@ public class Checkpoint : MonoBehaviour
             }
         }
 
-        if (PushForce > 0f)
+        if (PushForce > 0f && rigidbody != null)
         {
             // VelocityChange ignores mass, so PushForce is added straight to the speed along the
             // track direction. For example, a direction of (0,0,1) and PushForce 5 adds 5 m/s
@@ -153,6 +153,7 @@ public class Checkpoint : MonoBehaviour
             // This runs for every player who reaches the end. The results screen, timing, UI and
             // highscore inside the guard run only for the first finisher.
             component.FinishTrack(DelayBuggyDragModification);
+            bool firstFinisher = !LevelInfo.Instance.LevelFinished;
             if (!LevelInfo.Instance.LevelFinished)
             {
                 StartCoroutine(ShowCompleteScreen());
@@ -173,6 +174,7 @@ public class Checkpoint : MonoBehaviour
                 {
                     GenericSingletonBehaviour<Highscore>.Instance.OnLevelFinished(PlayerInformation.LevelScore, GenericSingletonBehaviour<GameManager>.Instance.CurrentLevelIndex, GenericSingletonBehaviour<ProfileDataManager>.Instance.GetProfileDifficulty(), GenericSingletonBehaviour<GameManager>.Instance.Multiplayer);
                 }
+                LevelInfo.Instance.LevelFinished = true;
             }
 
             if (CheckpointAudioSource != null)
@@ -180,19 +182,18 @@ public class Checkpoint : MonoBehaviour
                 CheckpointAudioSource.volume = CheckpointEndVolume;
                 CheckpointAudioSource.clip = CheckpointEnd;
                 CheckpointAudioSource.Play();
-                // LevelFinished is only set when an AudioSource exists. Without one, the next
-                // finisher also passes the guard and restarts the results screen, timing and
-                // highscore.
-                LevelInfo.Instance.LevelFinished = true;
             }
 
-            // This saves on every finisher's entry, so in a two-player run rewards and ranks can
-            // be processed twice.
-            SaveLevelCompletionData();
-            GenericSingletonBehaviour<GameManager>.Instance.TriggerSignal(GameManagerSignalsEnum.LevelCompleted);
-            if (AnalyticsLogger.IsLogging())
+            // This saves only on the first finisher's entry, so rewards and ranks are processed
+            // once per run.
+            if (firstFinisher)
             {
-                GenericSingletonBehaviour<AnalyticsLogger>.Instance.StopLogging("level completed");
+                SaveLevelCompletionData();
+                GenericSingletonBehaviour<GameManager>.Instance.TriggerSignal(GameManagerSignalsEnum.LevelCompleted);
+                if (AnalyticsLogger.IsLogging())
+                {
+                    GenericSingletonBehaviour<AnalyticsLogger>.Instance.StopLogging("level completed");
+                }
             }
         }
 
