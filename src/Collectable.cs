@@ -62,12 +62,13 @@ public class Collectable : MonoBehaviour {
   private static List<Collectable> sCurrentCollectables = new List<Collectable>();
 
   /// <summary>
-  /// Iterates the live list while CollectImmediately recycles each coin; if recycling disables the
-  /// object, OnDisable shrinks the list mid-loop and the indexed walk skips entries.
+  /// Iterates a snapshot of the list while CollectImmediately recycles each coin, so OnDisable
+  /// shrinking the live list does not skip entries.
   /// </summary>
   public static void CollectAllCoins() {
-    for (int i = 0; i < sCurrentCollectables.Count; i++) {
-      sCurrentCollectables[i].CollectImmediately();
+    List<Collectable> coins = sCurrentCollectables.ToList();
+    for (int i = 0; i < coins.Count; i++) {
+      coins[i].CollectImmediately();
     }
   }
 

@@ -666,6 +666,26 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        [Fact]
+        public void CollectingAllCoinsAfterABossCountsEveryCoinLeftOnTheTrack()
+        {
+            PlayerInformation player = World();
+            GameObject coin = Weapons.Pickup(1f, 0f, 0f);
+            for (int i = 0; i < 4; i++)
+            {
+                ObjectPool.Spawn(coin, null, new Vector3(0f, 0f, 500f + 10f * i), Quaternion.identity);
+            }
+            EngineDriver.RunFrame();
+            float gold = player.Gold;
+
+            Collectable.CollectAllCoins();
+
+            Assert.Equal(4f, LevelInfo.Instance.GoldCollectedCount);
+            Assert.Equal(gold + 4f, player.Gold);
+            Assert.Empty(Active("Pickup(Clone)"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
         // The level's shredder, parked far behind (the Metalcount backs it off when it dies).
         static Shredder ParkedShredder()
         {
