@@ -13,8 +13,6 @@ public class ColorCorrectionValue : ImageEffectBase {
     public float GammaValue = 1.0f;
 
     Texture2D _textureRamp;
-    RenderTexture _source;
-    RenderTexture _destination;
 
     public static ColorCorrectionValue Instance;
 
@@ -24,7 +22,6 @@ public class ColorCorrectionValue : ImageEffectBase {
         GammaValue = SettingsData.sCurrentSettings.GammaCorrection;
         
         UpdateRamp();
-        StartCoroutine(BlitDelayed());
     }
 
     public void BrightnessSettingChangeCallback(float value)
@@ -56,20 +53,10 @@ public class ColorCorrectionValue : ImageEffectBase {
     }
 
     /// <summary>
-    /// Only stores the targets; the blit happens later in BlitDelayed.
+    /// Blits source to destination through the gamma material inside the render callback.
     /// </summary>
     void OnRenderImage(RenderTexture source, RenderTexture destination) { 
-        _source = source;
-        _destination = destination;
-    }
-
-    IEnumerator BlitDelayed() {
-        while(true) {
-            // Blits at end of frame using the targets recorded by the last OnRenderImage.
-            yield return new WaitForEndOfFrame();
-            Graphics.Blit(_source, _destination, material);
-            
-        }
+        Graphics.Blit(source, destination, material);
     }
 
 }
