@@ -57,7 +57,10 @@ public class ContinuousSound : MonoBehaviour {
         {
             mAlternative = true;
             StopAllCoroutines();
-            StartCoroutine(StartSoundAlternative());
+            if (mActive)
+            {
+                StartCoroutine(StartSoundAlternative());
+            }
             StartCoroutine(EndSound());
         }
         else if(!useAlternative && mAlternative)
@@ -65,7 +68,10 @@ public class ContinuousSound : MonoBehaviour {
             mAlternative = false;
             StopAllCoroutines();
             StartCoroutine(EndSoundAlternative());
-            StartCoroutine(StartSound());
+            if (mActive)
+            {
+                StartCoroutine(StartSound());
+            }
         }
     }
 
