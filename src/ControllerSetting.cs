@@ -111,10 +111,6 @@ public class ControllerSetting : AbstractSetting
 				}
 			}
 
-			// Runs every frame, even when nothing was pressed. Any binding of this action on the
-			// other keyboard/mouse map is deleted, so the action is never bound on both at once.
-			RemoveActionElementWithName(map, ActionName);
-
 			if (TryToRebindKey(pollInfo, ref aem, type, ref map))
 			{
 				Debug.Log("rebinding successful");
@@ -193,6 +189,10 @@ public class ControllerSetting : AbstractSetting
 					elementIdentifierId, AxisRange.Positive, keyboardKeyCode,
 					ModifierKeyFlags.None, ActionNameToId(ActionName), AxisContribution,
 					false, aem == null ? -1 : aem.id);
+
+				// Any binding of this action on the other keyboard/mouse map is deleted, so the
+				// action is never bound on both at once.
+				RemoveActionElementWithName(map, ActionName);
 
 				// make sure, that an assignment isn't already present
 				RemoveBindings(elementIdentifierId, (KeyboardKeyCode)keyboardKeyCode);
@@ -358,9 +358,8 @@ public class ControllerSetting : AbstractSetting
 			for (var i = aems.Length - 1; i >= 0; i--)
 			{
 				var action = ReInput.mapping.GetAction(aems[i].actionId);
-				// Keyboard entries are matched by key code and mouse entries by element ID. A
-				// keyboard rebind can therefore also clear a mouse binding that shares the element
-				// ID.
+				// Keyboard entries are matched by key code and mouse entries by element ID. Mouse
+				// entries are only cleared when no keyboard key was pressed.
 				if (aems[i].keyboardKeyCode == key && action.userAssignable)
 				{
 					map.DeleteElementMap(aems[i].id);
@@ -371,7 +370,7 @@ public class ControllerSetting : AbstractSetting
 			for (var i = aems.Length - 1; i >= 0; i--)
 			{
 				var action = ReInput.mapping.GetAction(aems[i].actionId);
-				if (aems[i].elementIdentifierId == elementId && action.userAssignable)
+				if (key == KeyboardKeyCode.None && aems[i].elementIdentifierId == elementId && action.userAssignable)
 				{
 					mouseMap.DeleteElementMap(aems[i].id);
 				}

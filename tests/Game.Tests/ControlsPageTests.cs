@@ -70,5 +70,25 @@ namespace Game.Tests
             Assert.False(PressureInputManager.PlayerOne.GetButton("Accelerate"));
             Assert.Empty(EngineDriver.Exceptions);
         }
+
+        [Fact]
+        public void AbortingARebindKeepsTheActionsMouseButton()
+        {
+            InputRig.Boot(InputRig.NewDataFolder());
+            SettingsPanel page = OpenControlsPage();
+            ControllerSetting shoot = page.transform.Find("KeyboardRows/Shoot").GetComponent<ControllerSetting>();
+            Assert.Equal("Left Mouse Button", shoot.ButtonDescription.text);
+            shoot.Activate();
+            EngineDriver.RunFrames(2);
+            Tap(KeyCode.Escape);
+            EngineDriver.RunSeconds(0.3f);
+
+            Assert.Equal("Left Mouse Button", shoot.ButtonDescription.text);
+            EngineDriver.PressKey(KeyCode.Mouse0);
+            EngineDriver.RunFrame();
+            Assert.True(PressureInputManager.PlayerOne.GetButton("Shoot"));
+            EngineDriver.ReleaseKey(KeyCode.Mouse0);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
     }
 }
