@@ -126,7 +126,7 @@ public class ControllerSettingFunctions : MonoBehaviour
 	{
 		Player systemPlayer = ReInput.players.SystemPlayer;
 
-		for (var i = 0; i < systemPlayer.controllers.Joysticks.Count; i++)
+		for (var i = systemPlayer.controllers.Joysticks.Count - 1; i >= 0; i--)
 		{
 			if (systemPlayer.controllers.Joysticks[i].id != ControllerID)
 			{
@@ -180,6 +180,11 @@ public class ControllerSettingFunctions : MonoBehaviour
 
 			// re-add all removed controllers
 			PopAllControllersToSysPlayer();
+
+			if (ControllerID >= 0 && ControllerID < PlayerStickSettings.Length)
+			{
+				PlayerStickSettings[ControllerID] = 0;
+			}
 		}
 		// reset keyboard (must be done all together
 		else if (ctrlType == ControllerType.Keyboard || ctrlType == ControllerType.Mouse)
@@ -279,7 +284,7 @@ public class ControllerSettingFunctions : MonoBehaviour
 
 	/// <summary>
 	/// Swaps the move and aim stick elements between layouts. The lookups use the first axis maps
-	/// found on the player, and the result is written to Joysticks[0]'s map. Example: stored layout
+	/// found for the selected gamepad, and the result is written to that gamepad's map. Example: stored layout
 	/// 0 and index 1 exchange the move and aim elements; the same index as stored keeps them as
 	/// they are.
 	/// </summary>
@@ -302,10 +307,11 @@ public class ControllerSettingFunctions : MonoBehaviour
 		int aimVertActionID = ReInput.mapping.GetActionId("Aim Vertical");
 
 		// get maps, which define which axis is mapped to an action
-		ActionElementMap moveHorMap = player.controllers.maps.GetFirstAxisMapWithAction(moveHorActionID);
-		ActionElementMap moveVertMap = player.controllers.maps.GetFirstAxisMapWithAction(moveVertActionID);
-		ActionElementMap aimHorMap = player.controllers.maps.GetFirstAxisMapWithAction(aimHorActionID);
-		ActionElementMap aimVertMap = player.controllers.maps.GetFirstAxisMapWithAction(aimVertActionID);
+		Controller controller = ReInput.controllers.GetController(ControllerType.Joystick, ControllerID);
+		ActionElementMap moveHorMap = player.controllers.maps.GetFirstAxisMapWithAction(controller, moveHorActionID);
+		ActionElementMap moveVertMap = player.controllers.maps.GetFirstAxisMapWithAction(controller, moveVertActionID);
+		ActionElementMap aimHorMap = player.controllers.maps.GetFirstAxisMapWithAction(controller, aimHorActionID);
+		ActionElementMap aimVertMap = player.controllers.maps.GetFirstAxisMapWithAction(controller, aimVertActionID);
 
 		ElementAssignment newMoveHor = new ElementAssignment();
 		ElementAssignment newMoveVert = new ElementAssignment();
@@ -332,7 +338,7 @@ public class ControllerSettingFunctions : MonoBehaviour
 			return;
 		}
 
-		var gamepadMap = player.controllers.maps.GetMap(ControllerType.Joystick, player.controllers.Joysticks[0].id, 0, 0);
+		var gamepadMap = player.controllers.maps.GetMap(ControllerType.Joystick, ControllerID, 0, 0);
 
 		// set the new assignments for stick configuration
 		gamepadMap.ReplaceElementMap(newMoveHor);

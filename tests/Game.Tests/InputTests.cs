@@ -353,6 +353,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterRestoringGamepadDefaultsTheSwappedStickLayoutCanBeChosenAgain()
+        {
+            InputRig.Boot();
+            InputRig.KeyTips();
+            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            GameObject panelGo = new GameObject("ControlsPanel");
+            panelGo.SetActive(false);
+            ControllerSettingFunctions functions = panelGo.AddComponent<ControllerSettingFunctions>();
+            ControllerSettingFunctions.PlayerStickSettings[0] = 0;
+            functions.SetControllerStickConfiguration(1);
+            functions.RestoreGamepadDefaults();
+            Assert.Equal(0, PlayerPrefs.GetInt("PlayerOneStickSetting"));
+
+            // Move right, aim left again: the right stick moves.
+            functions.SetControllerStickConfiguration(1);
+            ReInputDriver.SetAxis(pad, StickRightX, 0.8f);
+            EngineDriver.RunFrame();
+            Assert.Equal(0.8f, PressureInputManager.PlayerOne.GetAxis("Move Horizontal"), 3);
+            Assert.Equal(0f, PressureInputManager.PlayerOne.GetAxis("Aim Horizontal"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void UnpluggingPlayerOnesJoystickPausesWithTheLostControllerMessageUntilItIsBack()
         {
             InputRig.Boot();
