@@ -16,6 +16,7 @@ public class CrusherBridge : MonoBehaviour {
   private int mResetTriggerHash;
 
   private int mPlayersPassed = 0;
+  private PlayerInformation mLastPlayerPassed;
 
   // because of a bug when resetting crushers!
   private void Awake() {
@@ -49,6 +50,10 @@ public class CrusherBridge : MonoBehaviour {
     // if we have both players alive, we check how many players went through the crusher.
     // The crusher is not activated after the first player passed through!
     if (PlayerInformation.BothPlayersAlive || PlayerInformation.OnePlayerAliveAndDeathCamInProgress ) {
+      if (mPlayersPassed > 0 && player == mLastPlayerPassed) {
+        return;
+      }
+      mLastPlayerPassed = player;
       mPlayersPassed++;
       if (mPlayersPassed > 1) {
         StartCoroutine(StartCrusher());

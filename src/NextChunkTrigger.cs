@@ -11,6 +11,7 @@ public class NextChunkTrigger : MonoBehaviour
 
 	// Counts how many players have entered the Trigger
 	private int playercount = 0;
+	private PlayerInformation lastPlayer;
 
 
 	void OnTriggerEnter(Collider other)
@@ -19,8 +20,11 @@ public class NextChunkTrigger : MonoBehaviour
 		{
 			// Only objects whose root has PlayerInformation count, so tagged child colliders
 			// without it are ignored.
-			if (other.transform.root.GetComponent<PlayerInformation>() != null)
+			PlayerInformation player = other.transform.root.GetComponent<PlayerInformation>();
+			// A buggy's further colliders do not count it again.
+			if (player != null && player != lastPlayer)
 			{
+				lastPlayer = player;
 				playercount++;
 			
 				// Only the first player starts the coroutine; the second entry is what the
