@@ -111,8 +111,8 @@ public class DamageArea : MonoBehaviour {
         if ( destructable != null && (dmg == null || !dmg.isInvincible()) ) {
           destructable.Destruct( DamagingRigidbody, destructable.transform.position + Random.onUnitSphere );
         }
-        else if (dmg != null && !mIgnoreDamageableList.Contains(dmg)) {
-          // The same Damageable can be added twice if several of its colliders enter.
+        else if (dmg != null && !mIgnoreDamageableList.Contains(dmg) && !mDamageablesInArea.Contains(dmg)) {
+          // Each Damageable is added once, even if several of its colliders enter.
           mDamageablesInArea.Add( dmg );
         }
       }
@@ -149,7 +149,7 @@ public class DamageArea : MonoBehaviour {
       Damageable dmg = rb.gameObject.GetComponent< Damageable >();
       if ( dmg != null ) {
         if ( mDamageablesInArea.Contains( dmg ) ) {
-          // Remove drops only one entry, so a duplicate left by a second collider keeps ticking.
+          // Each Damageable is listed once, so Remove drops it entirely.
           mDamageablesInArea.Remove( dmg );
         }
       }

@@ -68,10 +68,9 @@ public class Grinder : MonoBehaviour
 		}
 		
 		var d = c.GetComponentInParent<Damageable> ();
-		if (d != null)
+		if (d != null && !mGrindedVehicles.Contains (d))
 		{
-			// A vehicle with several colliders is added once per collider, so it takes damage once
-			// per entry.
+			// A vehicle with several colliders is added once, so it takes damage once per tick.
 			mGrindedVehicles.Add (d);
 			var rb = d.GetComponent<Rigidbody>();
 			if (rb != null)
