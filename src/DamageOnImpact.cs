@@ -72,7 +72,7 @@ public class DamageOnImpact : MonoBehaviour {
 
 
       // blocked ram damage between players.
-      if (otherRb.CompareTag("player") && ownRb.CompareTag("player") ) {
+      if (otherRb.CompareTag("player") && ownRb != null && ownRb.CompareTag("player") ) {
         return;
       }
 

@@ -248,6 +248,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CrashingIntoAStaticDamageableHurtsIt()
+        {
+            VehicleWorld.Fresh();
+            VehicleWorld.Spawn(false);
+            PlayerInformation info = PlayerInformation.playerOne;
+            Rigidbody rb = info.GetComponent<Rigidbody>();
+            rb.useGravity = false;
+            Damageable crate = VehicleWorld.Enemy("Crate", info.transform.position + new Vector3(0f, 0.6f, 6f), new Vector3(2f, 1f, 3f), 100f);
+            crate.gameObject.SetActive(false);
+            DamageOnImpact impact = crate.gameObject.AddComponent<DamageOnImpact>();
+            impact.ImpactVelocityThreshold = 5f;
+            impact.DamageFactor = 1f;
+            crate.gameObject.SetActive(true);
+            rb.velocity = info.transform.forward * 20f;
+            EngineDriver.RunSeconds(0.3f);
+
+            Assert.True(crate.Health < 100f);
+            VehicleWorld.AssertNoExceptions();
+        }
+
+        [Fact]
         public void WhenTheLastPlayerDiesTheGameEndsInTheFailMenu()
         {
             // The first level as the host builds it (HUD, pause menu, kill camera), played alone.
