@@ -374,7 +374,7 @@ public class DamagingBullet : MonoBehaviour
                 DetachTrails();
             }
 
-            if(tForwardVelocity < 0.2)
+            if(tForwardVelocity < 0.2 && !mDecaying)
             {
                 Decay();
             }
