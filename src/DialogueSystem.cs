@@ -167,6 +167,7 @@ public class DialogueSystem : MonoBehaviour
 
         // Skips the slide-in when the portrait is already up, so consecutive lines don't bounce
         // it.
+        DialogueImage.rectTransform.DOKill();
         if (DialogueImage.rectTransform.anchoredPosition.y != -10f)
         {
             DialogueImage.rectTransform.DOKill();
