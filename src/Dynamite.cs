@@ -78,7 +78,9 @@ public class DynaMite : MonoBehaviour
         PowerUp powerUp = null;
         if(PlayerInformation.PlayerOneAlive) {
             powerUp = PlayerInformation.playerOne.gameObject.GetComponent<PowerUp>();
-        } else if(PlayerInformation.PlayerTwoAlive) {
+            if ((bool)powerUp && powerUp.Params.PUType == PowerUp.PowerUpType.LoveRay) return true;
+        }
+        if(PlayerInformation.PlayerTwoAlive) {
             powerUp = PlayerInformation.playerTwo.gameObject.GetComponent<PowerUp>();
         }
         return ((bool)powerUp && powerUp.Params.PUType == PowerUp.PowerUpType.LoveRay);
