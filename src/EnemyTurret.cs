@@ -198,10 +198,10 @@ public class EnemyTurret : MonoBehaviour
                 dirT = 0.9f * dirT + 0.1f * dir;
             }
 
-            currentRotation = Vector3.Angle(dirRef, dirT);
-            // The angle is measured from the reference forward, not from the current rotation, so
-            // the step size depends on how far the aim is from that reference.
-            if (currentRotation < Time.deltaTime * RotationSpeed)
+            currentRotation = Vector3.Angle(transform.forward, dirT);
+            // The angle is measured from the current facing, so the step size depends on how far
+            // the turret still has to turn.
+            if (currentRotation <= Time.deltaTime * RotationSpeed)
             {
                 transform.rotation = Quaternion.LookRotation(dirT, ReferenceBody.TransformDirection(ReferenceVectorUp));
             }
