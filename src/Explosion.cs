@@ -43,6 +43,7 @@ public class Explosion : MonoBehaviour
     private SphereCollider mCollider;
 
     private List<Damageable> mAlreadyDamaged = new List<Damageable>();
+    private List<Rigidbody> mAlreadyPushed = new List<Rigidbody>();
 
 
     private void OnDisable()
@@ -56,6 +57,7 @@ public class Explosion : MonoBehaviour
 
         countHit = false;
         mAlreadyDamaged.Clear();
+        mAlreadyPushed.Clear();
     }
 
     private void OnEnable()
@@ -136,9 +138,10 @@ public class Explosion : MonoBehaviour
                 rb.AddExplosionForce(ExplosionForce, transform.position, ExplosionDiameter, UpwardsModifier,
                     ExplosionForceMode);
             }
-            else if (alreadyHit == false)
+            else if (mAlreadyPushed.Contains(rb) == false)
             {
                 alreadyHit = true;
+                mAlreadyPushed.Add(rb);
                 // Shields get a quarter of the force.
                 if (col.CompareTag("playerShield"))
                 {
