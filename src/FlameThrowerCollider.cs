@@ -74,10 +74,10 @@ public class FlameThrowerCollider : MonoBehaviour
 
     public void SetRapiFireProperties(bool active)
     {
-        // Each call multiplies the current scale, so calls must alternate true and false; 1.5 ×
-        // 0.75 inverts 0.75 × 1.5.
+        // Each call multiplies the current scale, so calls must alternate true and false; the
+        // false factors invert the true ones.
         Vector3 rapiFireScale = (active == false
-            ? new Vector3(0.75f, 1.5f, 1)
+            ? new Vector3(1.0f / 1.5f, 1.0f / 0.75f, 1)
             : new Vector3(1.5f, 0.75f, 1));
 
         transform.localScale = new Vector3(transform.localScale.x * rapiFireScale.x,
