@@ -29,6 +29,7 @@ public class FlashEffect : MonoBehaviour
     private Color mCurrenBaseColor;
     private float mFlashLerpFactor = 1;
     private float currentFlashSpeed = 2;
+    private Coroutine mInvulRoutine;
 
     private IEnumerator Start()
     {
@@ -136,12 +137,16 @@ public class FlashEffect : MonoBehaviour
     public void SetInvulEffect(bool active)
     {
         // Stops any earlier invulnerability loop before starting a new one or ending the effect.
-        StopAllCoroutines();
+        if (mInvulRoutine != null)
+        {
+            StopCoroutine(mInvulRoutine);
+            mInvulRoutine = null;
+        }
         StopFlashing();
 
         if (active)
         {
-            StartCoroutine(InvulEffect_CR());
+            mInvulRoutine = StartCoroutine(InvulEffect_CR());
         }
     }
 
