@@ -25,14 +25,10 @@ public class FollowingUI : MonoBehaviour
 			return;
 		}
 
-		float CalcCanvasWidth 	= mCanvasTransform.sizeDelta.x;
-		float CalcCanvasHeight	= mCanvasTransform.sizeDelta.y;
-		// Screen pixels are divided by the reference resolution and then scaled by the canvas
-		// size, e.g. screen x 960 with a reference width of 1920 lands at half the canvas width.
-		float CalcCanvasXPosRelative	= Camera.main.WorldToScreenPoint(FollowTarget.position).x / mCanvas.referenceResolution.x;
-		float CalcCanvasYPosRelative	= Camera.main.WorldToScreenPoint(FollowTarget.position).y / mCanvas.referenceResolution.y;
-
-		Vector3 CalculatePosition = new Vector3(CalcCanvasWidth * CalcCanvasXPosRelative, CalcCanvasYPosRelative * CalcCanvasHeight);
+		// On the console's screen-space overlay canvas a RectTransform's world position is in screen
+		// pixels, whatever the canvas scaler's reference resolution or scale factor.
+		Vector3 ScreenPosition = Camera.main.WorldToScreenPoint(FollowTarget.position);
+		Vector3 CalculatePosition = new Vector3(ScreenPosition.x, ScreenPosition.y);
 
 		mMyTransform.position = CalculatePosition;
 	}
