@@ -516,6 +516,7 @@ public class GameConsole : MonoBehaviour {
                 autokillEnemiesEffect.SetActive(false);
             }
             StopCoroutine(autokillEnemiesCR);
+            autokillEnemiesCR = null;
             Output("<color=#00ff00>Wrath of Zeus cheat deactivated!</color>");
         }
         else
