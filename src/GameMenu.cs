@@ -90,6 +90,7 @@ public class GameMenu : MonoBehaviour
 
 	void OnEnable()
 	{
+		setFocus(true);
 		// Resume is disabled after the track ends, when both players are dead, or while a death
 		// cam runs with one player down.
 		if (PlayerInformation.FinishedTrack || PlayerInformation.BothPlayersDead ||
@@ -108,8 +109,8 @@ public class GameMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removes the button from MenuPoints, so indices shift; mCurrentMenuPoint is not adjusted and
-	/// may point past the end or at another entry.
+	/// Removes the button from MenuPoints, so indices shift; mCurrentMenuPoint is reset to the
+	/// first entry, where the selector is placed.
 	/// </summary>
 	public void DisableButton(GameObject button)
 	{
@@ -131,6 +132,7 @@ public class GameMenu : MonoBehaviour
 		var list = new System.Collections.Generic.List<RectTransform>(MenuPoints);
 		list.Remove(menuPoint);
 		MenuPoints = list.ToArray();
+		mCurrentMenuPoint = 0;
 		menuPoint.GetComponent<Text>().color = Color.gray;
 		// Fails if every menu point has been removed.
 		Selection.position = MenuPoints[0].position;

@@ -443,6 +443,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReducingTheDifficultyToEasyPutsTheSelectionBackOnResume()
+        {
+            StartLevel(difficulty: 1);
+            GameMenuInput menu = GameMenuInput.instance;
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            MenuDown();
+            Assert.Equal("2_ReduceDifficulty", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal(0, ProfileDataManager.Instance.GetProfileDifficulty());
+            // The greyed-out point is gone and the selector sits on Resume; Submit resumes.
+            Assert.Equal(4, menu.gameMenu.MenuPoints.Length);
+            Assert.Equal("0_Resume", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.False(GameMenu.Open);
+            Assert.False(menu.ConfirmationDialog.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void CullingShowsTheBucketsInViewAndHidesThemBehind()
         {
             StartLevel();
