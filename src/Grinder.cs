@@ -53,6 +53,9 @@ public class Grinder : MonoBehaviour
 
 	public void OnEnable()
 	{
+		mGrindedVehicles.Clear ();
+		mGrindedVehiclesRb.Clear ();
+		mGrinding = false;
 		StartCoroutine (DamageVehicles ());
 	}
 
