@@ -800,7 +800,7 @@ public class HighscoreGUI : MonoBehaviour
                     jumpedToLower = true;
                     // Wrapping from the top row to the last filled row jumps straight there with
                     // no animation, so the selector does not sweep across the whole list.
-                    ListSelectorOnID = entriesActuallyInList - 1;
+                    ListSelectorOnID = Mathf.Max(0, entriesActuallyInList - 1);
                 }
             }
             updateSelection(jumpedToLower);
