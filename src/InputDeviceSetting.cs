@@ -33,6 +33,12 @@ public class InputDeviceSetting : AbstractSetting
 		GetAllConnectedDevices();
 	}
 
+	void OnDestroy()
+	{
+		ReInput.ControllerConnectedEvent -= OnControllerConnected;
+		ReInput.ControllerDisconnectedEvent -= OnControllerDisconnected;
+	}
+
 
 	void Start()
 	{
@@ -95,6 +101,7 @@ public class InputDeviceSetting : AbstractSetting
 		if (mCurrentSetting >= Settings.Length)
 		{
 			SetCurrentSetting(0);
+			OnSwitchInput.Invoke(mConnectedDevices[mCurrentSetting].Type, mConnectedDevices[mCurrentSetting].Id);
 		}
 
 		SetTextWrapper(Settings[mCurrentSetting]);
