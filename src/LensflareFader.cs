@@ -28,9 +28,10 @@ public class LensflareFader : MonoBehaviour
     {
         // Camera.current is the camera now rendering, so in edit mode this follows the scene view
         // camera.
-        if(Camera.current != null)
+        Camera cam = Camera.current != null ? Camera.current : Camera.main;
+        if(cam != null)
         {
-            float dist = Vector3.SqrMagnitude(Camera.current.transform.position - this.transform.position);
+            float dist = Vector3.SqrMagnitude(cam.transform.position - this.transform.position);
             // Squared distances avoid a square root except in the fade band between the two
             // distances.
             if(dist < maxFadeDistSq)
