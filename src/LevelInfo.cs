@@ -259,7 +259,10 @@ public class LevelInfo : MonoBehaviour
 	/// <param name="frontback">Frontback expression of player postion.</param>
 	public float getDeathPlaneYCoordinate(float frontback) {
 		// Picks the active key with the greatest FrontBack that is still strictly below the given
-		// frontback. The active key list must not be empty, or the fallback index 0 throws.
+		// frontback. With no active key it returns float.MinValue, like DeathPlaneYCoordinate.
+		if (ResetKey.sActiveResetKeys.Count == 0) {
+			return float.MinValue;
+		}
 		int selectedKeyIndex = -1;
 		for (int i = 0; i < ResetKey.sActiveResetKeys.Count; i++) {
 			if (ResetKey.sActiveResetKeys[i].FrontBack < frontback) {
@@ -415,7 +418,7 @@ public class LevelInfo : MonoBehaviour
 		float playerFrontBack = PlayerInformation.LowestPlayerFrontback;
 		// A LowestPlayerFrontback of -1 or below is taken to mean there is no usable position, and
 		// the current key is kept.
-		if (playerFrontBack > -1) {
+		if (playerFrontBack > -1 && ResetKey.sActiveResetKeys != null && ResetKey.sActiveResetKeys.Count > 0) {
 			mCurrentResetKey = DetermineCurrentResetKey(playerFrontBack);
 			if (oldResetKey != mCurrentResetKey) {
 				// This logs only when the nearest key changes, not every frame.
@@ -710,7 +713,14 @@ public class LevelInfo : MonoBehaviour
 						// row.
 						Vector2 respawnMapPos = new Vector2(0.5f, lastValidPos.y);
 						Vector3 dir = Sectormap.instance.TrackDirectionAtPosition(respawnMapPos);
-						player.transform.position = Sectormap.instance.SectormapToWorld(respawnMapPos)+ Vector3.up * (DeathPlaneYCoordinate + ResetYOffset)// player death position can't be raised by just setting its y coordinate -> raise the death plane instead
+						float respawnPlaneY = 0;
+						if (ResetKey.sActiveResetKeys != null && ResetKey.sActiveResetKeys.Count > 0 && mCurrentResetKey != null) {
+							respawnPlaneY = mCurrentResetKey.DeathPlaneYCoordinate;
+							if (mCurrentResetKey.AddYCoordinateOfGameObject) {
+								respawnPlaneY += mCurrentResetKey.transform.position.y;
+							}
+						}
+						player.transform.position = Sectormap.instance.SectormapToWorld(respawnMapPos)+ Vector3.up * (respawnPlaneY + ResetYOffset)// player death position can't be raised by just setting its y coordinate -> raise the death plane instead
 																					+ dir.normalized * RespawnForwardOffset;
 						player.transform.rotation = Quaternion.LookRotation(dir, Vector3.up);
 					}
