@@ -55,14 +55,15 @@ public class LostControllerCanvas : GenericSingletonBehaviour<LostControllerCanv
 
     /// <summary>
     /// Time scale saved when a dialog opens and put back on hide. Opening a second pausing dialog
-    /// before hiding the first overwrites it with 0, so the game stays frozen after hiding.
+    /// before hiding the first keeps the value saved by the first.
     /// </summary>
     float timescaleBefore = 1.0f;
     public void ShowLostControllerMessage(int playerNumber)
     {
         // Unlike the other dialogs this one does not save cursor visibility, so hiding it restores
         // whatever value was saved last.
-        timescaleBefore = Time.timeScale;
+        if (!LostControllerDialogue.gameObject.activeSelf && !SignInDialogue.gameObject.activeSelf)
+            timescaleBefore = Time.timeScale;
         Time.timeScale = 0; // to stop the game
         LostControllerDialogue.gameObject.SetActive(true);
         string t = GenericSingletonBehaviour<LocalizationManager>.Instance.GetLocalizedString(StringIdentifier.UI_ControllerDisconnect);
@@ -118,7 +119,8 @@ public class LostControllerCanvas : GenericSingletonBehaviour<LostControllerCanv
 
     private void ShowSignInDialogueBox(UnityEngine.Events.UnityAction signInButtonAction, UnityEngine.Events.UnityAction continueButtonAction)
     {
-        timescaleBefore = Time.timeScale;
+        if (!LostControllerDialogue.gameObject.activeSelf && !SignInDialogue.gameObject.activeSelf)
+            timescaleBefore = Time.timeScale;
         Time.timeScale = 0; // to stop the game
 
         // Existing listeners are removed first, so reopening the dialog does not run older
