@@ -120,11 +120,11 @@ public class Magnet : MonoBehaviour, ICooldown
 					float distance = Vector3.Distance( targetPosition, vc.transform.position );
 					float factor = MagnetForce;
 					// Full force within 20 units; beyond that it falls off, e.g. at 30 it is
-					// MagnetForce / 10. Between 20 and 21 the division raises the force above
-					// MagnetForce.
+					// MagnetForce / 10. Between 20 and 21 the divisor is held at 1 so the force
+					// never exceeds MagnetForce.
 					if (distance > 20)
 					{
-						factor /= distance - 20;
+						factor /= Mathf.Max (1f, distance - 20);
 					}
 					else if (distance < 1)
 					{
