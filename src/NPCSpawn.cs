@@ -148,6 +148,11 @@ public class NPCSpawn : MonoBehaviour
 		{
 			DisableCollider();
 		}
+		else if (SpawningScript == "spawn_convoy" && EnemyCount > 1)
+		{
+			DisableCollider();
+			StartCoroutine(DeactivateDelayed(0.2f * (EnemyCount - 1)));
+		}
 		else
 		{
 			gameObject.SetActive(false);
@@ -400,6 +405,13 @@ public class NPCSpawn : MonoBehaviour
 			ApplyMovementKeys(instance, behaviourPrefab, gap);
 		}
 		yield return null;
+	}
+
+	private IEnumerator DeactivateDelayed(float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		yield return null;
+		gameObject.SetActive(false);
 	}
 
 	void DisableCollider()

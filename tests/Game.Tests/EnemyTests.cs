@@ -148,6 +148,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AConvoySpawnThatSwitchesItselfOffStillSendsTheWholeConvoy()
+        {
+            PlayerInformation player = World();
+            GameObject behaviour = Enemies.Behaviour("convoy", 0.4f, 0.2f, 0f);
+            NPCSpawn spawn = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(Enemies.Vehicle(), behaviour), new Vector3(5f, 0f, 100f), Quaternion.identity).GetComponent<NPCSpawn>();
+            spawn.SpawningScript = "spawn_convoy";
+            spawn.EnemyCount = 3;
+            spawn.DisableColliderOnly = false;
+            int spawned = 0;
+            spawn.PublicOnSpawnEvent += who => spawned++;
+            EngineDriver.RunFrames(2);
+            Move(player, new Vector3(0f, 0f, 110f));
+            EngineDriver.RunSeconds(1f);
+
+            Assert.Equal(3, spawned);
+            Assert.False(spawn.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheDistributionSystemPlacesALevelsSpawnsFromItsSeedAndRampsTheirDifficulty()
         {
             PlayerInformation player = World();
