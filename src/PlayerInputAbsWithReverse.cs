@@ -234,8 +234,8 @@ public class PlayerInputAbsWithReverse : PlayerInputAbs
                 if (stickMagnitude > 0.01f)
                 {
 
-                    // Between a dot of 0 and -0.75 the stick points sideways or slightly back; the
-                    // car turns at full lock with MinThrottle instead of braking.
+                    // Between a dot of 0 and -0.75 times the stick magnitude the stick points sideways
+                    // or slightly back; the car turns at full lock with MinThrottle instead of braking.
                     if (fowardDot > 0.0f)
                     {
                         mVehicleControler.Brake(false);
@@ -243,7 +243,7 @@ public class PlayerInputAbsWithReverse : PlayerInputAbs
                         mVehicleControler.Steer(rightDot, false);
                         Debug.DrawLine(mVehicleControler.gameObject.transform.position, mVehicleControler.gameObject.transform.position + (Vector3) stickWS * 2.0f, Color.green, 0, false);
                     }
-                    else if (fowardDot < -0.75f)        // only brake when clearly aiming backwards
+                    else if (fowardDot < -0.75f * stickMagnitude)        // only brake when clearly aiming backwards
                     {
                         mVehicleControler.Brake(true);
                         mVehicleControler.Accelerate(false);
