@@ -69,8 +69,11 @@ public class PowerupGUI : MonoBehaviour
     {
         // Must run before any fade so the baseline is the configured level, not one already
         // lowered by a fade.
-        instance.audioMixer.GetFloat("ScoreVolume", out musicVolume);
-        instance.audioMixer.GetFloat("PowerupVolume", out powerupVolume);
+        if(instance.audioMixer != null)
+        {
+            instance.audioMixer.GetFloat("ScoreVolume", out musicVolume);
+            instance.audioMixer.GetFloat("PowerupVolume", out powerupVolume);
+        }
         powerupAudioSource = GetComponent<AudioSource>();
         powerupAudioSource.loop = true;
         // Assigns rather than adds, so any handler previously set on these delegates is replaced.
