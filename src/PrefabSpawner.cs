@@ -18,9 +18,9 @@ public class PrefabSpawner : MonoBehaviour
         var obj = Instantiate(prefab, transform.position, transform.rotation);
         if (setParent)
         {
-            // With false, the world pose from Instantiate is reused as the local pose under the
+            // With true, the world pose from Instantiate is kept when moving under the
             // parent.
-            obj.transform.SetParent(transform.parent, false);
+            obj.transform.SetParent(transform.parent, true);
         }   
         Destroy(this.gameObject);
     }
