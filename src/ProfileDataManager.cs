@@ -517,15 +517,14 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
 	/// </summary>
 	/// <param name="index"></param>
 	public void CreateProfileIfEmpty (int index){
-		// Data is checked at the given index, but the new profile is stored at
-		// CurrentProfileIndex. The two only match if index is the selected slot.
+		// Data is checked at the given index, and the new profile is stored at that same index.
 		if (Data[index] == null) {
 			// make a new profile, as said in the GUI
 			FlatBuffers.FlatBufferBuilder b = new FlatBuffers.FlatBufferBuilder(1);
 			b.ForceDefaults = true;
 			FlatBuffers.Offset<ProfileData> profile = CreateEmptyProfileData(b);
 			ProfileData.FinishProfileDataBuffer(b, profile);
-			Data[CurrentProfileIndex] = ProfileData.GetRootAsProfileData(b.DataBuffer);
+			Data[index] = ProfileData.GetRootAsProfileData(b.DataBuffer);
 		}
 	}
 
