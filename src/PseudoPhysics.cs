@@ -36,6 +36,6 @@ public class PseudoPhysics : MonoBehaviour
         //simulate angular velocity
         transform.rotation = Quaternion.Slerp(transform.rotation, transform.rotation * _angularVelocityQuat, Time.deltaTime);
         //undo centerof mass translation
-        transform.position += centerOfMass;
+        transform.position += transform.TransformDirection(_centerOfMass);
     }
 }
