@@ -128,6 +128,7 @@ public class RopeRenderer : MonoBehaviour {
     }
 
     void OnDisable() {
+        mLineNodeTransforms.Remove(mConnectedTarget);
         mConnectedTarget = null;
         StopAllCoroutines();
         // A disable during Decay stops that coroutine, so the cleanup it would have done runs here
