@@ -126,12 +126,12 @@ public class Sectormap : MonoBehaviour
         if (sectormapY1 < sectormapY2 && sectormapY1 >= 0 && sectormapY2 >= 0)
         {
             // About 250 samples per full track length, e.g. a y span of 0.2 gives 50 steps. A span
-            // under 1/250 gives no steps and a distance of 0. The loop stops before i == steps, so
-            // the last slice up to y2 is not added.
+            // under 1/250 gives no steps and a distance of 0. The loop runs through i == steps, so
+            // the last slice up to y2 is added.
             int steps = (int)((sectormapY2 - sectormapY1) * 250);
             Vector2 checkPos = new Vector2(0.5f, sectormapY1);
             Vector3 lastWorldPos = SectormapToWorld(checkPos);
-            for (int i = 1; i < steps; i++)
+            for (int i = 1; i <= steps; i++)
             {
                 checkPos = new Vector2(0.5f, sectormapY1 + (sectormapY2 - sectormapY1) * i / steps);
                 Vector3 tempWorldPos = SectormapToWorld(checkPos);
@@ -214,7 +214,7 @@ public class Sectormap : MonoBehaviour
 
         // The cache may be serialized empty or null; a fresh cache of null slots lets sectors be
         // built lazily below.
-        if (mSectorList == null)
+        if (mSectorList == null || mSectorList.Count == 0)
         {
             RenewSectorCache();
         }
@@ -549,7 +549,7 @@ public class Sectormap : MonoBehaviour
             float currentSectorLength = actSector.sectorLength;
 
             //if actSector covers the actual length of the trackLength we know, we have found the sector
-            if (tempLength + currentSectorLength > actTrackLength)
+            if (tempLength + currentSectorLength >= actTrackLength)
             {
                 return actSector;
             }

@@ -203,6 +203,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SectorMapDistanceAlongTheTrackCoversTheWholeSpan()
+        {
+            EngineDriver.Reset();
+            Sectormap map = new GameObject("Sectormap").AddComponent<Sectormap>();
+            for (int z = 0; z <= 500; z += 10)
+            {
+                map.LeftSplineList.Add(new Vector3(-20f, 0f, z));
+                map.RightSplineList.Add(new Vector3(20f, 0f, z));
+            }
+            Assert.Equal(500f, map.TotalMapLength, 1);
+            // The endless complete screen's distance: from the start to the furthest progress.
+            Assert.Equal(250f, map.getWorldCoordinateDistanceBetweenPoints(0f, 0.5f), 1);
+            // A span of one sample step.
+            Assert.Equal(3f, map.getWorldCoordinateDistanceBetweenPoints(0.5f, 0.506f), 1);
+            // The whole track.
+            Assert.Equal(500f, map.getWorldCoordinateDistanceBetweenPoints(0f, 1f), 1);
+        }
+
+        [Fact]
         public void EndCheckpointRanksPaysSavesAndOpensTheCompleteScreen()
         {
             StartLevel();
