@@ -480,8 +480,7 @@ public class SettingsPanel : MonoBehaviour
 
     /// <summary>
     /// This shows the chosen group and hides the current one, then resets the selection to row 0 of
-    /// the new group. The Select(false) call indexes the new group with the old row index, so the
-    /// new group needs at least that many rows.
+    /// the new group. The current row of the old group is deselected before the switch.
     /// </summary>
     public void SwitchToAlternativePanel(int index)
     {
@@ -493,13 +492,13 @@ public class SettingsPanel : MonoBehaviour
 
             SettingGroups[mCurrentSettingsGroup].ScrollArea.verticalScrollbar.gameObject.SetActive(false);
             SettingGroups[mCurrentSettingsGroup].ScrollArea.gameObject.SetActive(false);
+            SettingGroups[mCurrentSettingsGroup].settings[mCurrentSetting].Select(false);
 
             mCurrentSettingsGroup = index;
 
             _currentScrollbar = SettingGroups[mCurrentSettingsGroup].ScrollBar;
 
             // Absolute selection change
-            SettingGroups[mCurrentSettingsGroup].settings[mCurrentSetting].Select(false);
             mCurrentSetting = 0;
             SettingGroups[mCurrentSettingsGroup].settings[mCurrentSetting].Select(true);
 
@@ -514,8 +513,7 @@ public class SettingsPanel : MonoBehaviour
         yield return null;
         if (!SettingGroups[mCurrentSettingsGroup].settings[0].gameObject.activeSelf)
         {
-            mCurrentSetting = GetNextAvailableSetting(0, true);
-            MoveToIndex(mCurrentSetting);
+            MoveToIndex(GetNextAvailableSetting(0, true));
         }
     }
 
