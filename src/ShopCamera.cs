@@ -89,7 +89,7 @@ public class ShopCamera : MonoBehaviour
                 transform.position = BistroCameraPosition.position;
                 transform.rotation = BistroCameraPosition.rotation;
                 SetFocalTransform();
-                Garage.CloseShop();
+                UnlockBistroInput();
             }
         }
     }
