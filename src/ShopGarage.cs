@@ -1037,6 +1037,8 @@ public class ShopGarage : MonoBehaviour
 			{
 				if (extraComparableStats[i] != null)
 				{
+					s1valid = false;
+					s2valid = false;
 					for (int j = 0; j < extraComparableStats[i].Length; ++j)
 					{
 						if (extraComparableStats[i][j].ToLower().Equals(s1.ToLower()))
@@ -1048,12 +1050,16 @@ public class ShopGarage : MonoBehaviour
 							s2valid = true;
 						}
 					}
+					if (s1valid && s2valid)
+					{
+						return true;
+					}
 				}
 			}
 		}
 
-		// True only when both names occur in the table; they need not be in the same row.
-		return s1valid ? s2valid : false;
+		// True only when both names occur in the same row of the table.
+		return false;
 	}
 
     void UpdateBuggyStatGUI( ShopItem selectedItem )
