@@ -134,6 +134,6 @@ public class SlotMachineSelector : MonoBehaviour
 	{
 		inputLock = true;
 		yield return new WaitForSeconds(selectionDelayTime);
-		inputLock = false;
+		inputLock = IsSlotSelected;
 	}
 }
