@@ -356,6 +356,14 @@ public class SlotMachineUI : MonoBehaviour
 				DOVirtual.DelayedCall(.8f, delegate { OnCloseSlotMachine(); }, false);
 			}
 		}
+		else if(!SlotMachineManager.IsPlayerActive(1))
+		{
+			Debug.Log("Skipping Slotmachine Singleplayer");
+			if(_playerWantsToSkip == 2)
+			{
+				DOVirtual.DelayedCall(.8f, delegate { OnCloseSlotMachine(); }, false);
+			}
+		}
 		else
 		{
 			Debug.LogError("Skipping Slotmachine with unhandled conditions");

@@ -253,6 +253,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InCoopWithPlayerOneDeadPlayerTwosSkipClosesTheMachine()
+        {
+            LoadEndlessTrack(coop: true);
+            SlotMachineManager machine = UnityEngine.Object.FindObjectOfType<SlotMachineManager>();
+            BarnBehaviour barn = UnityEngine.Object.FindObjectOfType<BarnBehaviour>();
+            PressureInputManager.PlayerTwo.controllers.AddController(ReInputDriver.ConnectJoystick("XInput Gamepad"), true);
+            PlayerInformation.playerOne.GetComponent<Damageable>().Die(Damageable.DamageType.enemy, false, false);
+            EngineDriver.RunSeconds(3f);
+            PlaceAt(PlayerInformation.playerTwo, barn.transform.position + new Vector3(0, 0.5f, -2));
+            EngineDriver.RunSeconds(4.5f);
+            Assert.True(SlotMachineManager.SlotMachinUIInProgress);
+
+            // Player two, alone alive, stops the reels and skips: the machine closes.
+            ReInputDriver.PressAction("Submit", 1);
+            EngineDriver.RunSeconds(12f);
+            ReInputDriver.PressAction("Cancel", 1);
+            EngineDriver.RunSeconds(2f);
+            Assert.False(SlotMachineManager.SlotMachinUIInProgress);
+            Assert.False(machine.SlotMachineUI.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void CountdownFreezesTimeCountsDownAndStartsAWaveOfEnemiesByWaveAndDifficulty()
         {
             LoadEndlessTrack(false);
