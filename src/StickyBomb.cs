@@ -8,6 +8,7 @@ public class StickyBomb : MonoBehaviour {
     public string[] StickToTags;
     private float RemainingTime;
     private bool IsSticking;
+    private Damageable StuckDamageable;
     [HideInInspector]
     public Damageable.DamageType StickyBombOwner;
 
@@ -45,6 +46,10 @@ public class StickyBomb : MonoBehaviour {
             explosion.ExplosionOwner = StickyBombOwner;
         }
        
+        if (StuckDamageable != null) {
+            StuckDamageable.mOnDeath.RemoveListener(OnDamageableDied);
+            StuckDamageable = null;
+        }
         gameObject.Recycle();
     }
 
@@ -78,6 +83,7 @@ public class StickyBomb : MonoBehaviour {
                         // The listener lets the bomb fall off instead of vanishing with the dying
                         // object.
                         damageable.mOnDeath.AddListener(OnDamageableDied);
+                        StuckDamageable = damageable;
                     }
 
                     break;
@@ -95,6 +101,10 @@ public class StickyBomb : MonoBehaviour {
         }
 
 
+        if (StuckDamageable != null) {
+            StuckDamageable.mOnDeath.RemoveListener(OnDamageableDied);
+            StuckDamageable = null;
+        }
         transform.SetParent(null);
         IsSticking = false;
 

@@ -207,6 +207,10 @@ namespace Game.Tests
             EngineDriver.RunSeconds(2f);
             Assert.Equal(80f, wall.Health);
             Assert.Null(Object.FindObjectOfType<StickyBomb>());
+            // The enemy's later death no longer calls the blown-up bomb.
+            wall.Die(Damageable.DamageType.playerOne);
+            EngineDriver.RunFrames(2);
+            VehicleWorld.AssertNoExceptions();
 
             // The underbody blast throws the buggy up and hurts and pushes the enemies around it.
             Object.Destroy(wall.gameObject);
