@@ -30,11 +30,11 @@ public class TeslaCharge : MonoBehaviour
 
     void OnEnable()
     {
-        // Pooled reuse: timers and target reset here, but mTargets keeps entries from the previous
-        // life until they leave or are destroyed.
+        // Pooled reuse: timers, target and mTargets reset here.
         mTickTime = 0;
         mLifetime = 0;
         mTarget = null;
+        mTargets.Clear();
 
     }
 
