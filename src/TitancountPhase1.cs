@@ -249,6 +249,10 @@ public class TitancountPhase1 : MonoBehaviour
 	/// </summary>
 	private void Stun()
 	{
+		if (mPhaseDone)
+		{
+			return;
+		}
 		mStunned = true;
 		// Cleared by hand because StopAllCoroutines never runs the routine's own cleanup.
 		mShootingRoutine = null;
@@ -280,6 +284,7 @@ public class TitancountPhase1 : MonoBehaviour
 
 		yield return new WaitForSeconds(StunnedTime);
 
+		TitancountAnimator.SetBool("stunned", false);
 		mStunned = false;
 		OverflashEffect.SetActive(false);
 		ShieldCollider.SetActive(true);

@@ -871,6 +871,11 @@ namespace Game.Tests
             Assert.All(pipe.SteamFountains, f => Assert.True(f.gameObject.activeSelf));
             body.Damage(310f, Damageable.DamageType.playerOne);
             Assert.Equal(590f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            // Steam met again on its escape neither stuns it nor lets a hit switch the track again.
+            p1.InsideSteam = false;
+            p1.InsideSteam = true;
+            body.Damage(10f, Damageable.DamageType.playerOne);
+            Assert.Equal(590f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
             TitancountPhase2 p2 = p1.Phase2;
             EngineDriver.RunSeconds(2f);
             Assert.True(p1 == null);
