@@ -289,6 +289,11 @@ public class TitancountPhase2 : MonoBehaviour
 
 	private void PowerLaneUpdate()
 	{
+		if(mPhaseDone)
+		{
+			return;
+		}
+
 		bool oldPowerState = mPowerState;
 
 		if(RailIndex == 0)
@@ -433,6 +438,8 @@ public class TitancountPhase2 : MonoBehaviour
 		
 		mRetreatingInProgress = false;
 		mRetreatCr = null;
+
+		PowerLaneUpdate();
 	}
 
 	private IEnumerator RockDropCR()

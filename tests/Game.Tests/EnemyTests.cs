@@ -906,6 +906,10 @@ namespace Game.Tests
             // Down to a third, it escapes too; the third factory takes over and the last phase comes.
             p2.GetComponent<Damageable>().Damage(300f, Damageable.DamageType.playerOne);
             Assert.Equal(290f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            // A power cut while it escapes leaves it shielded: a further hit changes nothing.
+            Enemies.PowerBox(0).DisablePowerOnLane();
+            p2.GetComponent<Damageable>().Damage(10f, Damageable.DamageType.playerOne);
+            Assert.Equal(290f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
             EngineDriver.RunSeconds(2.5f);
             Assert.True(factories[2].gameObject.activeSelf);
             Assert.True(TitancountPhase3.instance.gameObject.activeInHierarchy);
