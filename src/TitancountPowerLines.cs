@@ -62,6 +62,10 @@ public class TitancountPowerLines : MonoBehaviour
 		{
 			TitancountPowerSupply.instance.OnPowerChange -= PlayRailPowerOnAudio;
 		}
+		// Disabling stops running coroutines, so their handles are cleared here.
+		mLeftFlicker 												= null;
+		mMiddleFlicker 												= null;
+		mRightFlicker 												= null;
 	}
 	
 	private void UpdatePower()
