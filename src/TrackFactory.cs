@@ -229,6 +229,8 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
                 {
                     // The rotated direction is written back into the arrow's data, so appending
                     // the same tile object twice would rotate it twice.
+                    if (tileArrows.ArrowList[i] == null)
+                        continue;
                     tileArrows.ArrowList[i].data.CamDirection = Quaternion.AngleAxis(tile.transform.rotation.eulerAngles.y, Vector3.up) * tileArrows.ArrowList[i].data.CamDirection;
                     if(tileArrows.ArrowList[i] != null)
                         AppendExistingArrow(tileArrows.ArrowList[i].gameObject);                    
@@ -516,6 +518,8 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
         {
             for (int i = 0; i < arrowList.ArrowList.Length; i++)
             {
+                if (arrowList.ArrowList[i] == null)
+                    continue;
                 arrowList.ArrowList[i].transform.SetParent(tile.transform);
                 mCurrentArrows.Remove(arrowList.ArrowList[i].gameObject);
             }

@@ -976,6 +976,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATrackTileWithAnEmptySlotInItsCameraArrowListIsStillLaid()
+        {
+            World(false);
+            new GameObject("CameraArrowManager").AddComponent<CameraArrowManager>();
+            GameObject straight = EndlessPrefabs.MakeStraightTile();
+            straight.AddComponent<CamArrowList>().ArrowList = new CameraArrow[] { null };
+            GameObject go = new GameObject("TrackFactory");
+            go.SetActive(false);
+            TrackFactory factory = go.AddComponent<TrackFactory>();
+            factory.IsInitialTrackFactory = true;
+            factory.AutomaticCamArrowGeneration = false;
+            factory.StartTile = straight;
+            factory.Tiles = new[] { straight };
+            factory.TileSelection = new[] { 0 };
+            factory.Gates = new[] { EndlessPrefabs.MakeGateTile() };
+            go.SetActive(true);
+            EngineDriver.RunFrames(10);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<GateTile>());
+            // The next chunk is laid and the old one cleared with its tiles' arrows.
+            factory.GenerateChunk(false, false);
+            EngineDriver.RunFrames(10);
+            factory.ClearPreviousChunk();
+            Assert.False(LightFaderMultiKeys.LightKeyUpdatePaused);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheFinalBossDownedByLavaScoresSavesAndLoadsTheCredits()
         {
             PlayerInformation player = World();
