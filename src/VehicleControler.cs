@@ -928,10 +928,10 @@ public class VehicleControler : MonoBehaviour {
 				break;
 			}
 
-			if (playerInfo.playerNumber == PlayerInformation.PlayerNumber.one) {
+			if (playerInfo != null && playerInfo.playerNumber == PlayerInformation.PlayerNumber.one) {
 				PlayerInfoGUI.playerOne.RegisterCooldown(mountName, sidegradeIcon, sWeapon.GetComponent<ICooldown>(), pLevel);
 			}
-			else if (playerInfo.playerNumber == PlayerInformation.PlayerNumber.two) {
+			else if (playerInfo != null && playerInfo.playerNumber == PlayerInformation.PlayerNumber.two) {
 				PlayerInfoGUI.playerTwo.RegisterCooldown(mountName, sidegradeIcon, sWeapon.GetComponent<ICooldown>(), pLevel);
 			}
 
@@ -945,7 +945,9 @@ public class VehicleControler : MonoBehaviour {
 		}
 		// Re-apply the lowered centre of mass after the mount's contents have changed.
 		RestoreCenterOfMass();
-		mInfo.UpdatePlayerColors();
+		if (mInfo != null) {
+			mInfo.UpdatePlayerColors();
+		}
 
 	}
 
