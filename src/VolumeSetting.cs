@@ -75,8 +75,8 @@ public class VolumeSetting : AbstractSetting
 
     private void OnEnable()
     {
-        // Instances register when enabled and are never removed, so the list can hold disabled or
-        // destroyed settings.
+        // Instances register when enabled and are removed when destroyed, so the list can hold
+        // disabled settings.
         if (VolumeSettingsList == null)
         {
             VolumeSettingsList = new List<VolumeSetting>();
@@ -101,6 +101,14 @@ public class VolumeSetting : AbstractSetting
         RampDisplay.fillAmount = CarrotHelper.SnapToNextIncrement01(VolumeData, mVolumeIncrement);
 
         CheckLimits();
+    }
+
+    private void OnDestroy()
+    {
+        if (VolumeSettingsList != null)
+        {
+            VolumeSettingsList.Remove(this);
+        }
     }
 
     public override void NextSetting()
