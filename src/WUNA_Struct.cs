@@ -67,7 +67,7 @@ public struct CppArray
 		}
 
 		// count is a character count and may include the trailing NUL that StringToIntPtr appends.
-		return Marshal.PtrToStringUni(this.ptr, this.count);
+		return Marshal.PtrToStringUni(this.ptr, this.count).TrimEnd('\0');
 	}
 
 	// Unity -> C++(System.StringをAdapterのstringへキャスト)
