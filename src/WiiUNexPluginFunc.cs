@@ -746,10 +746,9 @@ public partial class WiiUNexPlugin
     public static bool InitializePiaCommon(ref uint asyncId, int memSize)
     {
         asyncId = PublishAsyncId();
-        // The native result is discarded and true is always returned, so failures only show up in
-        // the asynchronous result.
-        InitializePiaCommonInt(asyncId, memSize);
-        return true;
+        // The native result is returned; false means no asynchronous result will arrive under
+        // this id.
+        return InitializePiaCommonInt(asyncId, memSize);
     }
 
     /// <summary>
