@@ -148,6 +148,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AConvoySpawnThatSwitchesItselfOffStillSendsTheWholeConvoy()
+        {
+            PlayerInformation player = World();
+            GameObject behaviour = Enemies.Behaviour("convoy", 0.4f, 0.2f, 0f);
+            NPCSpawn spawn = UnityEngine.Object.Instantiate(Enemies.SpawnPoint(Enemies.Vehicle(), behaviour), new Vector3(5f, 0f, 100f), Quaternion.identity).GetComponent<NPCSpawn>();
+            spawn.SpawningScript = "spawn_convoy";
+            spawn.EnemyCount = 3;
+            spawn.DisableColliderOnly = false;
+            int spawned = 0;
+            spawn.PublicOnSpawnEvent += who => spawned++;
+            EngineDriver.RunFrames(2);
+            Move(player, new Vector3(0f, 0f, 110f));
+            EngineDriver.RunSeconds(1f);
+
+            Assert.Equal(3, spawned);
+            Assert.False(spawn.gameObject.activeSelf);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
         public void TheDistributionSystemPlacesALevelsSpawnsFromItsSeedAndRampsTheirDifficulty()
         {
             PlayerInformation player = World();
@@ -666,6 +686,26 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
+        [Fact]
+        public void CollectingAllCoinsAfterABossCountsEveryCoinLeftOnTheTrack()
+        {
+            PlayerInformation player = World();
+            GameObject coin = Weapons.Pickup(1f, 0f, 0f);
+            for (int i = 0; i < 4; i++)
+            {
+                ObjectPool.Spawn(coin, null, new Vector3(0f, 0f, 500f + 10f * i), Quaternion.identity);
+            }
+            EngineDriver.RunFrame();
+            float gold = player.Gold;
+
+            Collectable.CollectAllCoins();
+
+            Assert.Equal(4f, LevelInfo.Instance.GoldCollectedCount);
+            Assert.Equal(gold + 4f, player.Gold);
+            Assert.Empty(Active("Pickup(Clone)"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
         // The level's shredder, parked far behind (the Metalcount backs it off when it dies).
         static Shredder ParkedShredder()
         {
@@ -831,6 +871,11 @@ namespace Game.Tests
             Assert.All(pipe.SteamFountains, f => Assert.True(f.gameObject.activeSelf));
             body.Damage(310f, Damageable.DamageType.playerOne);
             Assert.Equal(590f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            // Steam met again on its escape neither stuns it nor lets a hit switch the track again.
+            p1.InsideSteam = false;
+            p1.InsideSteam = true;
+            body.Damage(10f, Damageable.DamageType.playerOne);
+            Assert.Equal(590f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
             TitancountPhase2 p2 = p1.Phase2;
             EngineDriver.RunSeconds(2f);
             Assert.True(p1 == null);
@@ -860,6 +905,10 @@ namespace Game.Tests
             Assert.True(lines.LeftPowerLine.activeSelf);
             // Down to a third, it escapes too; the third factory takes over and the last phase comes.
             p2.GetComponent<Damageable>().Damage(300f, Damageable.DamageType.playerOne);
+            Assert.Equal(290f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
+            // A power cut while it escapes leaves it shielded: a further hit changes nothing.
+            Enemies.PowerBox(0).DisablePowerOnLane();
+            p2.GetComponent<Damageable>().Damage(10f, Damageable.DamageType.playerOne);
             Assert.Equal(290f / 900f, BossBarGUI.instance.HealthBar.fillAmount, 3);
             EngineDriver.RunSeconds(2.5f);
             Assert.True(factories[2].gameObject.activeSelf);
@@ -923,6 +972,33 @@ namespace Game.Tests
             Assert.True(rising.position.y > -0.3f);
             EngineDriver.RunSeconds(0.9f);
             Assert.Empty(Active("FlagstoneEffect(Clone)"));
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void ATrackTileWithAnEmptySlotInItsCameraArrowListIsStillLaid()
+        {
+            World(false);
+            new GameObject("CameraArrowManager").AddComponent<CameraArrowManager>();
+            GameObject straight = EndlessPrefabs.MakeStraightTile();
+            straight.AddComponent<CamArrowList>().ArrowList = new CameraArrow[] { null };
+            GameObject go = new GameObject("TrackFactory");
+            go.SetActive(false);
+            TrackFactory factory = go.AddComponent<TrackFactory>();
+            factory.IsInitialTrackFactory = true;
+            factory.AutomaticCamArrowGeneration = false;
+            factory.StartTile = straight;
+            factory.Tiles = new[] { straight };
+            factory.TileSelection = new[] { 0 };
+            factory.Gates = new[] { EndlessPrefabs.MakeGateTile() };
+            go.SetActive(true);
+            EngineDriver.RunFrames(10);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<GateTile>());
+            // The next chunk is laid and the old one cleared with its tiles' arrows.
+            factory.GenerateChunk(false, false);
+            EngineDriver.RunFrames(10);
+            factory.ClearPreviousChunk();
+            Assert.False(LightFaderMultiKeys.LightKeyUpdatePaused);
             Assert.Empty(EngineDriver.Exceptions);
         }
 

@@ -203,6 +203,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SectorMapDistanceAlongTheTrackCoversTheWholeSpan()
+        {
+            EngineDriver.Reset();
+            Sectormap map = new GameObject("Sectormap").AddComponent<Sectormap>();
+            for (int z = 0; z <= 500; z += 10)
+            {
+                map.LeftSplineList.Add(new Vector3(-20f, 0f, z));
+                map.RightSplineList.Add(new Vector3(20f, 0f, z));
+            }
+            Assert.Equal(500f, map.TotalMapLength, 1);
+            // The endless complete screen's distance: from the start to the furthest progress.
+            Assert.Equal(250f, map.getWorldCoordinateDistanceBetweenPoints(0f, 0.5f), 1);
+            // A span of one sample step.
+            Assert.Equal(3f, map.getWorldCoordinateDistanceBetweenPoints(0.5f, 0.506f), 1);
+            // The whole track.
+            Assert.Equal(500f, map.getWorldCoordinateDistanceBetweenPoints(0f, 1f), 1);
+        }
+
+        [Fact]
         public void EndCheckpointRanksPaysSavesAndOpensTheCompleteScreen()
         {
             StartLevel();
@@ -439,6 +458,30 @@ namespace Game.Tests
             Assert.Equal(6, ScenePreloader.sNextSceneIndex);
             SavesFixture.RunUntil(() => SceneManager.GetActiveScene().name == "riverbed1" && LevelInfo.Instance != null && PlayerInformation.playerOne != null);
             Assert.Equal("riverbed1", SceneManager.GetActiveScene().name);
+            Assert.Empty(EngineDriver.Exceptions);
+        }
+
+        [Fact]
+        public void ReducingTheDifficultyToEasyPutsTheSelectionBackOnResume()
+        {
+            StartLevel(difficulty: 1);
+            GameMenuInput menu = GameMenuInput.instance;
+            ReInputDriver.PressAction("Start");
+            EngineDriver.RunFrames(2);
+            MenuDown();
+            Assert.Equal("2_ReduceDifficulty", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(2);
+            Assert.Equal(0, ProfileDataManager.Instance.GetProfileDifficulty());
+            // The greyed-out point is gone and the selector sits on Resume; Submit resumes.
+            Assert.Equal(4, menu.gameMenu.MenuPoints.Length);
+            Assert.Equal("0_Resume", menu.gameMenu.CurrentMenuPoint);
+            ReInputDriver.PressAction("Submit");
+            EngineDriver.RunFrames(3);
+            Assert.False(GameMenu.Open);
+            Assert.False(menu.ConfirmationDialog.activeSelf);
             Assert.Empty(EngineDriver.Exceptions);
         }
 
