@@ -415,10 +415,10 @@ public class AIBase : MonoBehaviour
         // vehicles aren't updated twice.
         if (turrets.Length == 0) //updated for Boss
         {
-            IAbstractGun[] speiDoDaist = gameObject.GetComponentsInChildren<IAbstractGun>(true);
-            foreach (IAbstractGun duKannstIhnGleichTarnen in speiDoDaist)
+            IAbstractGun[] guns = gameObject.GetComponentsInChildren<IAbstractGun>(true);
+            foreach (IAbstractGun gun in guns)
             {
-                duKannstIhnGleichTarnen.SetFriendly(mFriendly, GunOwner);
+                gun.SetFriendly(mFriendly, GunOwner);
             }
         }
 
@@ -455,10 +455,10 @@ public class AIBase : MonoBehaviour
 
         if (turrets.Length == 0) //updated for Boss
         {
-            IAbstractGun[] kotzeDochNichtZuDoll = gameObject.GetComponentsInChildren<IAbstractGun>(true);
-            foreach (IAbstractGun dasistWohlZuCartoon in kotzeDochNichtZuDoll)
+            IAbstractGun[] guns = gameObject.GetComponentsInChildren<IAbstractGun>(true);
+            foreach (IAbstractGun gun in guns)
             {
-                dasistWohlZuCartoon.SetFriendly(mFriendly, Damageable.DamageType.enemy);
+                gun.SetFriendly(mFriendly, Damageable.DamageType.enemy);
             }
         }
 

@@ -279,7 +279,7 @@ public static class CarrotHelper {
     }
 
     // ----------------------------------------------------------------------
-    public static int ReadLittleEndianInt32(this System.IO.BinaryReader binaryReader) {
+    public static int ReadBigEndianInt32(this System.IO.BinaryReader binaryReader) {
         // Bytes are stored in reverse read order before BitConverter, which decodes in the
         // platform's byte order.
         byte[] bytes = new byte[4];

@@ -47,10 +47,10 @@ public class ControllerSettingFunctions : MonoBehaviour
 		PlayerPrefs.SetInt("PlayerTwoSteeringMode", PlayerSteeringModes[1]);
 
 		// save controller settings -> rewired
-		var foo = FindObjectOfType<UserDataStore_PlayerPrefs>();
-		if (foo != null)
+		var userDataStore = FindObjectOfType<UserDataStore_PlayerPrefs>();
+		if (userDataStore != null)
 		{
-			foo.Save();
+			userDataStore.Save();
 		}
 	}
 

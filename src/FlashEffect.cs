@@ -82,8 +82,7 @@ public class FlashEffect : MonoBehaviour
 			if(Mathf.Abs(newColor.r - mCurrentFlashColor.r) + Mathf.Abs(newColor.g - mCurrentFlashColor.g) + Mathf.Abs(newColor.b - mCurrentFlashColor.b) + Mathf.Abs(newColor.a - mCurrentFlashColor.a) > MAX_COLOR_DELTA)
 			{
 	            mCurrentFlashColor = newColor;
-	            Color derp =  mCurrentFlashColor + mCurrenBaseColor;
-	            SetColor(derp);
+	            SetColor(mCurrentFlashColor + mCurrenBaseColor);
 	        }
         }
     }

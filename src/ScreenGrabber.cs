@@ -136,8 +136,8 @@ public class ScreenGrabber : MonoBehaviour
 
             if (CarrotHelper.StartsWith(header, PNG_HEADER))
             {
-                int width = CarrotHelper.ReadLittleEndianInt32(br);
-                int height = CarrotHelper.ReadLittleEndianInt32(br);
+                int width = CarrotHelper.ReadBigEndianInt32(br);
+                int height = CarrotHelper.ReadBigEndianInt32(br);
 
                 // reset reader
                 br.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -196,8 +196,8 @@ public class ScreenGrabber : MonoBehaviour
 
         if (CarrotHelper.StartsWith(header, PNG_HEADER))
         {
-            int width = CarrotHelper.ReadLittleEndianInt32(br);
-            int height = CarrotHelper.ReadLittleEndianInt32(br);
+            int width = CarrotHelper.ReadBigEndianInt32(br);
+            int height = CarrotHelper.ReadBigEndianInt32(br);
 
             // reset reader
             br.BaseStream.Seek(0, SeekOrigin.Begin);

@@ -308,11 +308,10 @@ public class Sectormap : MonoBehaviour
 
                 Sector nextSector = GetSector(actSectorIndex + 1);
 
-                // Despite the name, this is the meter distance at the start of the current sector.
-                float nextSectorLength = GetLengthTillSectorIndex(actSectorIndex);
-                float sectorEndLenght = nextSectorLength + actSector.sectorLength;
+                float sectorStartLength = GetLengthTillSectorIndex(actSectorIndex);
+                float sectorEndLenght = sectorStartLength + actSector.sectorLength;
 
-                float heightFactor = CarrotHelper.faktorAusProzentualenAnteilen(nextSectorLength, sectorEndLenght, actFrontBack);
+                float heightFactor = CarrotHelper.faktorAusProzentualenAnteilen(sectorStartLength, sectorEndLenght, actFrontBack);
 
                 return Mathf.Lerp(actSector.Height, nextSector.Height, heightFactor);
             }

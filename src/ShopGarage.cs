@@ -490,9 +490,8 @@ public class ShopGarage : MonoBehaviour
 		LockInput(true);
 
 		mCategoryIndex = categoryIndex;
-		// This is the length of the new category, despite the prev prefix; the target index must
-		// fit it.
-		int prevItemsLength = CategoryPanels[mCategoryIndex].Items.Length;
+		// The target index must fit the new category's length.
+		int newItemsLength = CategoryPanels[mCategoryIndex].Items.Length;
 		int prevItemIndex = CategoryPanels[prevCategoryIndex].CurrentItemIndex;
 		int prevRowIndex = CalculateItemRow(prevItemIndex) ; 
 
@@ -504,12 +503,12 @@ public class ShopGarage : MonoBehaviour
 		{
 			if( forward )
             {
-				CategoryPanels[mCategoryIndex].SelectItem( GetForwardItem(prevItemIndex, prevItemsLength, prevRowIndex) );
+				CategoryPanels[mCategoryIndex].SelectItem( GetForwardItem(prevItemIndex, newItemsLength, prevRowIndex) );
 				Debug.Log("Forward Row: " + prevRowIndex);
 			}
 			else
             {
-				CategoryPanels[mCategoryIndex].SelectItem( GetBackwardItem(prevItemIndex, prevItemsLength) );
+				CategoryPanels[mCategoryIndex].SelectItem( GetBackwardItem(prevItemIndex, newItemsLength) );
 				Debug.Log("Backward Row: " + prevRowIndex);
 			}
 		}

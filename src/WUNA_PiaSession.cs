@@ -376,8 +376,8 @@ public class WUNA_PiaSession : WUNC_Core
 			leaveArg.asyncNum = WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_CLEANUP;
 			leaveArg.callback = new LeaveSessionCB( innerPiaSessionFromLeaveToCleanCallBack );
 
-			bool wu = WiiUNexPlugin.Session_LeaveSessionAsync( ref leaveArg.asyncId );
-			if( wu == true )
+			bool leaveRequested = WiiUNexPlugin.Session_LeaveSessionAsync( ref leaveArg.asyncId );
+			if( leaveRequested == true )
 			{
 				// The plugin result for the leave arrives in innerSessionPluginCB, which casts the
 				// entry to LEAVE_SESSION_ARG and calls innerPiaSessionFromLeaveToCleanCallBack;
