@@ -238,8 +238,8 @@ public class GameMenuInput : MonoBehaviour
 
         if (!menuToggleHandled && (PressureInputManager.PlayerOne.GetButtonDown(mSubmitActionID) || (PressureInputManager.PlayerTwo != null && PressureInputManager.PlayerTwo.GetButtonDown(mSubmitActionID))))
         {
-            // Mended: the Submit that answers a confirmation dialog activated the selected menu
-            // point again; the dialog guard of the Start/Cancel branch above was missing here.
+            // The dialog guard, as in the Start/Cancel branch above, keeps the Submit that answers a
+            // confirmation dialog from also activating the selected menu point.
             if (GameMenu.Open && !ConfirmationDialog.activeSelf)
             {
                 ActivateMenuPoint();

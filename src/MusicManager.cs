@@ -54,7 +54,7 @@ public class MusicManager : MonoBehaviour
 			Play();
 		}
 
-		// #237: Ensure minimal music volume for safety
+		// Ensure minimal music volume for safety
 		float volume = 0.0f;
 		mAudio[0].outputAudioMixerGroup.audioMixer.GetFloat("MusicVolume", out volume);
 		if (volume <= VolumeSetting.sMinDbValue)

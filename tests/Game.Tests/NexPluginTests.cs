@@ -1,4 +1,4 @@
-// Tests of the console online plug-in (issue 19): its components on objects, frames run through the
+// Tests of the console online plug-in: its components on objects, frames run through the
 // engine driver, answers from the native stand-in. The stand-in keeps its state for the process, so
 // each test uses its own categories, types and topics.
 using System;
