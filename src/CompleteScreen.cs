@@ -153,7 +153,7 @@ public class CompleteScreen : MonoBehaviour {
         instance = this;
         // The highscore view is created at runtime as a child of this screen and takes the result
         // plate's scale, so both views line up.
-        highscorePlate = (GameObject)Instantiate(highscorePlatePrefab, transform.position, Quaternion.identity);
+        highscorePlate = Instantiate(highscorePlatePrefab, transform.position, Quaternion.identity);
         highscorePlate.transform.parent = transform;
         highscorePlate.transform.localScale = completescreenPlate.transform.localScale;
         highscoreGui = highscorePlate.GetComponent<HighscoreGUI>();

@@ -15,7 +15,7 @@ public class Drone : MonoBehaviour
         if(!mExploded && other.gameObject.CompareTag("enemy"))
         {
             mExploded = true;
-            GameObject expl = (GameObject)Instantiate(ExplosionPrefab, transform.position, Quaternion.identity);
+            GameObject expl = Instantiate(ExplosionPrefab, transform.position, Quaternion.identity);
             Explosion exp = expl.GetComponent<Explosion>();
             exp.ExplosionOwner = DroneOwner;
             Destroy(gameObject);

@@ -114,7 +114,7 @@ public class LavapoolDamage : MonoBehaviour
 
             if(lavapoolParticleEffect == null && particleSystemPrefab != null)
             {
-                lavapoolParticleEffect = ((GameObject)Instantiate(particleSystemPrefab, this.transform.position + Vector3.up * 3f,Quaternion.identity)).GetComponentInChildren<ParticleSystem>();
+                lavapoolParticleEffect = Instantiate(particleSystemPrefab, this.transform.position + Vector3.up * 3f,Quaternion.identity).GetComponentInChildren<ParticleSystem>();
                 lavapoolParticleEffect.transform.SetParent(this.transform, true);
                 // Particle systems are stopped and used only through manual Emit calls from the
                 // check.
@@ -123,7 +123,7 @@ public class LavapoolDamage : MonoBehaviour
 
             if(lavapoolParticleEffect2 == null && particleSystemPrefab2 != null)
             {
-                lavapoolParticleEffect2 = ((GameObject)Instantiate(particleSystemPrefab2, this.transform.position + Vector3.up * 3f,Quaternion.identity)).GetComponentInChildren<ParticleSystem>();
+                lavapoolParticleEffect2 = Instantiate(particleSystemPrefab2, this.transform.position + Vector3.up * 3f,Quaternion.identity).GetComponentInChildren<ParticleSystem>();
                 lavapoolParticleEffect2.transform.SetParent(this.transform, true);
                 lavapoolParticleEffect2.Stop();
             }

@@ -190,7 +190,7 @@ public class RailGun : IAbstractGun
 		for ( int i = 0; i < hits.Length; ++i ) {
 			Destructable destrPart = hits[i].collider.TryToGetComponent<Destructable>();
 			if ( destrPart != null ) {
-				Damageable dpart = destrPart.GetComponent<Damageable>() as Damageable; 
+				Damageable dpart = destrPart.GetComponent<Damageable>(); 
 				if( !( dpart != null && dpart.isInvincible() ) ) {
 					//RailGun is quite weak, must be half speed to see it on destructable parts
 					destrPart.DestructInternal( transform.forward * 50, hits[i].point ); //Hit Happened
@@ -200,9 +200,9 @@ public class RailGun : IAbstractGun
 			else { //let's search in parent. If we have parent collider, we need to find destrutor there
 				// Only the direct parent is searched. Deeper ancestors are not checked.
 				if ( hits[i].collider.transform.parent != null ) {
-					destrPart = hits[i].collider.transform.parent.GetComponent<Destructable>() as Destructable;
+					destrPart = hits[i].collider.transform.parent.GetComponent<Destructable>();
 					if ( destrPart != null ) {
-						Damageable dpart = destrPart.GetComponent<Damageable>() as Damageable; 
+						Damageable dpart = destrPart.GetComponent<Damageable>(); 
 						if( !( dpart != null && dpart.isInvincible() ) ) {
 							//RailGun is quite weak, must be half speed to see it on destructable parts
 							destrPart.DestructInternal( transform.forward * 50, hits[i].point ); //Hit Happened
@@ -248,7 +248,7 @@ public class RailGun : IAbstractGun
 		if ( damagable != null ) {
 			// Player-owned shots pass over friendly AI. Enemy shots still damage them.
 			if (GunOwner == Damageable.DamageType.playerOne || GunOwner == Damageable.DamageType.playerTwo) {
-				AIBase aibase = damagable.GetComponent<AIBase>() as AIBase;
+				AIBase aibase = damagable.GetComponent<AIBase>();
 				if (aibase != null && aibase.mFriendly) {
 					return;
 				}

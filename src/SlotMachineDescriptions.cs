@@ -16,7 +16,7 @@ public class SlotMachineDescriptions : MonoBehaviour {
     public void Init(float[] positions) {
 
         for (int i = 0; i < Descriptions.Length; i++) {
-            GameObject slotDescription = (GameObject)Instantiate(SlotDescriptionPrefab, transform);
+            GameObject slotDescription = Instantiate(SlotDescriptionPrefab, transform);
             Descriptions[i] = slotDescription.GetComponent<SlotMachineDescription>();
             Descriptions[i].transform.localScale = new Vector3(1, 1, 1);
             Descriptions[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(positions[i], 0);

@@ -17,7 +17,7 @@ public class SlotMachineIncentives : MonoBehaviour {
             // Copies are created only once, so calling Init again just resets the existing
             // windows.
             if (Incentives[i] == null) {
-                GameObject incentive = (GameObject)Instantiate(IncentivesPrefab, transform);
+                GameObject incentive = Instantiate(IncentivesPrefab, transform);
                 Incentives[i] = incentive.GetComponent<SlotMachineIncentive>();
                 Incentives[i].transform.localScale = new Vector3(1, 1, 1);
                 Incentives[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(positions[i], posY);

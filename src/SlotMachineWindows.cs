@@ -51,7 +51,7 @@ public class SlotMachineWindows : MonoBehaviour {
         int[] randomSoundIndex = CarrotHelper.DisitnctRandomIntegersFischer(4, 4);
 
         for (int i = 0; i < slotWindows.Length; i++) {
-            GameObject go = (GameObject)Instantiate(WindowPrefab, transform);
+            GameObject go = Instantiate(WindowPrefab, transform);
             slotWindows[i] = go.GetComponent<SlotMachineWindow>();
             slotWindows[i].transform.localScale = new Vector3(1, 1, 1);
            

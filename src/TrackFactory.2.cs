@@ -40,7 +40,7 @@ public partial class TrackFactory
         // The camera sits ArrowLength behind the target and rises ArrowSteepness per unit back.
         Vector3 camDirection = (-new Vector3(trackDir.x, 0, trackDir.z).normalized + Vector3.up * ArrowSteepness).normalized * ArrowLength;
 
-        GameObject arrow = (GameObject)Instantiate(CamArrowPrefab, trackPos, Quaternion.LookRotation(trackDir.sqrMagnitude > 0 ? trackDir : Vector3.forward));
+        GameObject arrow = Instantiate(CamArrowPrefab, trackPos, Quaternion.LookRotation(trackDir.sqrMagnitude > 0 ? trackDir : Vector3.forward));
         CameraArrow camArrow = arrow.GetComponent<CameraArrow>();
         if (camArrow != null)
             camArrow.data = new CameraArrow.CameraArrowData(ArrowForwardOffset, camDirection, ArrowHeight);

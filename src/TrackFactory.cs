@@ -136,7 +136,7 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
         // A tile entry takes precedence over the legacy StartTile prefab.
         GameObject currentTileObject = (CurrentTileEntry != null) ? CurrentTileEntry.TileObject : StartTile;
 
-        GameObject tile = (GameObject)Instantiate(currentTileObject, position, orientation);
+        GameObject tile = Instantiate(currentTileObject, position, orientation);
 
         // Stays zero when the start tile has no child tagged SnapPoint.
         lastPos = Vector3.zero;
@@ -189,7 +189,7 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
 
         Quaternion adjustedOrientation = orientation * Quaternion.AngleAxis(yRot, Vector3.up);
 
-        GameObject tile = (GameObject)Instantiate(currentTileObject, position - offset, adjustedOrientation);
+        GameObject tile = Instantiate(currentTileObject, position - offset, adjustedOrientation);
 
         PathShape[] splines = tile.GetComponentsInChildren<PathShape>();
         ModifySectormap(splines);
@@ -209,7 +209,7 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
                     if (child.CompareTag("BarnPosition"))
                     {
                         mPreviousBarn = mCurrentBarn;
-                        mCurrentBarn = (GameObject)Instantiate(BarnGatePrefab, child.transform.position, child.transform.rotation);
+                        mCurrentBarn = Instantiate(BarnGatePrefab, child.transform.position, child.transform.rotation);
                         if (CurrentTileEntry.BarnDecoObject != null)
                             Instantiate(CurrentTileEntry.BarnDecoObject, child.transform.position, child.transform.rotation);
 

@@ -893,7 +893,7 @@ public class VehicleControler : MonoBehaviour {
 
 			// instantiate new weapon
 
-			GameObject sWeapon = (GameObject)Instantiate(weaponPrefab, mountTransform.position, mountTransform.rotation);
+			GameObject sWeapon = Instantiate(weaponPrefab, mountTransform.position, mountTransform.rotation);
 			
 			sWeapon.transform.parent = mountTransform;
 			IAbstractGun abstractGun = sWeapon.GetComponent<IAbstractGun>();

@@ -125,39 +125,39 @@ public partial class WiiUNexPlugin
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRELAYBUFFERSIZE:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETHTTPBUFFERSIZE:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETAPPROXORDER:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                    asyncArg.param1 = (uint)Marshal.ReadInt32(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTMETA:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_POSTOBJECT:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = (ulong)Marshal.ReadInt64(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRATING:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATASTORERATINGINFO(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETPERSISTENCEINFO:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATASTOREPERSISTENCEINFO(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETPASSWORDINFO:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATASTOREPASSWORDINFO(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETOBJECT:
-                if (((IntPtr)res.pParam1).ToInt64() != 0 && ((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0 && res.pParam2.ToInt64() != 0)
                 {
                     uint dataSize = (uint)Marshal.ReadInt32(res.pParam2);
                     if (dataSize > 0)
@@ -170,13 +170,13 @@ public partial class WiiUNexPlugin
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SEARCHOBJECT:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SEARCHOBJECTLIGHT:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATASTORESEARCHRESULT(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETMETA:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATASTOREMETAINFO(res.pParam1);
                 }
@@ -185,70 +185,70 @@ public partial class WiiUNexPlugin
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_DELETEOBJECT_DATALIST:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_CHANGEMETA_DATALIST:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RESETRATING_DATALIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangeResults(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECT_DATALIST:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RATEOBJECTSWITHPOSTING:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangeRatingInfoList(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = DataStore_ExchangeResults(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETPERSISTENCEINFO_DATALIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangePersistenceInfoList(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = DataStore_ExchangeResults(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETPASSWORDINFO_DATALIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangePasswordInfoList(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = DataStore_ExchangeResults(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETMETA_DATALIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangeMetaInfoList(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = DataStore_ExchangeResults(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRATING_DATALIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = DataStore_ExchangeRatingInfosList(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = DataStore_ExchangeResults(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETSTATS:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_RANKINGSTATS(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCOMMONDATA:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     List<byte> commonData = new List<byte>();
                     CppArray commonArray = new CppArray(res.pParam1);
@@ -259,40 +259,40 @@ public partial class WiiUNexPlugin
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKING:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYPIDLIST:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETRANKINGBYUIDLIST:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_RANKINGRESULT(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETCACHEDTOPXRANKINGS:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Ranking_ExchangeRankingCacheResults(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_NGSLOGIN:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SYNC_CALC_PACKET:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = (uint)Marshal.ReadInt32(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_GETGAMESERVERTIME:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_DATETIME(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_ACQUIRENEXUNIQUEID:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_POSTCONTENT:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = (ulong)Marshal.ReadInt64(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_GENERATE_SYSTEMPASSWORD:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_GET_SYSTEMPASSWORD:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Session_ExchangeGeneratedSystemPassword(res.pParam1);
                 }
@@ -300,52 +300,52 @@ public partial class WiiUNexPlugin
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_TRANSPORT_IS_SENDTARGET:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_ISABLELOGINDATACACHE:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_ISUPDATABLESELECTIONPRIORITY:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Marshal.ReadInt32(res.pParam1) == 1 ? true : false;
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_JOIN:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_JOINRANDOM:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Marshal.ReadInt32(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_TRANSPORT_GET_THROUGHPUTLIMIT:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_TRANSPORT_GET_SENDPROGRESS:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = (uint)Marshal.ReadInt32(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETCOMMONDATA:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_RANKING2COMMONDATA(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETRANKING:
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETRANKINGBYLISTPARAM:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_RANKING2INFO(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_RANKING2_GETCATEGORYSETTING:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUNP_RANKING2CATEGORYSETTING(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_TRANSPORT_GET_CURRENT_TRANSFERSETTING:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = new WUPP_TRANSPORT_TRANSFERSETTING(res.pParam1);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_BROWSE:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Session_ExchangeSessionInfoList(res.pParam1);
                 }
@@ -353,17 +353,17 @@ public partial class WiiUNexPlugin
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_CLONE_TRYLOCK:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_CLONE_UNLOCK:
             case WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_CLONE_GET_LOCKSTATUS:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = (uint)Marshal.ReadInt32(res.pParam1);
                 }
-                if (((IntPtr)res.pParam2).ToInt64() != 0)
+                if (res.pParam2.ToInt64() != 0)
                 {
                     asyncArg.param2 = Marshal.ReadInt32(res.pParam2);
                 }
                 break;
             case WUNP_ASYNCRESULT_NUM.WUNP_ASYNCRESULT_NUM_SUBSCRIBER_GETCONTENTS:
-                if (((IntPtr)res.pParam1).ToInt64() != 0)
+                if (res.pParam1.ToInt64() != 0)
                 {
                     asyncArg.param1 = Subscriber_ExchangeSubscriberContentsList(res.pParam1);
                 }

@@ -67,7 +67,7 @@ public class WorldMapGUI : MonoBehaviour
         // The plate is parented two levels up rather than to this map, so the map's scroll tween
         // does not move it. Position and scale are reset after SetParent to centre it at unit
         // scale.
-        highscorePlate = (GameObject)Instantiate(highscorePlatePrefab, transform.position, Quaternion.identity);
+        highscorePlate = Instantiate(highscorePlatePrefab, transform.position, Quaternion.identity);
         highscorePlate.transform.SetParent(transform.parent.parent, true);
         highscorePlate.transform.localPosition = Vector3.zero;
         highscorePlate.transform.localScale = Vector3.one;

@@ -28,7 +28,7 @@ public class WorldmapClouds : MonoBehaviour {
 
         for (int i = 0; i < CloudCount; i++)
         {
-            Clouds[i] = (GameObject)Instantiate(CloudObjects[Random.Range(0, CloudObjects.Length)]);
+            Clouds[i] = Instantiate(CloudObjects[Random.Range(0, CloudObjects.Length)]);
             Clouds[i].transform.SetParent(transform);
             Clouds[i].transform.localPosition = Vector3.zero;
             CloudRectTrans[i] = Clouds[i].GetComponent<RectTransform>();
