@@ -879,8 +879,7 @@ public class PlayerInformation : MonoBehaviour
             if (BothPlayersAlive || OnePlayerAliveAndDeathCamInProgress)
             {
                 // This averages speed magnitudes, not velocity vectors.
-                float avgVeloMag = (playerOne.PlayerRigidBody.velocity.magnitude + playerTwo.PlayerRigidBody.velocity.magnitude) / 2;
-                return avgVeloMag;
+                return (playerOne.PlayerRigidBody.velocity.magnitude + playerTwo.PlayerRigidBody.velocity.magnitude) / 2;
             }
             else if (PlayerOneAlive || PlayerOneDeathCamInProgress)
             {

@@ -373,8 +373,7 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
                 throw new Exception("No level equip data found! Is this an old savegame? (pre 25.09.2016)");
             }
 			PlayerLevelEquipment equip = Data[CurrentProfileIndex].GetPlayerEquipInLevel(playerNumber);
-			PlayerShopData levelEquip = equip.GetLevelEquipment(level);
-			return levelEquip;
+			return equip.GetLevelEquipment(level);
 		}
 		else {
 			throw new Exception("No current profile set!");
@@ -398,8 +397,7 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
 	/// Gets the current level state from profile manager global profile
 	/// </summary>
 	public LevelItemData GetLevelDataGlobal(int levelNumber) {
-		LevelItemData g = GlobalData.GetLevelProgress(levelNumber);
-		return g;
+		return GlobalData.GetLevelProgress(levelNumber);
 	}
 
     /// <summary>
@@ -746,8 +744,7 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
     static private FlatBuffers.Offset<LevelItemData> CreateEmptyLevelItemData(FlatBuffers.FlatBufferBuilder builder) {
 		// A new level starts locked with every best value at 0. A BestTime of 0 means no time
 		// recorded.
-		FlatBuffers.Offset<LevelItemData> d = LevelItemData.CreateLevelItemData(builder, LevelCompleteRank.locked, 0, 0, 0, 0);
-		return d;
+		return LevelItemData.CreateLevelItemData(builder, LevelCompleteRank.locked, 0, 0, 0, 0);
     }
 
     /// <summary>
@@ -779,8 +776,7 @@ public class ProfileDataManager : GenericSingletonBehaviour<ProfileDataManager> 
 			lvlArr[i] = CreateEmptyLevelItemData(builder);
         }
         // LastSlotUsed starts at -1, which means no slot has been played.
-        FlatBuffers.Offset<GlobalProfileData> d = GlobalProfileData.CreateGlobalProfileData(builder, -1, GlobalProfileData.CreateLevelProgressVector(builder, lvlArr));
-        return d;
+        return GlobalProfileData.CreateGlobalProfileData(builder, -1, GlobalProfileData.CreateLevelProgressVector(builder, lvlArr));
     }
 
 }

@@ -278,7 +278,6 @@ public class ScreenGrabber : MonoBehaviour
         meta.Add(versionData.Length.ToColor32()); // game version length
         meta.AddRange(versionPixels);
 
-        var metaArr = meta.ToArray();
-        return metaArr;
+        return meta.ToArray();
     }
 }

@@ -1044,8 +1044,7 @@ public class Sectormap : MonoBehaviour
         {
             Vector3 frontSpot = Vector3.Lerp(FrontLeft, FrontRight, leftRight);
             Vector3 backSpot = Vector3.Lerp(BackLeft, BackRight, leftRight);
-            Vector3 result = Vector3.Lerp(backSpot, frontSpot, localFrontBack);
-            return result;
+            return Vector3.Lerp(backSpot, frontSpot, localFrontBack);
         }
     }
 }

@@ -735,8 +735,7 @@ public class ShopGarage : MonoBehaviour
 			ShopItem item = mItemEquipped[5];
 			int currentPrice = item.GetSellPrice(mCurrentPlayer);
 
-			int returnMoney = Mathf.FloorToInt(resellFactor * currentPrice);
-			return returnMoney;
+			return Mathf.FloorToInt(resellFactor * currentPrice);
 		}
 
 		return 0;

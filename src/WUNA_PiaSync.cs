@@ -224,8 +224,7 @@ public class WUNA_PiaSync : WUNC_Core
     /// </summary>
     public static bool IsPiaSyncArrived()
     {
-        bool ret = WiiUNexPlugin.Sync_GetDataIsArrived();
-        return ret;
+        return WiiUNexPlugin.Sync_GetDataIsArrived();
     }
 
     /// <summary>
@@ -233,8 +232,7 @@ public class WUNA_PiaSync : WUNC_Core
     /// </summary>
     public static WiiUNexPlugin.SyncState GetPiaSyncState()
     {
-        WiiUNexPlugin.SyncState ss = WiiUNexPlugin.Sync_GetSyncState();
-        return ss;
+        return WiiUNexPlugin.Sync_GetSyncState();
     }
 
     /// <summary>
@@ -242,8 +240,7 @@ public class WUNA_PiaSync : WUNC_Core
     /// </summary>
     public uint GetPiaSyncDelay()
     {
-        uint piaSyncDelay = WiiUNexPlugin.Sync_GetDelay();
-        return piaSyncDelay;
+        return WiiUNexPlugin.Sync_GetDelay();
     }
 
     /// <summary>

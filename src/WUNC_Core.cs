@@ -1143,8 +1143,7 @@ public class WUNC_Core : UnityEngine.MonoBehaviour
 
         // Not found returns a default struct (ids 0, index 0), unlike the empty-slot marker with
         // index -1.
-        WiiUNexPlugin.WUPP_STATION_DATA dummyData = new WiiUNexPlugin.WUPP_STATION_DATA();
-        return dummyData;
+        return new WiiUNexPlugin.WUPP_STATION_DATA();
     }
 
     //プリンシパルID指定でPIAステーション情報を取得
@@ -1158,8 +1157,7 @@ public class WUNC_Core : UnityEngine.MonoBehaviour
             }
         }
 
-        WiiUNexPlugin.WUPP_STATION_DATA dummyData = new WiiUNexPlugin.WUPP_STATION_DATA();
-        return dummyData;
+        return new WiiUNexPlugin.WUPP_STATION_DATA();
     }
 
     //PIAステーション情報一覧を初期化

@@ -592,8 +592,7 @@ public partial class WiiUNexPlugin
     public static SyncState Sync_GetSyncState() {
         // The native integer is cast unchecked, so an unknown value yields an undefined SyncState
         // member.
-        SyncState result = (SyncState)Sync_GetSyncStateInt();
-        return result;
+        return (SyncState)Sync_GetSyncStateInt();
     }
 
     /// <summary>
@@ -602,8 +601,7 @@ public partial class WiiUNexPlugin
     /// <returns></returns>
     public static EndReason Sync_GetLastEndReason() {
         // The native integer is cast unchecked into EndReason.
-        var result = (EndReason)Sync_GetLastEndReasonInt();
-        return result;
+        return (EndReason)Sync_GetLastEndReasonInt();
     }
 
     /// <summary>

@@ -286,15 +286,13 @@ public partial class WiiUNexPlugin
 	public static bool Ranking_DeleteCommonDataAsync(ref uint asyncId, ulong nexUniqueId = 0, int timeOut = 0)
 	{
 		asyncId = PublishAsyncId();
-		bool result = Ranking_DeleteCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
-		return result;
+		return Ranking_DeleteCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
 	}
 	
 	public static bool Ranking_GetCommonDataAsync(ref uint asyncId, ulong nexUniqueId = 0, int timeOut = 0)
 	{
 		asyncId = PublishAsyncId();
-		bool result = Ranking_GetCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
-		return result;
+		return Ranking_GetCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
 	}
 	
 	public static void Ranking_GetCommonDataResult(ref WUNP_ASYNCRESULT asyncResult, ref List<byte> data)
@@ -323,16 +321,14 @@ public partial class WiiUNexPlugin
 		asyncId = PublishAsyncId();
 		// The first argument 1 means the delete is limited to the given category; the overload
 		// below passes 0 and category 0 so that no category is applied.
-		bool result = Ranking_DeleteScoreAsyncInt(1, category, nexUniqueId, asyncId, timeOut);
-		return result;
+		return Ranking_DeleteScoreAsyncInt(1, category, nexUniqueId, asyncId, timeOut);
 	}
 	
 	public static bool Ranking_DeleteScoreAsync(ref uint asyncId, ulong nexUniqueId = 0, int timeOut = 0)
 	{
 		asyncId = PublishAsyncId();
 		// Zero flag with zero category: the request is not restricted to one category.
-		bool result = Ranking_DeleteScoreAsyncInt(0, 0, nexUniqueId, asyncId, timeOut);
-		return result;
+		return Ranking_DeleteScoreAsyncInt(0, 0, nexUniqueId, asyncId, timeOut);
 	}
 	
 	public static bool Ranking_GetRankingAsync(ref uint asyncId, RankingMode rankingMode, uint category, ref WUNP_RANKINGORDER pParam, ulong nexUniqueId = 0, uint principalId = 0, int timeOut = 0)

@@ -24,8 +24,7 @@ public partial class WiiUNexPlugin
         // An id is issued before the native call and is returned even when the call fails. A false
         // return means no result will ever arrive under this id.
         asyncId = PublishAsyncId();
-        bool ret = Ranking2_DeleteCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
-        return ret;
+        return Ranking2_DeleteCommonDataAsyncInt(nexUniqueId, asyncId, timeOut);
     }
     
     /// <summary>
@@ -103,8 +102,7 @@ public partial class WiiUNexPlugin
     public static bool Ranking2_GetCategorySettingAsync(ref uint asyncId, uint category, int timeOut = 0)
     {
         asyncId = PublishAsyncId();
-        bool ret = Ranking2_GetCategorySettingAsyncInt(category, asyncId, timeOut);
-        return ret;
+        return Ranking2_GetCategorySettingAsyncInt(category, asyncId, timeOut);
     }
     
     /// <summary>

@@ -558,7 +558,6 @@ public static class PreLevelScene
 
     static AudioClip Clip(string name)
     {
-        AudioClip clip = AudioClip.Create(name, 22050, 1, 44100, false);
-        return clip;
+        return AudioClip.Create(name, 22050, 1, 44100, false);
     }
 }

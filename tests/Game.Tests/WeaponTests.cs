@@ -31,8 +31,7 @@ namespace Game.Tests
                 one.MutatePrimaryWeaponEquipped((sbyte)weapon);
                 one.MutatePrimaryWeaponsBought((int)weapon, stars);
             });
-            PlayerInformation info = PlayerInformation.playerOne;
-            return info;
+            return PlayerInformation.playerOne;
         }
 
         static void AimAt(PlayerInformation info, Vector3 point)
@@ -126,8 +125,7 @@ namespace Game.Tests
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = size;
-            T t = go.AddComponent<T>();
-            return t;
+            return go.AddComponent<T>();
         }
 
         [Fact]
