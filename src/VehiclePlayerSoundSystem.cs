@@ -254,32 +254,32 @@ public class VehiclePlayerSoundSystem : MonoBehaviour
 				}
 				// Below 60 speed (0.2 of 300) water is silent; above it, volume jumps by 0.3. For
 				// example, 150 gives 0.5 + 0.3 = 0.8 before the multiplier.
-				float targetWaterVolume = speed / 300f;
+				float targetWaterVolume = speed / WaterVolumeRefSpeed;
 				if (targetWaterVolume < 0.2f)
 				{
 					targetWaterVolume = 0f;
 				}
 				else
 				{
-					targetWaterVolume += 0.3f;
+					targetWaterVolume += WaterVolumeAdd;
 				}
 				targetWaterVolume *= this.WaterVolumeMultiplier;
 				if (this.WaterAudio.volume < targetWaterVolume)
 				{
 					// Volume moves at most 0.04 per frame toward the target, so it takes about 25
 					// frames to go from 0 to 1.
-					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume + 0.04f, 0f, 1f);
+					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume + volumeDeltaPerFrame, 0f, 1f);
 				}
 				else if (this.WaterAudio.volume > targetWaterVolume)
 				{
-					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume - 0.04f, 0f, 1f);
+					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume - volumeDeltaPerFrame, 0f, 1f);
 				}
 			}
 			else
 			{
 				if (this.WaterAudio.volume > 0f)
 				{
-					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume - 0.04f, 0f, 1f);
+					this.WaterAudio.volume = Mathf.Clamp(this.WaterAudio.volume - volumeDeltaPerFrame, 0f, 1f);
 				}
 				// Stops below 0.05 instead of 0 so the loop is released once it can hardly be
 				// heard.
