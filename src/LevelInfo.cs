@@ -228,16 +228,24 @@ public class LevelInfo : MonoBehaviour
 	/// </summary>
 	public float DeathPlaneYCoordinate { 
 		get { 
-			if (!PauseVehicleDeathByResetKey && ResetKey.sActiveResetKeys != null && ResetKey.sActiveResetKeys.Count > 0 && mCurrentResetKey != null) {
-				float deathPlaneYCoordinate = mCurrentResetKey.DeathPlaneYCoordinate;
-				if (mCurrentResetKey.AddYCoordinateOfGameObject) 
-				{
-					deathPlaneYCoordinate += mCurrentResetKey.transform.position.y;
-				}
-				return deathPlaneYCoordinate;
-			}
-			return float.MinValue; 
+			return PauseVehicleDeathByResetKey ? float.MinValue : ResetKeyPlaneY(float.MinValue);
 		} 
+	}
+
+	/// <summary>
+	/// The current reset key's plane height, whether or not death by reset key is paused, or
+	/// noKeyValue when no key is active.
+	/// </summary>
+	float ResetKeyPlaneY(float noKeyValue) {
+		if (ResetKey.sActiveResetKeys != null && ResetKey.sActiveResetKeys.Count > 0 && mCurrentResetKey != null) {
+			float deathPlaneYCoordinate = mCurrentResetKey.DeathPlaneYCoordinate;
+			if (mCurrentResetKey.AddYCoordinateOfGameObject) 
+			{
+				deathPlaneYCoordinate += mCurrentResetKey.transform.position.y;
+			}
+			return deathPlaneYCoordinate;
+		}
+		return noKeyValue;
 	}
 
 	/// <summary>
@@ -713,14 +721,7 @@ public class LevelInfo : MonoBehaviour
 						// row.
 						Vector2 respawnMapPos = new Vector2(0.5f, lastValidPos.y);
 						Vector3 dir = Sectormap.instance.TrackDirectionAtPosition(respawnMapPos);
-						float respawnPlaneY = 0;
-						if (ResetKey.sActiveResetKeys != null && ResetKey.sActiveResetKeys.Count > 0 && mCurrentResetKey != null) {
-							respawnPlaneY = mCurrentResetKey.DeathPlaneYCoordinate;
-							if (mCurrentResetKey.AddYCoordinateOfGameObject) {
-								respawnPlaneY += mCurrentResetKey.transform.position.y;
-							}
-						}
-						player.transform.position = Sectormap.instance.SectormapToWorld(respawnMapPos)+ Vector3.up * (respawnPlaneY + ResetYOffset)// player death position can't be raised by just setting its y coordinate -> raise the death plane instead
+						player.transform.position = Sectormap.instance.SectormapToWorld(respawnMapPos)+ Vector3.up * (ResetKeyPlaneY(0) + ResetYOffset)// player death position can't be raised by just setting its y coordinate -> raise the death plane instead
 																					+ dir.normalized * RespawnForwardOffset;
 						player.transform.rotation = Quaternion.LookRotation(dir, Vector3.up);
 					}
