@@ -154,7 +154,7 @@ public class Checkpoint : MonoBehaviour
             // highscore inside the guard run only for the first finisher.
             component.FinishTrack(DelayBuggyDragModification);
             bool firstFinisher = !LevelInfo.Instance.LevelFinished;
-            if (!LevelInfo.Instance.LevelFinished)
+            if (firstFinisher)
             {
                 StartCoroutine(ShowCompleteScreen());
                 // EndTime is set before SaveLevelCompletionData reads it further down in this same

@@ -46,10 +46,7 @@ public class StickyBomb : MonoBehaviour {
             explosion.ExplosionOwner = StickyBombOwner;
         }
        
-        if (StuckDamageable != null) {
-            StuckDamageable.mOnDeath.RemoveListener(OnDamageableDied);
-            StuckDamageable = null;
-        }
+        StopWatchingStuckDamageable();
         gameObject.Recycle();
     }
 
@@ -92,6 +89,13 @@ public class StickyBomb : MonoBehaviour {
         }
     }
 
+    private void StopWatchingStuckDamageable() {
+        if (StuckDamageable != null) {
+            StuckDamageable.mOnDeath.RemoveListener(OnDamageableDied);
+            StuckDamageable = null;
+        }
+    }
+
     private void OnDamageableDied() {
         //save parents velocity because he went OOOOUUUTT
         Vector3 parentVelocity = Vector3.zero;
@@ -101,10 +105,7 @@ public class StickyBomb : MonoBehaviour {
         }
 
 
-        if (StuckDamageable != null) {
-            StuckDamageable.mOnDeath.RemoveListener(OnDamageableDied);
-            StuckDamageable = null;
-        }
+        StopWatchingStuckDamageable();
         transform.SetParent(null);
         IsSticking = false;
 
