@@ -35,7 +35,6 @@ public class Explosion : MonoBehaviour
 
     public bool ShakeCamera;
     public bool SlowEffect;
-    private bool alreadyHit;
     public bool DontCountToStats = false;
 
     private bool countHit = true;
@@ -93,8 +92,6 @@ public class Explosion : MonoBehaviour
         // Runs on the next frame, so countHit is re-armed after OnDisable cleared it and
         // DontCountToStats is honoured.
         Invoke("InitCounting", 0);
-
-        alreadyHit = false;
     }
 
     private void InitCounting()
@@ -140,7 +137,6 @@ public class Explosion : MonoBehaviour
             }
             else if (mAlreadyPushed.Contains(rb) == false)
             {
-                alreadyHit = true;
                 mAlreadyPushed.Add(rb);
                 // Shields get a quarter of the force.
                 if (col.CompareTag("playerShield"))

@@ -232,8 +232,7 @@ public partial class TrackFactory : GenericSingletonBehaviour<TrackFactory>
                     if (tileArrows.ArrowList[i] == null)
                         continue;
                     tileArrows.ArrowList[i].data.CamDirection = Quaternion.AngleAxis(tile.transform.rotation.eulerAngles.y, Vector3.up) * tileArrows.ArrowList[i].data.CamDirection;
-                    if(tileArrows.ArrowList[i] != null)
-                        AppendExistingArrow(tileArrows.ArrowList[i].gameObject);                    
+                    AppendExistingArrow(tileArrows.ArrowList[i].gameObject);
                 }
             }
             else
