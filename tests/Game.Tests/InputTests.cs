@@ -303,16 +303,23 @@ namespace Game.Tests
             Assert.Empty(EngineDriver.Exceptions);
         }
 
-        [Fact]
-        public void StickSwapSteeringModeAndVibrationAreSavedAndReadBack()
+        // Player one with a gamepad, and the controls panel's functions with the stick layout at 0.
+        private static ControllerSettingFunctions PadAndControlsPanel(out Joystick pad)
         {
             InputRig.Boot();
             InputRig.KeyTips();
-            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
+            pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
             GameObject panelGo = new GameObject("ControlsPanel");
             panelGo.SetActive(false);
             ControllerSettingFunctions functions = panelGo.AddComponent<ControllerSettingFunctions>();
             ControllerSettingFunctions.PlayerStickSettings[0] = 0;
+            return functions;
+        }
+
+        [Fact]
+        public void StickSwapSteeringModeAndVibrationAreSavedAndReadBack()
+        {
+            ControllerSettingFunctions functions = PadAndControlsPanel(out Joystick pad);
 
             functions.SetControllerStickConfiguration(1);
             ReInputDriver.SetAxis(pad, StickRightX, 0.8f);
@@ -355,13 +362,7 @@ namespace Game.Tests
         [Fact]
         public void AfterRestoringGamepadDefaultsTheSwappedStickLayoutCanBeChosenAgain()
         {
-            InputRig.Boot();
-            InputRig.KeyTips();
-            Joystick pad = ReInputDriver.ConnectJoystick("XInput Gamepad");
-            GameObject panelGo = new GameObject("ControlsPanel");
-            panelGo.SetActive(false);
-            ControllerSettingFunctions functions = panelGo.AddComponent<ControllerSettingFunctions>();
-            ControllerSettingFunctions.PlayerStickSettings[0] = 0;
+            ControllerSettingFunctions functions = PadAndControlsPanel(out Joystick pad);
             functions.SetControllerStickConfiguration(1);
             functions.RestoreGamepadDefaults();
             Assert.Equal(0, PlayerPrefs.GetInt("PlayerOneStickSetting"));
