@@ -96,10 +96,10 @@ public static class CarrotHelper {
 
         float distance = distVec.magnitude;
 
-        // A zero distance would divide by zero in the normalisation below. Note that this returns
-        // zero, not currentVector.
+        // A zero distance would divide by zero in the normalisation below, and the follower is
+        // already there.
         if(distance == 0)
-            return Vector2.zero;
+            return currentVector;
 
         distVec = distVec / distance;
 

@@ -347,12 +347,6 @@ public class PlayerInformation : MonoBehaviour
         mVehicle = GetComponent<VehicleControler>();
         playerDeath = GetComponent<PlayerDeath>();
 
-        PlayerInputAbs inputAbs = gameObject.GetComponent<PlayerInputAbsWithReverse>();
-        inputAbs.PlayerID = (int)playerNum;
-
-        PlayerTurret pt = gameObject.GetComponentInChildren<PlayerTurret>();
-        pt.PlayerID = (int)playerNum;
-
         playerNumber = playerNum;
         // With no number given, the first free static slot is taken. If both slots are taken, the
         // player stays unset and is never registered.
@@ -384,6 +378,13 @@ public class PlayerInformation : MonoBehaviour
                 playerTwo = this;
             }
         }
+
+        // Input and turret take the number the player ends up with, so an unset one gets its slot's.
+        PlayerInputAbs inputAbs = gameObject.GetComponent<PlayerInputAbsWithReverse>();
+        inputAbs.PlayerID = (int)playerNumber;
+
+        PlayerTurret pt = gameObject.GetComponentInChildren<PlayerTurret>();
+        pt.PlayerID = (int)playerNumber;
 
         mPressure = MaxPressure;
         AdditionalMaxPressure = 0;
@@ -480,11 +481,6 @@ public class PlayerInformation : MonoBehaviour
             {
                 ComboMeterGUI.instance.UpdateCombo(ComboMeter);
                 ComboMeterGUI.instance.Show();
-
-                if (ComboMeter > LevelInfo.Instance.HighestCombometer)
-                {
-                    LevelInfo.Instance.HighestCombometer = ComboMeter;
-                }
             }
         }
 
@@ -497,6 +493,11 @@ public class PlayerInformation : MonoBehaviour
                 ComboMeterGUI.instance.UpdateCombo(ComboMeter);
                 ComboMeterGUI.instance.UpdateComboTimer(1f);
                 ComboMeterGUI.instance.IncrementCombo();
+
+                if (ComboMeter > LevelInfo.Instance.HighestCombometer)
+                {
+                    LevelInfo.Instance.HighestCombometer = ComboMeter;
+                }
 
                 if(ComboMeter == cComboMeterMax)
                 {

@@ -121,9 +121,9 @@ public class ProgrammableButtonsGroup : MonoBehaviour
     {
         bool success;
         int index = GetNextEnabledButtonIndex(out success);
-        // Selects even on failure, where the index is the edge or start button, so a sound still
-        // plays.
-        SelectButton(buttons[index], index);
+        // On failure the selection stays, so a stick held at the edge replays no sound or tween.
+        if (success)
+            SelectButton(buttons[index], index);
         return success;
     }
 
@@ -135,7 +135,8 @@ public class ProgrammableButtonsGroup : MonoBehaviour
     {
         bool success;
         int index = GetPreviousEnabledButtonIndex(out success);
-        SelectButton(buttons[index], index);
+        if (success)
+            SelectButton(buttons[index], index);
         return success;
     }
 

@@ -94,10 +94,10 @@ public class ProgressBarGUI : MonoBehaviour
             {
                 if (!CheckpointReached[i])
                 {
-                    // A checkpoint only counts when the clamped position is within 0.0001 of it.
-                    // The end (1.0) is reached through clamping; an intermediate checkpoint can be
-                    // skipped if a frame jumps past it.
-                    if (Mathf.Abs(CheckpointLevelProgress[i] - remappedPlayerPos) < 0.0001)
+                    // A checkpoint counts once the clamped position is within 0.0001 of it or past
+                    // it, so a frame that jumps past one still raises its flag. The end (1.0) is
+                    // reached through clamping.
+                    if (remappedPlayerPos > CheckpointLevelProgress[i] - 0.0001)
                     {
                         Debug.Log("NEAR CHECKPOINT " + i + " -- " + Checkpoints[i].name);
                         CheckpointReached[i] = true;

@@ -587,7 +587,7 @@ public class WUNA_PiaSession : WUNC_Core
 		// m_GameServerId is parsed as hexadecimal; a string that is not valid hex throws a
 		// FormatException.
 		ss.matchMakeGameId = System.Convert.ToUInt32( m_GameServerId, 16) ; //変更箇所（GameServerIDから置き換え）
-		ss.cryptoMode = WiiUNexPlugin.Mode.MODE_NOTHING;
+		ss.cryptoMode = s_StartUpSetting.cryptoMode;
 		ss.maxSilenceTime = s_StartUpSetting.maxSilenceTime;
 		ss.keepAliveSendingInterval = s_StartUpSetting.keepAliveSendingInterval;
 		ss.uplinkBitRateLowerLimit = 0 ;
@@ -1125,13 +1125,19 @@ public class WUNA_PiaSession : WUNC_Core
 		case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_CLOSE:
 			//コールバックがあった場合レスポンス処理
 			//呼び出し方
-			((CLOSE_ARG)coreArg).callback( ret, assetResult );
+			if( ((CLOSE_ARG)coreArg).callback != null )
+			{
+				((CLOSE_ARG)coreArg).callback( ret, assetResult );
+			}
 			break;
 
 		case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_STARTUP:
 			//コールバックがあった場合レスポンス処理
 			//呼び出し方
-			((PIASESSION_START_ARG)coreArg).callback( ret, assetResult );
+			if( ((PIASESSION_START_ARG)coreArg).callback != null )
+			{
+				((PIASESSION_START_ARG)coreArg).callback( ret, assetResult );
+			}
 			break;
 
 		case WiiUNexPlugin.WUNP_ASYNCRESULT_NUM.WUPP_ASYNCRESULT_NUM_SESSION_CLEANUP:
@@ -1147,7 +1153,10 @@ public class WUNA_PiaSession : WUNC_Core
 			{
 				//コールバックがあった場合レスポンス処理
 				//呼び出し方
-				((PIASESSION_CLEAN_ARG)coreArg).callback( ret, assetResult );
+				if( ((PIASESSION_CLEAN_ARG)coreArg).callback != null )
+				{
+					((PIASESSION_CLEAN_ARG)coreArg).callback( ret, assetResult );
+				}
 			}
 			break;
 

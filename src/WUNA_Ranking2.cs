@@ -506,6 +506,10 @@ public class WUNA_Ranking2 : WUNC_Core {
 			return state;
 		}
 
+		if(innerarg.principalIdUseCurrentLogin == true) {
+			innerarg.principalId = GetPid();
+		}
+
 		if(innerarg.uniqueIdUseCurrentLogin == true) {
 			return CoreGetUID(innerarg);
 		}
@@ -1026,7 +1030,7 @@ public class WUNA_Ranking2 : WUNC_Core {
 
 						GetRankingAsync((GETRANKING_ARG)coreArg);
 					}
-					else if (((GETRANKING_ARG)coreArg).callback != null)
+					else
 					{
 						m_GetResultProgress = GETRANKING2_PROGRESS.ERROR;
 
@@ -1043,7 +1047,10 @@ public class WUNA_Ranking2 : WUNC_Core {
 							m_GetResultProgress = GETRANKING2_PROGRESS.SUCCESS;
 						}
 
-						((GETRANKING_ARG)coreArg).callback(ret, assetResult, pInfo);
+						if (((GETRANKING_ARG)coreArg).callback != null)
+						{
+							((GETRANKING_ARG)coreArg).callback(ret, assetResult, pInfo);
+						}
 					}
 
 				}

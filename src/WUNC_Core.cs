@@ -1409,11 +1409,10 @@ public class WUNC_Core : UnityEngine.MonoBehaviour
             if ( s_UninitAllAsyncArg.callback != null )
             {
                 s_UninitAllAsyncArg.callback(false, s_UninitAllAsyncArg.rets, s_UninitAllAsyncArg.netErrCodes, s_UninitAllAsyncArg.returnCodes);
-
-                // The busy flag is cleared only inside this branch, so UninitNexAssetAll is
-                // blocked again until a teardown started with a callback reaches its depth.
-                s_UninitAllAsyncArg.asyncNow = false;
             }
+
+            // The teardown is over at its depth, with or without a callback, so the next one may start.
+            s_UninitAllAsyncArg.asyncNow = false;
 
 
 

@@ -162,16 +162,28 @@ namespace PlatformPC
             // so Unity objects can be used in it.
             Task.Run(delegate
             {
+                byte[] buffer;
+                try
+                {
+                    var fs = File.Open(fullPath, FileMode.Open);
 
-                var fs = File.Open(fullPath, FileMode.Open);
+                    buffer = new byte[fs.Length];
 
-                byte[] buffer = new byte[fs.Length];
+                    fs.Read(buffer, 0, (int)fs.Length);
 
-                fs.Read(buffer, 0, (int)fs.Length);
+                    fs.Close();
+                }
+                catch (IOException)
+                {
+                    // A file that cannot be opened or read, e.g. while a save holds it, fails the load.
+                    Task.RunInMainThread(delegate
+                    {
+                        if (failureCallback != null)
+                            failureCallback();
+                    });
+                    return;
+                }
 
-                fs.Close();
-
-                // If the read throws, this line never runs and neither callback is called.
                 Task.RunInMainThread(delegate
                 {
                     successCallback(buffer);

@@ -191,8 +191,10 @@ namespace Game.Tests
             ProgressBarGUI bar = ProgressBarGUI.instance;
             float expected = (200 - Riverbed1Scene.StartZ) / (Riverbed1Scene.EndZ - Riverbed1Scene.StartZ) * 500;
             Assert.Equal(expected, bar.PlayerIndicator.anchoredPosition.x, 0);
-            // The end flag is not raised before the end is reached.
+            // The end flag is not raised before the end is reached; the first checkpoint's flag (a
+            // quarter along), passed in one jump, is.
             Assert.False(bar.CheckpointFlags[4].gameObject.activeSelf);
+            Assert.Contains(bar.CheckpointFlags, flag => flag.gameObject.activeSelf && Mathf.Approximately(flag.anchoredPosition.x, 125f));
 
             // Passing the enemy spawn's progress sends its enemy in from behind: half a screen length
             // (25 m) behind the spawn point (z 150).
@@ -363,6 +365,8 @@ namespace Game.Tests
             hornet.GetComponent<Damageable>().Damage(1000f, Damageable.DamageType.playerOne);
             EngineDriver.RunSeconds(1.5f);
             Assert.Equal(((int)(gold + 20f)).ToString(), PlayerInfoGUI.playerOne.GoldText.text);
+            // The kill raised the combo to 2, the level's highest.
+            Assert.Equal(2, LevelInfo.Instance.HighestCombometer);
 
             FinishLevel();
             Assert.Contains("20/40", Program.Screen());

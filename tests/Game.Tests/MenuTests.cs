@@ -192,6 +192,11 @@ namespace Game.Tests
             // Without a rank on level 0 Freeplay is locked: the stick skips it, from Campaign to Endless.
             Assert.False(modes.FreeplayButton.Enabled);
             Stick("Move Vertical Menu", -1f);
+            // Held on at the last mode, the stick leaves the marker at rest.
+            ReInputDriver.SetActionAxis("Move Vertical Menu", -1f);
+            Wait(0.5f);
+            ReInputDriver.SetActionAxis("Move Vertical Menu", 0f);
+            Assert.Equal(Vector3.one, modes.GetComponent<ProgrammableButtonsGroup>().SelectionMarker.localScale);
             Press("Submit");
             Assert.False(Shown("GameModeSelection"));
             Assert.True(Shown("FreeplayEndlessPlayerSelection"));

@@ -52,9 +52,9 @@ public class NexPluginTests
     }
 
     // Brings every layer up and logs in through a subscriber request, as any component's first request does.
-    static WUNC_Subscriber BringUp()
+    static WUNC_Subscriber BringUp(WUNC_Subscriber sub = null)
     {
-        WUNC_Subscriber sub = new GameObject("Nex").AddComponent<WUNC_Subscriber>();
+        sub = sub ?? new GameObject("Nex").AddComponent<WUNC_Subscriber>();
         bool done = false, ok = false;
         sub.GetContentsAsync(new WUNC_Subscriber.GETCONTENTS_ARG
         {
@@ -88,6 +88,10 @@ public class NexPluginTests
         Assert.True(WiiUNexPlugin.IsNGSLogined());
         Assert.Equal(1001u, WUNC_Core.GetPid());
 
+        // A teardown asked without a callback ends too, and the next one may start.
+        sub.UninitNexAssetAll(new WUNC_Core.NEXALL_UNINIT_ARG { depth = WUNC_Core.FINALIZE_DEPTH.ALL });
+        RunUntil(() => !WiiUNexPlugin.IsCommonInitialized());
+        BringUp(sub);
         TearDown(sub);
         Assert.False(WiiUNexPlugin.IsNGSLogined());
         Assert.False(WiiUNexPlugin.Session_IsInitialized());
@@ -174,6 +178,19 @@ public class NexPluginTests
         Assert.Equal(new uint[] { 2, 3, 4 }, info.ranking2RankData.ConvertAll(d => d.rank).ToArray());
         Assert.Equal(new ulong[] { 22, mine, 21 }, info.ranking2RankData.ConvertAll(d => d.nexUniqueId).ToArray());
         Assert.Equal("Driver", info.ranking2RankData[0].ranking2CommonData.userName);
+
+        // The common data of the logged-in principal, asked for by the login.
+        WiiUNexPlugin.WUNP_RANKING2COMMONDATA? common = null;
+        ranking2.GetCommonAsync(new WUNA_Ranking2.GETCOMMON_ARG { principalIdUseCurrentLogin = true, callback = (ret, res, c) => { got = ret; common = c; } });
+        RunUntil(() => common != null);
+        Assert.True(got);
+        Assert.Equal("Driver", common.Value.userName);
+
+        // The ranking GUI fetches with no callback of its own and then draws the table.
+        var gui = new WUNA_Ranking2.GETRANKING_ARG { param = new WiiUNexPlugin.WUNP_RANKING2GETPARAM { category = 72, length = 3, mode = WiiUNexPlugin.Ranking2Mode.NEAR_RANKING, nexUniqueId = mine } };
+        ranking2.ResetGUI();
+        ranking2.RankingGUI(gui);
+        RunUntil(() => ranking2.RankingGUI(gui) == WUNC_Core.ASYNCSTATE.RANKING2_GUI_DISPLAY);
         Assert.Empty(EngineDriver.Exceptions);
     }
 
@@ -341,10 +358,20 @@ public class NexPluginTests
         Assert.Equal(new byte[] { 0xAB, 0xCD }, NexProbe.Packets[0].data);
         Assert.Equal(LocalStation, NexProbe.Packets[0].stationId);
 
+        // Close, clean-up and start-up asked without a callback end quietly.
+        session.PiaSessionCloseAsync(new WUNA_PiaSession.CLOSE_ARG());
+        EngineDriver.RunFrames(3);
         bool left = false;
         session.PiaSessionLeaveAsync(new WUNA_PiaSession.LEAVE_SESSION_ARG { callback = (ret, res) => left = ret });
         RunUntil(() => left);
         Assert.Equal(WiiUNexPlugin.STATION_ID_INVALID, session.GetStationID());
         Assert.Equal(WiiUNexPlugin.SyncState.STATE_NOT_SYNCHRONIZED, WUNA_PiaSync.GetPiaSyncState());
+        session.PiaSessionCleanUpAsync(new WUNA_PiaSession.PIASESSION_CLEAN_ARG());
+        EngineDriver.RunFrames(3);
+        Assert.False(WiiUNexPlugin.Session_IsStartUped());
+        session.PiaSessionStartUpAsync(new WUNA_PiaSession.PIASESSION_START_ARG());
+        EngineDriver.RunFrames(3);
+        Assert.True(WiiUNexPlugin.Session_IsStartUped());
+        Assert.Empty(EngineDriver.Exceptions);
     }
 }

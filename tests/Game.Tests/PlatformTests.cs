@@ -35,6 +35,15 @@ public class PlatformTests
         Assert.True(PlatformPC.PlatformFileAccess.FileExists("global.dat"));
         Assert.Equal(new byte[] { 7, 8, 9 }, LoadOnMainThread(cb => PlatformPC.PlatformFileAccess.LoadSlotData(2, b => cb(b), null)));
         Assert.Equal(new byte[] { 42 }, LoadOnMainThread(cb => PlatformPC.PlatformFileAccess.LoadGlobalProfileFromFile(b => cb(b), null)));
+        // A file held open by a write fails the load, on the main thread.
+        bool refused = false;
+        using (File.Open(Path.Combine(dir, "slot2.sav"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+        {
+            PlatformPC.PlatformFileAccess.LoadSlotData(2, b => { }, () => refused = true);
+            Task.WaitForWorkers();
+        }
+        EngineDriver.RunFrame();
+        Assert.True(refused);
 
         bool deleted = false;
         PlatformPC.PlatformFileAccess.DeleteSlot(2, () => deleted = true);
